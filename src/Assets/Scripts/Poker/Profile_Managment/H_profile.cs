@@ -1,0 +1,33 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class H_profile : MonoBehaviour
+{
+    public static H_profile singletone;
+    public static string SENDPlayerName = "-";
+    public InputField PlayerName;
+    public Button Close;
+
+    public void OnPlayerNameChanged()
+    {
+        Close.interactable = PlayerName.text.Length >= 3;
+    }
+
+    public void OnConfirmClick()
+    {
+        SavesManager.Profile.playerName = PlayerName.text;
+
+        SENDPlayerName = H_Localization.AntiBlackword(SavesManager.Profile.playerName);
+    }
+
+    private void Awake()
+    {
+        singletone = this;
+    }
+
+    private void OnEnable()
+    {
+        PlayerName.text = SavesManager.Profile.playerName;
+        PlayerName.ActivateInputField();
+    }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class H_locaHolder : MonoBehaviour {
+    public string LocaLink = null;
+}

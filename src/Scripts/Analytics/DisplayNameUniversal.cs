@@ -1,0 +1,11 @@
+using System;
+
+public class DisplayNameUniversalAttribute : Attribute
+{
+	public string DisplayName { get; private set; }
+
+	public DisplayNameUniversalAttribute(string displayName)
+	{
+		DisplayName = displayName;
+	}
+}

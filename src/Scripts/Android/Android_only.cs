@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Android_only : MonoBehaviour {
+
+	void Awake ()
+    {
+        Destroy (gameObject);
+    }
+}
