@@ -223,7 +223,7 @@ public partial class Ship : MonoBehaviour {
         else return 180;
     }
 
-    public void SetFlag(int index, bool frac) {
+    public void SetFlag(int index, bool frac = false) {
         if (MyShootPoints.childCount > 1) {
             int SClear = index;
             if (SClear >= 100) SClear -= 100;

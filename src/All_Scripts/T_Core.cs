@@ -320,7 +320,7 @@ public class T_Core : MonoBehaviour
     }
 
     //----------------------ЗАГРУЗКА КОКРЕТНОГО КОРАБЛЯ----------
-    public void InitShipAsPlayer(int CaseView, int _UniqueID, int Flag, int Frac, float SpounX, float SpounY, float Angle, bool isMy, bool isAI, float TargetSpped, bool isqwest, Loot Loot_Index = null)
+    public void InitShipAsPlayer(int CaseView, int _UniqueID, int Flag, int Frac, float SpounX, float SpounY, float Angle, bool isMy, bool isAI = false, float TargetSpped = 0, bool isqwest = false, Loot Loot_Index = null)
     {
         float AdvantageVal = UnityEngine.Random.Range(0f, 0.4f);
         if (Flag == 1 | isqwest)

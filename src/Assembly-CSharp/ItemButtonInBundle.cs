@@ -18,7 +18,7 @@ public class ItemButtonInBundle : MonoBehaviour
         Tovar tovar = ConfigPanel.Singleton.TowarListLoad.Tovars.Find((Tovar t) => t._ID == id);
         if (tovar != null)
         {
-            ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, tovar);
+            ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, tovar, null, null, null, null, null, -1, -1, -1, -1, -1, -1, false, false, false, false, false, true, false, false, false, true, false, false, AWE_global.SlotType.NONE, false, false, false, 1);
         }
         Log.OutDebug(Log.Lvl.StarterPack, "OnItemButtonClick");
     }

@@ -50,7 +50,7 @@ public class PredlogItem : MonoBehaviour
       if (tovar._Type == AWE_global.SlotType.Ammo)
         LAST_Universal_Counter_max_A10 = 100;
       NEW_UI_aditional.singletne.FF_PANEL.SetActive(true);
-      singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, (Tovar) null, (Tovar) null, (Tovar) null, (Tovar) null, (Tovar) null, tovar, -1, -1, -1, -1, -1, this.MyIndex_Slot, true, false, false, false, false, true, false, false, false, LAST_ShowDescribe, true, false, ConfigPanel.LAST_ListFilter, true, false, false, LAST_Universal_Counter_max_A10, (int[]) null, true, false);
+      singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, (Tovar) null, (Tovar) null, (Tovar) null, (Tovar) null, (Tovar) null, tovar, -1, -1, -1, -1, -1, this.MyIndex_Slot, true, false, false, false, false, true, false, false, false, LAST_ShowDescribe, true, false, ConfigPanel.LAST_ListFilter, true, false, false, LAST_Universal_Counter_max_A10, (Sprite) null, true, false);
       singleton.Call_Universal_Counter(LAST_Universal_Counter_max_A10);
     }
     else if (ConfigPanel.LAST_ListTrum || ConfigPanel.LAST_ListStorage)
@@ -79,14 +79,14 @@ public class PredlogItem : MonoBehaviour
       }
       if (Trum_managment_new.singletone.gameObject.activeSelf)
       {
-        singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, (Tovar) null, (Tovar) null, (Tovar) null, (Tovar) null, (Tovar) null, tovar, -1, -1, -1, -1, -1, this.MyIndex_Slot, true, false, false, false, false, true, false, false, false, LAST_ShowDescribe, ConfigPanel.LAST_ShowList, false, ConfigPanel.LAST_ListFilter, ConfigPanel.LAST_ListStore, ConfigPanel.LAST_ListTrum, ConfigPanel.LAST_ListStorage, LAST_Universal_Counter_max_A10, (int[]) null, true, false);
+        singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, (Tovar) null, (Tovar) null, (Tovar) null, (Tovar) null, (Tovar) null, tovar, -1, -1, -1, -1, -1, this.MyIndex_Slot, true, false, false, false, false, true, false, false, false, LAST_ShowDescribe, ConfigPanel.LAST_ShowList, false, ConfigPanel.LAST_ListFilter, ConfigPanel.LAST_ListStore, ConfigPanel.LAST_ListTrum, ConfigPanel.LAST_ListStorage, LAST_Universal_Counter_max_A10, (Sprite) null, true, false);
         singleton.Call_Universal_Counter(LAST_Universal_Counter_max_A10);
       }
       else
       {
         if (ConfigPanel.LAST_Con_MP123 >= 0 && !singleton.AllSlots_New[ConfigPanel.LAST_Con_MP123].ListOnly)
           LAST_ShowDescribe = true;
-        singleton.Show_Refresh_Equipment_Universal(ConfigPanel.LAST_Con_MP123, ConfigPanel.LAST_Con_M, ConfigPanel.LAST_Con_P1, ConfigPanel.LAST_Con_P2, ConfigPanel.LAST_Con_P3, ConfigPanel.LAST_T_MP123, ConfigPanel.LAST_T_M, ConfigPanel.LAST_T_P1, ConfigPanel.LAST_T_P2, ConfigPanel.LAST_T_P3, tovar, ConfigPanel.LAST_Tindx_MP123, ConfigPanel.LAST_Tindx_M, ConfigPanel.LAST_Tindx_P1, ConfigPanel.LAST_Tindx_P2, ConfigPanel.LAST_Tindx_P3, this.MyIndex_Slot, true, ConfigPanel.LAST_selectable_M, ConfigPanel.LAST_selectable_P1, ConfigPanel.LAST_selectable_P2, ConfigPanel.LAST_selectable_P3, ConfigPanel.LAST_vis_M, ConfigPanel.LAST_vis_P1, ConfigPanel.LAST_vis_P2, ConfigPanel.LAST_vis_P3, LAST_ShowDescribe, ConfigPanel.LAST_ShowList, false, ConfigPanel.LAST_ListFilter, ConfigPanel.LAST_ListStore, ConfigPanel.LAST_ListTrum, ConfigPanel.LAST_ListStorage, LAST_Universal_Counter_max_A10, (int[]) null, true, false);
+        singleton.Show_Refresh_Equipment_Universal(ConfigPanel.LAST_Con_MP123, ConfigPanel.LAST_Con_M, ConfigPanel.LAST_Con_P1, ConfigPanel.LAST_Con_P2, ConfigPanel.LAST_Con_P3, ConfigPanel.LAST_T_MP123, ConfigPanel.LAST_T_M, ConfigPanel.LAST_T_P1, ConfigPanel.LAST_T_P2, ConfigPanel.LAST_T_P3, tovar, ConfigPanel.LAST_Tindx_MP123, ConfigPanel.LAST_Tindx_M, ConfigPanel.LAST_Tindx_P1, ConfigPanel.LAST_Tindx_P2, ConfigPanel.LAST_Tindx_P3, this.MyIndex_Slot, true, ConfigPanel.LAST_selectable_M, ConfigPanel.LAST_selectable_P1, ConfigPanel.LAST_selectable_P2, ConfigPanel.LAST_selectable_P3, ConfigPanel.LAST_vis_M, ConfigPanel.LAST_vis_P1, ConfigPanel.LAST_vis_P2, ConfigPanel.LAST_vis_P3, LAST_ShowDescribe, ConfigPanel.LAST_ShowList, false, ConfigPanel.LAST_ListFilter, ConfigPanel.LAST_ListStore, ConfigPanel.LAST_ListTrum, ConfigPanel.LAST_ListStorage, LAST_Universal_Counter_max_A10, (Sprite) null, true, false);
         singleton.Call_Universal_Counter(LAST_Universal_Counter_max_A10);
         if (ConfigPanel.LAST_ListFilter == AWE_global.SlotType.Case_color || ConfigPanel.LAST_ListFilter == AWE_global.SlotType.decor_aura || ConfigPanel.LAST_ListFilter == AWE_global.SlotType.decor_bort || ConfigPanel.LAST_ListFilter == AWE_global.SlotType.decor_nose || ConfigPanel.LAST_ListFilter == AWE_global.SlotType.decor_patch || ConfigPanel.LAST_ListFilter == AWE_global.SlotType.decor_water || ConfigPanel.LAST_ListFilter == AWE_global.SlotType.Flag || ConfigPanel.LAST_ListFilter == AWE_global.SlotType.Fraction || ConfigPanel.LAST_ListFilter == AWE_global.SlotType.Herb)
           singleton.Click_Change_or_Equip();

@@ -832,6 +832,8 @@ public class ConfigPanel : MonoBehaviour
 
 	//УНИВЕРСАЛЬНАЯ ФУНКЦИЯ ДЛЯ ДИАЛОГОВ
 
+	public void Show_TRUMED_TOWAR(AWE_global.SlotType type) { Show_TRUMED_TOWAR((int)type); }
+
 	public void Show_TRUMED_TOWAR(int type)
     {
         Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, null, null, null, null, null, null, -1, -1, -1, -1, -1, -1, false, false, false, false, false, false, false, false, false, false, true, true, (AWE_global.SlotType)type, false, true, false, 0);
@@ -839,12 +841,16 @@ public class ConfigPanel : MonoBehaviour
         NEW_UI_aditional.singletne.GetComponent<CanvasGroup>().alpha = 1f;
     }
 
+    public void Show_STORED_TOWAR(AWE_global.SlotType type) { Show_STORED_TOWAR((int)type); }
+
     public void Show_STORED_TOWAR(int type)
     {
         Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, null, null, null, null, null, null, -1, -1, -1, -1, -1, -1, false, false, false, false, false, false, false, false, false, false, true, true, (AWE_global.SlotType)type, false, false, true, 0);
         NEW_UI_aditional.singletne.GetComponent<CanvasGroup>().interactable = true;
         NEW_UI_aditional.singletne.GetComponent<CanvasGroup>().alpha = 1f;
     }
+
+    public void Show_MARKET_TOWAR(AWE_global.SlotType type) { Show_MARKET_TOWAR((int)type); }
 
     public void Show_MARKET_TOWAR(int type)
     {

@@ -315,8 +315,8 @@ public class TutorialQuest8 : AbstractQuest
         {
             if (ShipListLoader.SingletoneEnemy.ShipParams[i].ID == "Пират_2")
             {
-                enemyShip = T_Core.MySelf.InitShipAsPlayer(ShipListLoader.SingletoneEnemy.ShipParams[i], NET_IDX: -1, Team: 0,
-                    x: spawnCoordinates.x, z: spawnCoordinates.z, Angle: 15, VISIBLE: false, Brain: true, YCOORD: 0, dead_or_live: true);
+                enemyShip = T_Core.MySelf.InitShipAsPlayer(ShipListLoader.SingletoneEnemy.ShipParams[i], _UniqueID: -1, Flag: 0,
+                    SpounX: spawnCoordinates.x, SpounY: spawnCoordinates.z, Angle: 15, isMy: false, isAI: true, TargetSpped: 0, isqwest: true, isQwestChangeTeam: true, initialFracIndex: 100);
             }
         }
         return enemyShip;

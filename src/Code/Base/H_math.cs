@@ -10,6 +10,8 @@ public class H_math : MonoBehaviour {
     static float[] sincostable = new float[360];
 
     public static float PI2 = 6.2831855f;
+    public const float Dgr2Rad = 0.017453292f;
+    public const float Rad2Dgr = 57.29578f;
     public static float PI = 3.1415927f;
     public static float PI05 = 1.5707964f;
 
@@ -340,6 +342,10 @@ public class H_math : MonoBehaviour {
     }
 
     public static void Flow(ref float who, float to, int mul, int div, bool isUnscaledTime = false) {
+        float t = isUnscaledTime ? UnscaledDeltaTime : Time.deltaTime;
+        who = who + (((who * mul + to) / div) - who) * t * 10;
+    }
+    public static void Flow(ref float who, float to, float mul, int div, bool isUnscaledTime = false) {
         float t = isUnscaledTime ? UnscaledDeltaTime : Time.deltaTime;
         who = who + (((who * mul + to) / div) - who) * t * 10;
     }

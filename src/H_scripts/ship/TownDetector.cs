@@ -49,7 +49,7 @@ public class TownDetector : MonoBehaviour
 							{
 								Log.OutDebug("Ghost Player Attack cmd complete!");
 								Events.FightBarEventCurrent.Answer_FORVARD = true;
-								Events.Singletone.NEW_DisablingEnablingEventsPoint(Events.FightBarEventCurrent, enabling: true);
+								Events.Singletone.NEW_DisablingEnablingEventsPoint(Events.FightBarEventCurrent, CanExecuteFight: true);
 								SavesManager.Profile.lastTimeGhostShipsGenerate = UTCTime.CurrentUTCTime();
 								Events.FightBarEventCurrent = null;
 							}

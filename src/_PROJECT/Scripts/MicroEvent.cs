@@ -91,7 +91,7 @@ public class MicroEvent : MonoBehaviour
                     }
                     ReqToKill[num].MyMarker.gameObject.SetActive(true);
                     ReqToKill[num].SetFlag(MyEvent.SCR[MyEvent.EXE.Get()].param_int[1]);
-                    ReqToKill[num].SetFlag(MyEvent.SCR[MyEvent.EXE.Get()].param_int[1] + 100, value: true);
+                    ReqToKill[num].SetFlag(MyEvent.SCR[MyEvent.EXE.Get()].param_int[1] + 100, frac: true);
                 }
             }
             else if (transform.GetChild(math).name == "UNICORN(Clone)")
@@ -120,16 +120,16 @@ public class MicroEvent : MonoBehaviour
                     }
                     ReqToKill[num2].MyMarker.gameObject.SetActive(true);
                     ReqToKill[num2].SetFlag(MyEvent.SCR[MyEvent.EXE.Get()].param_int[1]);
-                    ReqToKill[num2].SetFlag(MyEvent.SCR[MyEvent.EXE.Get()].param_int[1] + 100, value: true);
+                    ReqToKill[num2].SetFlag(MyEvent.SCR[MyEvent.EXE.Get()].param_int[1] + 100, frac: true);
                 }
             }
         }
         if (CHECK_KILL)
         {
-            T_Core.MyShip.FindNearesShip(EnemyOnly: false, 1800f, LeviafanNotInPriority: false, withANYcheck: true);
+            T_Core.MyShip.FindNearesShip(AlsoSearchTowersAndForts: false, 1800f, IgnoreOctopused: false, SearchEscaped: true);
             NewControlling.EnemyInVISION = T_Core.MyShip.NearestEnemyShip;
 
-            T_Core.MyShip.FindNearesShip(EnemyOnly: true, 400f, LeviafanNotInPriority: false, withANYcheck: true);
+            T_Core.MyShip.FindNearesShip(AlsoSearchTowersAndForts: true, 400f, IgnoreOctopused: false, SearchEscaped: true);
             NewControlling.EnemyInAGR = T_Core.MyShip.NearestEnemyShip;
         }
         if (!passedQwest && EnabledQuest && (CHECK_VISIT || CHECK_KILL))
@@ -190,17 +190,17 @@ public class MicroEvent : MonoBehaviour
                             if (ReqToKill[i].IsTower)
                             {
                                 ReqToKill[i].SetFlag(MyEvent.SCR[MyEvent.EXE.Get()].param_int[1]);
-                                ReqToKill[i].SetFlag(MyEvent.SCR[MyEvent.EXE.Get()].param_int[1] + 100, value: true);
+                                ReqToKill[i].SetFlag(MyEvent.SCR[MyEvent.EXE.Get()].param_int[1] + 100, frac: true);
                             }
                         }
                     }
                     Ship.RecalcShipList();
                     if (T_Core.MyShip != null)
                     {
-                        T_Core.MyShip.FindNearesShip(EnemyOnly: false, 1800f, LeviafanNotInPriority: false, withANYcheck: true);
+                        T_Core.MyShip.FindNearesShip(AlsoSearchTowersAndForts: false, 1800f, IgnoreOctopused: false, SearchEscaped: true);
                         NewControlling.EnemyInVISION = T_Core.MyShip.NearestEnemyShip;
 
-                        T_Core.MyShip.FindNearesShip(EnemyOnly: true, 400f, LeviafanNotInPriority: false, withANYcheck: true);
+                        T_Core.MyShip.FindNearesShip(AlsoSearchTowersAndForts: true, 400f, IgnoreOctopused: false, SearchEscaped: true);
                         NewControlling.EnemyInAGR = T_Core.MyShip.NearestEnemyShip;
                     }
                 }
@@ -230,7 +230,7 @@ public class MicroEvent : MonoBehaviour
                                 {
                                     killshipAgr = 0.6f;
                                 }
-                                T_Core.MySelf.InitShipAsPlayer(shipParams, 0, shipParams.Fraction, transform.GetChild(j).position.x, transform.GetChild(j).position.z, transform.GetChild(j).rotation.eulerAngles.y, enableUI: false, isPersonal: true, killshipAgr, savePercent: !component.Allay, CalcValue: !component.Allay, shipParams.Fraction, null);
+                                T_Core.MySelf.InitShipAsPlayer(shipParams, 0, shipParams.Fraction, transform.GetChild(j).position.x, transform.GetChild(j).position.z, transform.GetChild(j).rotation.eulerAngles.y, isMy: false, isAI: true, killshipAgr, isqwest: !component.Allay, isQwestChangeTeam: !component.Allay, shipParams.Fraction, null);
                                 if (!component.Allay)
                                 {
                                     int num2 = ReqToKill.Length;
@@ -248,10 +248,10 @@ public class MicroEvent : MonoBehaviour
                     Ship.RecalcShipList();
                     if (T_Core.MyShip != null)
                     {
-                        T_Core.MyShip.FindNearesShip(EnemyOnly: false, 1800f, LeviafanNotInPriority: false, withANYcheck: true);
+                        T_Core.MyShip.FindNearesShip(AlsoSearchTowersAndForts: false, 1800f, IgnoreOctopused: false, SearchEscaped: true);
                         NewControlling.EnemyInVISION = T_Core.MyShip.NearestEnemyShip;
 
-                        T_Core.MyShip.FindNearesShip(EnemyOnly: true, 400f, LeviafanNotInPriority: false, withANYcheck: true);
+                        T_Core.MyShip.FindNearesShip(AlsoSearchTowersAndForts: true, 400f, IgnoreOctopused: false, SearchEscaped: true);
                         NewControlling.EnemyInAGR = T_Core.MyShip.NearestEnemyShip;
                     }
                 }
@@ -371,7 +371,7 @@ public class MicroEvent : MonoBehaviour
                     {
                         T_Core.MyShip.Ship_CurrentSpeed = 0.6f;
                         T_Core.MyShip.Ship_TargetSpeed = 0f;
-                        Events.Singletone.NEW_DisablingEnablingEventsPoint(NewEvent: MyEvent, enable: false, need_save: false);
+                        Events.Singletone.NEW_DisablingEnablingEventsPoint(Focus: MyEvent, CanExecuteFight: false, AllowDecline: false);
                     }
                 }
             }

@@ -521,7 +521,7 @@ public class Journal : MonoBehaviour
                 {
                     TovarList[j - Goods_Page * 9] = FullList[i]._SysIndex;
                     Goods_Tovars[j - Goods_Page * 9].gameObject.SetActive(true);
-                    ConfigPanel.SetIconTovar(FullList[i], Goods_Tovars[j - Goods_Page * 9].transform.GetChild(1).GetComponent<Image>(), allowNull: true);
+                    ConfigPanel.SetIconTovar(FullList[i], Goods_Tovars[j - Goods_Page * 9].transform.GetChild(1).GetComponent<Image>());
                     Goods_Tovars[j - Goods_Page * 9].transform.GetChild(0).GetComponent<Text>().text = H_Localization.GetTextLang(FullList[i]._ID, "");
                     if (Goods_Tovars[j - Goods_Page * 9].transform.GetChild(0).GetComponent<Text>().text.Length > 16)
                     {
@@ -561,7 +561,7 @@ public class Journal : MonoBehaviour
                                 }
                                 TovarList[j - Goods_Page * 9] = i;
                                 Goods_Tovars[j - Goods_Page * 9].gameObject.SetActive(true);
-                                ConfigPanel.SetIconTovar(TT, Goods_Tovars[j - Goods_Page * 9].transform.GetChild(1).GetComponent<Image>(), allowNull: true);
+                                ConfigPanel.SetIconTovar(TT, Goods_Tovars[j - Goods_Page * 9].transform.GetChild(1).GetComponent<Image>());
                                 Goods_Tovars[j - Goods_Page * 9].transform.GetChild(0).GetComponent<Text>().text = profile.itemCount[i].Get().ToString();
                             }
                             j++;
@@ -658,7 +658,7 @@ public class Journal : MonoBehaviour
                 {
                     TovarList[j - Goods_Page * 9] = FullList[i]._SysIndex;
                     Goods_Tovars[j - Goods_Page * 9].gameObject.SetActive(true);
-                    ConfigPanel.SetIconTovar(FullList[i], Goods_Tovars[j - Goods_Page * 9].transform.GetChild(1).GetComponent<Image>(), allowNull: true);
+                    ConfigPanel.SetIconTovar(FullList[i], Goods_Tovars[j - Goods_Page * 9].transform.GetChild(1).GetComponent<Image>());
                     Goods_Tovars[j - Goods_Page * 9].transform.GetChild(0).GetComponent<Text>().text = H_Localization.GetTextLang(FullList[i]._ID, "");
                     if (Goods_Tovars[j - Goods_Page * 9].transform.GetChild(0).GetComponent<Text>().text.Length > 16)
                     {
@@ -708,7 +708,7 @@ public class Journal : MonoBehaviour
                                 {
                                     TovarList[j - Goods_Page * 9] = i;
                                     Goods_Tovars[j - Goods_Page * 9].gameObject.SetActive(true);
-                                    ConfigPanel.SetIconTovar(TT, Goods_Tovars[j - Goods_Page * 9].transform.GetChild(1).GetComponent<Image>(), allowNull: true);
+                                    ConfigPanel.SetIconTovar(TT, Goods_Tovars[j - Goods_Page * 9].transform.GetChild(1).GetComponent<Image>());
                                     Goods_Tovars[j - Goods_Page * 9].transform.GetChild(0).GetComponent<Text>().text = profile.itemCount[i].Get().ToString();
                                 }
                                 j++;
@@ -748,7 +748,7 @@ public class Journal : MonoBehaviour
             
             var slot = 0;
             ConfigPanel.TowIndex = TovarList[localTT];
-            ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, TTT, null, null, null, null, null, -1, -1, -1, -1, -1, -1, false, false, false, false, false, true, false, false, false, true, false, false, TTT._Type, false, false, false, slot, justDescription: true);
+            ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, TTT, null, null, null, null, null, -1, -1, -1, -1, -1, -1, false, false, false, false, false, true, false, false, false, true, false, false, TTT._Type, false, false, false, slot, showFindOnMap: false);
             ConfigPanel.Singleton.DescribeParam_1.text = "";
             ConfigPanel.Singleton.DescribeParam_title.text = "";
             ConfigPanel.Singleton.Describe.text = FullListTownList[Goods_Page * 9 + localTT];
@@ -762,7 +762,7 @@ public class Journal : MonoBehaviour
             Log.OutDebug("Journal.cs selected tovar " + TTT._SysIndex);
             int slot = profile.itemCount[TovarList[localTT]].Get();
             ConfigPanel.TowIndex = TovarList[localTT];
-            ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, TTT, null, null, null, null, null, -1, -1, -1, -1, -1, -1, false, false, false, false, false, true, false, false, false, true, false, false, TTT._Type, false, false, false, slot, justDescription: true);
+            ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, TTT, null, null, null, null, null, -1, -1, -1, -1, -1, -1, false, false, false, false, false, true, false, false, false, true, false, false, TTT._Type, false, false, false, slot, showFindOnMap: false);
         }
     }
 

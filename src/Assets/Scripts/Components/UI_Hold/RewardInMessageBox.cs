@@ -64,7 +64,7 @@ public class RewardInMessageBox : MonoBehaviour
         if (index >= 0)
         {
             Tovar tovar = ConfigPanel.Singleton.TowarListLoad.Tovars[index];
-            ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, tovar, null, null, null, null, null, -1, -1, -1, -1, -1, -1, false, false, false, false, false, true, false, false, false, true, false, false, AWE_global.SlotType.NONE, false, false, false, dependence: count);
+            ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, tovar, null, null, null, null, null, -1, -1, -1, -1, -1, -1, false, false, false, false, false, true, false, false, false, true, false, false, AWE_global.SlotType.NONE, false, false, false, CountOutput: count);
         }
     }
 }

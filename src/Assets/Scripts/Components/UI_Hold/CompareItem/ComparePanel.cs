@@ -702,20 +702,20 @@ public class ComparePanel : MonoBehaviour
 		AWE_global.SlotType tipPoverki = tovar._Type;
 
 		string[] curDescTowar = ConfigPanel.Singleton.GenerateDescription(
-			towar: tovar, 
-			rare: true, 
-			werIs: true, 
-			count: true, 
-			lenth: true,
-			head: true,
-			mass: true,
-			uron: true,
-			ult: true,
-			parusy: true,
-			speed: true,
-			manev: true,
-			up: true,
-			off: true
+			T: tovar, 
+			name: true, 
+			desc: true, 
+			Movement: true, 
+			ShootParam: true,
+			TelegraphParam: true,
+			TeamAbordageInfo: true,
+			DefenceInfo: true,
+			TeamCountParams: true,
+			ArtefactInfo: true,
+			ShipParams: true,
+			Effectivity: true,
+			Zoom: true,
+			mass: true
 		).Split('\n');
 
 		SaveDataProfile sdp = SavesManager.Profile;

@@ -1,0 +1,5 @@
+public enum EventIcons
+{
+    Map,
+    Fort
+}

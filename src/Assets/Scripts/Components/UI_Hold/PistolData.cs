@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class PistolData
+{
+    public int Damage;
+    public int Reload;
+    public int Shoots;
+    public Sprite Icon;
+}

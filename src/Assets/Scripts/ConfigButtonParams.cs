@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ConfigButtonParams : MonoBehaviour
+{
+    public GameObject ButtonBorder;
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class H_AnimRotation : MonoBehaviour
+{
+}

@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EventsScriptableObject : ScriptableObject
+{
+    public List<NewEvent> Events = new List<NewEvent>();
+}

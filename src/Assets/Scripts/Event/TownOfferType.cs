@@ -1,0 +1,5 @@
+public enum TownOfferType
+{
+    Lower,
+    Higher
+}

@@ -1,0 +1,6 @@
+public enum WaterFightCondiotonType
+{
+    ShipsDestroid,
+    ShotsMade,
+    WaitForSec
+}

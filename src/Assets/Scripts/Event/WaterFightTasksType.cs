@@ -1,0 +1,10 @@
+public enum WaterFightTasksType
+{
+    ShowMessage,
+    WaitTime,
+    WaitForDestroingEnemies,
+    SpounEnemy,
+    Branching,
+    ClearField,
+    End
+}

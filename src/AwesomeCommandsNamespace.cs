@@ -1,0 +1,7 @@
+// Present only so that the game's `using AWESOME_COMMANDS;` compiles: src uses nothing from this namespace.
+namespace AWESOME_COMMANDS
+{
+    public static class AwesomeCommandsNamespace
+    {
+    }
+}

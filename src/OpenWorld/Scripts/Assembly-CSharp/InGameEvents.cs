@@ -1,0 +1,6 @@
+public enum InGameEvents
+{
+    OnResetProgress,
+    OnSpeedUpToogle,
+    OnFracPiratePerkClicked
+}

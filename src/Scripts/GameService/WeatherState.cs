@@ -1,0 +1,7 @@
+public enum WeatherState
+{
+    Sunny,
+    Rainy,
+    Windy,
+    RainyAndWindy
+}

@@ -1,0 +1,5 @@
+public enum GameLanguage
+{
+    English = 0,
+    Russian = 1,
+}

@@ -1,0 +1,5 @@
+public enum GhostShipState
+{
+    Alive = 0,
+    Dead
+}

@@ -1,0 +1,4 @@
+public enum EventEnableness
+{
+    ON = 1
+}

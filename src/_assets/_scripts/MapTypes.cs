@@ -1,0 +1,7 @@
+public enum MapTypes
+{
+    EasternWaters,
+    GhostlySeas,
+    NewWorld,
+    CalmWaters
+}

@@ -1,0 +1,6 @@
+public enum SailSetting
+{
+    Furled,
+    Battle,
+    Full
+}

@@ -1,0 +1,7 @@
+// Stand-in for CielaSpike's Thread Ninja: only there so `using CielaSpike;` compiles, nothing of it is used.
+namespace CielaSpike
+{
+    public static class Ninja
+    {
+    }
+}

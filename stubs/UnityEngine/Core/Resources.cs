@@ -1,0 +1,127 @@
+// Stand-in for Unity's Resources: text assets from files under Resources/ beside the program, ScriptableObjects from .json,
+// blank named placeholders for art, and for a prefab with no file a blank GameObject carrying the component asked for.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly string[] TextExtensions = { ".txt", ".bytes", ".json", ".csv", ".xml" };
+        static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+
+        public static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+
+        static string FindFile(string path, params string[] extensions)
+        {
+            foreach (string ext in extensions)
+            {
+                string file = Path.Combine(Root, path + ext);
+                if (File.Exists(file)) return file;
+            }
+            return null;
+        }
+
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            string key = systemTypeInstance.FullName + ":" + path;
+            if (cache.TryGetValue(key, out Object cached) && cached) return cached;
+            Object result = Create(path, systemTypeInstance);
+            if (result != null) cache[key] = result;
+            return result;
+        }
+
+        static Object Create(string path, Type type)
+        {
+            string name = Path.GetFileName(path);
+            if (type == typeof(TextAsset) || type == typeof(Object))
+            {
+                string file = FindFile(path, TextExtensions);
+                if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = name };
+                if (type == typeof(TextAsset)) return null;
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                string file = FindFile(path, ".json");
+                if (file == null) return null;
+                ScriptableObject so = ScriptableObject.CreateInstance(type);
+                JsonConvert.PopulateObject(File.ReadAllText(file), so);
+                so.name = name;
+                return so;
+            }
+            if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
+            {
+                var prefab = new GameObject(name, true);
+                if (type == typeof(GameObject) || type == typeof(Object)) return prefab;
+                if (type.IsAbstract) return null;
+                return prefab.GetComponent(type) ?? prefab.AddComponent(type);
+            }
+            if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null) return null;
+            var asset = (Object)Activator.CreateInstance(type);
+            asset.name = name;
+            return asset;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            var list = new List<T>();
+            string dir = Path.Combine(Root, path);
+            if (Directory.Exists(dir))
+                foreach (string file in Directory.GetFiles(dir))
+                {
+                    string rel = Path.Combine(path, Path.GetFileNameWithoutExtension(file));
+                    if (Load(rel, typeof(T)) is T t) list.Add(t);
+                }
+            return list.ToArray();
+        }
+
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Object.FindObjectsOfType<T>(true); }
+
+        public static Object[] FindObjectsOfTypeAll(Type type)
+        {
+            var found = new List<Object>(PlayerLoop.AllObjects(type, true));
+            var result = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(result);
+            return result;
+        }
+
+        public static void UnloadAsset(Object assetToUnload) { }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            var op = new AsyncOperation();
+            op.Complete();
+            return op;
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        readonly byte[] data;
+
+        public TextAsset() : this("") { }
+
+        public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text); }
+
+        internal TextAsset(byte[] bytes) { data = bytes; }
+
+        public string text { get { return System.Text.Encoding.UTF8.GetString(data); } }
+
+        public byte[] bytes { get { return data; } }
+
+        public override string ToString() { return text; }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
+
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+    }
+}

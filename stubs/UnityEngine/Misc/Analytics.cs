@@ -1,0 +1,24 @@
+// Stand-in for Unity's UnityEngine.Analytics: custom events are accepted (Ok) and not sent anywhere.
+using System.Collections.Generic;
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult
+    {
+        Ok = 0,
+        NotInitialized = 1,
+        AnalyticsDisabled = 2,
+        TooManyItems = 3,
+        SizeLimitReached = 4,
+        TooManyRequests = 5,
+        InvalidData = 6,
+        UnsupportedPlatform = 7
+    }
+
+    public static class Analytics
+    {
+        public static AnalyticsResult CustomEvent(string customEventName) => AnalyticsResult.Ok;
+
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData) => AnalyticsResult.Ok;
+    }
+}

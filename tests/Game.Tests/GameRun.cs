@@ -1,0 +1,39 @@
+// Starts the game as a player does: the built host as a child process, fed typed commands, in its own persistent-data folder.
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class GameRun
+{
+    public static string NewSaveFolder()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    public static string Run(string saveFolder, params string[] commands)
+    {
+        var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+        };
+        info.Environment["UNITY_PERSISTENT_DATA_PATH"] = saveFolder;
+        using (Process p = Process.Start(info))
+        {
+            var error = p.StandardError.ReadToEndAsync();
+            foreach (string c in commands) p.StandardInput.WriteLine(c);
+            p.StandardInput.Close();
+            string output = p.StandardOutput.ReadToEnd();
+            Assert.True(p.WaitForExit(120000), "the game did not stop");
+            Assert.True(p.ExitCode == 0, "exit code " + p.ExitCode + "\n" + output + error.Result);
+            return output;
+        }
+    }
+}
