@@ -122,7 +122,9 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.MoveToScene(SceneManagement.SceneManager.DontDestroyOnLoadScene);
+            if (go == null) return;
+            if (go.transform.parent != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+            else go.MoveToScene(SceneManagement.SceneManager.DontDestroyOnLoadScene);
         }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectOfType<T>(false); }

@@ -366,6 +366,7 @@ namespace UnityEngine
                 {
                     if (mb.started || !mb.enabled || !mb.awoken || !go.activeInHierarchy || mb.destroyed) continue;
                     mb.started = true;
+                    if (System.Environment.GetEnvironmentVariable("HOST_LOG") == "1") System.Console.WriteLine("Start " + mb.GetType().Name);
                     Message(mb, "Start");
                 }
         }
@@ -384,6 +385,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            if (System.Environment.GetEnvironmentVariable("HOST_LOG") == "1" && Time.frameCount % 50 == 0) System.Console.WriteLine("frame " + Time.frameCount);
             Time.Advance();
             SceneManager.ProcessPending();
             RunStarts();
@@ -404,6 +406,7 @@ namespace UnityEngine
 
         public static void Quit()
         {
+            if (System.Environment.GetEnvironmentVariable("HOST_LOG") == "1") System.Console.WriteLine("QUIT " + System.Environment.StackTrace);
             SendToAll("OnApplicationQuit", null);
             PlayerPrefs.Save();
             QuitRequested = true;
@@ -424,7 +427,7 @@ namespace UnityEngine
                 building = false;
             }
             Time.levelLoadTime = Time.time;
-            foreach (GameObject go in SceneObjects(scene.handle))
+            foreach (GameObject go in new List<GameObject>(SceneObjects(scene.handle)))
                 if (go.activeInHierarchy) WakeObject(go);
         }
 

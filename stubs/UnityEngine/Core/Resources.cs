@@ -60,7 +60,9 @@ namespace UnityEngine
                 var prefab = new GameObject(name, true);
                 if (type == typeof(GameObject) || type == typeof(Object)) return prefab;
                 if (type.IsAbstract) return null;
-                return prefab.GetComponent(type) ?? prefab.AddComponent(type);
+                Component component = prefab.GetComponent(type) ?? prefab.AddComponent(type);
+                SceneReferences.FillPrefab(prefab);
+                return component;
             }
             if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null) return null;
             var asset = (Object)Activator.CreateInstance(type);
@@ -91,7 +93,18 @@ namespace UnityEngine
             return result;
         }
 
-        public static void UnloadAsset(Object assetToUnload) { }
+        public static void UnloadAsset(Object assetToUnload)
+        {
+            foreach (string key in new List<string>(cache.Keys))
+                if (cache[key] == assetToUnload) cache.Remove(key);
+        }
+
+        public static void Provide(string path, GameObject prefab)
+        {
+            prefab.MakeAsset();
+            cache[typeof(GameObject).FullName + ":" + path] = prefab;
+            foreach (Component c in prefab.components) cache[c.GetType().FullName + ":" + path] = c;
+        }
 
         public static AsyncOperation UnloadUnusedAssets()
         {

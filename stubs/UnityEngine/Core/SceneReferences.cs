@@ -15,6 +15,18 @@ namespace UnityEngine
         {
             var own = new List<Component>();
             foreach (GameObject go in PlayerLoop.SceneObjects(handle)) own.AddRange(go.components);
+            Fill(own);
+        }
+
+        internal static void FillPrefab(GameObject prefab)
+        {
+            var own = new List<Component>();
+            foreach (Transform t in prefab.transform.SelfAndDescendants()) own.AddRange(t.gameObject.components);
+            Fill(own);
+        }
+
+        static void Fill(List<Component> own)
+        {
             var queue = new Queue<KeyValuePair<Component, int>>();
             foreach (Component c in own) queue.Enqueue(new KeyValuePair<Component, int>(c, 0));
             var created = new List<Component>();
@@ -106,7 +118,26 @@ namespace UnityEngine
         {
             var go = new GameObject(name);
             go.transform.SetParentRaw(owner.transform);
+            go.sceneHandle = owner.gameObject.sceneHandle;
             return go;
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    // What a scene file holds for a private [SerializeField] field: the scene code sets it by name, as Unity's loader does.
+    public static class SceneFile
+    {
+        public static void Set(Object target, string field, object value)
+        {
+            foreach (FieldInfo f in PlayerLoop.InstanceFields(target.GetType()))
+                if (f.Name == field && f.IsDefined(typeof(SerializeField), true))
+                {
+                    f.SetValue(target, value);
+                    return;
+                }
+            throw new ArgumentException("no serialized field " + field + " on " + target.GetType().Name);
         }
     }
 }
