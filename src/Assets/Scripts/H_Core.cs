@@ -76,8 +76,8 @@ public class H_Core : MonoBehaviour {
         for (int j = 0; j < ConfigPanel.Singleton.AllSlots_New.Length; j++) {
             ConfigPanel.Singleton.AllSlots_New[j].BuyedPerkSlot = true;
             for (int i = 0; i < 64; i++) {
-                if (ConfigPanel.Singleton.AllSlots_New[i].MyPerkLink_1 == ConfigPanel.Singleton.AllSlots_New[i].Auto_InedxNumber || ConfigPanel.Singleton.AllSlots_New[i].MyPerkLink_2 == ConfigPanel.Singleton.AllSlots_New[i].Auto_InedxNumber) {
-                    if (ConfigPanel.Singleton.AllSlots_New[i].EquipType != AWE_global.SlotType.Officer_Abordage && ConfigPanel.Singleton.AllSlots_New[i].EquipType != AWE_global.SlotType.Officer_Canon && ConfigPanel.Singleton.AllSlots_New[i].EquipType != AWE_global.SlotType.Officer_Parus) {
+                if (ConfigPanel.Singleton.AllSlots_New[j].MyPerkLink_1 == ConfigPanel.Singleton.AllSlots_New[j].Auto_InedxNumber || ConfigPanel.Singleton.AllSlots_New[j].MyPerkLink_2 == ConfigPanel.Singleton.AllSlots_New[j].Auto_InedxNumber) {
+                    if (ConfigPanel.Singleton.AllSlots_New[j].EquipType != AWE_global.SlotType.Officer_Abordage && ConfigPanel.Singleton.AllSlots_New[j].EquipType != AWE_global.SlotType.Officer_Canon && ConfigPanel.Singleton.AllSlots_New[j].EquipType != AWE_global.SlotType.Officer_Parus) {
                         ConfigPanel.Singleton.AllSlots_New[j].BuyedPerkSlot = false;
                     }
                 }

@@ -62,8 +62,9 @@ namespace UnityEngine
         {
             if (activeSelfValue == value || destroyed) return;
             bool wasActive = activeInHierarchy;
-            if (!value) PlayerLoop.Deactivate(this);
+            var leaving = !value && wasActive ? PlayerLoop.Leaving(this) : null;
             activeSelfValue = value;
+            if (leaving != null) PlayerLoop.Disable(leaving);
             if (value && !wasActive && activeInHierarchy) PlayerLoop.Activate(this);
         }
 

@@ -157,17 +157,25 @@ namespace UnityEngine
             }
         }
 
-        internal static void Deactivate(GameObject root)
+        internal static void Deactivate(GameObject root) { Disable(Leaving(root)); }
+
+        // The behaviours that deactivating root takes out of the hierarchy, listed before its active state changes.
+        internal static List<MonoBehaviour> Leaving(GameObject root)
         {
-            if (building) return;
+            var list = new List<MonoBehaviour>();
+            if (building) return list;
             foreach (Transform t in root.transform.SelfAndDescendants())
+                if (t.gameObject.activeInHierarchy) list.AddRange(Behaviours(t.gameObject));
+            return list;
+        }
+
+        internal static void Disable(List<MonoBehaviour> leaving)
+        {
+            foreach (MonoBehaviour mb in leaving)
             {
-                if (!t.gameObject.activeInHierarchy) continue;
-                foreach (MonoBehaviour mb in Behaviours(t.gameObject))
-                {
-                    if (mb.enabled && mb.awoken) Message(mb, "OnDisable");
-                    StopAllCoroutines(mb);
-                }
+                if (mb.destroyed) continue;
+                if (mb.enabled && mb.awoken) Message(mb, "OnDisable");
+                StopAllCoroutines(mb);
             }
         }
 

@@ -102,6 +102,7 @@ namespace UnityEngine
         public static void Provide(string path, GameObject prefab)
         {
             prefab.MakeAsset();
+            SceneReferences.FillPrefab(prefab);
             cache[typeof(GameObject).FullName + ":" + path] = prefab;
             foreach (Component c in prefab.components) cache[c.GetType().FullName + ":" + path] = c;
         }

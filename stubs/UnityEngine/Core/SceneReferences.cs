@@ -41,7 +41,7 @@ namespace UnityEngine
                     Type type = f.FieldType;
                     if (typeof(Object).IsAssignableFrom(type))
                     {
-                        if (!ReferenceEquals(value, null)) continue;
+                        if (!ReferenceEquals(value, null) || SceneFile.IsNone(item.Key, f.Name)) continue;
                         Object resolved = Resolve(type, f.Name, item.Key, item.Value == 0 ? own : Concat(own, created), item.Value, out Component made);
                         if (resolved != null) f.SetValue(item.Key, resolved);
                         if (made != null)
@@ -93,8 +93,9 @@ namespace UnityEngine
             if (type == typeof(GameObject)) return Child(fieldName, owner);
             if (typeof(Component).IsAssignableFrom(type))
             {
-                foreach (Component c in candidates)
-                    if (type.IsInstanceOfType(c) && c != owner && !c.destroyed) return c;
+                if (!IsPart(type))
+                    foreach (Component c in candidates)
+                        if (type.IsInstanceOfType(c) && c != owner && !c.destroyed) return c;
                 if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
                 GameObject go = Child(fieldName, owner);
                 if (type == typeof(Transform) || type == typeof(RectTransform)) return go.transform;
@@ -112,6 +113,12 @@ namespace UnityEngine
             var asset = (Object)Activator.CreateInstance(type, true);
             asset.name = fieldName;
             return asset;
+        }
+
+        // A transform or a UI element is a part of its owner's own layout, never another object's that happens to be in the scene.
+        static bool IsPart(Type type)
+        {
+            return typeof(Transform).IsAssignableFrom(type) || type.Namespace == "UnityEngine.UI";
         }
 
         static GameObject Child(string name, Component owner)
@@ -139,5 +146,21 @@ namespace UnityEngine
                 }
             throw new ArgumentException("no serialized field " + field + " on " + target.GetType().Name);
         }
+
+        static readonly HashSet<KeyValuePair<Object, string>> none = new HashSet<KeyValuePair<Object, string>>();
+
+        // A reference the scene file leaves None: filling the scene's references keeps it null.
+        public static void None(Object target, string field)
+        {
+            foreach (FieldInfo f in PlayerLoop.InstanceFields(target.GetType()))
+                if (f.Name == field)
+                {
+                    none.Add(new KeyValuePair<Object, string>(target, field));
+                    return;
+                }
+            throw new ArgumentException("no field " + field + " on " + target.GetType().Name);
+        }
+
+        internal static bool IsNone(Object target, string field) { return none.Contains(new KeyValuePair<Object, string>(target, field)); }
     }
 }
