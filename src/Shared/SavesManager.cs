@@ -177,9 +177,11 @@ public class SavesManager : SingletonMonoBehaviour<SavesManager>
             listener(profile);
     }
 
+    // A new game starts from the starter save: its gold, ship, equipment and crew.
     private static SaveDataProfile NewProfile()
     {
-        SaveDataProfile result = new SaveDataProfile();
+        TextAsset starter = Resources.Load<TextAsset>("StarterSave/Profile");
+        SaveDataProfile result = starter != null ? JsonConvert.DeserializeObject<SaveDataProfile>(starter.text, JsonSettings) : new SaveDataProfile();
         result.CheckValues();
         return result;
     }
