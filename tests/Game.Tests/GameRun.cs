@@ -2,6 +2,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -14,6 +15,10 @@ public static class GameRun
         Directory.CreateDirectory(dir);
         return dir;
     }
+
+    public static string ProfilePath(string saveFolder) { return Path.Combine(saveFolder, "default", "profile.json"); }
+
+    public static JObject Profile(string saveFolder) { return JObject.Parse(File.ReadAllText(ProfilePath(saveFolder))); }
 
     public static string Run(string saveFolder, params string[] commands)
     {

@@ -1,0 +1,148 @@
+// The quest screens of the game scene: the journal and the faction office.
+using UnityEngine;
+using UnityEngine.UI;
+using SlotType = AWE_global.SlotType;
+
+public static partial class GameScene
+{
+    // The journal: Journal is read while it is closed (reputation on loading, a day passing), so it stays awake and its window
+    // child UI_Journal is what Call_Journal / Close_Journal open and close. Tabs: tasks, legends, goods, factions, statistics.
+    static void WireJournal(NEW_UI_aditional ui)
+    {
+        Journal journal = Find<Journal>();
+        GameObject window = UiWindow(journal.gameObject, "UI_Journal");
+        ui.UI_Journal = window;
+        journal.SelectorDownMenu = UiPart(window, "SelectorDownMenu").transform;
+        journal.Btn_Task = UiButton(window, "Btn_Task").transform;
+        journal.Btn_Lege = UiButton(window, "Btn_Lege").transform;
+        journal.Btn_Immu = UiButton(window, "Btn_Immu").transform;
+        journal.Btn_Frac = UiButton(window, "Btn_Frac").transform;
+        journal.Btn_Stat = UiButton(window, "Btn_Stat").transform;
+        SceneFile.Set(journal, "linkToQuestText", UiText(window, "LinkToQuest"));
+
+        journal.Task = UiPart(window, "Task");
+        journal.Task_describe = UiWindow(journal.Task, "Task_describe");
+        journal.Task_ev_desc = UiText(journal.Task_describe, "Description");
+        journal.Task_ev_choose = UiText(journal.Task_describe, "Choose");
+        SceneFile.Set(journal, "taskDescribeScroll", journal.Task_describe.AddComponent<ScrollRect>());
+        journal.Task_show_on_map = UiPart(journal.Task_describe, "ShowOnMap", typeof(Toggle)).GetComponent<Toggle>();
+        journal.SelectorLINE_task = UiWindow(journal.Task, "SelectorLINE_task").GetComponent<RectTransform>();
+        journal.Task_next = UiButton(journal.Task, "Next");
+        journal.Task_prev = UiButton(journal.Task, "Prev");
+        journal.Task_pages_out = UiText(journal.Task, "Pages");
+        journal.Task_List = new GameObject[10];
+        var toggles = new Toggle[10];
+        for (int i = 0; i < 10; i++)
+        {
+            GameObject line = UiPart(journal.Task, "Task" + i, typeof(Text), typeof(Toggle));
+            UiPart(line, "Flag", typeof(Image));
+            UiPart(line, "New", typeof(Image));
+            UiPart(line, "Mark", typeof(Image));
+            journal.Task_List[i] = line;
+            toggles[i] = line.GetComponent<Toggle>();
+            line.SetActive(false);
+        }
+        SceneFile.Set(journal, "taskListToggles", toggles);
+
+        journal.Legend = UiWindow(window, "Legend");
+        journal.SelectorLINE_legend = UiWindow(journal.Legend, "SelectorLINE_legend").GetComponent<RectTransform>();
+        journal.Legend_next = UiButton(journal.Legend, "Next");
+        journal.Legend_prev = UiButton(journal.Legend, "Prev");
+        journal.Legend_pages_out = UiText(journal.Legend, "Pages");
+        journal.Legend_Image = UiPart(journal.Legend, "Image", typeof(Image)).GetComponent<Image>();
+        journal.Legend_Describe = UiText(journal.Legend, "Describe");
+        journal.Legend_List = new GameObject[10];
+        for (int i = 0; i < 10; i++) journal.Legend_List[i] = UiText(journal.Legend, "Legend" + i).gameObject;
+
+        journal.Goods = UiWindow(window, "Goods");
+        journal.SelectorLINE_goods = UiWindow(journal.Goods, "SelectorLINE_goods").GetComponent<RectTransform>();
+        journal.Goods_next = UiButton(journal.Goods, "Next");
+        journal.Goods_prev = UiButton(journal.Goods, "Prev");
+        journal.Goods_pages_out = UiText(journal.Goods, "Pages");
+        journal.Goods_List = new GameObject[3];
+        for (int i = 0; i < 3; i++) journal.Goods_List[i] = UiButton(journal.Goods, "GoodsList" + i).gameObject;
+        journal.Goods_Tovars = new GameObject[9];
+        for (int i = 0; i < 9; i++)
+        {
+            GameObject tovar = UiButton(journal.Goods, "Tovar" + i).gameObject;
+            UiText(tovar, "Name");
+            UiPart(tovar, "Icon", typeof(Image));
+            journal.Goods_Tovars[i] = tovar;
+            tovar.SetActive(false);
+        }
+
+        journal.Status = UiWindow(window, "Status");
+        journal.Status_StatePoints = new Text[Fractions];
+        journal.Status_StateName = new Text[Fractions];
+        journal.Status_Flags = new Image[Fractions];
+        journal.Status_Progress = new Slider[Fractions];
+        for (int i = 0; i < Fractions; i++)
+        {
+            GameObject line = UiPart(journal.Status, "Fraction" + i);
+            journal.Status_StatePoints[i] = UiText(line, "Points");
+            journal.Status_StateName[i] = UiText(line, "Name");
+            journal.Status_Flags[i] = UiPart(line, "Flag", typeof(Image)).GetComponent<Image>();
+            journal.Status_Progress[i] = UiPart(line, "Progress", typeof(Slider)).GetComponent<Slider>();
+        }
+
+        journal.Statistic = UiWindow(window, "Statistic");
+        journal.Statistic_Text = new Text[15];
+        for (int i = 0; i < 15; i++) journal.Statistic_Text[i] = UiText(journal.Statistic, "Stat" + i);
+
+        journal.ReputationICONS = new Button[5];
+        journal.Reputation_Percent = new Text[5];
+        for (int i = 0; i < 5; i++)
+        {
+            journal.ReputationICONS[i] = UiButton(window, "Reputation" + i);
+            journal.Reputation_Percent[i] = UiText(journal.ReputationICONS[i].gameObject, "Percent");
+        }
+        journal.Reputation_Desc = UiText(window, "Reputation_Desc");
+    }
+
+    // The fraction's quests in a town (QWEST_window, closed at start: its OnEnable/OnDisable act on the open window); the town's
+    // quest button calls its CallWindow, which opens MyWindow, the window itself (UI_conf_qwest).
+    // The fraction's quests in a town (QWEST_window, closed at start: its OnEnable/OnDisable act on the open window); the town's
+    // quest button calls its CallWindow, which opens MyWindow, the window itself (UI_conf_qwest).
+    static void WireQuests(NEW_UI_aditional ui)
+    {
+        QWEST_window quests = Find<QWEST_window>();
+        GameObject window = quests.gameObject;
+        window.transform.SetParent(ui.transform, false);
+        quests.MyWindow = window;
+        ui.UI_conf_qwest = window;
+        quests.Frac_describe = UiText(window, "Frac_describe");
+        quests.Frac_specialization = UiText(window, "Frac_specialization");
+        quests.FlagOnTop = UiPart(window, "FlagOnTop", typeof(Image)).GetComponent<Image>();
+        quests.ReputatoionText = UiText(window, "ReputationText");
+        quests.ReputatoionPoints = UiText(window, "ReputationPoints");
+        GameObject bar = UiPart(window, "ReputationBar", typeof(Slider));
+        UiParts(bar, "Part", 3);
+        UiPart(UiPart(bar, "Fill"), "Image", typeof(Image));
+        quests.ReputatoionBar = bar.GetComponent<Slider>();
+        quests.qwests_titles = new Text[10];
+        quests.qwests_buttons = new Button[10];
+        quests.qwests_available = new Text[10];
+        for (int i = 0; i < 10; i++)
+        {
+            quests.qwests_buttons[i] = UiButton(window, "Qwest" + i);
+            quests.qwests_titles[i] = UiText(quests.qwests_buttons[i].gameObject, "Title");
+            quests.qwests_available[i] = UiText(quests.qwests_buttons[i].gameObject, "Available");
+        }
+        quests.Fraction_spec_panel = UiPart(window, "Fraction_spec_panel").GetComponent<RectTransform>();
+        quests.Fraction_spec_button = new GameObject[Fractions];
+        for (int i = 0; i < Fractions; i++)
+        {
+            quests.Fraction_spec_button[i] = UiButton(quests.Fraction_spec_panel.gameObject, "Spec" + i).gameObject;
+            quests.Fraction_spec_button[i].SetActive(false);
+        }
+        quests.OrdenDLC = UiWindow(window, "OrdenDLC");
+        SceneFile.Set(quests, "FRAC_reputation_FLAG", UiPart(window, "FRAC_reputation_FLAG", typeof(Image)));
+        SceneFile.Set(quests, "FRAC_reputation_Shadow", UiPart(window, "FRAC_reputation_Shadow", typeof(Image)));
+        quests.Artef_energy = UiPart(window, "Artef_energy", typeof(Slider)).GetComponent<Slider>();
+        quests.Bank_output = UiText(window, "Bank_output");
+        SceneFile.Set(quests, "adTimerPrefab", UiPrefab("QwestAdvertisingTimer", typeof(AdvertisingTimer)).GetComponent<AdvertisingTimer>());
+        window.SetActive(false);
+    }
+
+    // The town's repair service: Services_Repair is used by the quests' repair too, so it stays awake; UI_RepairServ is its window.
+}

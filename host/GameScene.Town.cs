@@ -1,0 +1,152 @@
+// The town screens of the game scene: the town panel, the market, hold and storage, the shipyard.
+using UnityEngine;
+using UnityEngine.UI;
+using SlotType = AWE_global.SlotType;
+
+public static partial class GameScene
+{
+    // The town HUD (TownPanel, closed at start): offers, letters, town buttons and the town's items (TownInfoItems hides itself in Awake).
+    static void WireTown(NEW_UI_aditional ui, ConfigPanel config)
+    {
+        GameObject town = Find<TownPanel>().gameObject;
+        town.transform.SetParent(ui.transform, false);
+        GameObject offers = UiPart(town, "Offers", typeof(Image));
+        config.OffersOutput = UiText(offers, "Output");
+        offers.SetActive(false);
+        config.Twn_Btn_MAIL = UiButton(town, "Twn_Btn_MAIL").gameObject;
+        config.Twn_Btn_MAIL_TownVisit = UiButton(town, "Twn_Btn_MAIL_TownVisit").gameObject;
+        config.AvailableQwestsCounter = UiBadge(UiButton(town, "QwestButton").gameObject, "AvailableQwestsCounter");
+        config.AvailableQwestsCounter.gameObject.SetActive(false);
+        GameObject upgrade = UiButton(town, "TownUpgradeBtn").gameObject;
+        upgrade.SetActive(false);
+        SceneFile.Set(config, "townUpgradeBtn", upgrade);
+        GameObject upgradeBack = UiButton(town, "TownUpgradeBtnBack").gameObject;
+        upgradeBack.SetActive(false);
+        SceneFile.Set(config, "townUpgradeBtnBack", upgradeBack);
+        GameObject buyPart = UiButton(town, "BuyShopPartButton").gameObject;
+        buyPart.SetActive(false);
+        SceneFile.Set(config, "buyShopPartButton", buyPart);
+        ui.UI_town = town;
+        town.SetActive(false);
+
+        TownInfoItems items = Find<TownInfoItems>();
+        items.transform.SetParent(ui.transform, false);
+        SceneFile.Set(items, "itemsParent", UiPart(items.gameObject, "Items").transform);
+        SceneFile.Set(items, "caption", UiText(items.gameObject, "Caption"));
+        GameObject townItem = UiPrefab("TownInfoItem", typeof(Image));
+        UiPart(townItem, "Icon", typeof(Image));
+        SceneFile.Set(items, "itemPrefab", townItem);
+        ui.townInfo = items.gameObject;
+    }
+
+    // The equipment window (UI_Equip, closed at start) with its slots, the decor window's and the crew window's slots, the fraction
+    // slot on the HUD, and the slot details / offer list that the equipment, hold and market windows share.
+    // The hold / market / storage window (UI_Hold, closed at start: its OnEnable acts on the open hold) and the trade panel
+    // (UI_trum_storage_market) holding Trum_managment_new, which UI_Hold hides while it is open.
+    static void WireTrade(NEW_UI_aditional ui, ConfigPanel config)
+    {
+        GameObject trade = UiWindow(ui.gameObject, "UI_trum_storage_market");
+        Trum_managment_new trum = Find<Trum_managment_new>();
+        trum.transform.SetParent(trade.transform, false);
+        trum.Storage = UiWindow(trum.gameObject, "Storage");
+        trum.Market = UiWindow(trum.gameObject, "Market");
+        trum.NoStoreText = UiWindow(trum.gameObject, "NoStoreText");
+        trum.buttonAllToStorage = UiButton(trum.gameObject, "AllToStorage").gameObject;
+        trum.buttonAllToShip = UiButton(trum.gameObject, "AllToShip").gameObject;
+        trum.Trum_Categories = UiCategories(trum.gameObject, "Trum", 8, false);
+        trum.Storage_Categories = UiCategories(trum.Storage, "Storage", 8, false);
+        trum.Market_Categories = UiCategories(trum.Market, "Market", 11, false);
+        ui.UI_trum_storage_market = trade;
+
+        UI_Hold hold = Find<UI_Hold>();
+        GameObject window = hold.gameObject;
+        window.transform.SetParent(ui.transform, false);
+        hold.WindowUpPanel = UiPart(window, "WindowUpPanel", typeof(Image)).GetComponent<Image>();
+        hold.ItemsPanel = UiPart(window, "ItemsPanel", typeof(Image)).GetComponent<Image>();
+        hold.WindowDownPanel = UiPart(window, "WindowDownPanel", typeof(Image)).GetComponent<Image>();
+        GameObject scroll = UiPart(hold.ItemsPanel.gameObject, "Scroll", typeof(ScrollRect));
+        hold.ItemsScrollRect = scroll.GetComponent<ScrollRect>();
+        hold.ItemList = UiPart(scroll, "ItemList", typeof(GridLayoutGroup));
+        SceneFile.Set(hold, "itemsGridLayoutGroup", hold.ItemList.GetComponent<GridLayoutGroup>());
+        GameObject holdItem = UiPart(hold.ItemList, "Item", typeof(Image), typeof(Button), typeof(Hold_Item), typeof(PredlogItem));
+        UiWindow(holdItem, "Selection");
+        UiPart(holdItem, "Icon", typeof(Image));
+        Hold_Item template = holdItem.GetComponent<Hold_Item>();
+        template.itemAmountBG = UiPart(holdItem, "AmountBG", typeof(Image));
+        template.itemAmount = UiText(template.itemAmountBG, "Amount");
+        holdItem.SetActive(false);
+        hold.ContentList = config.ItemsPredlog_LIST.gameObject;
+
+        hold.Trum_Categories = UiCategories(window, "Category", 6, true);
+        hold.All = hold.Trum_Categories[0];
+        hold.Cannons = hold.Trum_Categories[1];
+        hold.Rigging = hold.Trum_Categories[2];
+        hold.Artefacts = hold.Trum_Categories[3];
+        hold.Equipment = hold.Trum_Categories[4];
+        hold.Goods = hold.Trum_Categories[5];
+
+        hold.ItemName = UiText(window, "ItemName");
+        hold.ItemDescription = UiText(window, "ItemDescription");
+        hold.ItemParamsTitle = UiText(window, "ItemParamsTitle");
+        hold.ItemParamsTitleOLD = UiText(window, "ItemParamsTitleOLD");
+        hold.ItemParams = UiText(window, "ItemParams");
+        hold.ItemParamsOLD = UiText(window, "ItemParamsOLD");
+        hold.ItemParamsTitle2 = UiText(window, "ItemParamsTitle2");
+        hold.ItemParams2 = UiText(window, "ItemParams2");
+        hold.ItemParamsScrollRect = UiPart(window, "ItemParamsScroll", typeof(ScrollRect)).GetComponent<ScrollRect>();
+        hold.ItemAmountParam = UiText(window, "ItemAmountParam");
+        hold.ItemPriceParam = UiText(window, "ItemPriceParam");
+        hold.ItemWeightParam = UiText(window, "ItemWeightParam");
+        hold.CapacityTXT = UiText(window, "Capacity").gameObject;
+        hold.CapacitySlider = UiPart(window, "CapacitySlider", typeof(Slider)).GetComponent<Slider>();
+        hold.AmountLeftBTN = UiButton(window, "AmountLeft").GetComponent<RectTransform>();
+        hold.AmountCenterBTN = UiButton(window, "AmountCenter").GetComponent<RectTransform>();
+        hold.AmountRightBTN = UiButton(window, "AmountRight").GetComponent<RectTransform>();
+        hold.craftComponentsPanel = UiPart(window, "CraftComponents").GetComponent<RectTransform>();
+        hold.craftComponentPrefab = UiPrefab("CraftComponent", typeof(Image), typeof(CraftComponentMobile)).GetComponent<CraftComponentMobile>();
+
+        // The sell / buy / move panel of the selected item.
+        hold.SellWindow = UiWindow(window, "SellWindow");
+        GameObject sell = hold.SellWindow;
+        hold.SellOnePanel = UiPart(sell, "SellOnePanel");
+        hold.SellOneBTN = UiButton(hold.SellOnePanel, "SellOne").GetComponent<RectTransform>();
+        hold.SellOneTXT = UiText(hold.SellOnePanel, "Price");
+        hold.SellOneTitle = UiText(hold.SellOnePanel, "Title");
+        hold.SellTenPanel = UiPart(sell, "SellTenPanel");
+        hold.SellTenBTN = UiButton(hold.SellTenPanel, "SellTen").GetComponent<RectTransform>();
+        hold.SellTenTXT = UiText(hold.SellTenPanel, "Price");
+        hold.SellTenTitle = UiText(hold.SellTenPanel, "Title");
+        hold.SellWeightTXT = UiText(sell, "Weight").gameObject;
+        hold.SellWeightICN = UiPart(sell, "WeightIcon", typeof(Image));
+        hold.SellCoinstICN = UiPart(sell, "CoinsIcon", typeof(Image));
+        hold.compareButton = UiButton(window, "Compare");
+        SceneFile.Set(hold, "comparePanel", UiComparePanel(window, false, sell, hold.ItemList));
+        ui.UI_Hold_Window = window;
+        window.SetActive(false);
+    }
+
+    // The crew window (Team_managment_new, closed at start; NEW_UI_aditional.Awake opens it once so its Awake runs, as the day's
+    // wages read it) and the captain's skills window (Skills, closed at start).
+    // The town's repair service: Services_Repair is used by the quests' repair too, so it stays awake; UI_RepairServ is its window.
+    static void WireRepair(NEW_UI_aditional ui)
+    {
+        Services_Repair repair = Find<Services_Repair>();
+        GameObject window = UiWindow(repair.gameObject, "UI_RepairServ");
+        ui.UI_RepairServ = window;
+        ui.UI_RepairServPiastr = UiWindow(repair.gameObject, "UI_RepairServPiastr");
+        repair.Repair = UiButton(window, "Repair").gameObject;
+        repair.Repair_Prem = UiButton(window, "Repair_Prem").gameObject;
+        repair.Pricing_Perc = UiText(window, "Pricing_Perc");
+        repair.Pricing_Piastr = UiText(window, "Pricing_Piastr");
+        repair.RepairVal = UiPart(window, "RepairVal", typeof(Slider)).GetComponent<Slider>();
+        repair.RepairVal.maxValue = 100f;
+        repair.RepairVal.value = 100f;
+        ui.UI_RepairSlider = UiPart(window, "UI_RepairSlider").GetComponent<RectTransform>();
+        ui.Repair_LONG = UiPart(window, "Repair_LONG").GetComponent<RectTransform>();
+        ui.Repair_SHORT = UiPart(window, "Repair_SHORT").GetComponent<RectTransform>();
+        ui.Repair_NOGOLD = UiPart(window, "Repair_NOGOLD").GetComponent<RectTransform>();
+    }
+
+    // The event result window, the message box, notices, main menu and profile, settings, shop: each component stays awake,
+    // its window closed at start.
+}

@@ -1,0 +1,52 @@
+// The start: the logo scene, the first start of a new player, saving and loading.
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+public class StartTests
+{
+    static bool InGameScene(string screen) { return screen.Contains("Canvas/NewGlobalMap/DateOutput:"); }
+
+    [Fact]
+    public void LogosShowThenTheGameSceneLoadsAndAKeySkipsALogo()
+    {
+        string waited = GameRun.Run(GameRun.NewSaveFolder(), "frames 250", "screen", "frames 200", "screen", "quit");
+        int lastLogo = waited.LastIndexOf("Canvas/Logos/"), game = waited.IndexOf("Canvas/NewGlobalMap/DateOutput:");
+        Assert.True(lastLogo >= 0, "no logo was shown");
+        Assert.True(game > lastLogo, "the game scene did not follow the logos");
+
+        string skipped = GameRun.Run(GameRun.NewSaveFolder(), "frames 60", "key Space", "frames 190", "screen", "quit");
+        Assert.True(InGameScene(skipped), "a key did not skip the first logo");
+    }
+
+    [Fact]
+    public void FirstStartMakesANewProfileAndShowsTheWorldMap()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = GameRun.Run(folder, "frames 600", "screen", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
+        Assert.Contains("Canvas/NEW_UI_aditional/MoneyOut/Piastres: 1000", screen);
+        Assert.Contains("Canvas/NewGlobalMap/DateOutput: 01.01.1700", screen);
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(1, (int)profile["analitics"]["sessionNumber"]);
+        Assert.Equal(1000, (int)profile["piastresAmount"]);
+    }
+
+    [Fact]
+    public void ASavedProfileComesBackOnTheNextStartAndABrokenOneGivesANewGame()
+    {
+        string folder = GameRun.NewSaveFolder();
+        GameRun.Run(folder, "frames 600", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
+        JObject profile = GameRun.Profile(folder);
+        profile["piastresAmount"] = 4321;
+        File.WriteAllText(GameRun.ProfilePath(folder), profile.ToString());
+
+        string again = GameRun.Run(folder, "frames 600", "screen", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
+        Assert.Contains("MoneyOut/Piastres: 4321", again);
+        Assert.Equal(2, (int)GameRun.Profile(folder)["analitics"]["sessionNumber"]);
+
+        File.WriteAllText(GameRun.ProfilePath(folder), "{ broken");
+        string broken = GameRun.Run(folder, "frames 600", "screen", "quit");
+        Assert.Contains("MoneyOut/Piastres: 1000", broken);
+    }
+}
