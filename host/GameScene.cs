@@ -28,6 +28,8 @@ public static partial class GameScene
         WireShip(canvas);
         WireWeather(canvas);
         WireWindows(canvas);
+        WireTutorials(canvas);
+        WireShop(canvas);
     }
 
     static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(true); }
@@ -50,4 +52,6 @@ public static partial class GameScene
     static partial void WireShip(GameObject canvas);
     static partial void WireWeather(GameObject canvas);
     static partial void WireWindows(GameObject canvas);
+    static partial void WireTutorials(GameObject canvas);
+    static partial void WireShop(GameObject canvas);
 }
