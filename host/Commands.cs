@@ -20,6 +20,9 @@ public static class Commands
             case "click":
                 Click(words[1], words[2..]);
                 break;
+            case "press":
+                Press(words[1]);
+                break;
             case "key":
                 Input.SimulateKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
                 PlayerLoop.Frame();
@@ -63,6 +66,18 @@ public static class Commands
             return;
         }
         throw new ArgumentException("no method " + target + " taking " + args.Length + " arguments");
+    }
+
+    // A finger on a button: an active, interactable Button runs what the scene wired to it.
+    public static void Press(string path)
+    {
+        foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
+            if (PathOf(button.transform) == path)
+            {
+                if (button.interactable) button.onClick.Invoke();
+                return;
+            }
+        throw new ArgumentException("no active button " + path);
     }
 
     static object Convert(string value, Type type)

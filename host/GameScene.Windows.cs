@@ -250,13 +250,27 @@ public static partial class GameScene
         menu.Menu = UiWindow(menu.gameObject, "Menu");
         H_profile profile = Find<H_profile>();
         profile.transform.SetParent(menu.transform, false);
+        // The captain's name window: the typed name checked as it changes, Close keeps it and closes the window (it is not interactable under three characters).
         profile.PlayerName = UiPart(profile.gameObject, "PlayerName", typeof(Image), typeof(InputField)).GetComponent<InputField>();
+        profile.PlayerName.textComponent = UiText(profile.PlayerName.gameObject, "Text");
+        profile.PlayerName.onValueChanged.AddPersistentListener(name => profile.OnPlayerNameChanged());
         profile.Close = UiButton(profile.gameObject, "Close");
+        profile.Close.interactable = false;
+        profile.Close.onClick.AddPersistentListener(profile.OnConfirmClick);
+        profile.Close.onClick.AddPersistentListener(() => profile.gameObject.SetActive(false));
         menu.Profile = profile.gameObject;
         menu.Profile.SetActive(false);
 
+        // Settings: the water quality levels (only the chosen one active) and the window's water quality dropdown, three levels
+        // (WateQualityDropDownSetup adds the fourth when the remote config allows it).
         H_Settings settings = Find<H_Settings>();
         settings.SettingsWindow = UiWindow(settings.gameObject, "SettingsWindow");
+        settings.WaterQualityLevels = UiParts(settings.gameObject, "WaterQuality", 4);
+        GameObject quality = UiPart(settings.SettingsWindow, "WaterQuality", typeof(Image), typeof(Dropdown), typeof(WateQualityDropDownSetup));
+        Dropdown qualityDropdown = quality.GetComponent<Dropdown>();
+        foreach (string level in new[] { "low", "medium", "high" }) qualityDropdown.options.Add(new Dropdown.OptionData { text = level });
+        SceneFile.Set(quality.GetComponent<WateQualityDropDownSetup>(), "qualityDropdown", qualityDropdown);
+        SceneFile.Set(quality.GetComponent<WateQualityDropDownSetup>(), "template", UiWindow(quality, "Template").GetComponent<RectTransform>());
         Settings_mobile mobile = Find<Settings_mobile>();
         mobile.Window = UiWindow(mobile.gameObject, "Window");
         mobile.Close_btn = UiButton(mobile.Window, "Close").gameObject;

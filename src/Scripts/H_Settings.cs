@@ -26,9 +26,12 @@ public class H_Settings : MonoBehaviour
         }
     }
 
+    // The window's choices are kept with the settings: the water quality as it is chosen, the volumes as they are now.
     public void CloseSettings()
     {
         SettingsWindow.SetActive(false);
+        SavesManager.Instance.Settings.soundVolume = GetGlobalVolumeGame();
+        SavesManager.Instance.Settings.musicVolume = GetGlobalVolumeMusic();
         SavesManager.Instance.SaveSettings();
     }
 

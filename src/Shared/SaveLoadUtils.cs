@@ -717,7 +717,7 @@ public partial class SaveLoadUtils
 
         profile.tutorialFinished = true;
         profile.respawnPosX = CommonUtils.ParseFloat(readSave0.ReadLine()); //0
-        profile.respawnPosX = CommonUtils.ParseFloat(readSave0.ReadLine()); //1
+        profile.respawnPosY = CommonUtils.ParseFloat(readSave0.ReadLine()); //1
         profile.respawnMap = int.Parse(readSave0.ReadLine()); //2
 
         profile.skills.repairValue = (int_z)zero.LoadOldSave(readSave0); //3

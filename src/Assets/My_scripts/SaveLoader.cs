@@ -100,7 +100,7 @@ using UnityEngine;
 
             //respawn
             profile.respawnPosX = CommonUtils.ParseFloat(GetDataFromStringArr(splitDataToInside));
-            profile.respawnPosX = CommonUtils.ParseFloat(GetDataFromStringArr(splitDataToInside));
+            profile.respawnPosY = CommonUtils.ParseFloat(GetDataFromStringArr(splitDataToInside));
             profile.respawnMap = Int32.Parse(GetDataFromStringArr(splitDataToInside));
 
             //skills

@@ -1,4 +1,5 @@
 // Stand-in for Unity's Input: what the host was told; SimulateKey/SimulateClick press for the next frame and release the frame after, EndFrame (player loop) moves on.
+// inputString is what the keys down this frame type: letters (capitals with a shift key held), digits, space, backspace '\b', return '\n'.
 using System;
 using System.Collections.Generic;
 
@@ -38,6 +39,31 @@ namespace UnityEngine
             {
                 mouseUp[i] = mouseDown[i];
                 mouseDown[i] = false;
+            }
+        }
+
+        public static string inputString
+        {
+            get
+            {
+                bool shift = keysDown.Contains(KeyCode.LeftShift) || keysDown.Contains(KeyCode.RightShift);
+                var typed = new System.Text.StringBuilder();
+                foreach (KeyCode key in keysDown)
+                {
+                    if (key >= KeyCode.A && key <= KeyCode.Z)
+                        typed.Append((char)((shift ? 'A' : 'a') + (key - KeyCode.A)));
+                    else if (key >= KeyCode.Alpha0 && key <= KeyCode.Alpha9)
+                        typed.Append((char)('0' + (key - KeyCode.Alpha0)));
+                    else if (key >= KeyCode.Keypad0 && key <= KeyCode.Keypad9)
+                        typed.Append((char)('0' + (key - KeyCode.Keypad0)));
+                    else if (key == KeyCode.Space)
+                        typed.Append(' ');
+                    else if (key == KeyCode.Backspace)
+                        typed.Append('\b');
+                    else if (key == KeyCode.Return || key == KeyCode.KeypadEnter)
+                        typed.Append('\n');
+                }
+                return typed.ToString();
             }
         }
 
