@@ -18,7 +18,10 @@ public static class Commands
                 PlayerLoop.RunFrames(int.Parse(words[1]));
                 break;
             case "click":
-                Click(words[1], words[2..]);
+                Click(words[1], words[2..], output);
+                break;
+            case "message":
+                Message(words[1], words[2], string.Join(" ", words[3..]));
                 break;
             case "press":
                 Press(words[1]);
@@ -39,16 +42,12 @@ public static class Commands
         }
     }
 
-    public static void Click(string target, string[] args)
+    public static void Click(string target, string[] args, TextWriter output)
     {
-        int dot = target.LastIndexOf('.');
-        string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+        int dot = target.LastIndexOf('.'), at = target.IndexOf('@');
+        string typeName = target.Substring(0, at < 0 ? dot : at), methodName = target.Substring(dot + 1);
+        string objectName = at < 0 ? null : target.Substring(at + 1, dot - at - 1);
         Type type = typeof(H_Core).Assembly.GetType(typeName) ?? throw new ArgumentException("no type " + typeName);
-        UnityEngine.Object component = UnityEngine.Object.FindObjectOfType(type);
-        if (component == null)
-            foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType<Component>(true))
-                if (type.IsInstanceOfType(o)) { component = o; break; }
-        if (component == null) throw new ArgumentException("no live " + typeName);
         foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public))
         {
             ParameterInfo[] ps = m.GetParameters();
@@ -57,7 +56,8 @@ public static class Commands
             for (int i = 0; i < ps.Length; i++) values[i] = Convert(args[i], ps[i].ParameterType);
             try
             {
-                m.Invoke(m.IsStatic ? null : component, values);
+                object result = m.Invoke(m.IsStatic ? null : LiveComponent(type, objectName), values);
+                if (m.ReturnType != typeof(void)) output.WriteLine(target + " => " + result);
             }
             catch (TargetInvocationException e)
             {
@@ -66,6 +66,24 @@ public static class Commands
             return;
         }
         throw new ArgumentException("no method " + target + " taking " + args.Length + " arguments");
+    }
+
+    // The live component of that type; with @name, the one on the object of that name (as a listener names its target).
+    static UnityEngine.Object LiveComponent(Type type, string objectName)
+    {
+        UnityEngine.Object component = objectName == null ? UnityEngine.Object.FindObjectOfType(type) : null;
+        if (component == null)
+            foreach (Component o in UnityEngine.Object.FindObjectsOfType<Component>(true))
+                if (type.IsInstanceOfType(o) && (objectName == null || o.name == objectName)) { component = o; break; }
+        if (component == null) throw new ArgumentException("no live " + type.Name + (objectName == null ? "" : "@" + objectName));
+        return component;
+    }
+
+    // What a native plugin sends with UnitySendMessage: the named object's method, with a string.
+    public static void Message(string objectName, string methodName, string value)
+    {
+        GameObject target = GameObject.Find(objectName) ?? throw new ArgumentException("no object " + objectName);
+        target.SendMessage(methodName, value);
     }
 
     // A finger on a button: an active, interactable Button runs what the scene wired to it.

@@ -43,6 +43,11 @@ public static partial class GameScene
         slots[63] = UiSlot(decor, 63, SlotType.decor_nose, 63, -1, -1);
         config.AllSlots_New = slots;
         ui.UI_fracBtnChange = slots[52];
+        // The ship's parameters as a change of equipment marks them: better green, worse red, else plain.
+        config.Greeny_text = Color.green;
+        config.Reddy_text = Color.red;
+        SceneFile.Set(config, "Normal_text_PC", Color.white);
+        SceneFile.Set(config, "Normal_text_mobile", Color.white);
 
         equip.Parus1 = slots[0].gameObject;
         equip.Parus1_Sub1 = slots[1].gameObject;
@@ -113,6 +118,7 @@ public static partial class GameScene
         equip.ItemsBG_hide = UiPart(window, "ItemsBG_hide");
         equip.ItemsDescribtion = UiPart(window, "ItemsDescribtion");
         equip.SelectorTemplate = UiWindow(window, "SelectorTemplate");
+        UiText(equip.SelectorTemplate, "Text", "Drop here");
         equip.CantReconfigTXT = UiWindow(window, "CantReconfigTXT");
         equip.UI_Artef = UiPart(window, "UI_Artef");
         equip.WindowNameEquip = UiText(window, "WindowNameEquip");
@@ -174,7 +180,9 @@ public static partial class GameScene
             ui.FF_BuySimple_tovar[i].SetActive(false);
         }
         ui.FF_Unequip = UiWindow(ff, "FF_Unequip");
+        UiText(ui.FF_Unequip, "Text", "Unequip");
         ui.FF_Equip = UiWindow(ff, "FF_Equip");
+        UiText(ui.FF_Equip, "Text", "Equip");
         ui.FF_ToShip = UiWindow(ff, "FF_ToShip");
         ui.FF_ToStorage = UiWindow(ff, "FF_ToStorage");
         ui.FF_ThrowAway = UiWindow(ff, "FF_ThrowAway");
@@ -185,6 +193,7 @@ public static partial class GameScene
         ui.FF_ProgressbarSlider = UiPart(ui.FF_Progressbar, "Slider", typeof(Slider)).GetComponent<Slider>();
         ui.FF_ProgressbarText = UiText(ui.FF_Progressbar, "Text");
         ui.FF_NoReconfig = UiWindow(ff, "FF_NoReconfig");
+        UiText(ui.FF_NoReconfig, "Text", "Only a port's shipyard refits the ship");
     }
 
     // The hold / market / storage window (UI_Hold, closed at start: its OnEnable acts on the open hold) and the trade panel
@@ -202,6 +211,7 @@ public static partial class GameScene
         team.team_case = new Image[4];
         for (int i = 0; i < team.team_case.Length; i++) team.team_case[i] = UiPart(window, "TeamCase" + i, typeof(Image)).GetComponent<Image>();
         config.Hire_Price_output = new[] { UiText(window, "HirePrice0"), UiText(window, "HirePrice1"), UiText(window, "HirePrice2") };
+        WireDecks(window, config);
         ui.UI_conf_team = window;
         window.SetActive(false);
 
@@ -215,8 +225,9 @@ public static partial class GameScene
         skills.Desription = UiText(book, "Desription");
         skills.Selector = UiWindow(book, "Selector").GetComponent<RectTransform>();
         skills.LearnBtn = UiButton(book, "LearnBtn").gameObject;
+        UiText(skills.LearnBtn, "Text", "Learn");
         skills.ResetBtn = UiButton(book, "ResetBtn").gameObject;
-        UiText(skills.ResetBtn, "Text");
+        UiText(skills.ResetBtn, "Text", "Reset");
         skills.ButtonsPos = new RectTransform[12];
         skills.ButtonsLOCK = new GameObject[12];
         for (int i = 0; i < 12; i++)
@@ -242,6 +253,136 @@ public static partial class GameScene
         skills.LearnedAbord = UiParts(book, "LearnedAbord", 4);
         ui.UI_conf_skill = book;
         book.SetActive(false);
+    }
+
+    // The crew by deck on the crew window (ConfigTeamMobile, TeamManageShipMobile): the sail, top and gun decks and the wounded, each
+    // a drop place for a dragged crewman (DeckPanelMobile) holding its crewmen; the three working decks show their officer slots
+    // (the equipment slots 42/45/48 and their two sub-slots); the crewman's card and the officers window open over the decks.
+    static void WireDecks(GameObject window, ConfigPanel config)
+    {
+        GameObject decks = UiPart(window, "Decks", typeof(ConfigTeamMobile));
+        ConfigTeamMobile team = decks.GetComponent<ConfigTeamMobile>();
+        GameObject shipDecks = UiPart(decks, "ShipDecks", typeof(TeamManageShipMobile));
+        TeamManageShipMobile manage = shipDecks.GetComponent<TeamManageShipMobile>();
+        team.teamManageShip = manage;
+        team.teamManageTavern = UiWindow(decks, "Tavern").AddComponent<TeamManageTavernMobile>();
+
+        GameObject star = new GameObject("Star", typeof(Image), typeof(LayoutElement));
+        Resources.Provide("ScenePrefabs/Windows/CrewStar", star);
+        var crewmen = new CrewmanShipMobile[ConfigTeamMobile.MaxRank];
+        for (int rank = 1; rank <= crewmen.Length; rank++) crewmen[rank - 1] = UiCrewmanPrefab(rank, star.GetComponent<LayoutElement>());
+        SceneFile.Set(manage, "crewmanPrefabsByRank", crewmen);
+
+        OfficersWindowMobile officers = UiOfficersWindow(decks, manage);
+        CrewmanShipMobile.States[] states = { CrewmanShipMobile.States.Paru, CrewmanShipMobile.States.Aboard, CrewmanShipMobile.States.Canon, CrewmanShipMobile.States.Wounded };
+        string[] fields = { "paruPanel", "aboardPanel", "canonPanel", "woundedPanel" };
+        string[] stats = { "paruStats", "aboardStats", "canonStats" };
+        int[] officerSlots = { 42, 45, 48 };
+        for (int i = 0; i < states.Length; i++)
+        {
+            GameObject deck = UiPart(shipDecks, states[i] + "Deck", typeof(Image), typeof(AcceptDrop), typeof(DeckPanelMobile));
+            DeckPanelMobile panel = deck.GetComponent<DeckPanelMobile>();
+            SceneFile.Set(panel, "teamManageShipMobile", manage);
+            SceneFile.Set(panel, "teamState", states[i]);
+            SceneFile.Set(manage, fields[i], UiPart(deck, "Crew").transform);
+            if (i < officerSlots.Length)
+                SceneFile.Set(manage, stats[i], UiDeckStats(deck, officers, config, officerSlots[i]));
+        }
+
+        GameObject card = UiWindow(decks, "CrewmanInfo");
+        CrewmanInfoWindowMobile info = card.AddComponent<CrewmanInfoWindowMobile>();
+        SceneFile.Set(info, "titleText", UiText(card, "Title"));
+        SceneFile.Set(info, "countText", UiText(card, "Count"));
+        SceneFile.Set(info, "descriptionText", UiText(card, "Description"));
+        SceneFile.Set(info, "statsPanel", UiPart(card, "Stats").transform);
+        SceneFile.Set(info, "statPanelPrefab", UiStatPanelPrefab("CrewmanStat"));
+        SceneFile.Set(manage, "crewmanInfoWindow", info);
+    }
+
+    // A crewman of a rank on a deck: the body (opens his card), the action button (upgrade or heal), the rank's stars, the count;
+    // dragged by his body onto another deck.
+    static CrewmanShipMobile UiCrewmanPrefab(int rank, LayoutElement star)
+    {
+        var go = new GameObject("Crewman" + rank, typeof(RectTransform), typeof(Image), typeof(CrewmanShipMobile), typeof(Drag));
+        CrewmanShipMobile crewman = go.GetComponent<CrewmanShipMobile>();
+        go.GetComponent<Drag>().ExtraData = go;
+        SceneFile.Set(crewman, "rank", rank);
+        SceneFile.Set(crewman, "bodyImage", go.GetComponent<Image>());
+        Button action = UiButton(go, "Action");
+        SceneFile.Set(crewman, "actionButton", action);
+        SceneFile.Set(crewman, "actionButtonText", UiText(action.gameObject, "Text", "Upgrade"));
+        SceneFile.Set(crewman, "rankPanel", UiPart(go, "Rank").transform);
+        GameObject count = UiPart(go, "Count");
+        SceneFile.Set(crewman, "textParent", count.transform);
+        SceneFile.Set(crewman, "text", UiText(count, "Text"));
+        SceneFile.Set(crewman, "starPrefab", star);
+        Resources.Provide("ScenePrefabs/Windows/Crewman" + rank, go);
+        return crewman;
+    }
+
+    // A deck's officer slots: the equipment slot, its icon and button, and the tip shown while it is empty.
+    static DeckStatsMobile UiDeckStats(GameObject deck, OfficersWindowMobile officers, ConfigPanel config, int mainSlot)
+    {
+        GameObject go = UiPart(deck, "Officers", typeof(DeckStatsMobile));
+        DeckStatsMobile stats = go.GetComponent<DeckStatsMobile>();
+        SceneFile.Set(stats, "officersWindow", officers);
+        stats.officerSlots = new DeckStatsMobile.OfficerSlot[3];
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject place = UiPart(go, "Officer" + i, typeof(Image), typeof(Button), typeof(PopupInfoMobile));
+            var slot = new DeckStatsMobile.OfficerSlot();
+            SceneFile.Set(slot, "equipSlot", config.AllSlots_New[mainSlot + i]);
+            SceneFile.Set(slot, "icon", place.GetComponent<Image>());
+            SceneFile.Set(slot, "button", place.GetComponent<Button>());
+            SceneFile.Set(slot, "popupInfo", place.GetComponent<PopupInfoMobile>());
+            stats.officerSlots[i] = slot;
+        }
+        return stats;
+    }
+
+    // The officers of a deck (closed at start): three places with a toggle each, the chosen one's card and the assign/remove button.
+    static OfficersWindowMobile UiOfficersWindow(GameObject parent, TeamManageShipMobile manage)
+    {
+        GameObject go = UiPart(parent, "OfficersWindow", typeof(OfficersWindowMobile));
+        OfficersWindowMobile window = go.GetComponent<OfficersWindowMobile>();
+        SceneFile.Set(window, "teamManageShipMobile", manage);
+        SceneFile.Set(window, "windowTitleText", UiText(go, "Title"));
+        SceneFile.Set(window, "officerTitleText", UiText(go, "OfficerTitle"));
+        SceneFile.Set(window, "officerDescriptionText", UiText(go, "OfficerDescription"));
+        SceneFile.Set(window, "statsPanel", UiPart(go, "Stats").transform);
+        SceneFile.Set(window, "statPanelPrefab", UiStatPanelPrefab("OfficerStat"));
+        SceneFile.Set(window, "selectionColor", Color.yellow);
+        SceneFile.Set(window, "selectionPrefab", UiPrefab("OfficerSelection", typeof(RectTransform), typeof(Image)).GetComponent<RectTransform>());
+        ToggleGroup group = go.AddComponent<ToggleGroup>();
+        SceneFile.Set(window, "toggleGroup", group);
+        window.actionButtonText = UiText(UiButton(go, "Action").gameObject, "Text");
+        window.officerSlots = new OfficersWindowMobile.OfficerSlot[3];
+        for (int i = 0; i < 3; i++)
+        {
+            int index = i;
+            GameObject place = UiPart(go, "Officer" + i, typeof(Image), typeof(Toggle));
+            Toggle toggle = place.GetComponent<Toggle>();
+            toggle.group = group;
+            toggle.onValueChanged.AddPersistentListener(isOn => window.OfficerSlotToggleOnChanged(index));
+            var slot = new OfficersWindowMobile.OfficerSlot();
+            SceneFile.Set(slot, "toggle", toggle);
+            SceneFile.Set(slot, "icon", UiPart(place, "Icon", typeof(Image)).GetComponent<Image>());
+            SceneFile.Set(slot, "checkmarkPlace", UiPart(place, "Checkmark").transform);
+            SceneFile.Set(slot, "equippedMark", UiPart(place, "Equipped", typeof(Image)).GetComponent<Image>());
+            window.officerSlots[i] = slot;
+        }
+        go.SetActive(false);
+        return window;
+    }
+
+    static StatPanelMobile UiStatPanelPrefab(string name)
+    {
+        var go = new GameObject(name, typeof(RectTransform), typeof(StatPanelMobile));
+        StatPanelMobile panel = go.GetComponent<StatPanelMobile>();
+        SceneFile.Set(panel, "titleText", UiText(go, "Title"));
+        SceneFile.Set(panel, "valueText", UiText(go, "Value"));
+        Resources.Provide("ScenePrefabs/Windows/" + name, go);
+        return panel;
     }
 
     // The journal: Journal is read while it is closed (reputation on loading, a day passing), so it stays awake and its window

@@ -50,7 +50,7 @@ public static partial class GameScene
         journal.Legend_prev = UiButton(journal.Legend, "Prev");
         journal.Legend_pages_out = UiText(journal.Legend, "Pages");
         journal.Legend_Image = UiPart(journal.Legend, "Image", typeof(Image)).GetComponent<Image>();
-        journal.Legend_Describe = UiText(journal.Legend, "Describe");
+        journal.Legend_Describe = UiText(UiPart(journal.Legend, "DescribeScroll", typeof(ScrollRect)), "Describe");
         journal.Legend_List = new GameObject[10];
         for (int i = 0; i < 10; i++) journal.Legend_List[i] = UiText(journal.Legend, "Legend" + i).gameObject;
 
@@ -82,7 +82,10 @@ public static partial class GameScene
             journal.Status_StatePoints[i] = UiText(line, "Points");
             journal.Status_StateName[i] = UiText(line, "Name");
             journal.Status_Flags[i] = UiPart(line, "Flag", typeof(Image)).GetComponent<Image>();
-            journal.Status_Progress[i] = UiPart(line, "Progress", typeof(Slider)).GetComponent<Slider>();
+            GameObject progress = UiPart(line, "Progress", typeof(Slider));
+            UiPart(progress, "Background", typeof(Image));
+            UiPart(UiPart(progress, "FillArea"), "Fill", typeof(Image));
+            journal.Status_Progress[i] = progress.GetComponent<Slider>();
         }
 
         journal.Statistic = UiWindow(window, "Statistic");
@@ -97,10 +100,92 @@ public static partial class GameScene
             journal.Reputation_Percent[i] = UiText(journal.ReputationICONS[i].gameObject, "Percent");
         }
         journal.Reputation_Desc = UiText(window, "Reputation_Desc");
+
+        // The map button's hint (child 1), shown for a while by the journal's "show on map" when the map is not open.
+        UiPart(ui.UI_SwitchToMap, "Icon", typeof(Image));
+        UiText(UiWindow(ui.UI_SwitchToMap, "OpenMapHint"), "Text", "Open the map to see the place.");
+
+        WireEvents(ui, journal);
     }
 
-    // The fraction's quests in a town (QWEST_window, closed at start: its OnEnable/OnDisable act on the open window); the town's
-    // quest button calls its CallWindow, which opens MyWindow, the window itself (UI_conf_qwest).
+    // The event engine's own parts: the fight bar (three slots for the fights met on the map, each with its skip timer,
+    // the two fleets' flags, the title, the icon to start the fight and the auto button to settle it at once), its
+    // shadow, the event icons, and the "new task" badges on the journal's HUD button and on its tasks tab.
+    static void WireEvents(NEW_UI_aditional ui, Journal journal)
+    {
+        Events events = Find<Events>();
+        GameObject owner = events.gameObject;
+        events.FightBAR_shadow = UiPart(owner, "FightBarShadow", typeof(Image)).GetComponent<Image>();
+        events.FightBAR_shadow.gameObject.SetActive(false);
+        events.FightBAR = new GameObject[3];
+        events.FightBAR_rect = new RectTransform[3];
+        events.FightBAR_skip1 = new Image[3];
+        events.FightBAR_skip2 = new Image[3];
+        events.FightBAR_skip3 = new Image[3];
+        events.FightBAR_auto = new GameObject[3];
+        events.FightBAR_f1 = new Image[3];
+        events.FightBAR_f2 = new Image[3];
+        events.FightBAR_title = new Text[3];
+        events.FightBAR_icon = new Image[3];
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject bar = UiPart(owner, "FightBar" + i);
+            events.FightBAR[i] = bar;
+            events.FightBAR_rect[i] = bar.GetComponent<RectTransform>();
+            events.FightBAR_skip1[i] = UiPart(bar, "Skip1", typeof(Image)).GetComponent<Image>();
+            events.FightBAR_skip2[i] = UiPart(bar, "Skip2", typeof(Image)).GetComponent<Image>();
+            events.FightBAR_skip3[i] = UiPart(bar, "Skip3", typeof(Image)).GetComponent<Image>();
+            events.FightBAR_auto[i] = UiButton(bar, "Auto").gameObject;
+            events.FightBAR_f1[i] = UiPart(bar, "Flag1", typeof(Image)).GetComponent<Image>();
+            events.FightBAR_f2[i] = UiPart(bar, "Flag2", typeof(Image)).GetComponent<Image>();
+            events.FightBAR_title[i] = UiText(bar, "Title");
+            events.FightBAR_icon[i] = UiButton(bar, "Icon").GetComponent<Image>();
+            bar.SetActive(false);
+        }
+        events.FightBAR_skipSpeed = new float[3];
+        events.FightBAR_skipValue = new float[3];
+        events.FightBarEXE = new int[3];
+        events.FightBAR_appearCURR = new float[3];
+        events.FightBAR_appearTARG = new float[3];
+        events.FightBAR_slide_CURR = new float[3];
+        events.FightBAR_slide_TARG = new float[3];
+        events.EventsIcons = Assets<Sprite>("EventIcon", 7);
+        events.skipEnem1 = new Color(0.8f, 0.1f, 0.1f, 1f);
+        events.skipEnem2 = new Color(0.6f, 0.05f, 0.05f, 1f);
+        events.skipEnem3 = new Color(1f, 0.3f, 0.3f, 1f);
+        events.skipAllay1 = new Color(0.1f, 0.7f, 0.2f, 1f);
+        events.skipAllay2 = new Color(0.05f, 0.5f, 0.1f, 1f);
+        events.skipAllay3 = new Color(0.3f, 0.9f, 0.4f, 1f);
+        events.NewTask_main_btn = UiPart(ui.UI_journBtn, "NewTask", typeof(Image));
+        events.NewTask_journ_btn = UiPart(journal.Btn_Task.gameObject, "NewTask", typeof(Image));
+
+        WireMicroEvents();
+    }
+
+    // The sea micro-events (MicroEvent on a location an IfVisitLocationInOpenWorld step loads at sea): the star compass
+    // (children 1..16 of the night sky's stars, one a direction, lit towards the spot to reach) and the location pieces it
+    // looks for: the spot (a "StarsTarget" child), gates that open when it is reached, and the points where enemies
+    // (index 100) or allies (101) spawn when the ship comes near.
+    const int MicroTargetIndex = 90, MicroGatesIndex = 91, EnemySpawnIndex = 100, AllySpawnIndex = 101;
+
+    static void WireMicroEvents()
+    {
+        Transform stars = Find<WeatherController>().starsTransform;
+        Scenes.Child(stars.gameObject, "Sky", typeof(MeshRenderer));
+        for (int i = 0; i < 16; i++) Scenes.Child(stars.gameObject, "Compass" + i, typeof(MeshRenderer)).SetActive(false);
+
+        Resources.Provide("LocationsPrefabs/Location" + MicroTargetIndex, new GameObject("StarsTarget", typeof(MeshRenderer)));
+        var gates = new GameObject("Gates", typeof(Gates));
+        gates.GetComponent<Gates>().ClosedGate = Scenes.Child(gates, "Closed", typeof(MeshRenderer));
+        gates.GetComponent<Gates>().OpenedGate = Scenes.Child(gates, "Opened", typeof(MeshRenderer));
+        gates.GetComponent<Gates>().OpenedGate.SetActive(false);
+        Resources.Provide("LocationsPrefabs/Location" + MicroGatesIndex, gates);
+        Resources.Provide("LocationsPrefabs/Location" + EnemySpawnIndex, new GameObject("ShipSpoun", typeof(ShipSpoun)));
+        var allies = new GameObject("ShipSpounAllay", typeof(ShipSpoun));
+        allies.GetComponent<ShipSpoun>().Allay = true;
+        Resources.Provide("LocationsPrefabs/Location" + AllySpawnIndex, allies);
+    }
+
     // The fraction's quests in a town (QWEST_window, closed at start: its OnEnable/OnDisable act on the open window); the town's
     // quest button calls its CallWindow, which opens MyWindow, the window itself (UI_conf_qwest).
     static void WireQuests(NEW_UI_aditional ui)
@@ -143,6 +228,4 @@ public static partial class GameScene
         SceneFile.Set(quests, "adTimerPrefab", UiPrefab("QwestAdvertisingTimer", typeof(AdvertisingTimer)).GetComponent<AdvertisingTimer>());
         window.SetActive(false);
     }
-
-    // The town's repair service: Services_Repair is used by the quests' repair too, so it stays awake; UI_RepairServ is its window.
 }

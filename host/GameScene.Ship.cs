@@ -10,9 +10,14 @@ public static partial class GameScene
     const int CaseColors = 16;
     const int ArtefactKinds = 16;
     const int DecorKinds = 4;
+    // The water's hold on a hull: a ship under full sail makes about 2 units a second and turns about 45 degrees a second.
+    const float ShipDrag = 8f;
+    const float ShipAngularDrag = 4f;
 
     static partial void WireShip(GameObject canvas)
     {
+        // The sine table of the game's angles (H_math.GRADsin/GRADcos, filled in its Awake): ships are placed and turned with it.
+        Scenes.Child(canvas, "H_math", typeof(H_math));
         T_Core core = Find<T_Core>();
         core.Ship_Cases_Mtrl = Assets<Material>("Case", CaseColors);
         core.Ship_Deck_Mtrl = Assets<Material>("Deck", CaseColors);
@@ -98,6 +103,19 @@ public static partial class GameScene
         return Prefab(go);
     }
 
+    // A hull's collision shape: a box of that width and length, from the waterline to a little above it.
+    static Mesh HullBox(float width, float length)
+    {
+        var mesh = new Mesh { name = "HullBox" };
+        var corners = new System.Collections.Generic.List<Vector3>();
+        foreach (float x in new[] { -width / 2, width / 2 })
+            foreach (float y in new[] { -0.1f, 0.3f })
+                foreach (float z in new[] { -length / 2, length / 2 })
+                    corners.Add(new Vector3(x, y, z));
+        mesh.SetVertices(corners);
+        return mesh;
+    }
+
     static GameObject[] Hidden(GameObject parent, string name, int count)
     {
         GameObject[] list = Scenes.Children(parent, name, count, typeof(MeshRenderer));
@@ -112,6 +130,10 @@ public static partial class GameScene
         int perSide = 2 + rank / 2;
         var root = new GameObject("Rank" + rank, typeof(Rigidbody), typeof(MeshCollider), typeof(AudioSource), typeof(Buoyancy), typeof(BasicSails), typeof(Ship));
         root.tag = "Ship";
+        root.GetComponent<MeshCollider>().sharedMesh = HullBox(0.3f + rank * 0.02f, 0.9f + rank * 0.1f);
+        var body = root.GetComponent<Rigidbody>();
+        body.drag = ShipDrag;
+        body.angularDrag = ShipAngularDrag;
         Ship ship = root.GetComponent<Ship>();
         ship.CaseIndex = rank;
         ship.ArtefactsLimit = Mathf.Min(ShipListLoader.ArtefactSlots, 1 + (rank - 1) / 3);

@@ -74,6 +74,10 @@ public static partial class GameScene
         Hold_Item template = holdItem.GetComponent<Hold_Item>();
         template.itemAmountBG = UiPart(holdItem, "AmountBG", typeof(Image));
         template.itemAmount = UiText(template.itemAmountBG, "Amount");
+        // A tap on an item of the list selects it and shows it in the offer panel (UI_Hold.SelectNextTovar does the same).
+        Button holdItemButton = holdItem.GetComponent<Button>();
+        holdItemButton.onClick.AddPersistentListener<bool>(template.SelectItem, false);
+        holdItemButton.onClick.AddPersistentListener(holdItem.GetComponent<PredlogItem>().ClickOnMe);
         holdItem.SetActive(false);
         hold.ContentList = config.ItemsPredlog_LIST.gameObject;
 
@@ -120,9 +124,33 @@ public static partial class GameScene
         hold.SellWeightICN = UiPart(sell, "WeightIcon", typeof(Image));
         hold.SellCoinstICN = UiPart(sell, "CoinsIcon", typeof(Image));
         hold.compareButton = UiButton(window, "Compare");
-        SceneFile.Set(hold, "comparePanel", UiComparePanel(window, false, sell, hold.ItemList));
+        ComparePanel compare = UiComparePanel(window, false, sell, hold.ItemList);
+        SceneFile.Set(hold, "comparePanel", compare);
+        hold.compareButton.onClick.AddPersistentListener(compare.ButtonClick);
+        WireCompareList(compare);
         ui.UI_Hold_Window = window;
         window.SetActive(false);
+    }
+
+    // The hold's compare panel lists the player's items of the chosen item's type (equipped or in the hold): clones of the list's
+    // first child, whose tap shows that item beside the chosen one; child 0 the selection frame, child 1 the icon, then the perk mark.
+    static void WireCompareList(ComparePanel compare)
+    {
+        GameObject list = UiPart(compare.gameObject, "CompareList");
+        SceneFile.Set(compare, "compareList", list);
+        GameObject item = UiPart(list, "CompareItem", typeof(Image), typeof(Button), typeof(CompareItem), typeof(SmallItemImageSetup));
+        UiWindow(item, "Selection");
+        UiPart(item, "Icon", typeof(Image));
+        SmallItemImageSetup perk = item.GetComponent<SmallItemImageSetup>();
+        SceneFile.Set(perk, "infoSource", SmallItemImageSetup.InfoSource.compareTovar);
+        SceneFile.Set(perk, "image", UiPart(item, "PerkMark", typeof(Image)).GetComponent<Image>());
+        SceneFile.Set(perk, "images", Assets<Sprite>("PerkMark", 6));
+        CompareItem compareItem = item.GetComponent<CompareItem>();
+        SceneFile.Set(compareItem, "itemList", list.transform);
+        SceneFile.Set(compareItem, "comparePanel", compare);
+        SceneFile.Set(compareItem, "imgSetup", perk);
+        item.GetComponent<Button>().onClick.AddPersistentListener(compareItem.SelectItem);
+        item.SetActive(false);
     }
 
     // The crew window (Team_managment_new, closed at start; NEW_UI_aditional.Awake opens it once so its Awake runs, as the day's
@@ -141,6 +169,8 @@ public static partial class GameScene
         repair.RepairVal = UiPart(window, "RepairVal", typeof(Slider)).GetComponent<Slider>();
         repair.RepairVal.maxValue = 100f;
         repair.RepairVal.value = 100f;
+        // The share to repair: moving the slider prices it.
+        repair.RepairVal.onValueChanged.AddPersistentListener(share => repair.ProgerssbarChanging());
         ui.UI_RepairSlider = UiPart(window, "UI_RepairSlider").GetComponent<RectTransform>();
         ui.Repair_LONG = UiPart(window, "Repair_LONG").GetComponent<RectTransform>();
         ui.Repair_SHORT = UiPart(window, "Repair_SHORT").GetComponent<RectTransform>();

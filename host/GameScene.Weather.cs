@@ -23,6 +23,8 @@ public static partial class GameScene
         weather.mainLight = Scenes.Child(weather.gameObject, "Directional Light", typeof(Light)).GetComponent<Light>();
         GameObject sky = Scenes.Child(weather.gameObject, "SkyBox", typeof(MeshRenderer), typeof(SkyBoxAlign));
         weather.skyBoxTransform = sky.transform;
+        // The sky turns at sea (Events.Update), its child 0, the clouds, the other way.
+        Scenes.Child(sky, "Clouds", typeof(MeshRenderer));
         SceneFile.Set(weather, "skyBoxRenderer", sky.GetComponent<MeshRenderer>());
         SceneFile.Set(weather, "SkyBoxMaterialTextures", Assets<Material>("SkyBox", 4));
         GameObject stars = Scenes.Child(weather.gameObject, "Stars", typeof(MeshRenderer));
@@ -52,6 +54,13 @@ public static partial class GameScene
         WaterWeatherController water = Scenes.Child(canvas, "WaterWeatherController", typeof(WaterWeatherController)).GetComponent<WaterWeatherController>();
         SceneFile.Set(water, "comunityWeather", community);
         SceneFile.None(water, "weather");
+
+        // The colossus that rises beyond the map's edge (ColossusAttack), every 10 to 20 seconds while the ship is out there.
+        ColossusAttack colossus = Scenes.Child(canvas, "ColossusAttack", typeof(ColossusAttack)).GetComponent<ColossusAttack>();
+        SceneFile.Set(colossus, "prefabID", "ScenePrefabs/Colossus");
+        SceneFile.Set(colossus, "Collosus_Seconds_min", 10f);
+        SceneFile.Set(colossus, "Collosus_Seconds_max", 20f);
+        Prefab(new GameObject("Colossus", typeof(Colossus)));
 
         Compass compass = Find<Compass>();
         GameObject[] towns = Scenes.Children(compass.gameObject, "TownPoint", 4, typeof(Image));

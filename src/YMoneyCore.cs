@@ -675,11 +675,11 @@ public class YMoneyCore : MonoBehaviour
         WWW Query;
         if (heroServer)
         {
-            Query = new WWW(HC_COUNTRY_TEST_URL);
+            Query = new WWW(Environment.GetEnvironmentVariable("YMONEY_COUNTRY_URL") ?? HC_COUNTRY_TEST_URL);
         }
         else
         {
-            Query = new WWW(TARGET_COUNTRY_URL);
+            Query = new WWW(Environment.GetEnvironmentVariable("IP_API_COUNTRY_URL") ?? TARGET_COUNTRY_URL);
         }
 
         yield return Query;
@@ -708,7 +708,7 @@ public class YMoneyCore : MonoBehaviour
     /// <param name="hcSign"> - sign for the HC_SIGN HTTP-header</param>
     public UnityWebRequest CreateWebRequest(string json, string url, string hcSign)
     {
-        UnityWebRequest www = new UnityWebRequest(url + (sandbox ? SANBOX_PARAM : ""), "POST");
+        UnityWebRequest www = new UnityWebRequest((Environment.GetEnvironmentVariable("YMONEY_API_URL") ?? BASE_API_URL) + url.Substring(BASE_API_URL.Length) + (sandbox ? SANBOX_PARAM : ""), "POST");
         byte[] bodyRaw = new System.Text.UTF8Encoding().GetBytes(json);
         www.uploadHandler = new UploadHandlerRaw(bodyRaw);
         www.downloadHandler = new DownloadHandlerBuffer();

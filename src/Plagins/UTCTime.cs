@@ -23,9 +23,9 @@ public class UTCTime : MonoBehaviour
 		{
 			byte[] packet = new byte[48];
 			packet[0] = 27;
-			IPAddress[] addressList = Dns.GetHostEntry("pool.ntp.org").AddressList;
+			IPAddress[] addressList = Dns.GetHostEntry(Environment.GetEnvironmentVariable("NTP_SERVER") ?? "pool.ntp.org").AddressList;
 			Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-			socket.Connect(new IPEndPoint(addressList[0], 123));
+			socket.Connect(new IPEndPoint(addressList[0], int.Parse(Environment.GetEnvironmentVariable("NTP_PORT") ?? "123")));
 			socket.ReceiveTimeout = 1000;
 			socket.Send(packet);
 			socket.Receive(packet);

@@ -53,6 +53,15 @@ public class H_blackScreen : MonoBehaviour
             return;
         }
         H_blackScreen screen = singletone;
+        if (screen.phase == Phase.Hold)
+        {
+            // Already black: what is to change behind it changes now.
+            if (onBlack != null)
+                onBlack();
+            if (hideAfterPeak && screen.phase == Phase.Hold)
+                screen.phase = Phase.FadeOut;
+            return;
+        }
         if (screen.phase == Phase.FadeIn || screen.phase == Phase.Peak)
         {
             Action previous = screen.onBlack;

@@ -33,6 +33,8 @@ public class Hold_Item : MonoBehaviour
         }
 
         hold.seletdedItem = this;
+        hold.UnselectItems();
+        transform.GetChild(0).gameObject.SetActive(true);
         hold.ItemName.text = H_Localization.GetTextLang(t_curr._ID, t_curr._ID);
         hold.ItemDescription.text = H_Localization.GetTextLang(t_curr._Desc, "").Replace("#", "\n");
         hold.ItemAmountParam.text = amount.ToString();

@@ -26,8 +26,10 @@ public class NewControlling : MonoBehaviour
     // Seconds the turn has been held: the turn speeds up over TurnRampTime.
     private static float turnHeldTime;
     private const float TurnRampTime = 0.5f;
-    // Settings.keys: 0 sails up, 1 sails down, 2 turn left, 3 turn right.
-    private const int KeySailsUp = 0, KeySailsDown = 1, KeyLeft = 2, KeyRight = 3;
+    // Settings.keys: 0 sails up, 1 sails down, 2 turn left, 3 turn right, 4 fire left, 5 fire right.
+    private const int KeySailsUp = 0, KeySailsDown = 1, KeyLeft = 2, KeyRight = 3, KeyFireLeft = 4, KeyFireRight = 5;
+    // Settings.gamepadMap actions of the broadsides: 10 fire left, 11 fire right (the shoulder buttons of the presets).
+    private const int PadFireLeft = 10, PadFireRight = 11;
 
     public GameObject BoardingResult;
     public GameObject MoraleViolin;
@@ -76,7 +78,15 @@ public class NewControlling : MonoBehaviour
         if (ship == null || ship.DEFEATED || H_Core.Pause || NewGlobalMap.MapShowed)
             return;
 
+        ShowReload(ship);
+        AnyLootAround = LootAround(ship).Count > 0;
+
         int[] keys = SavesManager.Instance != null && SavesManager.Instance.Settings != null ? SavesManager.Instance.Settings.keys : null;
+        int[] pad = SavesManager.Instance != null && SavesManager.Instance.Settings != null ? SavesManager.Instance.Settings.gamepadMap : null;
+        if (KeyDown(keys, KeyFireLeft) || PadDown(pad, PadFireLeft))
+            ShootLeft();
+        if (KeyDown(keys, KeyFireRight) || PadDown(pad, PadFireRight))
+            ShootRight();
         float turn = 0f;
         if (!isDisabledShipRotation)
         {
@@ -111,6 +121,72 @@ public class NewControlling : MonoBehaviour
     private static bool KeyDown(int[] keys, int index)
     {
         return keys != null && index < keys.Length && Input.GetKeyDown((KeyCode)keys[index]);
+    }
+
+    private static bool PadDown(int[] map, int action)
+    {
+        return map != null && action < map.Length && H_input.Gamepad_Down[map[action]];
+    }
+
+    // The fire buttons: the side fires as soon as it is loaded and has a target (Ship.Broadside).
+    public void ShootLeft()
+    {
+        if (T_Core.MyShip != null)
+            T_Core.MyShip.FireRequestLeft = true;
+    }
+
+    public void ShootRight()
+    {
+        if (T_Core.MyShip != null)
+            T_Core.MyShip.FireRequestRight = true;
+    }
+
+    // The reload of each side on the fight controls: seconds left (none when loaded) and the loaded part.
+    private static void ShowReload(Ship ship)
+    {
+        NEW_UI_aditional ui = NEW_UI_aditional.singletne;
+        if (ui == null || ui.ReloadTimeL == null || ship.ReloadTime <= 0f)
+            return;
+        float left = ship.ReloadLeftSeconds(true), right = ship.ReloadLeftSeconds(false);
+        ui.ReloadTimeL.text = left > 0f ? Mathf.CeilToInt(left).ToString() : "";
+        ui.ReloadTimeR.text = right > 0f ? Mathf.CeilToInt(right).ToString() : "";
+        ui.ReloadTimeL_img.fillAmount = 1f - left / ship.ReloadTime;
+        ui.ReloadTimeR_img.fillAmount = 1f - right / ship.ReloadTime;
+    }
+
+    // Loot chests (PickUp) around the ship: within the search radius of the fight (Ship.searchRadius, a squared distance).
+    private static System.Collections.Generic.List<PickUp> LootAround(Ship ship)
+    {
+        var around = new System.Collections.Generic.List<PickUp>();
+        foreach (GameObject go in PickUp.list)
+        {
+            if (go == null || !go.activeInHierarchy)
+                continue;
+            Vector3 d = go.transform.position - ship.transform.position;
+            if (d.x * d.x + d.z * d.z < Ship.searchRadius)
+                around.Add(go.GetComponent<PickUp>());
+        }
+        return around;
+    }
+
+    // The pick-up button (UI_fight_pickup): the chests of goods around go to the hold, the chests of coins (Type -1) to the piastres.
+    public void PickUpAll()
+    {
+        Ship ship = T_Core.MyShip;
+        if (ship == null)
+            return;
+        foreach (PickUp chest in LootAround(ship))
+        {
+            if (chest.Type == -1)
+                SavesManager.Profile.ChangePiastres(chest.Count);
+            else if (chest.Type >= 0)
+                SavesManager.Profile.AddTovarUNIVERSAL(chest.Type, chest.Count);
+            else
+                continue;
+            Destroy(chest.gameObject);
+        }
+        T_Core.MySelf.GetTreashure();
+        AnyLootAround = false;
     }
 
     public static void SetZoom(bool value)

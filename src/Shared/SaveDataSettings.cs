@@ -9,7 +9,7 @@ public class SaveDataSettings
 
     // Gamepad actions (gamepadMap index) -> H_input.Gamepad_Down index (0-19 buttons, 20+j axis j+1 positive, 34+j negative):
     // 0 back, 1 menu, 2 map, 3 submit, 4 map click, 5 slider step, 6-9 list up/down/left/right,
-    // 10-15 other buttons, 16-19 map move up/down/left/right, 20-23 other buttons.
+    // 10 fire left, 11 fire right, 12-15 other buttons, 16-19 map move up/down/left/right, 20-23 other buttons.
     private static readonly int[] XboxPreset = { 1, 7, 6, 0, 0, 2, 26, 40, 39, 25, 4, 5, 3, 8, 9, 2, 35, 21, 34, 20, 22, 36, 8, 9 };
     private static readonly int[] PSPreset = { 13, 3, 0, 14, 14, 15, 4, 6, 7, 5, 10, 11, 12, 1, 2, 15, 35, 21, 34, 20, 8, 9, 1, 2 };
     private static readonly int[] PS4Preset = { 2, 9, 8, 1, 1, 0, 27, 41, 40, 26, 4, 5, 3, 10, 11, 0, 35, 21, 34, 20, 6, 7, 10, 11 };
@@ -44,7 +44,7 @@ public class SaveDataSettings
     public bool networkAllAlly;
     public bool lightnings = true;
     public bool shadowsOnLand = true;
-    // KeyCode of each keyboard action (2 forward, 3 back).
+    // KeyCode of each keyboard action (2 forward, 3 back, 4 fire left, 5 fire right).
     public int[] keys = DefaultKeys();
     public int[] gamepadMap = (int[])XboxPreset.Clone();
     public TimeSpan timeInGame;
@@ -111,6 +111,8 @@ public class SaveDataSettings
         result[1] = (int)KeyCode.D;
         result[2] = (int)KeyCode.W;
         result[3] = (int)KeyCode.S;
+        result[4] = (int)KeyCode.Q;
+        result[5] = (int)KeyCode.E;
         return result;
     }
 }

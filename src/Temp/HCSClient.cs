@@ -72,7 +72,7 @@ public class HCSClient : SingletonMonoBehaviour<HCSClient>
             else
             {
                 Log.OutDebugError(Log.Lvl.HCSClient, "file not found... dbPath: " + dbPath);
-                yield return GetFile(dbURL, dbFile);
+                yield return GetFile(Environment.GetEnvironmentVariable("HCS_DB_URL") ?? dbURL, dbFile);
 
                 if (File.Exists(dbPath))
                 {

@@ -142,7 +142,7 @@ public class HeroProperties : MonoBehaviour
 
     public IEnumerator getCountry(string[] coutryList)
     {
-        WWW Query = new WWW("http://ip-api.com/line/?fields=countryCode");
+        WWW Query = new WWW(System.Environment.GetEnvironmentVariable("IP_API_COUNTRY_URL") ?? "http://ip-api.com/line/?fields=countryCode");
 
         yield return Query;
 

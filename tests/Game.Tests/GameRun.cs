@@ -20,6 +20,18 @@ public static class GameRun
 
     public static JObject Profile(string saveFolder) { return JObject.Parse(File.ReadAllText(ProfilePath(saveFolder))); }
 
+    // No run calls an address that the game's code names: each address setting a test leaves unset points at a closed local port.
+    public static void CloseAddresses(Action<string, string> set)
+    {
+        foreach (string setting in new[] { "ANALYTICS_COUNTRY_URL", "IP_API_COUNTRY_URL", "YMONEY_COUNTRY_URL", "YMONEY_API_URL", "HCS_DB_URL" })
+            if (Environment.GetEnvironmentVariable(setting) == null) set(setting, "http://127.0.0.1:9/");
+        if (Environment.GetEnvironmentVariable("NTP_SERVER") == null)
+        {
+            set("NTP_SERVER", "127.0.0.1");
+            set("NTP_PORT", "9");
+        }
+    }
+
     public static string Run(string saveFolder, params string[] commands)
     {
         var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
@@ -30,6 +42,7 @@ public static class GameRun
             UseShellExecute = false,
         };
         info.Environment["UNITY_PERSISTENT_DATA_PATH"] = saveFolder;
+        CloseAddresses((setting, value) => info.Environment[setting] = value);
         using (Process p = Process.Start(info))
         {
             var error = p.StandardError.ReadToEndAsync();

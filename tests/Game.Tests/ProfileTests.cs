@@ -178,6 +178,7 @@ public class ProfileTests
 
         var output = new StringWriter();
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
+        GameRun.CloseAddresses(Environment.SetEnvironmentVariable);
         Scenes.Register();
         SceneManager.LoadScene(0);
         PlayerLoop.Frame();

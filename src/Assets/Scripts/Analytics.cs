@@ -739,7 +739,7 @@ public class Analytics : MonoBehaviour
 
     private IEnumerator GetCountryByIP ()
     {
-        string url = "http://stats.example/game/api/common/country_code_by_ip/";
+        string url = Environment.GetEnvironmentVariable("ANALYTICS_COUNTRY_URL") ?? "http://stats.example/game/api/common/country_code_by_ip/";
 
         country = PlayerPrefs.GetString("detected_country", country);            
 

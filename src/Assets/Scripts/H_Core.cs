@@ -102,6 +102,11 @@ public class H_Core : MonoBehaviour {
         SavesManager.Profile.analitics.sessionNumber++;
         Log.Out(Log.Lvl.std, "session_num: " + SavesManager.Profile.analitics.sessionNumber);
         SavesManager.Profile.analitics.SetFirstGameStartTime();
+
+        Main_Gameplay = true;
+        MapLoader.singletone.LOAD_MAP(SavesManager.Profile.map.currentMapNumber);
+        T_Core.MyShip.transform.position = NewGlobalMap.singletone.ShipPoint.position * NewGlobalMap.SCALE_COORD;
+        NewGlobalMap.singletone.ShowMap(true);
     }
 
     public static event Action UserSlowMoChanged = () => { };

@@ -12,8 +12,8 @@ namespace AWE_global
         Canonballs,
         Ammo,
         ALL,
-        All,
-        ALL_decor,
+        All = ALL,
+        ALL_decor = ALL + 2,
         SHIP,
         Flag,
         Fraction,
@@ -34,12 +34,13 @@ namespace AWE_global
         XP_poin,
         Food,
         Weapon,
-        Component,
-        Meych,
-        Snaryad,
-        Storage,
-        Rest,
-        Borts,
-        Squad
+        // The hold window's tabs (UI_Hold.SelectCategory): each names the item types that UI_Hold.CheckCategorys gives its tab.
+        Component = Canon,
+        Meych = Parus,
+        Borts = Case,
+        Snaryad = Artefact,
+        Storage = Guns,
+        Squad = Zoom,
+        Rest = NONE
     }
 }

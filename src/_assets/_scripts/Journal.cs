@@ -1482,12 +1482,12 @@ public class Journal : MonoBehaviour
 
     GameObject CheckVisitArea(NewEvent eve, int ex)
     {
-        var comp = eve.SCR[eve.EXE.Get()].visualComponent; //не null только когда IfVisitLocationInOpenWorld в any
+        var comp = eve.SCR[ex].visualComponent; //не null только когда IfVisitLocationInOpenWorld в any
         
-        if (eve.SCR[eve.EXE.Get()].param_int.Count == 0)
+        if (eve.SCR[ex].param_int.Count == 0)
             return null;
         
-        if (eve.SCR[eve.EXE.Get()].param_int[0] == SavesManager.Profile.map.currentMapNumber)
+        if (eve.SCR[ex].param_int[0] == SavesManager.Profile.map.currentMapNumber)
         {
             if (comp != null)
             {

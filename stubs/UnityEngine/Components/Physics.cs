@@ -1,8 +1,59 @@
-// Stand-in for Unity's Physics: there is no collision world, so a ray meets nothing.
+// Stand-in for Unity's Physics: no shapes of the land, so a ray meets nothing. The player loop's physics step (Simulate,
+// after FixedUpdate) moves the bodies and, when the world bounds of two enabled colliders of different bodies (one at least
+// with a Rigidbody) start to meet, sends OnTriggerEnter (either is a trigger) or OnCollisionEnter to both, once a contact.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public static class Physics
     {
+        static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
+
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => false;
+
+        internal static void Simulate(float dt)
+        {
+            var bodies = new List<Rigidbody>();
+            var colliders = new List<Collider>();
+            foreach (Object o in PlayerLoop.AllObjects(typeof(Component), false))
+            {
+                if (o is Rigidbody body) bodies.Add(body);
+                else if (o is Collider collider && collider.enabled) colliders.Add(collider);
+            }
+            foreach (Rigidbody body in bodies)
+                body.Step(dt);
+
+            var attached = new Rigidbody[colliders.Count];
+            var box = new Bounds[colliders.Count];
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                attached[i] = colliders[i].attachedRigidbody;
+                box[i] = colliders[i].bounds;
+            }
+            var touching = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider a = colliders[i], b = colliders[j];
+                    Rigidbody bodyA = attached[i], bodyB = attached[j];
+                    if (bodyA == null && bodyB == null || bodyA == bodyB) continue;
+                    Bounds boundsA = box[i], boundsB = box[j];
+                    if (!boundsA.Intersects(boundsB)) continue;
+                    touching.Add((a, b));
+                    if (contacts.Contains((a, b))) continue;
+                    if (a.isTrigger || b.isTrigger)
+                    {
+                        a.gameObject.SendMessage("OnTriggerEnter", b, SendMessageOptions.DontRequireReceiver);
+                        b.gameObject.SendMessage("OnTriggerEnter", a, SendMessageOptions.DontRequireReceiver);
+                        continue;
+                    }
+                    Vector3 relative = (bodyA != null ? bodyA.velocity : Vector3.zero) - (bodyB != null ? bodyB.velocity : Vector3.zero);
+                    Vector3 point = (Vector3.Max(boundsA.min, boundsB.min) + Vector3.Min(boundsA.max, boundsB.max)) * 0.5f;
+                    a.gameObject.SendMessage("OnCollisionEnter", new Collision(b, relative, new ContactPoint(point)), SendMessageOptions.DontRequireReceiver);
+                    b.gameObject.SendMessage("OnCollisionEnter", new Collision(a, -relative, new ContactPoint(point)), SendMessageOptions.DontRequireReceiver);
+                }
+            contacts.Clear();
+            contacts.UnionWith(touching);
+        }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's Rigidbody: forces change the velocities it holds; there is no physics step that moves the transform.
+// Stand-in for Unity's Rigidbody: forces change the velocities it holds; the physics step (Physics.Simulate) slows them by
+// the drags and moves the transform by them, unless the body is kinematic.
 namespace UnityEngine
 {
     public enum ForceMode
@@ -14,6 +15,8 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public float mass = 1f;
+        public float drag;
+        public float angularDrag = 0.05f;
         public bool isKinematic;
 
         public void AddRelativeForce(float x, float y, float z, ForceMode mode = ForceMode.Force)
@@ -38,6 +41,17 @@ namespace UnityEngine
                 case ForceMode.Impulse: return amount / mass;
                 default: return amount;
             }
+        }
+
+        internal void Step(float dt)
+        {
+            if (isKinematic || dt <= 0f)
+                return;
+            velocity *= 1f / (1f + dt * drag);
+            angularVelocity *= 1f / (1f + dt * angularDrag);
+            transform.position += velocity * dt;
+            if (angularVelocity != Vector3.zero)
+                transform.rotation = Quaternion.Euler(angularVelocity * (Mathf.Rad2Deg * dt)) * transform.rotation;
         }
     }
 }

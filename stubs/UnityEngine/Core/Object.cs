@@ -92,6 +92,7 @@ namespace UnityEngine
             {
                 object v = f.GetValue(c);
                 if (v is Object o && map.TryGetValue(o, out Object mapped)) f.SetValue(c, mapped);
+                else if (v is Events.UnityEventBase calls) calls.RemapTargets(map);
                 else if (v is Array arr && !(v is string))
                 {
                     var copy = (Array)arr.Clone();

@@ -143,11 +143,13 @@ namespace UnityEngine
                 WakeObject(t.gameObject);
         }
 
-        static void WakeObject(GameObject go)
+        // onlyAsleep: the scene's first wake skips what an Awake before it already woke (activating its object): that had its OnEnable.
+        static void WakeObject(GameObject go, bool onlyAsleep = false)
         {
             foreach (MonoBehaviour mb in Behaviours(go))
             {
                 if (!go.activeInHierarchy) return;
+                if (onlyAsleep && mb.awoken) continue;
                 if (!mb.awoken)
                 {
                     mb.awoken = true;
@@ -398,18 +400,26 @@ namespace UnityEngine
             SceneManager.ProcessPending();
             RunStarts();
             ForActive("FixedUpdate", true);
+            Physics.Simulate(Time.deltaTime);
             ForActive("Update", true);
             StepCoroutines(false);
             RunInvokes();
+            DestroyPending();
             ForActive("LateUpdate", true);
             StepCoroutines(true);
+            DestroyPending();
+            Input.EndFrame();
+        }
+
+        // As Unity: what is destroyed during Update is gone after the Update loop, before LateUpdate; what LateUpdate destroys, at the frame's end.
+        static void DestroyPending()
+        {
             foreach (KeyValuePair<Object, float> pair in pendingDestroy.ToArray())
                 if (Time.time >= pair.Value)
                 {
                     pendingDestroy.Remove(pair);
                     DestroyNow(pair.Key);
                 }
-            Input.EndFrame();
         }
 
         public static void Quit()
@@ -436,7 +446,7 @@ namespace UnityEngine
             }
             Time.levelLoadTime = Time.time;
             foreach (GameObject go in new List<GameObject>(SceneObjects(scene.handle)))
-                if (go.activeInHierarchy) WakeObject(go);
+                if (go.activeInHierarchy) WakeObject(go, true);
         }
 
         internal static void UnloadScene(int handle)

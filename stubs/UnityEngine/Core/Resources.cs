@@ -104,6 +104,7 @@ namespace UnityEngine
             prefab.MakeAsset();
             SceneReferences.FillPrefab(prefab);
             cache[typeof(GameObject).FullName + ":" + path] = prefab;
+            cache[typeof(Object).FullName + ":" + path] = prefab;
             foreach (Component c in prefab.components) cache[c.GetType().FullName + ":" + path] = c;
         }
 

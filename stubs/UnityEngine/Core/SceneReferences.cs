@@ -133,10 +133,11 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-    // What a scene file holds for a private [SerializeField] field: the scene code sets it by name, as Unity's loader does.
+    // What a scene file holds for a private [SerializeField] field (of a component, or of a [Serializable] object it holds):
+    // the scene code sets it by name, as Unity's loader does.
     public static class SceneFile
     {
-        public static void Set(Object target, string field, object value)
+        public static void Set(object target, string field, object value)
         {
             foreach (FieldInfo f in PlayerLoop.InstanceFields(target.GetType()))
                 if (f.Name == field && f.IsDefined(typeof(SerializeField), true))

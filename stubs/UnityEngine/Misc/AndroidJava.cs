@@ -1,4 +1,5 @@
-// Stand-in for Unity's AndroidJavaObject/AndroidJavaClass/AndroidJavaRunnable: no Android here, calls do nothing and reads return the type's default.
+// Stand-in for Unity's AndroidJavaObject/AndroidJavaClass/AndroidJavaRunnable: no Android Java classes here, so a call does nothing (logged)
+// and a read returns the type's default, a Java object for an AndroidJavaObject; runOnUiThread runs its runnable, as the activity does.
 using System;
 
 namespace UnityEngine
@@ -7,12 +8,19 @@ namespace UnityEngine
 
     public class AndroidJavaObject : IDisposable
     {
+        private readonly string className;
+
         public AndroidJavaObject(string className, params object[] args)
         {
+            this.className = className;
         }
 
         public void Call(string methodName, params object[] args)
         {
+            if (methodName == "runOnUiThread" && args.Length == 1 && args[0] is AndroidJavaRunnable runnable)
+                runnable();
+            else
+                Debug.Log("Android: no Java class " + className + " here, " + methodName + " does nothing");
         }
 
         public ReturnType Call<ReturnType>(string methodName, params object[] args) => default;
@@ -25,7 +33,12 @@ namespace UnityEngine
 
         public FieldType Get<FieldType>(string fieldName) => default;
 
-        public FieldType GetStatic<FieldType>(string fieldName) => default;
+        public FieldType GetStatic<FieldType>(string fieldName)
+        {
+            if (typeof(FieldType) == typeof(AndroidJavaObject))
+                return (FieldType)(object)new AndroidJavaObject(className + "." + fieldName);
+            return default;
+        }
 
         public void Dispose()
         {

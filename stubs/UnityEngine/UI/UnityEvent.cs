@@ -19,6 +19,8 @@ namespace UnityEngine.Events
         class PersistentCall
         {
             public Delegate call;
+            // A call with an argument set in the scene: makes the listener that passes it.
+            public Func<Delegate, Delegate> bind;
             public UnityEventCallState state = UnityEventCallState.RuntimeOnly;
         }
 
@@ -31,9 +33,17 @@ namespace UnityEngine.Events
             if (source == null)
                 return null;
             T copy = (T)source.MemberwiseClone();
-            copy.persistentCalls = source.persistentCalls.ConvertAll(p => new PersistentCall { call = p.call, state = p.state });
+            copy.persistentCalls = source.persistentCalls.ConvertAll(p => new PersistentCall { call = p.call, bind = p.bind, state = p.state });
             copy.runtimeCalls = new List<Delegate>();
             return copy;
+        }
+
+        // As Unity: a copied persistent call that targets an object of the copied tree calls the copy.
+        internal void RemapTargets(Dictionary<Object, Object> map)
+        {
+            foreach (PersistentCall p in persistentCalls)
+                if (p.call.Target is Object target && map.TryGetValue(target, out Object copy))
+                    p.call = Delegate.CreateDelegate(p.call.GetType(), copy, p.call.Method);
         }
 
         public int GetPersistentEventCount()
@@ -51,9 +61,9 @@ namespace UnityEngine.Events
             runtimeCalls.Clear();
         }
 
-        protected void AddPersistentCall(Delegate call)
+        protected void AddPersistentCall(Delegate call, Func<Delegate, Delegate> bind = null)
         {
-            persistentCalls.Add(new PersistentCall { call = call });
+            persistentCalls.Add(new PersistentCall { call = call, bind = bind });
         }
 
         protected void AddCall(Delegate call)
@@ -72,7 +82,7 @@ namespace UnityEngine.Events
             foreach (PersistentCall p in persistentCalls)
             {
                 if (p.state != UnityEventCallState.Off)
-                    calls.Add(p.call);
+                    calls.Add(p.bind == null ? p.call : p.bind(p.call));
             }
             calls.AddRange(runtimeCalls);
             return calls;
@@ -85,6 +95,12 @@ namespace UnityEngine.Events
         public void AddPersistentListener(UnityAction call)
         {
             AddPersistentCall(call);
+        }
+
+        // A scene-wired call of a method taking one argument, with the argument the scene gives it.
+        public void AddPersistentListener<T>(UnityAction<T> call, T argument)
+        {
+            AddPersistentCall(call, bound => (UnityAction)(() => ((UnityAction<T>)bound)(argument)));
         }
 
         public void AddListener(UnityAction call)

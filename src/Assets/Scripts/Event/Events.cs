@@ -3034,6 +3034,7 @@ public class Events : MonoBehaviour
                         evecomplete.debug_EXE = evecomplete.SCR.Count - 1;
                         break;
                     }
+                result = true;
                 break;
 
             case CommandTypes.RemoveSailsmans:                // RemoveSailsmans = 52
@@ -3052,7 +3053,7 @@ public class Events : MonoBehaviour
                 }
                 else
                 {
-                    while (countForPiasts > 0)
+                    while (countForPiasts > 0 && Enumerable.Range(1, 5).Any(r => SavesManager.Profile.GetTowarCountUNIVERSAL("TA_" + r) + SavesManager.Profile.GetTowarCountUNIVERSAL("TP_" + r) + SavesManager.Profile.GetTowarCountUNIVERSAL("TC_" + r) > 0))
                     {
                         int piastRank = UnityEngine.Random.Range(0, 5);
                         RemoveSomeSailsmans("TA_" + (piastRank + 1).ToString(), ref countForPiasts);
@@ -3070,7 +3071,7 @@ public class Events : MonoBehaviour
                 }
                 else
                 {
-                    while (countForSoldiers > 0)
+                    while (countForSoldiers > 0 && Enumerable.Range(1, 5).Any(r => SavesManager.Profile.GetTowarCountUNIVERSAL("TW_" + r) > 0))
                     {
                         int soldiersRank = UnityEngine.Random.Range(0, 5);
                         RemoveSomeSailsmans("TW_" + (soldiersRank + 1).ToString(), ref countForSoldiers);

@@ -33,6 +33,7 @@ public class M_Event_ResultWin : MonoBehaviour
     public int SelectedTrophy = -1;
 
     private bool eventWindow;
+    private bool offer;
     private Action onAccept;
     private H_Core.H_delegate onChoice1;
     private H_Core.H_delegate onChoice2;
@@ -77,6 +78,7 @@ public class M_Event_ResultWin : MonoBehaviour
     public void SHOW_TEXT_WIN(float anim, bool allowDecline, string textOverride, string titleOverride, bool showRewards, bool showCloseText = true, bool requireChoose = false, float acceptDelay = 0f)
     {
         OpenEventWindow(anim, textOverride, titleOverride, showRewards, showCloseText, requireChoose, acceptDelay);
+        offer = allowDecline;
         SetButton(AcceptButton, AcceptButtonText, true, defaultAcceptText);
         SetButton(DeclineButton, null, allowDecline, null);
         SetButton(ChoiceButton1, null, false, null);
@@ -217,12 +219,27 @@ public class M_Event_ResultWin : MonoBehaviour
         }
     }
 
+    // A quest offered in the faction office (QWEST_window.Run_QWEST: shown with decline, saving held back while it is
+    // previewed) is taken by accepting it; declined, it is not taken and stays on offer.
     private void AnswerEvent(bool forward)
     {
         NewEvent eve = Events.ShowText_Event;
+        bool declinedOffer = offer && !forward;
+        SaveLoadUtils.isDisabledSavePreviewQuest = false;
         Hide();
         if (eve == null)
             return;
+
+        if (declinedOffer)
+        {
+            eve.ENABLE.Set(0);
+            eve.EXE.Set(0);
+            eve.debug_EXE = 0;
+            Events.Singletone.ResetEventParams(eve);
+            Events.ShowText_Event = null;
+            ConfigPanel.Singleton.CountAvailableQwests();
+            return;
+        }
 
         if (forward)
             eve.Answer_FORVARD = true;
@@ -249,6 +266,7 @@ public class M_Event_ResultWin : MonoBehaviour
     private void OpenEventWindow(float anim, string textOverride, string titleOverride, bool showRewards, bool showCloseText, bool requireChoose, float acceptDelay)
     {
         eventWindow = true;
+        offer = false;
         onAccept = null;
         onChoice1 = onChoice2 = null;
         SelectedTrophy = -1;

@@ -38,6 +38,9 @@ public class ResourcesFactory
     {
         switch (name)
         {
+            case "TutorialQuest0":
+                prefab.AddComponent<TutorialQuest0>();
+                break;
             case "TutorialQuest1":
                 prefab.AddComponent<TutorialQuest1>();
                 break;

@@ -61,7 +61,7 @@ public static class H_Localization
             for (int c = 1; c < cells.Length && c < columns.Length; c++)
             {
                 if (columns[c].HasValue && cells[c].Length > 0)
-                    texts[columns[c].Value][key] = cells[c].Replace('#', '\n');
+                    texts[columns[c].Value][key] = cells[c];
             }
         }
     }

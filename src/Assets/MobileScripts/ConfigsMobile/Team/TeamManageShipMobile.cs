@@ -7,10 +7,22 @@ public class TeamManageShipMobile : MonoBehaviour
     [SerializeField] private Transform aboardPanel;
     [SerializeField] private Transform canonPanel;
     [SerializeField] private Transform woundedPanel;
+    [SerializeField] private DeckStatsMobile paruStats;
+    [SerializeField] private DeckStatsMobile aboardStats;
+    [SerializeField] private DeckStatsMobile canonStats;
+    [SerializeField] private CrewmanInfoWindowMobile crewmanInfoWindow;
 
     void OnEnable()
     {
+        CrewmanShipMobile.BodyButtonClicked += CrewmanBodyOnClick;
+        CrewmanShipMobile.ActionButtonClicked += CrewmanActionOnClick;
         RefreshTeam();
+    }
+
+    void OnDisable()
+    {
+        CrewmanShipMobile.BodyButtonClicked -= CrewmanBodyOnClick;
+        CrewmanShipMobile.ActionButtonClicked -= CrewmanActionOnClick;
     }
 
     public void RefreshTeam()
@@ -23,6 +35,12 @@ public class TeamManageShipMobile : MonoBehaviour
         FillDeck(aboardPanel, CrewmanShipMobile.States.Aboard, team.AboardIndexes);
         FillDeck(canonPanel, CrewmanShipMobile.States.Canon, team.CanonIndexes);
         FillDeck(woundedPanel, CrewmanShipMobile.States.Wounded, team.WoundedIndexes);
+        if (paruStats != null)
+            paruStats.SetOfficers(AWE_global.SlotType.Officer_Parus);
+        if (aboardStats != null)
+            aboardStats.SetOfficers(AWE_global.SlotType.Officer_Abordage);
+        if (canonStats != null)
+            canonStats.SetOfficers(AWE_global.SlotType.Officer_Canon);
     }
 
     private void FillDeck(Transform panel, CrewmanShipMobile.States state, int[] tovarIndexes)
@@ -32,7 +50,8 @@ public class TeamManageShipMobile : MonoBehaviour
         for (int i = panel.childCount - 1; i >= 0; i--)
             Destroy(panel.GetChild(i).gameObject);
 
-        SaveDataProfile profile = ConfigTeamMobile.Instance.Profile;
+        ConfigTeamMobile team = ConfigTeamMobile.Instance;
+        SaveDataProfile profile = team.Profile;
         for (int rank = 1; rank <= tovarIndexes.Length && rank <= crewmanPrefabsByRank.Length; rank++)
         {
             int count = profile.GetTowarCountUNIVERSAL(tovarIndexes[rank - 1]);
@@ -42,8 +61,30 @@ public class TeamManageShipMobile : MonoBehaviour
             crewman.State = state;
             crewman.Count = count;
             crewman.ShowRank = true;
-            crewman.CanHeal = state == CrewmanShipMobile.States.Wounded;
+            if (state == CrewmanShipMobile.States.Wounded)
+                crewman.CanHeal = false;
+            else
+                crewman.CanUpgrade = rank < ConfigTeamMobile.MaxRank && team.XpPoints >= crewman.XpPointsForUpgrade;
             crewman.gameObject.SetActive(true);
         }
+    }
+
+    private void CrewmanBodyOnClick(CrewmanShipMobile crewman)
+    {
+        if (crewman.State != CrewmanShipMobile.States.Wounded && crewmanInfoWindow != null)
+            crewmanInfoWindow.Show(crewman);
+    }
+
+    // One crewman of the deck rises a rank for Rank + 1 experience points.
+    private void CrewmanActionOnClick(CrewmanShipMobile crewman)
+    {
+        ConfigTeamMobile team = ConfigTeamMobile.Instance;
+        if (crewman.State == CrewmanShipMobile.States.Wounded || crewman.Rank >= ConfigTeamMobile.MaxRank || team.XpPoints < crewman.XpPointsForUpgrade)
+            return;
+        SaveDataProfile profile = team.Profile;
+        profile.DecTowarUNIVERSAL(team.GetCrewmanTovarIndex(crewman));
+        profile.AddTovarUNIVERSAL(team.GetCrewmanTovarIndex(crewman.Rank + 1, crewman.State));
+        profile.ChangeXpPoints(-crewman.XpPointsForUpgrade, true);
+        RefreshTeam();
     }
 }

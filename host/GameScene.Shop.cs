@@ -1,0 +1,66 @@
+// The shop and the outside services: the shop window's offer cards (ShopDialogNew.Offers, one card of each kind), the services'
+// objects (YooMoney, Xsolla, Yandex Pay, network time, the ghost-ship data client, the blacklist download, the connection checker),
+// and the ghost ship that GhostShipsEventController places on the map.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class GameScene
+{
+    static readonly string[] StarterPackItems = { "ShipS3", "Hull03", "Sails02", "Guns02", "Zoom03" };
+
+    static partial void WireShop(GameObject canvas)
+    {
+        ShopDialogNew shop = Find<ShopDialogNew>();
+        GameObject offers = Scenes.Child(shop.Window, "Offers", typeof(OffersLayoutIniter));
+        offers.GetComponent<OffersLayoutIniter>().customGameObject = Scenes.Child(offers, "Loading");
+
+        StarterPackBundleWindow starter = ShopOffer<StarterPackBundleWindow>(shop, offers, "StarterPack", ShopDialogNew.StarterPackId, "shop_starter_pack");
+        GameObject items = Scenes.Child(starter.gameObject, "Items");
+        GameObject icon = Scenes.Child(items, "Icon", typeof(ItemButtonInBundle));
+        icon.SetActive(false);
+        SceneFile.Set(starter, "iconsLayout", items.transform);
+        SceneFile.Set(starter, "iconPrefab", icon);
+        foreach (string id in StarterPackItems)
+        {
+            ItemButtonInBundle item = Scenes.Child(items, id, typeof(Image), typeof(Button), typeof(ItemButtonInBundle)).GetComponent<ItemButtonInBundle>();
+            item.id = id;
+            item.itemButton = item.GetComponent<Button>();
+            item.itemButton.onClick.AddPersistentListener(item.OnItemButtonClick);
+        }
+        ItemButtonInBundle gold = Scenes.Child(items, "Gold", typeof(ItemButtonInBundle)).GetComponent<ItemButtonInBundle>();
+        gold.itemAmountText = Scenes.Child(gold.gameObject, "Amount", typeof(Text)).GetComponent<Text>();
+        gold.itemAmountText.text = "35000";
+
+        ShopOffer<BundleWindow>(shop, offers, "NoAds", ShopDialogNew.NoAdsId, "shop_no_ads");
+        FullVersionBundleWindow full = ShopOffer<FullVersionBundleWindow>(shop, offers, "FullVersion", ShopDialogNew.FullVersionId, "shop_full_version");
+        ShopButton(full.gameObject, "MoreDetails").AddPersistentListener(full.OnClickMoreDetails);
+        ShopOffer<FullVersionBundleWindowPromo>(shop, offers, "FullVersionPromo", ShopDialogNew.FullVersionId, "shop_full_version");
+        ShopOffer<FreeGoldAdsBundleWindow>(shop, offers, "FreeGold", "free_gold_ads", "shop_free_gold");
+        ShopOffer<TapjoyBundleWindow>(shop, offers, "Tapjoy", "tapjoy_offers", "shop_tapjoy");
+        ShopButton(shop.Window, "PayByYooMoney").AddPersistentListener(shop.OnYooMoneyBuyClick);
+
+        foreach (System.Type service in new[] { typeof(YMoneyCore), typeof(HeroProperties), typeof(YandexPayExample), typeof(DataFromKotlin),
+            typeof(XsollaPurchaseCancelledEventHandler), typeof(UTCTime), typeof(HCSClient), typeof(CommonUtils), typeof(InternetChecker) })
+            new GameObject(service.Name, service);
+
+        GhostShipsEventController ghosts = Find<NEW_UI_aditional>().GhostShipsControllerPrefab.GetComponent<GhostShipsEventController>();
+        PointOnMap ghost = MapPointPrefab();
+        ghost.name = "GhostShip";
+        ghost.gameObject.AddComponent<MapShipGhost>();
+        Resources.Provide("ScenePrefabs/GhostShip", ghost.gameObject);
+        SceneFile.Set(ghosts, "shipGhostPrefab", ghost.gameObject);
+    }
+
+    static T ShopOffer<T>(ShopDialogNew shop, GameObject offers, string name, string id, string description) where T : BundleWindow
+    {
+        T card = Scenes.Child(offers, name, typeof(T)).GetComponent<T>();
+        shop.Offers.Add(new ShopDialogNew.Offer { id = id, image = name, description = description, card = card });
+        ShopButton(card.gameObject, "Buy").AddPersistentListener(card.OnButtonBuyClick);
+        return card;
+    }
+
+    static Button.ButtonClickedEvent ShopButton(GameObject parent, string name)
+    {
+        return Scenes.Child(parent, name, typeof(Image), typeof(Button)).GetComponent<Button>().onClick;
+    }
+}

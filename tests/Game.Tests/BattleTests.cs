@@ -1,0 +1,165 @@
+// The sea battle and what surrounds it: a fight from a fight marker of the map, broadsides, sinking and loot, defeat, healing,
+// weather, hazards and the controls.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+public class BattleTests
+{
+    // Item indexes of ItemsList.txt (column - 1).
+    const int Rum = 0, Spices = 4, XpPoint = 10;
+
+    // The player opens the map from the sea and the sea is loaded; sails to the pirates' fight marker (Pirates_1) and sets sail
+    // there: the map closes on the sea and the fight begins.
+    static readonly string[] OnTheMap = { "frames 600", "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0", "frames 5" };
+    static readonly string[] ToSea = { "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120" };
+    static readonly string[] ToThePirates = OnTheMap.Concat(new[] { "click NewGlobalMap.ShipGotoCoords 0.016 0.325", "frames 600" }).Concat(ToSea).ToArray();
+    static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
+
+    static string Play(string folder, params IEnumerable<string>[] parts)
+    {
+        return GameRun.Run(folder, parts.SelectMany(p => p).Concat(new[] { "screen", "quit" }).ToArray());
+    }
+
+    static string[] Do(params string[] commands) { return commands; }
+
+    static string[] Lines(string screen, string path)
+    {
+        return screen.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(path + ": ")).Select(l => l.Substring(path.Length + 2)).ToArray();
+    }
+
+    static int Count(JObject profile, int item)
+    {
+        var products = (JArray)profile["itemProduct"];
+        int count = 0;
+        for (int i = 0; i < products.Count; i++)
+            if ((int)products[i] == item && (int)profile["itemWhere"][i] == 0) count += (int)profile["itemCount"][i];
+        return count;
+    }
+
+    static int Stat(JObject profile, string name) { return (int)profile["statistics"][name]; }
+
+    // A saved game to start from: the new game's profile, changed as the test needs, then the game started again.
+    static string SavedGame(System.Action<JObject> change)
+    {
+        string folder = GameRun.NewSaveFolder();
+        GameRun.Run(folder, "frames 600", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
+        JObject profile = GameRun.Profile(folder);
+        change(profile);
+        File.WriteAllText(GameRun.ProfilePath(folder), profile.ToString());
+        return folder;
+    }
+
+    static JObject Settings(string folder) { return JObject.Parse(File.ReadAllText(Path.Combine(folder, "default", "settings.json"))); }
+
+    const string ReloadLeft = "Canvas/NEW_UI_aditional/UI_fight_controll/ReloadLeft/Time";
+    const string ReloadRight = "Canvas/NEW_UI_aditional/UI_fight_controll/ReloadRight/Time";
+
+    [Fact]
+    public void SettingSailAtAFightMarkerStartsTheFightAtSea()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, ToThePirates, Save);
+        Assert.Contains(ReloadLeft, screen);
+        Assert.DoesNotContain("Canvas/NewGlobalMap/DateOutput", screen);
+        Assert.True((int)GameRun.Profile(folder)["analitics"]["battlesStarted"] >= 1, "the fight screen was not shown");
+    }
+
+    [Fact]
+    public void TheBroadsidesFireAtTheEnemyFourBallsAtATimeAndReload()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, ToThePirates, Do("frames 1000", "screen", "frames 60", "screen"), Save);
+        JObject profile = GameRun.Profile(folder);
+        int shots = Stat(profile, "canonballsShoot");
+        Assert.True(shots > 0 && shots % 4 == 0, "shots " + shots);
+        Assert.InRange(Stat(profile, "canonballsMiss"), 0, shots - 1);
+        // A side that fired counts its reload down a second a second (the cannons' 8 seconds, dry weather).
+        string[] reload = Lines(screen, ReloadLeft).Concat(Lines(screen, ReloadRight)).Where(t => t != "").ToArray();
+        Assert.NotEmpty(reload);
+        Assert.All(reload, t => Assert.InRange(int.Parse(t), 1, 8));
+    }
+
+    [Fact]
+    public void ASunkEnemyCountsAsAKillWithXpAndReputationAndItsLootIsPickedUp()
+    {
+        string before = GameRun.NewSaveFolder();
+        Play(before, ToThePirates, Save);
+        JObject start = GameRun.Profile(before);
+
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, ToThePirates, Do("frames 6000", "click NewControlling.PickUpAll", "frames 2", "click ConfigPanel.Call_Exit", "frames 60"), Save);
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(1, Stat(profile, "kills"));
+        // The pirate brig (ShipList: Пират_2, faction 3, 30 XP): pirates -10, the player's own faction (0) +5.
+        Assert.Equal(Count(start, XpPoint) + 30, Count(profile, XpPoint));
+        Assert.Equal((int)start["fractions"]["fractionToPlayer"][3] - 10, (int)profile["fractions"]["fractionToPlayer"][3]);
+        Assert.Equal((int)start["fractions"]["fractionToPlayer"][0] + 5, (int)profile["fractions"]["fractionToPlayer"][0]);
+        // Its loot table (Pirate_small): a chest of 100-300 piastres always, rum and sugar by chance.
+        Assert.InRange((int)profile["piastresAmount"] - (int)start["piastresAmount"], 100, 300);
+        Assert.Contains("Canvas/NewGlobalMap/DateOutput: ", screen);
+    }
+
+    [Fact]
+    public void ASunkPlayerLosesTheGoodsLostOnDefeatAndMoraleAndIsBackOnTheMap()
+    {
+        string folder = SavedGame(p =>
+        {
+            p["shipCaseHP"][0] = 60;
+            ((JArray)p["itemProduct"]).Add(Spices);
+            ((JArray)p["itemCount"]).Add(5);
+            ((JArray)p["itemWhere"]).Add(0);
+        });
+        int rum = Count(GameRun.Profile(folder), Rum);
+        // The colossus strikes the weak hull (400): the ship sinks and after a while the map comes back.
+        string screen = Play(folder, OnTheMap, ToSea, Do("click ColossusAttack.StartAtack", "frames 1200"), Save);
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(1, Stat(profile, "lose"));
+        // Normal difficulty: morale -28; the goods lost even without the premium (spices) go, the others (rum) stay.
+        Assert.Equal(72, (int)profile["morale"]);
+        Assert.Equal(0, Count(profile, Spices));
+        Assert.Equal(rum, Count(profile, Rum));
+        // Back on the map the hull is patched up to a fifth (HEAL_SHIP).
+        Assert.Contains("Canvas/NewGlobalMap/DateOutput", screen);
+        Assert.Equal(260, (int)profile["shipCaseHP"][0]);
+    }
+
+    [Fact]
+    public void HealingPatchesHullAndSailsUpToAFifthAndRefillsTheCrew()
+    {
+        string folder = SavedGame(p => { p["shipCaseHP"][0] = 100; p["shipSailsHP"][0] = 900; });
+        Play(folder, Do("frames 600", "click T_Core.HEAL_SHIP true"), Save);
+        JObject profile = GameRun.Profile(folder);
+        // ShipS1 with Hull01: 1300 hull, 1000 sails; no repair items or skills.
+        Assert.Equal(260, (int)profile["shipCaseHP"][0]);
+        Assert.Equal(900, (int)profile["shipSailsHP"][0]);
+    }
+
+    [Fact]
+    public void TheColossusStrikesTheShipThroughItsDefences()
+    {
+        string folder = GameRun.NewSaveFolder();
+        Play(folder, OnTheMap, ToSea, Do("click ColossusAttack.StartAtack", "frames 200", "click T_Core.HEAL_SHIP true"), Save);
+        JObject profile = GameRun.Profile(folder);
+        // Colossus: 400 hull, 200 sails, whatever the hull's armour (Hull01: 2).
+        Assert.Equal(1300 - 400, (int)profile["shipCaseHP"][0]);
+        Assert.Equal(1000 - 200, (int)profile["shipSailsHP"][0]);
+    }
+
+    [Fact]
+    public void GamepadPresetsAndAListenedButtonAreKeptInTheSettings()
+    {
+        string folder = GameRun.NewSaveFolder();
+        GameRun.Run(folder, "frames 600", "click H_input.Gamepad_PresetPS4",
+            "click H_input.Gamepad_ListenSet 11", "key Escape", "frames 2",
+            "click H_input.Gamepad_ListenSet 10", "key JoystickButton7", "frames 2",
+            "click H_Settings.CloseSettings", "frames 2", "quit");
+        int[] map = Settings(folder)["gamepadMap"].Select(v => (int)v).ToArray();
+        int[] ps4 = { 2, 9, 8, 1, 1, 0, 27, 41, 40, 26, 4, 5, 3, 10, 11, 0, 35, 21, 34, 20, 6, 7, 10, 11 };
+        Assert.Equal(7, map[10]);
+        map[10] = ps4[10];
+        Assert.Equal(ps4, map);
+    }
+}

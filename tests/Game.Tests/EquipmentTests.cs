@@ -1,0 +1,196 @@
+// Ship configuration: equipment, crew by deck, officers, the captain's skills.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+public class EquipmentTests
+{
+    // Item indexes of ItemsList.txt (column - 1), and entries of the starter profile's items.
+    const int SkillPoint = 9, XpPoint = 10, Sailor1 = 39, Sailor2 = 40;
+    const int SailOfficerEntry = 11;
+
+    static readonly string[] Start = { "frames 600" };
+    static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
+    // The equipment window first: the crew window that the start leaves open is closed by it.
+    static readonly string[] OpenCrew = { "click ConfigPanel.CallEquipment", "frames 1", "click ConfigPanel.Call_TeamWindow", "frames 2" };
+    static readonly string[] OpenSkills = { "click ConfigPanel.CallHeroXP", "frames 2" };
+    const string Info = "Canvas/NEW_UI_aditional/Info_ship/";
+    const string Book = "Canvas/NEW_UI_aditional/Skills/";
+    const string Decks = "Canvas/NEW_UI_aditional/Team_managment_new/Decks/";
+    const string Officers = Decks + "OfficersWindow/";
+    const string Window = "Canvas/NEW_UI_aditional/UI_Equip/";
+    const string Details = "Canvas/NEW_UI_aditional/UI_slot_details/";
+
+    static string Play(string folder, params IEnumerable<string>[] parts)
+    {
+        return GameRun.Run(folder, parts.SelectMany(p => p).Concat(new[] { "quit" }).ToArray());
+    }
+
+    static string[] Do(params string[] commands) { return commands; }
+
+    static int Count(JObject profile, int item)
+    {
+        var products = (JArray)profile["itemProduct"];
+        int count = 0;
+        for (int i = 0; i < products.Count; i++)
+            if ((int)products[i] == item && (int)profile["itemWhere"][i] == 0) count += (int)profile["itemCount"][i];
+        return count;
+    }
+
+    // A saved game to start from: the new game's profile, changed as the test needs.
+    static string SavedGame(System.Action<JObject> change)
+    {
+        string folder = GameRun.NewSaveFolder();
+        GameRun.Run(folder, "frames 600", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
+        JObject profile = GameRun.Profile(folder);
+        change(profile);
+        File.WriteAllText(GameRun.ProfilePath(folder), profile.ToString());
+        return folder;
+    }
+
+    static string Line(string screen, string path)
+    {
+        return screen.Split('\n').Select(l => l.TrimEnd('\r')).LastOrDefault(l => l.StartsWith(path + ": "))?.Substring(path.Length + 2);
+    }
+
+    [Fact]
+    public void ASkillIsLearntForAPointAndTheShipSailsFaster()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string before = Play(folder, Start, OpenSkills, Do("click Skills.SelectSkill 9", "frames 1", "screen"));
+        Assert.Equal("Navigator: the ship sails faster.", Line(before, Book + "Desription"));
+        Assert.Equal("+1 speed", Line(before, Book + "Level0"));
+        Assert.Equal("Learn", Line(before, Book + "LearnBtn/Text"));
+        Assert.Equal("15", Line(before, Info + "Speed"));
+
+        string after = Play(folder, Start, OpenSkills, Do("click Skills.SelectSkill 9", "frames 1", "click Skills.Learn", "frames 2", "screen"), Save);
+        Assert.Equal("0", Line(after, Book + "BookPanel/BooksHave"));
+        Assert.Null(Line(after, Book + "LearnBtn/Text"));
+        Assert.Equal("16", Line(after, Info + "Speed"));
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(1, (int)profile["skills"]["sailsSpeed"]);
+        Assert.Equal(0, Count(profile, SkillPoint));
+    }
+
+    [Fact]
+    public void WritingTheBookTurnsFiftyXpIntoAPointAndIsRefusedBelowFifty()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, Start, OpenSkills, Do("click Skills.WriteBook", "frames 1", "screen", "click H_Message.Yes_Click", "frames 2", "screen",
+            "click Skills.WriteBook", "frames 1", "screen", "click H_Message.Yes_Click", "frames 1"), Save);
+        Assert.Contains("H_Message/MsgWin/Text: Write down 50 experience points as a skill point?", screen);
+        Assert.Contains(Book + "BookPanel/BooksHave: 2", screen);
+        Assert.Equal("Not enough experience: 50 points are needed.", Line(screen, "Canvas/H_Message/MsgWin/Text"));
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(2, Count(profile, SkillPoint));
+        Assert.Equal(10, Count(profile, XpPoint));
+    }
+
+    [Fact]
+    public void LearningOneSkillOfAPairLocksTheOtherAndNoPointOffersNoLearning()
+    {
+        string screen = Play(GameRun.NewSaveFolder(), Start, OpenSkills, Do("click Skills.SelectSkill 9", "click Skills.Learn", "frames 1",
+            "click Skills.WriteBook", "click H_Message.Yes_Click", "frames 2", "click Skills.SelectSkill 8", "frames 1", "screen",
+            "click Skills.SelectSkill 4", "frames 1", "screen", "click Skills.Learn", "click Skills.SelectSkill 0", "frames 1", "screen"));
+        string[] parts = screen.Split(new[] { Book + "BookPanel/BooksHave: " }, System.StringSplitOptions.None);
+        Assert.Equal(4, parts.Length);
+        Assert.DoesNotContain("LearnBtn/Text", parts[1]);
+        Assert.Contains("LearnBtn/Text: Learn", parts[2]);
+        Assert.StartsWith("0", parts[3]);
+        Assert.DoesNotContain("LearnBtn/Text", parts[3]);
+    }
+
+    [Fact]
+    public void ResettingTheSkillsGivesThePointsBackButTwoAndIsOfferedFromThreeLevels()
+    {
+        string fresh = Play(GameRun.NewSaveFolder(), Start, OpenSkills, Do("screen"));
+        Assert.Null(Line(fresh, Book + "ResetBtn/Text"));
+
+        string folder = SavedGame(p =>
+        {
+            p["skills"]["sailsSpeed"] = 2;
+            p["skills"]["shootDistance"] = 2;
+        });
+        string screen = Play(folder, Start, OpenSkills, Do("screen", "click Skills.ResetAct", "frames 1", "click H_Message.Yes_Click", "frames 2", "screen"), Save);
+        Assert.Contains(Book + "ResetBtn/Text: Reset", screen);
+        Assert.Equal("3", Line(screen, Book + "BookPanel/BooksHave"));
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(0, (int)profile["skills"]["sailsSpeed"]);
+        Assert.Equal(0, (int)profile["skills"]["shootDistance"]);
+        Assert.Equal(3, Count(profile, SkillPoint));
+    }
+
+    [Fact]
+    public void TheCrewWindowListsTheCrewByDeckAndOpensACrewmansCard()
+    {
+        string screen = Play(GameRun.NewSaveFolder(), Start, OpenCrew, Do("screen", "click CrewmanShipMobile.BodyButtonClick", "frames 1", "screen"));
+        Assert.Equal("X 10", Line(screen, Decks + "ShipDecks/ParuDeck/Crew/Crewman1(Clone)/Count/Text"));
+        Assert.Equal("X 10", Line(screen, Decks + "ShipDecks/AboardDeck/Crew/Crewman1(Clone)/Count/Text"));
+        Assert.Equal("X 10", Line(screen, Decks + "ShipDecks/CanonDeck/Crew/Crewman1(Clone)/Count/Text"));
+        Assert.Equal("X 2", Line(screen, Decks + "ShipDecks/WoundedDeck/Crew/Crewman1(Clone)/Count/Text"));
+        Assert.Equal("Sailor, rank 1", Line(screen, Decks + "CrewmanInfo/Title"));
+        Assert.Equal("10", Line(screen, Decks + "CrewmanInfo/Count"));
+        Assert.Contains(Decks + "CrewmanInfo/Stats/CrewmanStat(Clone)/Value: +10%", screen);
+    }
+
+    [Fact]
+    public void UpgradingACrewmanCostsHisRankPlusOneXpAndIsNotOfferedWithout()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, Start, OpenCrew, Do("click CrewmanShipMobile.ActionButtonClick", "frames 2", "screen"), Save);
+        Assert.Equal("X 9", Line(screen, Decks + "ShipDecks/ParuDeck/Crew/Crewman1(Clone)/Count/Text"));
+        Assert.Equal("X 1", Line(screen, Decks + "ShipDecks/ParuDeck/Crew/Crewman2(Clone)/Count/Text"));
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(9, Count(profile, Sailor1));
+        Assert.Equal(1, Count(profile, Sailor2));
+        Assert.Equal(58, Count(profile, XpPoint));
+
+        string poor = SavedGame(p =>
+        {
+            var products = (JArray)p["itemProduct"];
+            for (int i = 0; i < products.Count; i++)
+                if ((int)products[i] == XpPoint) p["itemCount"][i] = 1;
+        });
+        string refused = Play(poor, Start, OpenCrew, Do("screen", "click CrewmanShipMobile.ActionButtonClick", "frames 2"), Save);
+        Assert.DoesNotContain("/Action/Text", refused);
+        profile = GameRun.Profile(poor);
+        Assert.Equal(10, Count(profile, Sailor1));
+        Assert.Equal(1, Count(profile, XpPoint));
+    }
+
+    [Fact]
+    public void ASailOfficerIsAssignedToHisDeckThenRemovedAndTheShipFollows()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, Start, OpenCrew, Do("click DeckStatsMobile.OfficerSlotOnClick 0", "frames 1", "screen",
+            "click OfficersWindowMobile.ActionButtonOnClick", "frames 2", "screen"), Save, Do("click OfficersWindowMobile.ActionButtonOnClick", "frames 2", "screen"));
+        Assert.Equal("Sail officers", Line(screen, Officers + "Title"));
+        Assert.Equal("Boatswain", Line(screen, Officers + "OfficerTitle"));
+        Assert.Contains(Officers + "Stats/OfficerStat(Clone)/Value: +2", screen);
+        Assert.Contains(Officers + "Action/Text: Unequip", screen);
+        Assert.Contains(Info + "Speed: 17", screen);
+        Assert.Contains(Info + "DefenceSails: 2", screen);
+        Assert.Equal("Assign", Line(screen, Officers + "Action/Text"));
+        Assert.Equal("15", Line(screen, Info + "Speed"));
+        Assert.Equal(SailOfficerEntry, (int)GameRun.Profile(folder)["allSlotsEqIndx"][42]);
+    }
+
+    [Fact]
+    public void TheEquipmentWindowListsSpareItemsMarksTheSailSlotAndComparesWithTheEquippedSail()
+    {
+        string screen = Play(GameRun.NewSaveFolder(), Start, Do("click ConfigPanel.CallEquipment", "frames 2", "click UI_Equip.CheckItems",
+            "click UI_Equip.SelectCategory Parus", "click UI_Equip.ComparePanelToggle", "click UI_Equip.ComparePanelInit", "click EquipSlot_new.CompareClick",
+            "frames 1", "screen", "click EquipSlot_new.ClickME", "frames 1", "click ConfigPanel.ClickMainSlot", "frames 1", "screen"));
+        Assert.Equal(4, screen.Split('\n').Count(l => l.StartsWith(Window + "ItemList/Item(Clone)/Amount: 1")));
+        Assert.Contains(Window + "SlotsPanel/EquipSlotSelector_Slot0/Text", screen);
+        Assert.DoesNotContain("EquipSlotSelector_Slot3", screen);
+        Assert.Equal("Silk sails", Line(screen, Window + "ComparePanel/item1Name"));
+        Assert.Equal("(CARGO HOLD)", Line(screen, Window + "ComparePanel/item1Hold"));
+        Assert.Equal("Canvas sails", Line(screen, Window + "ComparePanel/item2Name"));
+        Assert.Equal("Canvas sails", Line(screen, Details + "DescName"));
+        Assert.Equal("Plain sails.", Line(screen, Details + "Describe"));
+        Assert.Equal("Only a port's shipyard refits the ship", Line(screen, "Canvas/NEW_UI_aditional/FF_PANEL/FF_NoReconfig/Text"));
+    }
+}

@@ -1,0 +1,381 @@
+// Quests, events and the journal: faction quests offered in a town, taken, waited on and rewarded, their progress saved;
+// the town mail; the fight bar; the journal; the rules the quest steps rest on.
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+public class QuestTests
+{
+    // Item indexes of ItemsList.txt (column - 1).
+    const int Rum = 0, Cloth = 3, GrimReaper = 8, XpPoint = 10, Gunners1 = 34, Sailors1 = 39, Boarders1 = 44;
+    const string Window = "Canvas/M_Event_ResultWin/MySelf/Window/";
+    const string Journal = "Canvas/Journal/UI_Journal/";
+
+    // The player opens the map from the sea and the sea is loaded: the ship stands at the sea's start.
+    static readonly string[] OnTheMap = { "frames 600", "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0", "frames 5" };
+    // From the start, and from the other town (or the place the ship was saved at).
+    static readonly string[] ToPortAurora = SailTo(-0.7154f, 0.015f, 200);
+    static readonly string[] ToSanLorca = SailTo(0.7156f, -0.171f, 450);
+    static readonly string[] OverToPortAurora = SailTo(-0.7154f, 0.015f, 620);
+    static readonly string[] OverToSanLorca = SailTo(0.7156f, -0.171f, 620);
+    static readonly string[] LeaveTown = { "click ConfigPanel.Call_Exit", "frames 120" };
+    // An event window's accept button answers after a second and a half.
+    static readonly string[] Accept = { "click M_Event_ResultWin.OnAcceptClick", "frames 80" };
+    static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
+
+    // The speed-up button, then a tap on the map: the ship sails there while the frames run.
+    static string[] SailTo(float x, float z, int frames)
+    {
+        return new[] { "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords " + x.ToString(CultureInfo.InvariantCulture) + " " + z.ToString(CultureInfo.InvariantCulture), "frames " + frames };
+    }
+
+    // The town's faction office and its quest number i (0-based), whose first window opens.
+    static string[] TakeQuest(int i) { return new[] { "click QWEST_window.CallWindow", "frames 5", "click QWEST_window.Run_QWEST " + i, "frames 80" }; }
+
+    static string[] Do(params string[] commands) { return commands; }
+
+    static string Play(string folder, params IEnumerable<string>[] parts)
+    {
+        return GameRun.Run(folder, parts.SelectMany(p => p).Concat(new[] { "screen", "quit" }).ToArray());
+    }
+
+    static string[] Lines(string screen, string path)
+    {
+        return screen.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(path + ": ")).Select(l => l.Substring(path.Length + 2)).ToArray();
+    }
+
+    static string Line(string screen, string path) { return Lines(screen, path).LastOrDefault(); }
+
+    static int Count(JObject profile, int item, int where = 0)
+    {
+        var products = (JArray)profile["itemProduct"];
+        int count = 0;
+        for (int i = 0; i < products.Count; i++)
+            if ((int)products[i] == item && (int)profile["itemWhere"][i] == where) count += (int)profile["itemCount"][i];
+        return count;
+    }
+
+    static int Gold(JObject profile) { return (int)profile["piastresAmount"]; }
+    static int Reputation(JObject profile, int faction) { return (int)profile["fractions"]["fractionToPlayer"][faction]; }
+
+    static JObject Quest(string folder, string id)
+    {
+        JObject events = JObject.Parse(File.ReadAllText(Path.Combine(folder, "default", "events.json")));
+        return (JObject)events["events"].First(e => (string)e["ID"] == id);
+    }
+
+    // A saved game to start from, its profile and quests changed as the test needs, then the game started again.
+    static string SavedGame(System.Action<JObject> changeProfile, System.Action<JObject> changeEvents = null)
+    {
+        string folder = GameRun.NewSaveFolder();
+        GameRun.Run(folder, "frames 600", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
+        JObject profile = GameRun.Profile(folder);
+        changeProfile(profile);
+        File.WriteAllText(GameRun.ProfilePath(folder), profile.ToString());
+        if (changeEvents != null)
+        {
+            string path = Path.Combine(folder, "default", "events.json");
+            JObject events = JObject.Parse(File.ReadAllText(path));
+            changeEvents(events);
+            File.WriteAllText(path, events.ToString());
+        }
+        return folder;
+    }
+
+    static void SetCount(JObject profile, int item, int count)
+    {
+        var products = (JArray)profile["itemProduct"];
+        for (int i = 0; i < products.Count; i++)
+            if ((int)products[i] == item && (int)profile["itemWhere"][i] == 0) profile["itemCount"][i] = count;
+    }
+
+    // Job 1: the governor of Port Aurora offers "A letter to San Lorca"; taken, five rolls of cloth are in the hold and the
+    // quest waits for San Lorca; saved and started again, the quest goes on: at San Lorca's mail the cloth is handed over for
+    // gold, experience, two boarders and the Crown's favour, and the quest ends (EndQuest) with its cooldown started.
+    [Fact]
+    public void AQuestTakenInTheFactionOfficeIsSavedThenDeliveredForItsRewards()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string taken = Play(folder, OnTheMap, ToPortAurora, TakeQuest(0), Do("screen"), Accept, Accept, Accept, Save);
+        Assert.Equal("A letter to San Lorca", Lines(taken, Window + "Title")[0]);
+        Assert.StartsWith("The governor asks you", Lines(taken, Window + "Text")[0]);
+        JObject before = GameRun.Profile(folder);
+        Assert.Equal(5, Count(before, Cloth));
+        JObject quest = Quest(folder, "Frac_0_1");
+        Assert.True((bool)quest["enabled"]);
+        Assert.Equal(4, (int)quest["EXE"]);
+
+        string delivered = Play(folder, OnTheMap, OverToSanLorca, Do("click ConfigPanel.Call_MAIL", "frames 80", "screen", "click Journal.Choose_Btn_Act 0", "frames 2"), Accept, Save);
+        Assert.Equal("The letter and the cloth are delivered. The Crown thanks you.", Line(delivered, Window + "Text"));
+        Assert.Equal(new[] { "-5", "+500", "+50", "+2" }, new[] { 0, 1, 2, 3 }.Select(i => Line(delivered, Window + "Reward" + i + "/Count")));
+        Assert.Equal("A roll of fine cloth.", Line(delivered, "Canvas/NEW_UI_aditional/UI_slot_details/Describe"));
+        int[] money = Lines(delivered, "Canvas/NEW_UI_aditional/MoneyOut/Piastres").Select(int.Parse).ToArray();
+        Assert.Equal(money[0] + 500, money[1]);
+
+        JObject after = GameRun.Profile(folder);
+        Assert.Equal(0, Count(after, Cloth));
+        Assert.Equal(Count(before, XpPoint) + 50, Count(after, XpPoint));
+        Assert.Equal(Count(before, Boarders1) + 2, Count(after, Boarders1));
+        Assert.Equal(50, Reputation(after, 0));
+        Assert.Equal(1, (int)after["statistics"]["questsDone"]);
+        Assert.False((bool)Quest(folder, "Frac_0_1")["enabled"]);
+        Assert.True((bool)Quest(folder, "Frac_0_1_culldown")["enabled"]);
+    }
+
+    // Job 2: San Lorca's office counts its quests on offer (CountAvailableQwests); "Two harbours" taken, the count drops and
+    // the town's visit letter (Call_MAIL_townVisit) is read there; at Port Aurora the second letter ends the visits and the
+    // Republic pays. The journal's book of goods then tells where rum is sold, and its "go to" (Button_GoTo) opens the map.
+    [Fact]
+    public void TownLettersCountTheVisitsOfAQuestAndTheGoodsBookLeadsToTheMap()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, OnTheMap, ToSanLorca, Do("screen"), TakeQuest(0), Accept,
+            Do("click ConfigPanel.Call_BACK", "frames 5", "screen", "click ConfigPanel.Call_MAIL_townVisit", "frames 5", "screen"), Accept, LeaveTown,
+            OverToPortAurora, Do("click ConfigPanel.Call_MAIL_townVisit", "frames 80", "screen"), Accept, Save,
+            Do("click NEW_UI_aditional.Call_Journal", "frames 2", "click Journal.Goods_category 2", "frames 2", "click Journal.Goods_Show_Descr 0", "frames 2", "screen",
+                "click ConfigPanel.Button_GoTo", "frames 60"));
+        const string Counter = "Canvas/NEW_UI_aditional/TownPanel/QwestButton/AvailableQwestsCounter/Label";
+        // San Lorca: two quests on offer, one once "Two harbours" is taken; Port Aurora: its three.
+        Assert.Equal(new[] { "2", "1", "1", "3", "3" }, Lines(screen, Counter));
+        Assert.Equal(new[] { "The harbour master of San Lorca hands you his report.", "Both reports are in. The Republic is grateful." }, Lines(screen, Window + "Text"));
+        Assert.Equal(new[] { "+250", "+20" }, new[] { 0, 1 }.Select(i => Line(screen, Window + "Reward" + i + "/Count")));
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(1250, Gold(profile));
+        Assert.Equal(40, Reputation(profile, 2));
+        Assert.False((bool)Quest(folder, "Frac_2_1")["enabled"]);
+
+        Assert.Equal("Rum", Line(screen, "Canvas/NEW_UI_aditional/UI_slot_details/DescName"));
+        Assert.Contains("UI_slot_details/Describe: Sold here:\nPort Aurora, San Lorca\n", screen.Replace("\r", ""));
+        // Only the last screen, after "go to", is the map's: the ports' screens have no date.
+        Assert.Single(Lines(screen, "Canvas/NewGlobalMap/DateOutput"));
+    }
+
+    // Job 3: "Pirate hunt" sets a pirate sloop loose; on the map it comes up on the fight bar; its auto button settles the
+    // fight at once (EventShipSpawner.AutoFight): won, the sloop's loot and the event's rewards (M_Event_ResultWin) are the
+    // player's and the quest counts the kill. The next sloop's bar starts a real fight: the map closes and the ship is at sea.
+    [Fact]
+    public void TheFightBarShowsAnEncounterThatIsWonAtOnceOrFoughtAtSea()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, OnTheMap, ToPortAurora, TakeQuest(1), Accept, LeaveTown, SailTo(0.1f, -0.45f, 100),
+            Do("screen", "click Events.FightBarActAuto 0", "frames 80", "screen"), Accept, Do("click Events.FightBarAct 0", "frames 120"), Save);
+        Assert.Equal("Pirate sloop", Lines(screen, "Canvas/Events/FightBar0/Title")[0]);
+        Assert.Equal("The pirate sloop is beaten. Its hold is yours.", Line(screen, Window + "Text"));
+        Assert.Equal(new[] { "+150", "+3" }, new[] { 0, 1 }.Select(i => Line(screen, Window + "Reward" + i + "/Count")));
+        int[] money = Lines(screen, "Canvas/NEW_UI_aditional/MoneyOut/Piastres").Select(int.Parse).ToArray();
+        Assert.InRange(money[1] - money[0], 100, 300);
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(money[1] + 150, Gold(profile));
+        Assert.Equal(8, Count(profile, Rum));
+        Assert.Equal(1, (int)profile["statistics"]["kills"]);
+        Assert.Equal(5, (int)Quest(folder, "Frac_0_2")["EXE"]);
+
+        Assert.Equal(2, Lines(screen, "Canvas/NewGlobalMap/DateOutput").Length);
+        Assert.Contains("Canvas/NEW_UI_aditional/UI_fight_controll/", screen);
+        Assert.Equal(1, (int)profile["analitics"]["battlesAutoCount"]);
+    }
+
+    // Job 4: with "A letter to San Lorca" taken and the legend of the drowned bell told, the journal (Call_Journal) lists the
+    // task and its note, the legend with the dates of its pages, the hold's goods and one's description, the factions'
+    // standing and the statistics. "Show on map" from a port asks to open the map; on the map it closes the journal there.
+    [Fact]
+    public void TheJournalListsTheTasksLegendsGoodsFactionsAndStatistics()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, OnTheMap, ToPortAurora, TakeQuest(0), Accept, Accept, Accept, Do("click ConfigPanel.Call_BACK", "frames 5",
+            "click NEW_UI_aditional.Call_Journal", "frames 2", "click Journal.Task_refresh", "click Journal.Task_List_Click 0", "frames 2", "screen",
+            "click Journal.Legend_refresh", "frames 2", "screen",
+            "click Journal.Goods_category 0", "frames 2", "click Journal.Goods_Show_Descr 8", "frames 2", "screen",
+            "click Journal.Status_Refresh", "frames 2", "screen",
+            "click Journal.Statistic_Refresh", "frames 2", "screen",
+            "click Journal.Task_refresh", "click Journal.Task_List_Click 0", "click Journal.ShowQuestOnMap", "frames 2", "screen"),
+            LeaveTown, Do("click NEW_UI_aditional.Call_Journal", "frames 2", "screen", "click Journal.Task_refresh", "click Journal.Task_List_Click 0",
+            "click Journal.ShowQuestOnMap", "frames 2"), Save);
+        string text = screen.Replace("\r", "");
+        Assert.Equal("A letter to San Lorca", Line(screen, Journal + "Task/Task0"));
+        Assert.Equal("Take the governor's letter and five rolls of cloth to San Lorca and hand them over at the mail office.", Line(screen, Journal + "Task/Task_describe/Description"));
+        Assert.Equal("The drowned bell", Line(screen, Journal + "Legend/Legend0"));
+        Assert.Contains("Describe: 2 January 1700:\nAn old captain tells you the bell belonged to the first church of Port Aurora.\n\n1 January 1700:\nSailors say a bell rings", text);
+        Assert.Equal("5", Line(screen, Journal + "Goods/Tovar8/Name"));
+        Assert.Equal("Cloth", Line(screen, "Canvas/NEW_UI_aditional/UI_slot_details/DescName"));
+        Assert.Equal("0", Line(screen, Journal + "Status/Fraction0/Points"));
+        Assert.Equal("Neutral", Line(screen, Journal + "Status/Fraction0/Name"));
+        Assert.Equal("1", Line(screen, Journal + "Statistic/Stat3"));
+        Assert.Equal("0", Line(screen, Journal + "Statistic/Stat2"));
+        Assert.Equal("Open the map to see the place.", Line(screen, "Canvas/NEW_UI_aditional/UI_SwitchToMap/OpenMapHint/Text"));
+        // The journal opened twice, each time on the map's screen too; at the end it is closed over the map.
+        Assert.Equal(2, Count(GameRun.Profile(folder), GrimReaper));
+        string last = text.Substring(text.LastIndexOf("Canvas/NEW_UI_aditional/MoneyOut/Piastres"));
+        Assert.DoesNotContain(Journal, last);
+        Assert.Contains("Canvas/NewGlobalMap/DateOutput", last);
+    }
+
+    // A quest's state in the saved quests (events.json): on or off, its step, and the saved value of one step.
+    static void SetQuest(JObject events, string id, bool enabled, int exe, int step = -1, int saved = 0, int daysToBlock = 0)
+    {
+        JObject quest = (JObject)events["events"].First(e => (string)e["ID"] == id);
+        quest["enabled"] = enabled;
+        quest["EXE"] = exe;
+        quest["DaysTo_Block"] = daysToBlock;
+        if (step >= 0) quest["commands"][step]["param_int_save"] = saved;
+    }
+
+    // Declined in the office, the offer is not taken: no goods, no legend, still on offer. Taken but without its goods
+    // (IfHasItem), the quest does not end at San Lorca's mail: it waits at the town step for them.
+    [Fact]
+    public void ADeclinedOfferIsNotTakenAndAQuestWithoutItsGoodsWaitsForThem()
+    {
+        string declined = GameRun.NewSaveFolder();
+        string screen = Play(declined, OnTheMap, ToPortAurora, TakeQuest(0), Do("screen", "click M_Event_ResultWin.OnDeclineClick", "frames 5",
+            "click ConfigPanel.Call_BACK", "frames 5", "click QWEST_window.CallWindow", "frames 5"), Save);
+        Assert.Single(Lines(screen, Window + "Title"));
+        Assert.Equal("Available", Line(screen, "Canvas/NEW_UI_aditional/QWEST_window/Qwest0/Available"));
+        Assert.Equal("3", Line(screen, "Canvas/NEW_UI_aditional/TownPanel/QwestButton/AvailableQwestsCounter/Label"));
+        Assert.Equal(0, Count(GameRun.Profile(declined), Cloth));
+        Assert.False((bool)Quest(declined, "Frac_0_1")["enabled"]);
+        Assert.False((bool)Quest(declined, "Legend_1")["enabled"]);
+
+        string noGoods = SavedGame(p => { }, e => SetQuest(e, "Frac_0_1", true, 4));
+        string mail = Play(noGoods, OnTheMap, ToSanLorca, Do("click ConfigPanel.Call_MAIL", "frames 80"), Save);
+        Assert.Null(Line(mail, Window + "Title"));
+        JObject quest = Quest(noGoods, "Frac_0_1");
+        Assert.True((bool)quest["enabled"]);
+        Assert.Equal(4, (int)quest["EXE"]);
+        Assert.Equal(1, (int)quest["commands"][4]["param_int_save"]);
+        Assert.Equal(1000, Gold(GameRun.Profile(noGoods)));
+    }
+
+    // Time limits: a quest's cooldown (Frac_0_1_culldown, WaitHours 48) keeps it "Taken" in the office until its hours have
+    // passed at sea; the pirates set loose for a number of days (EnableEvent with days, DaysTo_Block) are gone after them.
+    [Fact]
+    public void ACooldownAndADaysLimitRunOutAsTimePassesAtSea()
+    {
+        string folder = SavedGame(p => { }, e =>
+        {
+            SetQuest(e, "Frac_0_1_culldown", true, 0, 0, 40);
+            SetQuest(e, "Pirates_2", true, 0, daysToBlock: 1);
+        });
+        string screen = Play(folder, OnTheMap, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 5", "screen"), LeaveTown, OverToSanLorca, Save);
+        Assert.Equal("Taken", Lines(screen, "Canvas/NEW_UI_aditional/QWEST_window/Qwest0/Available")[0]);
+        Assert.Equal("2", Lines(screen, "Canvas/NEW_UI_aditional/TownPanel/QwestButton/AvailableQwestsCounter/Label")[0]);
+        Assert.False((bool)Quest(folder, "Frac_0_1_culldown")["enabled"]);
+        Assert.False((bool)Quest(folder, "Pirates_2")["enabled"]);
+        Assert.Equal(0, (int)Quest(folder, "Pirates_2")["DaysTo_Block"]);
+    }
+
+    // "Pirate hunt" after its won fight waits a day at sea (WaitHours), then pays, a sailor stays ashore (RemoveSailsmans)
+    // and the pirates are called off (DisableEvent). With no crew left to remove, the quest still ends.
+    [Theory]
+    [InlineData(10)]
+    [InlineData(0)]
+    public void AfterADayAtSeaThePirateHuntPaysAndASailorStaysAshore(int crewOfEachKind)
+    {
+        string folder = SavedGame(p =>
+        {
+            foreach (int crew in new[] { Gunners1, Sailors1, Boarders1 }) SetCount(p, crew, crewOfEachKind);
+        }, e =>
+        {
+            SetQuest(e, "Frac_0_2", true, 5, 5, 20);
+            SetQuest(e, "Pirates_2", true, 0, daysToBlock: 2);
+        });
+        JObject before = GameRun.Profile(folder);
+        // Some hours at sea, east of the start.
+        string screen = Play(folder, OnTheMap, SailTo(0.7f, -0.5f, 200), Do("frames 80", "screen"), Accept, Save);
+        Assert.Equal("The sea lanes are safe again. One of your sailors stays ashore to guard the harbour.", Line(screen, Window + "Text"));
+        JObject after = GameRun.Profile(folder);
+        int crewBefore = new[] { Gunners1, Sailors1, Boarders1 }.Sum(c => Count(before, c));
+        int crewAfter = new[] { Gunners1, Sailors1, Boarders1 }.Sum(c => Count(after, c));
+        Assert.Equal(System.Math.Max(0, crewBefore - 1), crewAfter);
+        Assert.Equal(Gold(before) + 300, Gold(after));
+        Assert.Equal(Count(before, XpPoint) + 30, Count(after, XpPoint));
+        Assert.Equal(30, Reputation(after, 0));
+        Assert.False((bool)Quest(folder, "Frac_0_2")["enabled"]);
+        Assert.False((bool)Quest(folder, "Pirates_2")["enabled"]);
+    }
+
+    // "Rum for the cove" waits for five barrels in the hold (IfHasItem) and the ship in the cove (IfVisitArea): the journal's
+    // "show on map" finds the cove behind the goods step; with the rum the cove pays, with less nothing happens there.
+    [Theory]
+    [InlineData(5)]
+    [InlineData(3)]
+    public void TheCoveQuestWantsItsRumAndItsPlace(int rum)
+    {
+        string folder = SavedGame(p => SetCount(p, Rum, rum));
+        string screen = Play(folder, OnTheMap, ToPortAurora, TakeQuest(2), Accept, LeaveTown,
+            Do("click NEW_UI_aditional.Call_Journal", "frames 2", "click Journal.Task_refresh", "click Journal.Task_List_Click 0", "screen", "click Journal.ShowQuestOnMap", "frames 2"),
+            SailTo(0.1f, -0.45f, 650), Do("frames 80", "screen"), Accept, Save);
+        Assert.Equal("Bring five barrels of rum to the southern cove.", Line(screen, Journal + "Task/Task_describe/Description"));
+        JObject profile = GameRun.Profile(folder);
+        JObject quest = Quest(folder, "Frac_0_3");
+        if (rum >= 5)
+        {
+            Assert.Equal("The lookouts cheer your crew and pay for the rum. They tell of a passage through the reef to the south-east.", Line(screen, Window + "Text"));
+            Assert.Equal(new[] { "-5", "+200" }, new[] { 0, 1 }.Select(i => Line(screen, Window + "Reward" + i + "/Count")));
+            Assert.Equal(0, Count(profile, Rum));
+            Assert.Equal(1200, Gold(profile));
+            Assert.False((bool)quest["enabled"]);
+            Assert.True((bool)Quest(folder, "Micro_1")["enabled"]);
+        }
+        else
+        {
+            Assert.DoesNotContain("The lookouts cheer", screen);
+            Assert.Equal(rum, Count(profile, Rum));
+            Assert.True((bool)quest["enabled"]);
+            Assert.Equal(2, (int)quest["EXE"]);
+        }
+    }
+
+    // "Smugglers of San Lorca" ends in a choice (ShowChoiceWindow): turning them in opens a quest that raises the Republic's
+    // favour, angers the pirates and lowers San Lorca's prices (SetPriceInTown); taking their money opens one that pays 400
+    // piastres and costs the Republic's favour.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void TheSmugglersChoiceOpensTheQuestOfTheChosenWay(bool turnIn)
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, OnTheMap, ToSanLorca, TakeQuest(1), Accept, Do("screen", "click H_Message." + (turnIn ? "Yes_Click" : "No_Click"), "frames 5",
+            "click ConfigPanel.Call_BACK", "frames 80", "screen"), Accept, Save);
+        Assert.Equal("The smugglers' captain offers you 400 piastres to keep quiet.", Line(screen, "Canvas/H_Message/MsgWin/Text"));
+        Assert.Equal("Turn them in", Line(screen, "Canvas/H_Message/MsgWin/Yes/Text"));
+        Assert.Equal("Take the money", Line(screen, "Canvas/H_Message/MsgWin/No/Text"));
+        JObject profile = GameRun.Profile(folder);
+        int sanLorcaPrice = (int)Quest(folder, "Town_2")["commands"][0]["param_int_save"];
+        Assert.False((bool)Quest(folder, "Frac_2_2")["enabled"]);
+        if (turnIn)
+        {
+            Assert.Equal("The smugglers are in irons. San Lorca's merchants lower their prices for you.", Line(screen, Window + "Text"));
+            Assert.Equal(new[] { 0, -100, 30 }, new[] { 0, 1, 2 }.Select(f => Reputation(profile, f)));
+            Assert.Equal(90, sanLorcaPrice);
+            Assert.Equal(1000, Gold(profile));
+        }
+        else
+        {
+            Assert.Equal("You pocket the smugglers' money. The Republic will hear of it.", Line(screen, Window + "Text"));
+            Assert.Equal("+400", Line(screen, Window + "Reward0/Count"));
+            Assert.Equal(new[] { 0, 0, -50 }, new[] { 0, 1, 2 }.Select(f => Reputation(profile, f)));
+            Assert.Equal(110, sanLorcaPrice);
+            Assert.Equal(1400, Gold(profile));
+        }
+    }
+
+    // Job 5: the reef passage (Micro_1, opened by "Rum for the cove") is a sea micro-event: at sea by the reef its location
+    // loads with a MicroEvent, whose pirates spawn as the ship comes near; that step done, back on the map its window pays
+    // for the chart found, and the next step, the passage the star compass leads to, is on.
+    [Fact]
+    public void TheReefsMicroEventSpawnsItsPiratesAndPaysForTheChart()
+    {
+        string folder = SavedGame(p => { }, e => SetQuest(e, "Micro_1", true, 0));
+        string screen = Play(folder, OnTheMap, SailTo(0.3f, -0.6f, 150), Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 200",
+            "click ConfigPanel.Call_Exit", "frames 120", "screen"), Accept, Save);
+        Assert.Equal("Pirates lay in wait at the reef. You slip past them and find a chart of the passage in the water.", Line(screen, Window + "Text"));
+        Assert.Equal("+100", Line(screen, Window + "Reward0/Count"));
+        Assert.Equal(1100, Gold(GameRun.Profile(folder)));
+        JObject quest = Quest(folder, "Micro_1");
+        Assert.True((bool)quest["enabled"]);
+        Assert.Equal(3, (int)quest["EXE"]);
+    }
+}

@@ -1,0 +1,334 @@
+// Town and trade: entering and leaving a port, the market, hold and storage, comparing items, the shipyard, the faction office, the tavern.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+public class TownTests
+{
+    // Item indexes of ItemsList.txt (column - 1).
+    const int Rum = 0, Tobacco = 2, IWasHere = 11, FreeCannonballs = 22, FirstCrew = 34, GunCrew2 = 35, Wounded1 = 49;
+    // The starting ship's room for crew (ItemsList: ShipS1, Макс_команда_чел).
+    const int ShipS1Room = 40;
+    // The towns' warehouses (SaveIndex): Port Aurora (Crown, no mark-up) and San Lorca (Republic, +10%).
+    const int AuroraStore = 500;
+
+    // The player opens the map from the sea and the sea is loaded; with the speed-up button on, a tap on a port's marker sails the ship
+    // there and it goes ashore.
+    static readonly string[] OnTheMap = { "frames 600", "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0", "frames 5" };
+    static readonly string[] ToPortAurora = OnTheMap.Concat(new[] { "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords -0.7154 0.015", "frames 200" }).ToArray();
+    static readonly string[] ToSanLorca = OnTheMap.Concat(new[] { "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords 0.7156 -0.171", "frames 450" }).ToArray();
+    // After a second the game may save again (SaveLoadUtils' cooldown).
+    static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
+    static readonly string[] OpenMarket = { "click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "click NEW_UI_aditional.onHoldPointUP 1", "frames 2" };
+    static readonly string[] OpenHold = { "click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "click NEW_UI_aditional.onHoldPointUP 0", "frames 2" };
+    static readonly string[] OpenStorage = { "click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "click NEW_UI_aditional.onHoldPointUP 2", "frames 2" };
+    const string GoodsTab = "click UI_Hold.SelectCategory 6";
+    const string MarketCount = "Canvas/NEW_UI_aditional/UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)/Count";
+
+    static string Play(string folder, params IEnumerable<string>[] parts)
+    {
+        return GameRun.Run(folder, parts.SelectMany(p => p).Concat(new[] { "screen", "quit" }).ToArray());
+    }
+
+    static string[] Do(params string[] commands) { return commands; }
+
+    static int Count(JObject profile, int item, int where = 0)
+    {
+        var products = (JArray)profile["itemProduct"];
+        int count = 0;
+        for (int i = 0; i < products.Count; i++)
+            if ((int)products[i] == item && (int)profile["itemWhere"][i] == where) count += (int)profile["itemCount"][i];
+        return count;
+    }
+
+    static int Gold(JObject profile) { return (int)profile["piastresAmount"]; }
+
+    // A saved game to start from: the new game's profile, changed as the test needs, then the game started again.
+    static string SavedGame(System.Action<JObject> change)
+    {
+        string folder = GameRun.NewSaveFolder();
+        GameRun.Run(folder, "frames 600", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
+        JObject profile = GameRun.Profile(folder);
+        change(profile);
+        File.WriteAllText(GameRun.ProfilePath(folder), profile.ToString());
+        return folder;
+    }
+
+    // The same saved game in a second folder, to play it another way.
+    static string Copy(string folder)
+    {
+        string copy = GameRun.NewSaveFolder();
+        foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(copy, Path.GetRelativePath(folder, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+        return copy;
+    }
+
+    static string[] Lines(string screen, string path)
+    {
+        return screen.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(path + ": ")).Select(l => l.Substring(path.Length + 2)).ToArray();
+    }
+
+    static string Line(string screen, string path) { return Lines(screen, path).LastOrDefault(); }
+
+    // "52 / 101" -> 52
+    static int Cargo(string capacity) { return int.Parse(capacity.Split(' ')[0]); }
+
+    [Fact]
+    public void AFriendlyPortLetsTheShipInAndLeavingPutsItBackOnTheMap()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, ToPortAurora, Do("screen"), OpenMarket, Save);
+        Assert.Equal("Port Aurora", Line(screen, "Canvas/NEW_UI_aditional/UI_top_title/Text"));
+        // The town's goods and what is always in stock: its cannonballs and AmmoB01 (counted by the thousand).
+        Assert.Equal(2, Lines(screen, MarketCount).Count(c => c == "1000"));
+        Assert.Equal("Crown", Line(screen, "Canvas/NEW_UI_aditional/UI_fraction/Text"));
+        Assert.Null(Line(screen, "Canvas/NEW_UI_aditional/TownPanel/Offers/Output"));
+        // The port's own save comes too soon after the map's (SaveLoadUtils' cooldown): the next one keeps the visit.
+        JObject entered = GameRun.Profile(folder);
+        Assert.Equal("Town_1", (string)entered["lastVisitedTown"]);
+        Assert.Equal(1, Count(entered, IWasHere, AuroraStore));
+
+        string left = Play(GameRun.NewSaveFolder(), ToPortAurora, Do("click ConfigPanel.Call_Exit", "frames 120"));
+        Assert.Null(Line(left, "Canvas/NEW_UI_aditional/UI_top_title/Text"));
+        Assert.NotNull(Line(left, "Canvas/NewGlobalMap/DateOutput"));
+    }
+
+    [Fact]
+    public void AHostilePortAsksAnEntryFeeThatIsPaidFromTheGoldOrRefused()
+    {
+        string folder = SavedGame(p => p["fractions"]["fractionToPlayer"][2] = -300);
+        string asked = Play(folder, ToSanLorca, Do("screen", "click H_Message.Yes_Click", "frames 2", "screen", "click H_Message.No_Click", "frames 120"));
+        Assert.Contains("H_Message/MsgWin/Text: This town does not trust you. The port is closed.", asked);
+        Assert.Contains("H_Message/MsgWin/Text: Pay 500 gold to enter the port?", asked);
+        Assert.Null(Line(asked, "Canvas/NEW_UI_aditional/UI_top_title/Text"));
+        Assert.Equal("1000", Line(asked, "Canvas/NEW_UI_aditional/MoneyOut/Piastres"));
+
+        string paid = Play(folder, ToSanLorca, Do("click H_Message.Yes_Click", "frames 2", "click H_Message.Yes_Click", "frames 120", "screen"), OpenMarket);
+        Assert.Equal("San Lorca", Line(paid, "Canvas/NEW_UI_aditional/UI_top_title/Text"));
+        Assert.Equal("Republic", Line(paid, "Canvas/NEW_UI_aditional/UI_fraction/Text"));
+        Assert.Equal("+10%", Line(paid, "Canvas/NEW_UI_aditional/TownPanel/Offers/Output"));
+        Assert.Equal(1, Lines(paid, MarketCount).Count(c => c == "1000"));
+        Assert.Equal(500, Gold(GameRun.Profile(folder)));
+    }
+
+    [Fact]
+    public void TheCrewAskForTheirPayOnEnteringAPortAndLeaveWhenItIsRefused()
+    {
+        string folder = SavedGame(p => p["teamPay"] = 200);
+        string other = Copy(folder);
+        string paid = Play(folder, ToPortAurora, Do("screen", "click H_Message.Yes_Click"), Save);
+        Assert.Contains("H_Message/MsgWin/Text: The crew is owed 200 gold and wants to leave.", paid);
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(800, Gold(profile));
+        Assert.Equal(0, (int)profile["teamPay"]);
+
+        Play(other, ToPortAurora, Do("click H_Message.No_Click"), Save);
+        JObject refused = GameRun.Profile(other);
+        Assert.Equal(1000, Gold(refused));
+        Assert.Equal(100, (int)refused["teamPay"]);
+        Assert.Equal(-100, (int)refused["fractions"]["fractionToPlayer"][4]);
+    }
+
+    [Fact]
+    public void TheMarketSellsTheTownsGoodsAtItsMarkUpAndTheHoldGetsHeavier()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, ToSanLorca, OpenMarket, Do(GoodsTab, "frames 2", "screen", "click UI_Hold.SelectAmount 1", "click UI_Hold.SellOne", "frames 2", "screen",
+            "press Canvas/NEW_UI_aditional/UI_Hold/ItemsPanel/Scroll/ItemList/Item2", "click UI_Hold.SelectAmount 0", "click UI_Hold.SellOne", "frames 2"), Save);
+        Assert.Equal(new[] { "Rum", "Tobacco" }, Lines(screen, "Canvas/NEW_UI_aditional/UI_Hold/ItemName").Distinct());
+        // 10 rum at 30 and 1 tobacco at 45, +10%.
+        Assert.Equal(new[] { "-330", "-50" }, Lines(screen, "Canvas/NEW_UI_aditional/UI_Hold/SellWindow/SellOnePanel/Price").Where(p => p != "").Distinct());
+        string[] capacity = Lines(screen, "Canvas/NEW_UI_aditional/UI_Hold/Capacity");
+        Assert.Equal(Cargo(capacity[0]) + 11, Cargo(capacity[capacity.Length - 1]));
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(1000 - 330 - 50, Gold(profile));
+        Assert.Equal(15, Count(profile, Rum));
+        Assert.Equal(1, Count(profile, Tobacco));
+    }
+
+    [Fact]
+    public void GoodsAreSoldFromTheHold()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, ToPortAurora, OpenHold, Do(GoodsTab, "frames 2", "click UI_Hold.SelectAmount 0", "click UI_Hold.SellOne", "frames 2",
+            "click ConfigPanel.Dec_valuer", "click ConfigPanel.Dec_valuer", "click ConfigPanel.Inc_valuer", "frames 2", "screen", "click ConfigPanel.SELL_Selected", "frames 2"), Save);
+        Assert.Equal("SELL 1", Line(screen, "Canvas/NEW_UI_aditional/UI_Hold/SellWindow/SellOnePanel/Title"));
+        // The offer panel's counter starts at the 4 left, then -1 -1 +1: 3 sold at 24.
+        Assert.Contains("3", Lines(screen, "Canvas/NEW_UI_aditional/FF_PANEL/FF_Progressbar/Text"));
+        JObject sold = GameRun.Profile(folder);
+        Assert.Equal(1000 + 24 + 3 * 24, Gold(sold));
+        Assert.Equal(1, Count(sold, Rum));
+    }
+
+    [Fact]
+    public void GoodsAreMovedToTheWarehouseAndBack()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, ToPortAurora, OpenHold, Do(GoodsTab, "frames 2", "click UI_Hold.SelectAmount 0", "click UI_Hold.SellTen", "frames 2",
+            "click ConfigPanel.DropAllToStorage", "click NEW_UI_aditional.onHoldPointUP 2", GoodsTab, "frames 2", "screen",
+            "click UI_Hold.SelectAmount 0", "click UI_Hold.SellTen", "frames 2", "screen"), Save);
+        Assert.Equal(new[] { "5", "4" }, Lines(screen, "Canvas/NEW_UI_aditional/UI_Hold/ItemAmountParam").Distinct());
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(1, Count(profile, Rum));
+        Assert.Equal(4, Count(profile, Rum, AuroraStore));
+        Assert.Equal(1000, Gold(profile));
+
+        string back = GameRun.NewSaveFolder();
+        Play(back, ToPortAurora, Do("click ConfigPanel.DropAllToStorage", "click ConfigPanel.DropAllToTrum"), Save);
+        JObject returned = GameRun.Profile(back);
+        Assert.Equal(5, Count(returned, Rum));
+        Assert.Equal(0, Count(returned, Rum, AuroraStore));
+    }
+
+    [Fact]
+    public void BuyingWithoutEnoughGoldIsRefusedAndAnOverloadingBuyIsAskedFirst()
+    {
+        string poor = SavedGame(p => p["piastresAmount"] = 20);
+        Play(poor, ToPortAurora, OpenMarket, Do(GoodsTab, "frames 2", "click UI_Hold.SellOne", "frames 2", "click ConfigPanel.BUY_DEFAULT"), Save);
+        JObject refused = GameRun.Profile(poor);
+        Assert.Equal(20, Gold(refused));
+        Assert.Equal(5, Count(refused, Rum));
+
+        string rich = SavedGame(p => p["piastresAmount"] = 3000);
+        string screen = Play(rich, ToPortAurora, OpenMarket, Do(GoodsTab, "frames 2", "click UI_Hold.SelectAmount 2", "click UI_Hold.SellOne", "frames 2", "screen",
+            "click H_Message.Yes_Click", "frames 2"), Save);
+        Assert.Contains("H_Message/MsgWin/Text: The hold is overloaded.", screen);
+        Assert.Matches("Canvas/H_Notify/Notify[0-9]/Text: Overload!", screen);
+        string[] capacity = Lines(screen, "Canvas/NEW_UI_aditional/UI_Hold/Capacity");
+        Assert.Equal(Cargo(capacity[0]) + 50, Cargo(capacity[capacity.Length - 1]));
+        Assert.True(Cargo(capacity[capacity.Length - 1]) > 101);
+        JObject overloaded = GameRun.Profile(rich);
+        Assert.Equal(1500, Gold(overloaded));
+        Assert.Equal(55, Count(overloaded, Rum));
+    }
+
+    [Fact]
+    public void AtSeaGoodsAreThrownOverboard()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, Do("frames 600"), OpenHold, Do(GoodsTab, "frames 2", "screen", "click UI_Hold.SelectAmount 0", "click UI_Hold.SellOne", "frames 2"), Save);
+        Assert.Equal("THROW AWAY 1", Line(screen, "Canvas/NEW_UI_aditional/UI_Hold/SellWindow/SellOnePanel/Title"));
+        string[] capacity = Lines(screen, "Canvas/NEW_UI_aditional/UI_Hold/Capacity");
+        Assert.Equal(Cargo(capacity[0]) - 1, Cargo(capacity[capacity.Length - 1]));
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(4, Count(profile, Rum));
+        Assert.Equal(1000, Gold(profile));
+    }
+
+    [Fact]
+    public void TheShipyardRepairsTheHullForGoldOrRefusesWithoutIt()
+    {
+        // A saved game whose hull is down to 400 of 1300 (ShipS1 1000 + Hull01 300).
+        System.Action<JObject> damaged = p => p["shipCaseHP"] = new JArray(Enumerable.Repeat(400, ((JArray)p["shipCaseHP"]).Count));
+        string folder = SavedGame(damaged);
+        string screen = Play(folder, ToPortAurora, Do("click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "screen", "click Services_Repair.Repair_Act_Btn", "frames 2"), Save);
+        Assert.Equal("100%", Line(screen, "Canvas/Services_Repair/UI_RepairServ/Pricing_Perc"));
+        // 900 points missing x AdvCnfg.MulPriceRepair 0.5 x the difficulty.
+        Assert.Equal("450", Line(screen, "Canvas/Services_Repair/UI_RepairServ/Pricing_Piastr"));
+        JObject repaired = GameRun.Profile(folder);
+        Assert.Equal(550, Gold(repaired));
+        Assert.Equal(1300, repaired["shipCaseHP"].Max(hp => (int)hp));
+
+        string poor = SavedGame(p => { damaged(p); p["piastresAmount"] = 100; });
+        Play(poor, ToPortAurora, Do("click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "click Services_Repair.Repair_Act_Btn", "frames 2"), Save);
+        JObject refused = GameRun.Profile(poor);
+        Assert.Equal(100, Gold(refused));
+        Assert.Equal(400, refused["shipCaseHP"].Max(hp => (int)hp));
+    }
+
+    [Fact]
+    public void TheTavernHiresCrewForGoldUpToTheShipsRoom()
+    {
+        string folder = GameRun.NewSaveFolder();
+        var hires = Enumerable.Repeat("click ConfigPanel.Click_HIRE_BTN 2", 11).ToArray();
+        string screen = Play(folder, ToPortAurora, Do("click ConfigPanel.Call_TeamWindow", "frames 2"), hires, Do("frames 2"), Save);
+        Assert.Contains("H_Message/MsgWin/Text: The crew is full.", screen);
+        JObject profile = GameRun.Profile(folder);
+        int hired = Count(profile, GunCrew2);
+        Assert.True(hired > 0 && hired < 10);
+        Assert.Equal(1000 - 100 * hired, Gold(profile));
+        Assert.Equal(ShipS1Room, Enumerable.Range(FirstCrew, 20).Sum(crew => Count(profile, crew)));
+    }
+
+    const string Office = "Canvas/NEW_UI_aditional/QWEST_window/";
+
+    [Fact]
+    public void TheFactionOfficeShowsTheTownsReputationAndGivesItsQuests()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 2", "screen", "click QWEST_window.Run_QWEST 0", "frames 2",
+            "click QWEST_window.CallWindow", "frames 2"), Save);
+        Assert.Equal("Neutral", Line(screen, Office + "ReputationText"));
+        Assert.Equal("0", Line(screen, Office + "ReputationPoints"));
+        Assert.Equal("A letter to San Lorca", Line(screen, Office + "Qwest0/Title"));
+        Assert.Equal(new[] { "Available", "Taken" }, Lines(screen, Office + "Qwest0/Available").Distinct());
+        Assert.Equal("Available", Line(screen, Office + "Qwest1/Available"));
+        JObject quest = JObject.Parse(File.ReadAllText(Path.Combine(folder, "default", "events.json")))["events"].Cast<JObject>().First(e => (string)e["ID"] == "Frac_0_1");
+        Assert.True((bool)quest["enabled"]);
+    }
+
+    [Fact]
+    public void TheFactionsServicesChargeOrRefuseAsTheirCodeSays()
+    {
+        // A saved game with three more wounded (TW_1) aboard.
+        JObject start = null;
+        string folder = SavedGame(p =>
+        {
+            int free = ((JArray)p["itemProduct"]).Select(i => (int)i).ToList().IndexOf(-1);
+            p["itemProduct"][free] = Wounded1;
+            p["itemCount"][free] = 3;
+            p["itemWhere"][free] = 0;
+            start = (JObject)p.DeepClone();
+        });
+        string poor = Copy(folder);
+        string screen = Play(folder, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 2", "click QWEST_window.CALL_SPEC 7", "frames 2",
+            "click QWEST_window.CALL_SPEC 5", "frames 2", "screen", "click QWEST_window.CALL_SPEC 55",
+            "click QWEST_window.CALL_SPEC 8", "click QWEST_window.CALL_SPEC 3", "click QWEST_window.CALL_SPEC 0", "frames 2"), Save);
+        // Rating (7) costs 500; the bank takes up to 1000 (5) and gives back up to 1000 (55).
+        Assert.Equal(new[] { "500", "0" }, Lines(screen, Office + "Bank_output"));
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(500, Gold(profile));
+        Assert.Equal(0, (int)profile["depositAmount"]);
+        int[] reputation = profile["fractions"]["fractionToPlayer"].Select(r => (int)r).ToArray();
+        Assert.Equal(-5, reputation[7]);
+        Assert.InRange(reputation.Sum(), 15 - 5, 75 - 5);
+        // Healing (8) puts the wounded back on a deck; promotion (3) makes the gun crew (TC), sailors (TP) and boarders (TA) of
+        // ranks 1 and 2 rank 3; the free cannonballs (0) are filled up to 200.
+        int[] decks = { FirstCrew, FirstCrew + 5, FirstCrew + 10 };
+        Assert.Equal(0, Count(profile, Wounded1));
+        Assert.Equal(0, decks.Sum(d => Count(profile, d) + Count(profile, d + 1)));
+        Assert.Equal(decks.Sum(d => Count(start, d) + Count(start, d + 1) + Count(start, d + 2)) + Count(start, Wounded1), decks.Sum(d => Count(profile, d + 2)));
+        Assert.Equal(200, Count(profile, FreeCannonballs));
+
+        JObject before = GameRun.Profile(poor);
+        before["piastresAmount"] = 100;
+        File.WriteAllText(GameRun.ProfilePath(poor), before.ToString());
+        string refused = Play(poor, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 2", "click QWEST_window.CALL_SPEC 7", "click QWEST_window.CALL_SPEC 1", "frames 2"), Save);
+        Assert.Contains("H_Message/MsgWin/Text: The crew is not experienced enough for an expedition.", refused);
+        JObject kept = GameRun.Profile(poor);
+        Assert.Equal(100, Gold(kept));
+        Assert.All(kept["fractions"]["fractionToPlayer"], r => Assert.Equal(0, (int)r));
+    }
+
+    [Fact]
+    public void TheComparePanelShowsAMarketItemBesideTheEquippedOne()
+    {
+        const string panel = "Canvas/NEW_UI_aditional/UI_Hold/ComparePanel/";
+        string screen = Play(GameRun.NewSaveFolder(), ToSanLorca, OpenMarket, Do("click UI_Hold.SelectCategory 3", "frames 2",
+            "press Canvas/NEW_UI_aditional/UI_Hold/Compare", "frames 30", "press " + panel + "CompareList/CompareItem(Clone)", "frames 2"));
+        Assert.Equal("Silk sails", Line(screen, panel + "item1Name"));
+        Assert.Equal("(MARKETPLACE)", Line(screen, panel + "item1Hold"));
+        Assert.Equal("Canvas sails", Line(screen, panel + "item2Name"));
+        Assert.Equal("(Equipment)", Line(screen, panel + "item2Hold"));
+        // Speed: 8 against 5, the better one green.
+        Assert.Equal("Speed", Line(screen, panel + "item1ParamsTitle"));
+        Assert.Equal("<color=#44FF00FF>+8 </color>", Line(screen, panel + "item1Params").Trim());
+        Assert.Equal("<color=white>+5 </color>", Line(screen, panel + "item2Params").Trim());
+    }
+}
