@@ -20,11 +20,6 @@ public static partial class GameScene
             tutorialScenesRegistered = true;
         }
 
-        // A TownDetector belongs to a town's location (NewGlobalMap adds it when the town is near); the one of the managers' list
-        // stands at the origin with no town and takes the player out of any town farther away, the academy too.
-        TownDetector stray = Find<TownDetector>();
-        if (stray != null) Object.DestroyImmediate(stray);
-
         NEW_UI_aditional ui = Find<NEW_UI_aditional>();
         ConfigPanel config = Find<ConfigPanel>();
         GameObject hud = ui.gameObject;

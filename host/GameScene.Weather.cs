@@ -115,6 +115,7 @@ public static partial class GameScene
             input.Gamepad_Title[i] = Scenes.Child(Scenes.Child(gamepadPage, "GamepadKey" + i, typeof(Button)), "Title", typeof(Text)).GetComponent<Text>();
         input.Gamepad_Close = Scenes.Child(gamepadPage, "Close", typeof(Button)).GetComponent<Button>();
         input.UseGamepad = Scenes.Child(gamepadPage, "UseGamepad", typeof(Toggle)).GetComponent<Toggle>();
+        input.UseGamepad.onValueChanged.AddPersistentListener(on => input.GamepadEnaTogg());
         gamepadPage.SetActive(false);
         SceneFile.None(input, "UnderCursorBtn");
         SceneFile.None(input, "UnderCursorRect");

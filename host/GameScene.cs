@@ -12,7 +12,7 @@ public static partial class GameScene
         typeof(ScriptsStarter), typeof(H_camera), typeof(Auto_camera), typeof(NewControlling), typeof(ConfigPanel), typeof(Events), typeof(New_Event_Loader), typeof(H_Core), typeof(T_Core),
         typeof(NEW_UI_aditional), typeof(NewGlobalMap), typeof(MapLoader), typeof(MapController), typeof(Location_Load), typeof(SimpleFogOfWar.FogOfWarSystem),
         typeof(Journal), typeof(M_Event_ResultWin), typeof(UI_Hold), typeof(Trum_managment_new),
-        typeof(Team_managment_new), typeof(UI_Equip), typeof(Skills), typeof(QWEST_window), typeof(TownDetector), typeof(TownPanel), typeof(TownInfoItems),
+        typeof(Team_managment_new), typeof(UI_Equip), typeof(Skills), typeof(QWEST_window), typeof(TownPanel), typeof(TownInfoItems),
         typeof(Services_Repair), typeof(WeatherController), typeof(Ocean), typeof(H_input), typeof(Compass), typeof(H_profile), typeof(H_Settings),
         typeof(H_Network), typeof(H_Message), typeof(H_Notify), typeof(H_blackScreen), typeof(Explore), typeof(Settings_mobile), typeof(H_Menu),
         typeof(H_InterfacePresetup), typeof(H_UI_Resizer), typeof(H_Achieves), typeof(InfoBar), typeof(OurTownScript), typeof(PartInShopManager),

@@ -7,7 +7,6 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        if (Environment.GetEnvironmentVariable("HOST_LOG") == "1") Log.SetupLoggerFullEnable(true, true);
         Scenes.Register();
         SceneManager.LoadScene(0);
         PlayerLoop.Frame();

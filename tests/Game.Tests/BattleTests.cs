@@ -149,6 +149,35 @@ public class BattleTests
     }
 
     [Fact]
+    public void TheHourlyWeatherRollBringsRainThatSlowsTheReload()
+    {
+        // Each time at sea the guns stand 85% loaded (1.2 of the cannons' 8 seconds to go); right after the hour's roll,
+        // 70 frames (1.4 s) later they are loaded in dry weather and still loading in the rain (half the pace).
+        var commands = new List<string>(OnTheMap);
+        for (int roll = 0; roll < 6; roll++)
+            commands.AddRange(new[] { "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 16", "click WeatherController.SetWeather true",
+                "frames 70", "screen", "click ConfigPanel.Call_Exit", "frames 60" });
+        string screen = Play(GameRun.NewSaveFolder(), commands);
+        string[] reload = Lines(screen, ReloadLeft);
+        Assert.Equal(6, reload.Length);
+        Assert.All(reload, t => Assert.Contains(t, new[] { "", "1" }));
+        Assert.Contains("", reload);
+        Assert.Contains("1", reload);
+    }
+
+    [Fact]
+    public void WithoutAutoshootTheFireKeysAndTheGamepadFireEachBroadsideOnce()
+    {
+        string folder = SavedGame(p => { });
+        JObject settings = Settings(folder);
+        settings["autoshoot"] = false;
+        File.WriteAllText(Path.Combine(folder, "default", "settings.json"), settings.ToString());
+        // E fires the right side, the Xbox preset's left shoulder (JoystickButton4, gamepadMap[10]) the left.
+        Play(folder, ToThePirates, Do("key E", "key JoystickButton4", "frames 1500"), Save);
+        Assert.Contains(Stat(GameRun.Profile(folder), "canonballsShoot"), new[] { 4, 8 });
+    }
+
+    [Fact]
     public void GamepadPresetsAndAListenedButtonAreKeptInTheSettings()
     {
         string folder = GameRun.NewSaveFolder();

@@ -45,6 +45,9 @@ public class TownTests
 
     static int Gold(JObject profile) { return (int)profile["piastresAmount"]; }
 
+    // The crew aboard: gun crew, sailors, boarders and wounded of ranks 1 to 5 (TC_1 .. TW_5).
+    static int Crew(JObject profile) { return Enumerable.Range(FirstCrew, 20).Sum(crew => Count(profile, crew)); }
+
     // A saved game to start from: the new game's profile, changed as the test needs, then the game started again.
     static string SavedGame(System.Action<JObject> change)
     {
@@ -120,7 +123,8 @@ public class TownTests
     [Fact]
     public void TheCrewAskForTheirPayOnEnteringAPortAndLeaveWhenItIsRefused()
     {
-        string folder = SavedGame(p => p["teamPay"] = 200);
+        JObject start = null;
+        string folder = SavedGame(p => { p["teamPay"] = 200; start = (JObject)p.DeepClone(); });
         string other = Copy(folder);
         string paid = Play(folder, ToPortAurora, Do("screen", "click H_Message.Yes_Click"), Save);
         Assert.Contains("H_Message/MsgWin/Text: The crew is owed 200 gold and wants to leave.", paid);
@@ -133,6 +137,8 @@ public class TownTests
         Assert.Equal(1000, Gold(refused));
         Assert.Equal(100, (int)refused["teamPay"]);
         Assert.Equal(-100, (int)refused["fractions"]["fractionToPlayer"][4]);
+        // A quarter of the crew leaves.
+        Assert.Equal(Crew(start) - Crew(start) / 4, Crew(refused));
     }
 
     [Fact]
@@ -253,7 +259,7 @@ public class TownTests
         int hired = Count(profile, GunCrew2);
         Assert.True(hired > 0 && hired < 10);
         Assert.Equal(1000 - 100 * hired, Gold(profile));
-        Assert.Equal(ShipS1Room, Enumerable.Range(FirstCrew, 20).Sum(crew => Count(profile, crew)));
+        Assert.Equal(ShipS1Room, Crew(profile));
     }
 
     const string Office = "Canvas/NEW_UI_aditional/QWEST_window/";

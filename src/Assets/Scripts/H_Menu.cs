@@ -16,9 +16,6 @@ public class H_Menu : MonoBehaviour
     private void Update()
     {
         UnderMainMenu = Menu != null && Menu.activeSelf;
-        // Past the main menu the game is in its main gameplay (sinking, the fights' enemy search, saving the map).
-        if (!UnderMainMenu)
-            H_Core.Main_Gameplay = true;
     }
 
     public void MM_ResumeOrPause(bool pause)

@@ -376,7 +376,6 @@ namespace UnityEngine
                 {
                     if (mb.started || !mb.enabled || !mb.awoken || !go.activeInHierarchy || mb.destroyed) continue;
                     mb.started = true;
-                    if (System.Environment.GetEnvironmentVariable("HOST_LOG") == "1") System.Console.WriteLine("Start " + mb.GetType().Name);
                     Message(mb, "Start");
                 }
         }
@@ -395,7 +394,6 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            if (System.Environment.GetEnvironmentVariable("HOST_LOG") == "1" && Time.frameCount % 50 == 0) System.Console.WriteLine("frame " + Time.frameCount);
             Time.Advance();
             SceneManager.ProcessPending();
             RunStarts();
@@ -424,7 +422,6 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            if (System.Environment.GetEnvironmentVariable("HOST_LOG") == "1") System.Console.WriteLine("QUIT " + System.Environment.StackTrace);
             SendToAll("OnApplicationQuit", null);
             PlayerPrefs.Save();
             QuitRequested = true;

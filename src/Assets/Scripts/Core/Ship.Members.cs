@@ -259,11 +259,11 @@ public partial class Ship : MonoBehaviour
     }
 
     // The range of the guns in world units: the player's 10 + ConfigPanel.__distance_addon (the ship's "Distance"), an AI ship's Base_Range.
-    public float ShootRange => is_Me ? 10 + ConfigPanel.__distance_addon : ParamsLink.Base_Range;
+    private float ShootRange => is_Me ? 10 + ConfigPanel.__distance_addon : ParamsLink.Base_Range;
 
     // The nearest hostile ship (factions more than 50 apart, as FindNearesShip) in range on that side: within 45 degrees of the beam.
     // The left side is the ship's local +x (Telegraph_LEFT), its bow local -z.
-    public Ship SideTarget(bool left)
+    private Ship SideTarget(bool left)
     {
         Ship best = null;
         float bestDst = ShootRange * ShootRange;
@@ -307,7 +307,7 @@ public partial class Ship : MonoBehaviour
     // One ball a gun (the player's ConfigPanel.__CanonsShootCount, an AI ship's Base_Shoot_count); each hits with
     // (50 + precision)% times the weather's WEA_PrecissinOffset, less the target's own ConfigPanel.__PrecissionOnUs when it is the
     // player's. The hits do the damage of one ball each (BallDamage) through DamageShip, with the target's defences.
-    public int FireBroadside(bool left, Ship target)
+    private void FireBroadside(bool left, Ship target)
     {
         int balls = is_Me ? ConfigPanel.__CanonsShootCount : ParamsLink.Base_Shoot_count;
         float precision = is_Me ? ConfigPanel.__ShootZone_Precis : ShootPrecission_z;
@@ -323,13 +323,11 @@ public partial class Ship : MonoBehaviour
         {
             AUTO_reload_left = 0f;
             FireRequestLeft = false;
-            ZalpLeft = balls;
         }
         else
         {
             AUTO_reload_right = 0f;
             FireRequestRight = false;
-            ZalpRight = balls;
         }
         for (int i = left ? Canons.Length / 2 : 0; i < (left ? Canons.Length : Canons.Length / 2); i++)
             Otbros[i] = 0.01f;
@@ -348,12 +346,11 @@ public partial class Ship : MonoBehaviour
         }
         else
             T_Core.MySelf.PutSmallWaterSplash(target.transform.position, true);
-        return hits;
     }
 
     // One ball's damage: the player's, the equipped cannons' and the selected ammunition's (the equipped Canonballs slots, in order);
     // an AI ship's, its ammunition's (AI_AmunitionDmg: the first cannonballs of the items list).
-    public void BallDamage(out int damageCase, out int damageParus, out int damageTeam, out int damageType)
+    private void BallDamage(out int damageCase, out int damageParus, out int damageTeam, out int damageType)
     {
         damageCase = damageParus = damageTeam = damageType = 0;
         if (!is_Me)
@@ -374,10 +371,7 @@ public partial class Ship : MonoBehaviour
                 continue;
             Tovar tovar = ConfigPanel.Singleton.TowarListLoad.Tovars[profile.itemProduct[item].Get()];
             if (tovar._Type == AWE_global.SlotType.Canon)
-            {
-                ZalpLeft_CANON_TOVAR = ZalpRight_CANON_TOVAR = tovar;
                 AddBall(tovar, ref damageCase, ref damageParus, ref damageTeam, ref damageType);
-            }
             else if (slots[i].EquipType == AWE_global.SlotType.Canonballs && ammo++ == profile.selectedAmunition_index)
                 AddBall(tovar, ref damageCase, ref damageParus, ref damageTeam, ref damageType);
         }
