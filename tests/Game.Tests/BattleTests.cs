@@ -41,17 +41,6 @@ public class BattleTests
 
     static int Stat(JObject profile, string name) { return (int)profile["statistics"][name]; }
 
-    // A saved game to start from: the new game's profile, changed as the test needs, then the game started again.
-    static string SavedGame(System.Action<JObject> change)
-    {
-        string folder = GameRun.NewSaveFolder();
-        GameRun.Run(folder, "frames 600", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
-        JObject profile = GameRun.Profile(folder);
-        change(profile);
-        File.WriteAllText(GameRun.ProfilePath(folder), profile.ToString());
-        return folder;
-    }
-
     static JObject Settings(string folder) { return JObject.Parse(File.ReadAllText(Path.Combine(folder, "default", "settings.json"))); }
 
     const string ReloadLeft = "Canvas/NEW_UI_aditional/UI_fight_controll/ReloadLeft/Time";
@@ -105,7 +94,7 @@ public class BattleTests
     [Fact]
     public void ASunkPlayerLosesTheGoodsLostOnDefeatAndMoraleAndIsBackOnTheMap()
     {
-        string folder = SavedGame(p =>
+        string folder = GameRun.SavedGame(p =>
         {
             p["shipCaseHP"][0] = 60;
             ((JArray)p["itemProduct"]).Add(Spices);
@@ -129,7 +118,7 @@ public class BattleTests
     [Fact]
     public void HealingPatchesHullAndSailsUpToAFifthAndRefillsTheCrew()
     {
-        string folder = SavedGame(p => { p["shipCaseHP"][0] = 100; p["shipSailsHP"][0] = 900; });
+        string folder = GameRun.SavedGame(p => { p["shipCaseHP"][0] = 100; p["shipSailsHP"][0] = 900; });
         Play(folder, Do("frames 600", "click T_Core.HEAL_SHIP true"), Save);
         JObject profile = GameRun.Profile(folder);
         // ShipS1 with Hull01: 1300 hull, 1000 sails; no repair items or skills.
@@ -168,7 +157,7 @@ public class BattleTests
     [Fact]
     public void WithoutAutoshootTheFireKeysAndTheGamepadFireEachBroadsideOnce()
     {
-        string folder = SavedGame(p => { });
+        string folder = GameRun.SavedGame(p => { });
         JObject settings = Settings(folder);
         settings["autoshoot"] = false;
         File.WriteAllText(Path.Combine(folder, "default", "settings.json"), settings.ToString());

@@ -39,17 +39,6 @@ public class EquipmentTests
         return count;
     }
 
-    // A saved game to start from: the new game's profile, changed as the test needs.
-    static string SavedGame(System.Action<JObject> change)
-    {
-        string folder = GameRun.NewSaveFolder();
-        GameRun.Run(folder, "frames 600", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
-        JObject profile = GameRun.Profile(folder);
-        change(profile);
-        File.WriteAllText(GameRun.ProfilePath(folder), profile.ToString());
-        return folder;
-    }
-
     static string Line(string screen, string path)
     {
         return screen.Split('\n').Select(l => l.TrimEnd('\r')).LastOrDefault(l => l.StartsWith(path + ": "))?.Substring(path.Length + 2);
@@ -108,7 +97,7 @@ public class EquipmentTests
         string fresh = Play(GameRun.NewSaveFolder(), Start, OpenSkills, Do("screen"));
         Assert.Null(Line(fresh, Book + "ResetBtn/Text"));
 
-        string folder = SavedGame(p =>
+        string folder = GameRun.SavedGame(p =>
         {
             p["skills"]["sailsSpeed"] = 2;
             p["skills"]["shootDistance"] = 2;
@@ -147,7 +136,7 @@ public class EquipmentTests
         Assert.Equal(1, Count(profile, Sailor2));
         Assert.Equal(58, Count(profile, XpPoint));
 
-        string poor = SavedGame(p =>
+        string poor = GameRun.SavedGame(p =>
         {
             var products = (JArray)p["itemProduct"];
             for (int i = 0; i < products.Count; i++)

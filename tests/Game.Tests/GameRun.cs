@@ -32,6 +32,27 @@ public static class GameRun
         }
     }
 
+    // A saved game to start from: the new game's profile, changed as the test needs.
+    public static string SavedGame(Action<JObject> change)
+    {
+        string folder = NewSaveFolder();
+        Run(folder, "frames 600", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
+        JObject profile = Profile(folder);
+        change(profile);
+        File.WriteAllText(ProfilePath(folder), profile.ToString());
+        return folder;
+    }
+
+    // How many of an item the profile keeps in the hold (where 0) or a town's warehouse.
+    public static int Count(JObject profile, int item, int where = 0)
+    {
+        var products = (JArray)profile["itemProduct"];
+        int count = 0;
+        for (int i = 0; i < products.Count; i++)
+            if ((int)products[i] == item && (int)profile["itemWhere"][i] == where) count += (int)profile["itemCount"][i];
+        return count;
+    }
+
     public static string Run(string saveFolder, params string[] commands)
     {
         var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))

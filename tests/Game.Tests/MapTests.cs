@@ -45,16 +45,6 @@ public class MapTests
     static float X(JObject profile) { return (float)profile["respawnPosX"]; }
     static float Z(JObject profile) { return (float)profile["respawnPosY"]; }
 
-    static string SavedGame(System.Action<JObject> change)
-    {
-        string folder = GameRun.NewSaveFolder();
-        GameRun.Run(folder, "frames 600", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
-        JObject profile = GameRun.Profile(folder);
-        change(profile);
-        File.WriteAllText(GameRun.ProfilePath(folder), profile.ToString());
-        return folder;
-    }
-
     [Fact]
     public void TheMapOpensFromTheSeaShowingTheDateAndClosesBackToTheSea()
     {
@@ -103,7 +93,7 @@ public class MapTests
     [Fact]
     public void AnOverloadedShipDoesNotSail()
     {
-        string folder = SavedGame(p =>
+        string folder = GameRun.SavedGame(p =>
         {
             var products = (JArray)p["itemProduct"];
             for (int i = 0; i < products.Count; i++)
@@ -119,7 +109,7 @@ public class MapTests
     [Fact]
     public void DaysPassAtSeaTheCrewEarnsItsPayTheWoundedHealAndTheGameSavesEachDay()
     {
-        string folder = SavedGame(p =>
+        string folder = GameRun.SavedGame(p =>
         {
             p["map"]["time"] = 23.5f;
             p["skills"]["healAuto"] = 5;

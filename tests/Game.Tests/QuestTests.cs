@@ -49,15 +49,6 @@ public class QuestTests
 
     static string Line(string screen, string path) { return Lines(screen, path).LastOrDefault(); }
 
-    static int Count(JObject profile, int item, int where = 0)
-    {
-        var products = (JArray)profile["itemProduct"];
-        int count = 0;
-        for (int i = 0; i < products.Count; i++)
-            if ((int)products[i] == item && (int)profile["itemWhere"][i] == where) count += (int)profile["itemCount"][i];
-        return count;
-    }
-
     static int Gold(JObject profile) { return (int)profile["piastresAmount"]; }
     static int Reputation(JObject profile, int faction) { return (int)profile["fractions"]["fractionToPlayer"][faction]; }
 
@@ -103,7 +94,7 @@ public class QuestTests
         Assert.Equal("A letter to San Lorca", Lines(taken, Window + "Title")[0]);
         Assert.StartsWith("The governor asks you", Lines(taken, Window + "Text")[0]);
         JObject before = GameRun.Profile(folder);
-        Assert.Equal(5, Count(before, Cloth));
+        Assert.Equal(5, GameRun.Count(before, Cloth));
         JObject quest = Quest(folder, "Frac_0_1");
         Assert.True((bool)quest["enabled"]);
         Assert.Equal(4, (int)quest["EXE"]);
@@ -116,9 +107,9 @@ public class QuestTests
         Assert.Equal(money[0] + 500, money[1]);
 
         JObject after = GameRun.Profile(folder);
-        Assert.Equal(0, Count(after, Cloth));
-        Assert.Equal(Count(before, XpPoint) + 50, Count(after, XpPoint));
-        Assert.Equal(Count(before, Boarders1) + 2, Count(after, Boarders1));
+        Assert.Equal(0, GameRun.Count(after, Cloth));
+        Assert.Equal(GameRun.Count(before, XpPoint) + 50, GameRun.Count(after, XpPoint));
+        Assert.Equal(GameRun.Count(before, Boarders1) + 2, GameRun.Count(after, Boarders1));
         Assert.Equal(50, Reputation(after, 0));
         Assert.Equal(1, (int)after["statistics"]["questsDone"]);
         Assert.False((bool)Quest(folder, "Frac_0_1")["enabled"]);
@@ -169,7 +160,7 @@ public class QuestTests
         Assert.InRange(money[1] - money[0], 100, 300);
         JObject profile = GameRun.Profile(folder);
         Assert.Equal(money[1] + 150, Gold(profile));
-        Assert.Equal(8, Count(profile, Rum));
+        Assert.Equal(8, GameRun.Count(profile, Rum));
         Assert.Equal(1, (int)profile["statistics"]["kills"]);
         Assert.Equal(5, (int)Quest(folder, "Frac_0_2")["EXE"]);
 
@@ -207,7 +198,7 @@ public class QuestTests
         Assert.Equal("0", Line(screen, Journal + "Statistic/Stat2"));
         Assert.Equal("Open the map to see the place.", Line(screen, "Canvas/NEW_UI_aditional/UI_SwitchToMap/OpenMapHint/Text"));
         // The journal opened twice, each time on the map's screen too; at the end it is closed over the map.
-        Assert.Equal(2, Count(GameRun.Profile(folder), GrimReaper));
+        Assert.Equal(2, GameRun.Count(GameRun.Profile(folder), GrimReaper));
         string last = text.Substring(text.LastIndexOf("Canvas/NEW_UI_aditional/MoneyOut/Piastres"));
         Assert.DoesNotContain(Journal, last);
         Assert.Contains("Canvas/NewGlobalMap/DateOutput", last);
@@ -234,7 +225,7 @@ public class QuestTests
         Assert.Single(Lines(screen, Window + "Title"));
         Assert.Equal("Available", Line(screen, "Canvas/NEW_UI_aditional/QWEST_window/Qwest0/Available"));
         Assert.Equal("3", Line(screen, "Canvas/NEW_UI_aditional/TownPanel/QwestButton/AvailableQwestsCounter/Label"));
-        Assert.Equal(0, Count(GameRun.Profile(declined), Cloth));
+        Assert.Equal(0, GameRun.Count(GameRun.Profile(declined), Cloth));
         Assert.False((bool)Quest(declined, "Frac_0_1")["enabled"]);
         Assert.False((bool)Quest(declined, "Legend_1")["enabled"]);
 
@@ -286,11 +277,11 @@ public class QuestTests
         string screen = Play(folder, OnTheMap, SailTo(0.7f, -0.5f, 200), Do("frames 80", "screen"), Accept, Save);
         Assert.Equal("The sea lanes are safe again. One of your sailors stays ashore to guard the harbour.", Line(screen, Window + "Text"));
         JObject after = GameRun.Profile(folder);
-        int crewBefore = new[] { Gunners1, Sailors1, Boarders1 }.Sum(c => Count(before, c));
-        int crewAfter = new[] { Gunners1, Sailors1, Boarders1 }.Sum(c => Count(after, c));
+        int crewBefore = new[] { Gunners1, Sailors1, Boarders1 }.Sum(c => GameRun.Count(before, c));
+        int crewAfter = new[] { Gunners1, Sailors1, Boarders1 }.Sum(c => GameRun.Count(after, c));
         Assert.Equal(System.Math.Max(0, crewBefore - 1), crewAfter);
         Assert.Equal(Gold(before) + 300, Gold(after));
-        Assert.Equal(Count(before, XpPoint) + 30, Count(after, XpPoint));
+        Assert.Equal(GameRun.Count(before, XpPoint) + 30, GameRun.Count(after, XpPoint));
         Assert.Equal(30, Reputation(after, 0));
         Assert.False((bool)Quest(folder, "Frac_0_2")["enabled"]);
         Assert.False((bool)Quest(folder, "Pirates_2")["enabled"]);
@@ -314,7 +305,7 @@ public class QuestTests
         {
             Assert.Equal("The lookouts cheer your crew and pay for the rum. They tell of a passage through the reef to the south-east.", Line(screen, Window + "Text"));
             Assert.Equal(new[] { "-5", "+200" }, new[] { 0, 1 }.Select(i => Line(screen, Window + "Reward" + i + "/Count")));
-            Assert.Equal(0, Count(profile, Rum));
+            Assert.Equal(0, GameRun.Count(profile, Rum));
             Assert.Equal(1200, Gold(profile));
             Assert.False((bool)quest["enabled"]);
             Assert.True((bool)Quest(folder, "Micro_1")["enabled"]);
@@ -322,7 +313,7 @@ public class QuestTests
         else
         {
             Assert.DoesNotContain("The lookouts cheer", screen);
-            Assert.Equal(rum, Count(profile, Rum));
+            Assert.Equal(rum, GameRun.Count(profile, Rum));
             Assert.True((bool)quest["enabled"]);
             Assert.Equal(2, (int)quest["EXE"]);
         }

@@ -34,30 +34,10 @@ public class TownTests
 
     static string[] Do(params string[] commands) { return commands; }
 
-    static int Count(JObject profile, int item, int where = 0)
-    {
-        var products = (JArray)profile["itemProduct"];
-        int count = 0;
-        for (int i = 0; i < products.Count; i++)
-            if ((int)products[i] == item && (int)profile["itemWhere"][i] == where) count += (int)profile["itemCount"][i];
-        return count;
-    }
-
     static int Gold(JObject profile) { return (int)profile["piastresAmount"]; }
 
     // The crew aboard: gun crew, sailors, boarders and wounded of ranks 1 to 5 (TC_1 .. TW_5).
-    static int Crew(JObject profile) { return Enumerable.Range(FirstCrew, 20).Sum(crew => Count(profile, crew)); }
-
-    // A saved game to start from: the new game's profile, changed as the test needs, then the game started again.
-    static string SavedGame(System.Action<JObject> change)
-    {
-        string folder = GameRun.NewSaveFolder();
-        GameRun.Run(folder, "frames 600", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
-        JObject profile = GameRun.Profile(folder);
-        change(profile);
-        File.WriteAllText(GameRun.ProfilePath(folder), profile.ToString());
-        return folder;
-    }
+    static int Crew(JObject profile) { return Enumerable.Range(FirstCrew, 20).Sum(crew => GameRun.Count(profile, crew)); }
 
     // The same saved game in a second folder, to play it another way.
     static string Copy(string folder)
@@ -95,7 +75,7 @@ public class TownTests
         // The port's own save comes too soon after the map's (SaveLoadUtils' cooldown): the next one keeps the visit.
         JObject entered = GameRun.Profile(folder);
         Assert.Equal("Town_1", (string)entered["lastVisitedTown"]);
-        Assert.Equal(1, Count(entered, IWasHere, AuroraStore));
+        Assert.Equal(1, GameRun.Count(entered, IWasHere, AuroraStore));
 
         string left = Play(GameRun.NewSaveFolder(), ToPortAurora, Do("click ConfigPanel.Call_Exit", "frames 120"));
         Assert.Null(Line(left, "Canvas/NEW_UI_aditional/UI_top_title/Text"));
@@ -105,7 +85,7 @@ public class TownTests
     [Fact]
     public void AHostilePortAsksAnEntryFeeThatIsPaidFromTheGoldOrRefused()
     {
-        string folder = SavedGame(p => p["fractions"]["fractionToPlayer"][2] = -300);
+        string folder = GameRun.SavedGame(p => p["fractions"]["fractionToPlayer"][2] = -300);
         string asked = Play(folder, ToSanLorca, Do("screen", "click H_Message.Yes_Click", "frames 2", "screen", "click H_Message.No_Click", "frames 120"));
         Assert.Contains("H_Message/MsgWin/Text: This town does not trust you. The port is closed.", asked);
         Assert.Contains("H_Message/MsgWin/Text: Pay 500 gold to enter the port?", asked);
@@ -124,7 +104,7 @@ public class TownTests
     public void TheCrewAskForTheirPayOnEnteringAPortAndLeaveWhenItIsRefused()
     {
         JObject start = null;
-        string folder = SavedGame(p => { p["teamPay"] = 200; start = (JObject)p.DeepClone(); });
+        string folder = GameRun.SavedGame(p => { p["teamPay"] = 200; start = (JObject)p.DeepClone(); });
         string other = Copy(folder);
         string paid = Play(folder, ToPortAurora, Do("screen", "click H_Message.Yes_Click"), Save);
         Assert.Contains("H_Message/MsgWin/Text: The crew is owed 200 gold and wants to leave.", paid);
@@ -154,8 +134,8 @@ public class TownTests
         Assert.Equal(Cargo(capacity[0]) + 11, Cargo(capacity[capacity.Length - 1]));
         JObject profile = GameRun.Profile(folder);
         Assert.Equal(1000 - 330 - 50, Gold(profile));
-        Assert.Equal(15, Count(profile, Rum));
-        Assert.Equal(1, Count(profile, Tobacco));
+        Assert.Equal(15, GameRun.Count(profile, Rum));
+        Assert.Equal(1, GameRun.Count(profile, Tobacco));
     }
 
     [Fact]
@@ -169,7 +149,7 @@ public class TownTests
         Assert.Contains("3", Lines(screen, "Canvas/NEW_UI_aditional/FF_PANEL/FF_Progressbar/Text"));
         JObject sold = GameRun.Profile(folder);
         Assert.Equal(1000 + 24 + 3 * 24, Gold(sold));
-        Assert.Equal(1, Count(sold, Rum));
+        Assert.Equal(1, GameRun.Count(sold, Rum));
     }
 
     [Fact]
@@ -181,27 +161,27 @@ public class TownTests
             "click UI_Hold.SelectAmount 0", "click UI_Hold.SellTen", "frames 2", "screen"), Save);
         Assert.Equal(new[] { "5", "4" }, Lines(screen, "Canvas/NEW_UI_aditional/UI_Hold/ItemAmountParam").Distinct());
         JObject profile = GameRun.Profile(folder);
-        Assert.Equal(1, Count(profile, Rum));
-        Assert.Equal(4, Count(profile, Rum, AuroraStore));
+        Assert.Equal(1, GameRun.Count(profile, Rum));
+        Assert.Equal(4, GameRun.Count(profile, Rum, AuroraStore));
         Assert.Equal(1000, Gold(profile));
 
         string back = GameRun.NewSaveFolder();
         Play(back, ToPortAurora, Do("click ConfigPanel.DropAllToStorage", "click ConfigPanel.DropAllToTrum"), Save);
         JObject returned = GameRun.Profile(back);
-        Assert.Equal(5, Count(returned, Rum));
-        Assert.Equal(0, Count(returned, Rum, AuroraStore));
+        Assert.Equal(5, GameRun.Count(returned, Rum));
+        Assert.Equal(0, GameRun.Count(returned, Rum, AuroraStore));
     }
 
     [Fact]
     public void BuyingWithoutEnoughGoldIsRefusedAndAnOverloadingBuyIsAskedFirst()
     {
-        string poor = SavedGame(p => p["piastresAmount"] = 20);
+        string poor = GameRun.SavedGame(p => p["piastresAmount"] = 20);
         Play(poor, ToPortAurora, OpenMarket, Do(GoodsTab, "frames 2", "click UI_Hold.SellOne", "frames 2", "click ConfigPanel.BUY_DEFAULT"), Save);
         JObject refused = GameRun.Profile(poor);
         Assert.Equal(20, Gold(refused));
-        Assert.Equal(5, Count(refused, Rum));
+        Assert.Equal(5, GameRun.Count(refused, Rum));
 
-        string rich = SavedGame(p => p["piastresAmount"] = 3000);
+        string rich = GameRun.SavedGame(p => p["piastresAmount"] = 3000);
         string screen = Play(rich, ToPortAurora, OpenMarket, Do(GoodsTab, "frames 2", "click UI_Hold.SelectAmount 2", "click UI_Hold.SellOne", "frames 2", "screen",
             "click H_Message.Yes_Click", "frames 2"), Save);
         Assert.Contains("H_Message/MsgWin/Text: The hold is overloaded.", screen);
@@ -211,7 +191,7 @@ public class TownTests
         Assert.True(Cargo(capacity[capacity.Length - 1]) > 101);
         JObject overloaded = GameRun.Profile(rich);
         Assert.Equal(1500, Gold(overloaded));
-        Assert.Equal(55, Count(overloaded, Rum));
+        Assert.Equal(55, GameRun.Count(overloaded, Rum));
     }
 
     [Fact]
@@ -223,7 +203,7 @@ public class TownTests
         string[] capacity = Lines(screen, "Canvas/NEW_UI_aditional/UI_Hold/Capacity");
         Assert.Equal(Cargo(capacity[0]) - 1, Cargo(capacity[capacity.Length - 1]));
         JObject profile = GameRun.Profile(folder);
-        Assert.Equal(4, Count(profile, Rum));
+        Assert.Equal(4, GameRun.Count(profile, Rum));
         Assert.Equal(1000, Gold(profile));
     }
 
@@ -232,7 +212,7 @@ public class TownTests
     {
         // A saved game whose hull is down to 400 of 1300 (ShipS1 1000 + Hull01 300).
         System.Action<JObject> damaged = p => p["shipCaseHP"] = new JArray(Enumerable.Repeat(400, ((JArray)p["shipCaseHP"]).Count));
-        string folder = SavedGame(damaged);
+        string folder = GameRun.SavedGame(damaged);
         string screen = Play(folder, ToPortAurora, Do("click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "screen", "click Services_Repair.Repair_Act_Btn", "frames 2"), Save);
         Assert.Equal("100%", Line(screen, "Canvas/Services_Repair/UI_RepairServ/Pricing_Perc"));
         // 900 points missing x AdvCnfg.MulPriceRepair 0.5 x the difficulty.
@@ -241,7 +221,7 @@ public class TownTests
         Assert.Equal(550, Gold(repaired));
         Assert.Equal(1300, repaired["shipCaseHP"].Max(hp => (int)hp));
 
-        string poor = SavedGame(p => { damaged(p); p["piastresAmount"] = 100; });
+        string poor = GameRun.SavedGame(p => { damaged(p); p["piastresAmount"] = 100; });
         Play(poor, ToPortAurora, Do("click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "click Services_Repair.Repair_Act_Btn", "frames 2"), Save);
         JObject refused = GameRun.Profile(poor);
         Assert.Equal(100, Gold(refused));
@@ -256,7 +236,7 @@ public class TownTests
         string screen = Play(folder, ToPortAurora, Do("click ConfigPanel.Call_TeamWindow", "frames 2"), hires, Do("frames 2"), Save);
         Assert.Contains("H_Message/MsgWin/Text: The crew is full.", screen);
         JObject profile = GameRun.Profile(folder);
-        int hired = Count(profile, GunCrew2);
+        int hired = GameRun.Count(profile, GunCrew2);
         Assert.True(hired > 0 && hired < 10);
         Assert.Equal(1000 - 100 * hired, Gold(profile));
         Assert.Equal(ShipS1Room, Crew(profile));
@@ -284,7 +264,7 @@ public class TownTests
     {
         // A saved game with three more wounded (TW_1) aboard.
         JObject start = null;
-        string folder = SavedGame(p =>
+        string folder = GameRun.SavedGame(p =>
         {
             int free = ((JArray)p["itemProduct"]).Select(i => (int)i).ToList().IndexOf(-1);
             p["itemProduct"][free] = Wounded1;
@@ -307,10 +287,10 @@ public class TownTests
         // Healing (8) puts the wounded back on a deck; promotion (3) makes the gun crew (TC), sailors (TP) and boarders (TA) of
         // ranks 1 and 2 rank 3; the free cannonballs (0) are filled up to 200.
         int[] decks = { FirstCrew, FirstCrew + 5, FirstCrew + 10 };
-        Assert.Equal(0, Count(profile, Wounded1));
-        Assert.Equal(0, decks.Sum(d => Count(profile, d) + Count(profile, d + 1)));
-        Assert.Equal(decks.Sum(d => Count(start, d) + Count(start, d + 1) + Count(start, d + 2)) + Count(start, Wounded1), decks.Sum(d => Count(profile, d + 2)));
-        Assert.Equal(200, Count(profile, FreeCannonballs));
+        Assert.Equal(0, GameRun.Count(profile, Wounded1));
+        Assert.Equal(0, decks.Sum(d => GameRun.Count(profile, d) + GameRun.Count(profile, d + 1)));
+        Assert.Equal(decks.Sum(d => GameRun.Count(start, d) + GameRun.Count(start, d + 1) + GameRun.Count(start, d + 2)) + GameRun.Count(start, Wounded1), decks.Sum(d => GameRun.Count(profile, d + 2)));
+        Assert.Equal(200, GameRun.Count(profile, FreeCannonballs));
 
         JObject before = GameRun.Profile(poor);
         before["piastresAmount"] = 100;
