@@ -42,12 +42,13 @@ public static partial class GameScene
     // The equipment window (UI_Equip, closed at start) with its slots, the decor window's and the crew window's slots, the fraction
     // slot on the HUD, and the slot details / offer list that the equipment, hold and market windows share.
     // The hold / market / storage window (UI_Hold, closed at start: its OnEnable acts on the open hold) and the trade panel
-    // (UI_trum_storage_market) holding Trum_managment_new, which UI_Hold hides while it is open.
+    // (UI_trum_storage_market), the object of Trum_managment_new: the game reads its active state as "the trade window is open".
     static void WireTrade(NEW_UI_aditional ui, ConfigPanel config)
     {
-        GameObject trade = UiWindow(ui.gameObject, "UI_trum_storage_market");
         Trum_managment_new trum = Find<Trum_managment_new>();
-        trum.transform.SetParent(trade.transform, false);
+        GameObject trade = trum.gameObject;
+        trum.transform.SetParent(ui.transform, false);
+        trade.SetActive(false);
         trum.Storage = UiWindow(trum.gameObject, "Storage");
         trum.Market = UiWindow(trum.gameObject, "Market");
         trum.NoStoreText = UiWindow(trum.gameObject, "NoStoreText");

@@ -182,4 +182,35 @@ public class EquipmentTests
         Assert.Equal("Plain sails.", Line(screen, Details + "Describe"));
         Assert.Equal("Only a port's shipyard refits the ship", Line(screen, "Canvas/NEW_UI_aditional/FF_PANEL/FF_NoReconfig/Text"));
     }
+
+    const int FlagEntry = 12, SpareSailEntry = 9, Sails02 = 15;
+
+    [Fact]
+    public void AFlagIsHoistedFromTheDecorWindowAndComesBackWithTheProfile()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string[] flagSlot = { "click ConfigPanel.CallDecor", "frames 2", "click EquipSlot_new.ClickME", "frames 1" };
+        string screen = Play(folder, Start, flagSlot, Do("screen", "click PredlogItem.ClickOnMe", "frames 2"), Save);
+        Assert.Contains("UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)", screen);
+        Assert.Equal(FlagEntry, (int)GameRun.Profile(folder)["allSlotsEqIndx"][51]);
+
+        string again = Play(folder, Start, flagSlot, Do("screen"));
+        Assert.Equal("Black flag", Line(again, Details + "DescName"));
+    }
+
+    static readonly string[] ToPortAurora = { "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0", "frames 5", "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords -0.7154 0.015", "frames 200" };
+
+    [Fact]
+    public void InPortASpareSailIsEquippedInPlaceOfTheOldAndTheShipSailsFaster()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, Start, ToPortAurora, Do("click ConfigPanel.CallEquipment", "frames 2", "click EquipSlot_new.ClickME", "frames 1",
+            "click PredlogItem.ClickOnMe", "frames 1", "screen", "click ConfigPanel.Click_Change_or_Equip", "frames 2", "screen"), Save);
+        Assert.Contains("Canvas/NEW_UI_aditional/FF_PANEL/FF_Equip/Text: Equip", screen);
+        Assert.Contains(Info + "Speed: 15", screen);
+        Assert.Equal("18", Line(screen, Info + "Speed"));
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(SpareSailEntry, (int)profile["allSlotsEqIndx"][0]);
+        Assert.Equal(1, GameRun.Count(profile, Sails02));
+    }
 }
