@@ -1,5 +1,5 @@
 // Stand-in for the game's own servers, one local process on 127.0.0.1 at free ports, stopped when its standard input closes:
-// the stats server's country lookup, the YooMoney payment server, file downloads (ghost-ship data, device blacklist) and an NTP server.
+// the stats server (country lookup, analytics events), the YooMoney payment server, file downloads (ghost-ship data, device blacklist) and an NTP server.
 // Usage: dotnet Servers.dll [--files DIR] [--country CODE] [--ntp-time 2030-01-02T03:04:05Z] [--ntp-silent true]
 // Prints one line first: "http=http://127.0.0.1:PORT/ ntp=PORT".
 using System;
@@ -72,6 +72,8 @@ public static class Program
                     requests.Add(context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery + (body == "" ? "" : " " + body));
                 if (path == "/country")
                     answer = Text(country);
+                else if (path == "/analytics")
+                    answer = Text("ok");
                 else if (path.StartsWith("/files/"))
                 {
                     string file = Path.Combine(filesFolder, Path.GetFileName(path));

@@ -29,6 +29,7 @@ public sealed class LocalServers : IDisposable
         Settings = new Dictionary<string, string>
         {
             { "ANALYTICS_COUNTRY_URL", Http + "country" },
+            { "UNITY_ANALYTICS_URL", Http + "analytics" },
             { "IP_API_COUNTRY_URL", Http + "country?from=ip-api" },
             { "YMONEY_COUNTRY_URL", Http + "country?from=ymoney" },
             { "YMONEY_API_URL", Http + "ymoney" },
@@ -92,6 +93,19 @@ public class ServicesTests
             servers.Run(folder, "frames 600", "quit");
             Assert.Single(servers.Requests(), r => r == "GET /country");
             Assert.Equal(2, servers.Requests().Count(r => r == "GET /country?from=ip-api"));
+        }
+    }
+
+    [Fact]
+    public void TheCrewsPayIsSentAsAnAnalyticsEventOnceTheProfileIsLoaded()
+    {
+        using (var servers = new LocalServers())
+        {
+            string folder = GameRun.SavedGame(p => p["teamPay"] = 200);
+            servers.Run(folder, "frames 600", "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0", "frames 5",
+                "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords -0.7154 0.015", "frames 200", "click H_Message.Yes_Click", "frames 2", "quit");
+            string[] events = servers.Requests().Where(r => r.StartsWith("POST /analytics ")).ToArray();
+            Assert.Contains("POST /analytics {\"event\":\"Gold_Spend\",\"params\":{\"target\":\"TeamPay\",\"sum\":\"200\"}}", events);
         }
     }
 

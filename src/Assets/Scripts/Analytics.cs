@@ -41,6 +41,7 @@ public class Analytics : MonoBehaviour
     private void OnProfileLoaded(object obj)
     {
         data = SavesManager.Profile.analitics;
+        DataLoad();
     }
 
     private void OnDestroy()
