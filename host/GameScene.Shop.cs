@@ -56,6 +56,11 @@ public static partial class GameScene
         T card = Scenes.Child(offers, name, typeof(T)).GetComponent<T>();
         shop.Offers.Add(new ShopDialogNew.Offer { id = id, image = name, description = description, card = card });
         ShopButton(card.gameObject, "Buy").AddPersistentListener(card.OnButtonBuyClick);
+        GameObject star = Scenes.Child(card.gameObject, "SaleStar");
+        star.SetActive(false);
+        SceneFile.Set(card, "SaleStar", star);
+        foreach (string text in new[] { "SaleStarText", "SaleStarTextShadow", "SaleStarTextGlow", "priceOld", "priceOldShadow", "priceNew", "priceNewShadow" })
+            SceneFile.Set(card, text, Scenes.Child(star, text, typeof(Text)).GetComponent<Text>());
         return card;
     }
 

@@ -129,6 +129,15 @@ public class BundleWindow : MonoBehaviour
         return false;
     }
 
+    // The sale that FindSale found for this offer: the star with its percent, the old and the new price; without one the star is hidden.
+    public void ShowSale(bool onSale, string saleProcent, string oldPrice, string newPrice)
+    {
+        SaleStar.SetActive(onSale);
+        SaleStarText.text = (SaleStarTextShadow.text = (SaleStarTextGlow.text = saleProcent));
+        priceOld.text = (priceOldShadow.text = oldPrice);
+        priceNew.text = (priceNewShadow.text = newPrice);
+    }
+
     protected virtual void WindowUpdate()
     {
         bundleText.text = H_Localization.GetTextLang(bundleInfo.bundleDescription, "").Replace('#', '\n');

@@ -59,8 +59,9 @@ public class ShopDialogNew : MonoBehaviour
         foreach (Offer offer in Offers)
         {
             offer.card.InitWindow(offer.id, offer.image, offer.description, default(ECategory));
-            BundleWindow.FindSale(offer.id, out offer.productId, out offer.sale);
+            bool onSale = BundleWindow.FindSale(offer.id, out offer.productId, out offer.sale);
             offer.card.Price = AppStore.LocalizedPrice(offer.productId);
+            offer.card.ShowSale(onSale, offer.sale, AppStore.LocalizedPrice(offer.id), AppStore.LocalizedPrice(offer.productId));
         }
         if (YMoneyCore.Instance != null)
         {

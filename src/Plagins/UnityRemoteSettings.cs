@@ -152,6 +152,8 @@ public partial class UnityRemoteSettings : MonoBehaviour
 			IsActiveChineseNewYear = RemoteConfigService.Instance.appConfig.GetBool("IsActiveChineseNewYear", IsActiveChineseNewYear);
 			halloweenIsActive = RemoteConfigService.Instance.appConfig.GetBool("halloweenIsActive", defaultValue: false);
 			halloweenSellHerbs = RemoteConfigService.Instance.appConfig.GetBool("halloweenSellHerbs", defaultValue: false);
+			useSalesInShop = RemoteConfigService.Instance.appConfig.GetString("useSalesInShop", useSalesInShop);
+			ParseSaleParams();
 			break;
 		}
 		}

@@ -75,7 +75,7 @@ public class ServicesTests
 {
     static JObject PlayerPrefs(string folder) { return JObject.Parse(File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"))); }
 
-    static string RemoteConfig(string folder, JObject values)
+    internal static string RemoteConfig(string folder, JObject values)
     {
         string path = Path.Combine(folder, "remote.json");
         File.WriteAllText(path, values.ToString());

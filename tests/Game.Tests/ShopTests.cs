@@ -41,6 +41,32 @@ public class ShopTests
     }
 
     [Fact]
+    public void ASaleInTheRemoteSettingsMarksItsOfferAndSellsTheSaleProduct()
+    {
+        using (var servers = new LocalServers())
+        {
+            const string sale = "com.talrinix.game.tempest.full:com.talrinix.game.tempest.full.sale1:30%";
+            string[] open = Commands(OpenShop, new[] { "screen", "press " + Window + "Offers/FullVersion/Buy", "quit" });
+            var settings = new Dictionary<string, string>(servers.Settings)
+            {
+                { "UNITY_REMOTE_CONFIG_FILE", ServicesTests.RemoteConfig(servers.Files, new JObject { ["useSalesInShop"] = sale }) }
+            };
+            string screen = LocalServers.Run(settings, GameRun.NewSaveFolder(), open);
+            Assert.Contains(Window + "Offers/FullVersion/SaleStar/SaleStarText: 30%", screen);
+            Assert.Contains(Window + "Offers/FullVersion/SaleStar/priceOld: $9.99", screen);
+            Assert.Contains(Window + "Offers/FullVersion/SaleStar/priceNew: $6.99", screen);
+            Assert.DoesNotContain("Offers/NoAds/SaleStar", screen);
+            Assert.Contains("App store: com.talrinix.game.tempest.full.sale1 not paid", screen);
+
+            // A sale from the third day after the first start: none yet.
+            settings["UNITY_REMOTE_CONFIG_FILE"] = ServicesTests.RemoteConfig(servers.Files, new JObject { ["useSalesInShop"] = "DaysAfterInstall_From,3;" + sale });
+            string early = LocalServers.Run(settings, GameRun.NewSaveFolder(), open);
+            Assert.DoesNotContain("SaleStar", early);
+            Assert.Contains("App store: com.talrinix.game.tempest.full not paid", early);
+        }
+    }
+
+    [Fact]
     public void AStarterPackTheStoreAnswersPaidGivesTheShipHerGearAndGold()
     {
         string folder = GameRun.NewSaveFolder(), paid = Path.Combine(folder, "..", Path.GetFileName(folder) + "-paid.txt");
