@@ -108,6 +108,8 @@ public static class Commands
     {
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
             if (text.enabled) output.WriteLine(PathOf(text.transform) + ": " + text.text);
+        foreach (TextMesh text in UnityEngine.Object.FindObjectsOfType<TextMesh>())
+            output.WriteLine(PathOf(text.transform) + ": " + text.text);
     }
 
     static string PathOf(Transform t)

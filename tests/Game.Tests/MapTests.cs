@@ -58,6 +58,25 @@ public class MapTests
         Assert.Contains("Canvas/NEW_UI_aditional/UI_fight_controll/", sea);
     }
 
+    // The place names written letter by letter (MapText) under a sea's signature, each read from its letters' texts.
+    static string[] PlaceNames(string screen, int sea)
+    {
+        string prefix = "Canvas/NewGlobalMap/MapSignature" + sea + "/";
+        return screen.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(prefix) && l.Contains("/Text: "))
+            .GroupBy(l => l.Substring(prefix.Length, l.IndexOf('/', prefix.Length) - prefix.Length))
+            .Select(g => string.Concat(g.Select(l => l.Substring(l.IndexOf(": ") + 2)))).ToArray();
+    }
+
+    [Fact]
+    public void TheMapShowsThePlaceNamesOfItsSeaInThePlayersLanguage()
+    {
+        Assert.Equal(new[] { "Sea of Storms", "Port Aurora", "San Lorca" }, PlaceNames(Play(GameRun.NewSaveFolder(), OnTheMap), 0));
+
+        string russian = Play(GameRun.NewSaveFolder(), OnTheMap, Do("click H_Localization.SetLang Russian", "click MapLoader.LOAD_MAP 1", "frames 5"));
+        Assert.Equal(new[] { "Изумрудное море" }, PlaceNames(russian, 1));
+        Assert.Empty(PlaceNames(russian, 0));
+    }
+
     [Fact]
     public void TheShipSailsAroundAnIslandToThePointTappedAndTimePasses()
     {
