@@ -166,6 +166,24 @@ public class MapTests
     }
 
     [Fact]
+    public void ACourseIsSetToTheTownWhereGoodsAreDearerOrCheaper()
+    {
+        const string Title = "Canvas/NEW_UI_aditional/UI_top_title/Text";
+        // San Lorca's prices are 110%: the dearer town, to sell.
+        string dear = Play(GameRun.NewSaveFolder(), OnTheMap, Do("click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.FindDiscountAndMove False", "frames 450"));
+        Assert.Equal("San Lorca", Line(dear, Title));
+
+        // Port Aurora's prices made 90%: the cheaper town, to buy.
+        string folder = GameRun.SavedGame(p => { });
+        string file = Path.Combine(folder, "default", "events.json");
+        JObject events = JObject.Parse(File.ReadAllText(file));
+        events["events"].First(e => (string)e["ID"] == "Town_1")["commands"][0]["param_int_save"] = 90;
+        File.WriteAllText(file, events.ToString());
+        string cheap = Play(folder, OnTheMap, Do("click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.FindDiscountAndMove True", "frames 200"));
+        Assert.Equal("Port Aurora", Line(cheap, Title));
+    }
+
+    [Fact]
     public void ArrivingAtATownMarkerEntersTheTownAndTheFightMarkerStartsTheFight()
     {
         // From the start, a course to Port Aurora's marker: arriving there enters the port, which keeps the ship's place.
