@@ -213,4 +213,23 @@ public class EquipmentTests
         Assert.Equal(SpareSailEntry, (int)profile["allSlotsEqIndx"][0]);
         Assert.Equal(1, GameRun.Count(profile, Sails02));
     }
+
+    [Fact]
+    public void ALockedPerkSlotIsBoughtForItsPriceAndRefusedWithoutTheGold()
+    {
+        string[] buySlot = { "click ConfigPanel.CallEquipment", "frames 2", "click EquipSlot_new@Slot1.ClickME", "frames 1", "screen", "click H_Message.Yes_Click", "frames 2" };
+        string poor = GameRun.NewSaveFolder();
+        string screen = Play(poor, Start, buySlot, Save);
+        Assert.Equal("Open for 5000", Line(screen, "Canvas/H_Message/MsgWin/Yes/Text"));
+        JObject profile = GameRun.Profile(poor);
+        Assert.False((bool)profile["buyedPerkSlots"][1]);
+        Assert.Equal(1000, (int)profile["piastresAmount"]);
+
+        string rich = GameRun.SavedGame(p => p["piastresAmount"] = 6000);
+        Play(rich, Start, buySlot, Save);
+        profile = GameRun.Profile(rich);
+        Assert.True((bool)profile["buyedPerkSlots"][1]);
+        Assert.False((bool)profile["buyedPerkSlots"][2]);
+        Assert.Equal(1000, (int)profile["piastresAmount"]);
+    }
 }
