@@ -1,9 +1,11 @@
-// The host's part of a run, the player's screen and fingers: frames, click, key, screen, quit.
+// The host's part of a run, the player's screen and fingers: frames, click, message, press, drag (a finger drags one object onto
+// another), slide (a slider set to a value), toggle (a toggle flipped), key, screen, quit.
 using System;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Commands
@@ -25,6 +27,15 @@ public static class Commands
                 break;
             case "press":
                 Press(words[1]);
+                break;
+            case "drag":
+                Drag(words[1], words[2]);
+                break;
+            case "slide":
+                Slide(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
+                break;
+            case "toggle":
+                Toggle(words[1]);
                 break;
             case "key":
                 Input.SimulateKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
@@ -89,13 +100,50 @@ public static class Commands
     // A finger on a button: an active, interactable Button runs what the scene wired to it.
     public static void Press(string path)
     {
-        foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
-            if (PathOf(button.transform) == path)
-            {
-                if (button.interactable) button.onClick.Invoke();
-                return;
-            }
-        throw new ArgumentException("no active button " + path);
+        Button button = Active<Button>(path);
+        if (button.interactable) button.onClick.Invoke();
+    }
+
+    // A finger dragging one object onto another: the source's drag begins and moves, the target takes the drop, the drag ends.
+    // A handler's failure is logged and the others run, as the event system does.
+    public static void Drag(string fromPath, string toPath)
+    {
+        GameObject from = Active<Transform>(fromPath).gameObject, to = Active<Transform>(toPath).gameObject;
+        var pointer = new PointerEventData(EventSystem.current) { pointerDrag = from };
+        Handle<IBeginDragHandler>(from, h => h.OnBeginDrag(pointer));
+        Handle<IDragHandler>(from, h => h.OnDrag(pointer));
+        Handle<IDropHandler>(to, h => h.OnDrop(pointer));
+        Handle<IEndDragHandler>(from, h => h.OnEndDrag(pointer));
+    }
+
+    static void Handle<T>(GameObject target, Action<T> run)
+    {
+        foreach (T handler in target.GetComponents<T>())
+        {
+            try { run(handler); }
+            catch (Exception e) { PlayerLoop.ReportException(e); }
+        }
+    }
+
+    // A finger moving an active, interactable slider to a value: its onValueChanged runs.
+    public static void Slide(string path, float value)
+    {
+        Slider slider = Active<Slider>(path);
+        if (slider.interactable) slider.value = value;
+    }
+
+    // A finger on an active, interactable toggle: it flips (a toggle group keeps one on) and its onValueChanged runs.
+    public static void Toggle(string path)
+    {
+        Toggle toggle = Active<Toggle>(path);
+        if (toggle.interactable) toggle.isOn = !toggle.isOn;
+    }
+
+    static T Active<T>(string path) where T : Component
+    {
+        foreach (T component in UnityEngine.Object.FindObjectsOfType<T>())
+            if (PathOf(component.transform) == path) return component;
+        throw new ArgumentException("no active " + typeof(T).Name + " " + path);
     }
 
     static object Convert(string value, Type type)

@@ -99,7 +99,9 @@ public static partial class GameScene
 
         // Prefabs the HUD instantiates.
         ui.PopupInfoViewMobilePrefab = UiPrefab("PopupInfoViewMobile", typeof(Image), typeof(PopupInfoViewMobile)).GetComponent<PopupInfoViewMobile>();
-        SceneFile.Set(ui, "equipSlotDrag", UiPrefab("EquipSlotDrag", typeof(Image), typeof(EquipSlot_newDrag)));
+        GameObject equipSlotDrag = UiPrefab("EquipSlotDrag", typeof(Image), typeof(EquipSlot_newDrag));
+        UiPart(equipSlotDrag, "Icon", typeof(Image));
+        SceneFile.Set(ui, "equipSlotDrag", equipSlotDrag);
         SceneFile.Set(ui, "adTimerPrefab", UiPrefab("AdvertisingTimer", typeof(AdvertisingTimer)).GetComponent<AdvertisingTimer>());
         SceneFile.Set(ui, "ghostShipsControllerPrefab", UiPrefab("GhostShipsController", typeof(GhostShipsEventController)));
 

@@ -232,4 +232,32 @@ public class EquipmentTests
         Assert.False((bool)profile["buyedPerkSlots"][2]);
         Assert.Equal(1000, (int)profile["piastresAmount"]);
     }
+
+    const int Boarder1 = 44;
+
+    [Fact]
+    public void ACrewmanDraggedOntoAnotherDeckServesThere()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, Start, OpenCrew, Do("drag " + Decks + "ShipDecks/ParuDeck/Crew/Crewman1(Clone) " + Decks + "ShipDecks/AboardDeck", "frames 2", "screen"), Save);
+        Assert.Equal("X 9", Line(screen, Decks + "ShipDecks/ParuDeck/Crew/Crewman1(Clone)/Count/Text"));
+        Assert.Equal("X 11", Line(screen, Decks + "ShipDecks/AboardDeck/Crew/Crewman1(Clone)/Count/Text"));
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(9, Count(profile, Sailor1));
+        Assert.Equal(11, Count(profile, Boarder1));
+    }
+
+    [Fact]
+    public void InPortTheSailDraggedOffItsSlotGoesToTheHoldAndAtSeaItStays()
+    {
+        string[] dragSail = { "click ConfigPanel.CallEquipment", "frames 2", "drag " + Window + "SlotsPanel/Slot0 " + Window + "ItemList", "frames 2", "screen" };
+        string atSea = GameRun.NewSaveFolder();
+        Assert.Equal("15", Line(Play(atSea, Start, dragSail, Save), Info + "Speed"));
+        Assert.Equal(1, (int)GameRun.Profile(atSea)["allSlotsEqIndx"][0]);
+
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, Start, ToPortAurora, dragSail, Save);
+        Assert.Equal("10", Line(screen, Info + "Speed"));
+        Assert.Equal(-1, (int)GameRun.Profile(folder)["allSlotsEqIndx"][0]);
+    }
 }

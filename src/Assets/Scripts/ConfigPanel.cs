@@ -3657,6 +3657,8 @@ public class ConfigPanel : MonoBehaviour
                     localSlot.transform.GetChild(1).gameObject.SetActive(!isForClickChange);
                 }
             }
+
+            localSlot.Equiped = profile.allSlotsEqIndx[i].Get() >= 0;
         }
     }
 
