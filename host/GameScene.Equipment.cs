@@ -43,6 +43,7 @@ public static partial class GameScene
         slots[63] = UiSlot(decor, 63, SlotType.decor_nose, 63, -1, -1);
         config.AllSlots_New = slots;
         ui.UI_fracBtnChange = slots[52];
+        WireCustomize(ui, slots);
         // The ship's parameters as a change of equipment marks them: better green, worse red, else plain.
         config.Greeny_text = Color.green;
         config.Reddy_text = Color.red;
@@ -194,6 +195,52 @@ public static partial class GameScene
         ui.FF_ProgressbarText = UiText(ui.FF_Progressbar, "Text");
         ui.FF_NoReconfig = UiWindow(ff, "FF_NoReconfig");
         UiText(ui.FF_NoReconfig, "Text", "Only a port's shipyard refits the ship");
+    }
+
+    // The mobile customisation window (closed at start, opened by its HUD button): the decorations in the hold (ConfigCustomizeMobile),
+    // each dragged onto its slot (CustomizeEquipSlotMobile); the faction window (FactionChangeMobile, closed at start, opened by
+    // its HUD button): a toggle per faction owned.
+    static void WireCustomize(NEW_UI_aditional ui, EquipSlot_new[] slots)
+    {
+        GameObject window = ui.UI_conf_decor_mobile;
+        ConfigCustomizeMobile customize = window.AddComponent<ConfigCustomizeMobile>();
+        GameObject items = UiPart(window, "Items", typeof(ScrollRect));
+        customize.ScrollItemsRect = items.GetComponent<ScrollRect>();
+        customize.ScrollItemsPanelRT = UiPart(items, "Content").GetComponent<RectTransform>();
+        customize.ItemPrefab = UiCustomizeItemPrefab("CustomizeItem");
+        customize.ItemPrefab.gameObject.AddComponent<Drag>();
+        foreach (int index in new[] { 51, 53, 54, 55, 56, 57, 58, 63 })
+        {
+            GameObject go = UiPart(window, "Slot" + index, typeof(Image), typeof(CustomizeEquipSlotMobile), typeof(PopupInfoMobile));
+            CustomizeEquipSlotMobile slot = go.GetComponent<CustomizeEquipSlotMobile>();
+            SceneFile.Set(slot, "equipSlot", slots[index]);
+            SceneFile.Set(slot, "iconImage", UiPart(go, "Icon", typeof(Image)).GetComponent<Image>());
+            SceneFile.Set(slot, "highlightImage", UiWindow(go, "Highlight").AddComponent<Image>());
+            SceneFile.Set(slot, "popupInfo", go.GetComponent<PopupInfoMobile>());
+            SceneFile.Set(slot, "lockIcon", UiWindow(go, "Lock"));
+        }
+        UiButton(ui.gameObject, "CustomizeBtn").onClick.AddPersistentListener(() => window.SetActive(true));
+
+        GameObject factions = ui.UI_faction_change_mobile;
+        FactionChangeMobile change = factions.AddComponent<FactionChangeMobile>();
+        SceneFile.Set(change, "factionTitleText", UiText(factions, "Title"));
+        SceneFile.Set(change, "factionsPanel", UiPart(factions, "Factions", typeof(ToggleGroup)).GetComponent<ToggleGroup>());
+        SceneFile.Set(change, "factionItemPrefab", UiCustomizeItemPrefab("FactionItem"));
+        SceneFile.Set(change, "factionEquipSlot", slots[52]);
+        SceneFile.Set(change, "selectionPrefab", UiPrefab("FactionSelection", typeof(RectTransform), typeof(Image)).GetComponent<RectTransform>());
+        UiButton(ui.gameObject, "FactionChangeBtn").onClick.AddPersistentListener(() => factions.SetActive(true));
+    }
+
+    // An item to choose or drag: its icon, lock mark, toggle and the place of the selection frame.
+    static CustomizeItemMobile UiCustomizeItemPrefab(string name)
+    {
+        GameObject go = UiPrefab(name, typeof(RectTransform), typeof(Image), typeof(Toggle), typeof(CustomizeItemMobile));
+        CustomizeItemMobile item = go.GetComponent<CustomizeItemMobile>();
+        item.IconImage = UiPart(go, "Icon", typeof(Image)).GetComponent<Image>();
+        item.LockImage = UiWindow(go, "Lock").AddComponent<Image>();
+        item.Toggle = go.GetComponent<Toggle>();
+        item.SelectionPlace = UiPart(go, "Selection").transform;
+        return item;
     }
 
     // The hold / market / storage window (UI_Hold, closed at start: its OnEnable acts on the open hold) and the trade panel

@@ -260,4 +260,34 @@ public class EquipmentTests
         Assert.Equal("10", Line(screen, Info + "Speed"));
         Assert.Equal(-1, (int)GameRun.Profile(folder)["allSlotsEqIndx"][0]);
     }
+
+    const string Customize = "Canvas/NEW_UI_aditional/UI_conf_decor_mobile/";
+    const string FactionWindow = "Canvas/NEW_UI_aditional/UI_faction_change_mobile/";
+
+    [Fact]
+    public void AFlagDroppedOnTheCustomisationFlagSlotIsHoisted()
+    {
+        string folder = GameRun.NewSaveFolder();
+        Play(folder, Start, Do("press Canvas/NEW_UI_aditional/CustomizeBtn", "frames 1",
+            "drag " + Customize + "Items/Content/CustomizeItem(Clone) " + Customize + "Slot51", "frames 2"), Save);
+        Assert.Equal(FlagEntry, (int)GameRun.Profile(folder)["allSlotsEqIndx"][51]);
+    }
+
+    [Fact]
+    public void AFactionChosenInTheFactionWindowIsShownAndKept()
+    {
+        string folder = GameRun.SavedGame(p =>
+        {
+            p["itemProduct"][16] = 31;
+            p["itemCount"][16] = 1;
+            p["itemProduct"][17] = 32;
+            p["itemCount"][17] = 1;
+        });
+        string[] open = { "press Canvas/NEW_UI_aditional/FactionChangeBtn", "frames 1" };
+        string screen = Play(folder, Start, open, Do("toggle " + FactionWindow + "Factions/FactionItem(Clone)", "frames 1", "screen"), Save);
+        Assert.Equal("Banner of the Crown", Line(screen, FactionWindow + "Title"));
+        Assert.Equal(16, (int)GameRun.Profile(folder)["allSlotsEqIndx"][52]);
+
+        Assert.Equal("Banner of the Crown", Line(Play(folder, Start, open, Do("screen")), FactionWindow + "Title"));
+    }
 }

@@ -14,15 +14,38 @@ public class ConfigCustomizeMobile : SingletonMonoBehaviour<ConfigCustomizeMobil
 
     public RectTransform ScrollItemsPanelRT;
     public ScrollRect ScrollItemsRect;
+    public CustomizeItemMobile ItemPrefab;
 
     void OnEnable()
     {
         CustomizeEquipSlotMobile.OnAcceptDrop += EquipSlot;
+        FillItems();
     }
 
     void OnDisable()
     {
         CustomizeEquipSlotMobile.OnAcceptDrop -= EquipSlot;
+        for (int i = 0; i < ScrollItemsPanelRT.childCount; i++)
+            Destroy(ScrollItemsPanelRT.GetChild(i).gameObject);
+    }
+
+    // The decorations in the hold, each an item to drag onto its slot.
+    private void FillItems()
+    {
+        SaveDataProfile profile = SavesManager.Profile;
+        for (int i = 0; i < profile.itemCount.Length; i++)
+        {
+            int tovarIndex = profile.itemProduct[i];
+            if (tovarIndex < 0 || profile.itemCount[i] < 1 || profile.itemWhere[i] != 0)
+                continue;
+            Tovar tovar = ConfigPanel.Singleton.TowarListLoad.Tovars[tovarIndex];
+            if (!EquipSlot_new.IsSlotVisualEquipment(tovar._Type))
+                continue;
+            CustomizeItemMobile item = Instantiate(ItemPrefab);
+            item.transform.SetParent(ScrollItemsPanelRT, false);
+            ConfigPanel.SetIconTovar(tovar, item.IconImage, true);
+            item.TovarData = new TovarData(tovar, i);
+        }
     }
 
     private void EquipSlot(CustomizeEquipSlotMobile slot, CustomizeItemMobile item)
