@@ -226,6 +226,7 @@ public static partial class GameScene
             SceneFile.Set(box, "button", reward.GetComponent<Button>());
             SceneFile.Set(box, "icon", UiPart(reward, "Icon", typeof(Image)).GetComponent<Image>());
             SceneFile.Set(box, "countText", UiText(reward, "Count"));
+            reward.GetComponent<Button>().onClick.AddPersistentListener(box.OnClickReward);
             result.Rewards[i] = box;
         }
 

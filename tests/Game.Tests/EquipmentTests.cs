@@ -290,4 +290,16 @@ public class EquipmentTests
 
         Assert.Equal("Banner of the Crown", Line(Play(folder, Start, open, Do("screen")), FactionWindow + "Title"));
     }
+
+    [Fact]
+    public void AnItemRewardInTheEventWindowShowsTheItemsDetails()
+    {
+        string screen = Play(GameRun.NewSaveFolder(), Start, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 5", "click QWEST_window.Run_QWEST 1", "frames 80",
+            "click M_Event_ResultWin.OnAcceptClick", "frames 80", "click ConfigPanel.Call_Exit", "frames 120", "click H_Core.SetSlowMo_nonstatc 4",
+            "click NewGlobalMap.ShipGotoCoords 0.1 -0.45", "frames 100", "click Events.FightBarActAuto 0", "frames 80",
+            "press Canvas/M_Event_ResultWin/MySelf/Window/Reward1", "frames 1", "screen"));
+        Assert.Equal("+3", Line(screen, "Canvas/M_Event_ResultWin/MySelf/Window/Reward1/Count"));
+        Assert.Equal("Rum", Line(screen, Details + "DescName"));
+        Assert.Equal("3", Line(screen, Details + "Tov_Count"));
+    }
 }
