@@ -229,6 +229,20 @@ public class TownTests
     }
 
     [Fact]
+    public void HalfTheRepairSetOnTheSliderCostsHalfAndMendsHalf()
+    {
+        string folder = GameRun.SavedGame(p => p["shipCaseHP"] = new JArray(Enumerable.Repeat(400, ((JArray)p["shipCaseHP"]).Count)));
+        string screen = Play(folder, ToPortAurora, Do("click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "slide Canvas/Services_Repair/UI_RepairServ/RepairVal 50",
+            "frames 1", "screen", "click Services_Repair.Repair_Act_Btn", "frames 2"), Save);
+        Assert.Equal(new[] { "50%", "50%" }, Lines(screen, "Canvas/Services_Repair/UI_RepairServ/Pricing_Perc"));
+        // Half of the 900 points missing, then half of the 450 left.
+        Assert.Equal(new[] { "225", "112" }, Lines(screen, "Canvas/Services_Repair/UI_RepairServ/Pricing_Piastr"));
+        JObject repaired = GameRun.Profile(folder);
+        Assert.Equal(775, Gold(repaired));
+        Assert.Equal(850, repaired["shipCaseHP"].Max(hp => (int)hp));
+    }
+
+    [Fact]
     public void TheTavernHiresCrewForGoldUpToTheShipsRoom()
     {
         string folder = GameRun.NewSaveFolder();
