@@ -1,5 +1,5 @@
 // The host's part of a run, the player's screen and fingers: frames, click, message, press, drag (a finger drags one object onto
-// another), slide (a slider set to a value), toggle (a toggle flipped), key, screen, quit.
+// another), slide (a slider set to a value), toggle (a toggle flipped), hold (a finger held on a point of the sea), key, screen, quit.
 using System;
 using System.Globalization;
 using System.IO;
@@ -36,6 +36,9 @@ public static class Commands
                 break;
             case "toggle":
                 Toggle(words[1]);
+                break;
+            case "hold":
+                Hold(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), int.Parse(words[3]));
                 break;
             case "key":
                 Input.SimulateKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
@@ -137,6 +140,17 @@ public static class Commands
     {
         Toggle toggle = Active<Toggle>(path);
         if (toggle.interactable) toggle.isOn = !toggle.isOn;
+    }
+
+    // A finger held still for some frames on the screen where the camera shows a point X Z of the sea (the touch plane of H_input).
+    public static void Hold(float x, float z, int frames)
+    {
+        H_input input = UnityEngine.Object.FindObjectOfType<H_input>();
+        Camera camera = H_camera.CurCamera.GetComponent<Camera>();
+        Input.SimulatePress(camera.WorldToScreenPoint(new Vector3(x, input.PlaneIntersectHeight, z)));
+        PlayerLoop.RunFrames(frames);
+        Input.SimulateRelease();
+        PlayerLoop.Frame();
     }
 
     static T Active<T>(string path) where T : Component

@@ -243,6 +243,13 @@ public class TownTests
     }
 
     [Fact]
+    public void APressHeldOnATownOfTheMapShowsItsGoods()
+    {
+        string screen = Play(GameRun.NewSaveFolder(), OnTheMap, Do("screen", "hold -0.7154 0.015 40"));
+        Assert.Equal(new[] { "Port Aurora" }, Lines(screen, "Canvas/NEW_UI_aditional/TownInfoItems/Caption"));
+    }
+
+    [Fact]
     public void TheTavernHiresCrewForGoldUpToTheShipsRoom()
     {
         string folder = GameRun.NewSaveFolder();

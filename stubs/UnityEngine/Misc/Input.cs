@@ -1,4 +1,5 @@
-// Stand-in for Unity's Input: what the host was told; SimulateKey/SimulateClick press for the next frame and release the frame after, EndFrame (player loop) moves on.
+// Stand-in for Unity's Input: what the host was told; SimulateKey/SimulateClick press for the next frame and release the frame after,
+// SimulatePress holds the left button from the next frame until SimulateRelease; EndFrame (player loop) moves on.
 // inputString is what the keys down this frame type: letters (capitals with a shift key held), digits, space, backspace '\b', return '\n'.
 using System;
 using System.Collections.Generic;
@@ -11,6 +12,7 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         private static readonly bool[] mouseDown = new bool[3];
         private static readonly bool[] mouseUp = new bool[3];
+        private static bool held;
 
         public static Vector3 mousePosition { get; private set; }
         public static Vector2 mouseScrollDelta => Vector2.zero;
@@ -30,6 +32,18 @@ namespace UnityEngine
             mouseDown[0] = true;
         }
 
+        public static void SimulatePress(Vector3 position)
+        {
+            SimulateClick(position);
+            held = true;
+        }
+
+        public static void SimulateRelease()
+        {
+            held = false;
+            mouseUp[0] = true;
+        }
+
         public static void EndFrame()
         {
             keysUp.Clear();
@@ -37,7 +51,7 @@ namespace UnityEngine
             keysDown.Clear();
             for (int i = 0; i < mouseDown.Length; i++)
             {
-                mouseUp[i] = mouseDown[i];
+                mouseUp[i] = mouseDown[i] && !(i == 0 && held);
                 mouseDown[i] = false;
             }
         }
@@ -78,7 +92,7 @@ namespace UnityEngine
         public static bool anyKey => keysDown.Count > 0 || mouseDown[0] || mouseDown[1] || mouseDown[2];
         public static bool anyKeyDown => anyKey;
 
-        public static bool GetMouseButton(int button) => button >= 0 && button < mouseDown.Length && mouseDown[button];
+        public static bool GetMouseButton(int button) => button >= 0 && button < mouseDown.Length && mouseDown[button] || button == 0 && held;
         public static bool GetMouseButtonDown(int button) => button >= 0 && button < mouseDown.Length && mouseDown[button];
         public static bool GetMouseButtonUp(int button) => button >= 0 && button < mouseUp.Length && mouseUp[button];
 
