@@ -99,7 +99,9 @@ public static partial class GameScene
 
         // Prefabs the HUD instantiates.
         ui.PopupInfoViewMobilePrefab = UiPrefab("PopupInfoViewMobile", typeof(Image), typeof(PopupInfoViewMobile)).GetComponent<PopupInfoViewMobile>();
-        SceneFile.Set(ui, "equipSlotDrag", UiPrefab("EquipSlotDrag", typeof(Image), typeof(EquipSlot_newDrag)));
+        GameObject equipSlotDrag = UiPrefab("EquipSlotDrag", typeof(Image), typeof(EquipSlot_newDrag));
+        UiPart(equipSlotDrag, "Icon", typeof(Image));
+        SceneFile.Set(ui, "equipSlotDrag", equipSlotDrag);
         SceneFile.Set(ui, "adTimerPrefab", UiPrefab("AdvertisingTimer", typeof(AdvertisingTimer)).GetComponent<AdvertisingTimer>());
         SceneFile.Set(ui, "ghostShipsControllerPrefab", UiPrefab("GhostShipsController", typeof(GhostShipsEventController)));
 
@@ -224,6 +226,7 @@ public static partial class GameScene
             SceneFile.Set(box, "button", reward.GetComponent<Button>());
             SceneFile.Set(box, "icon", UiPart(reward, "Icon", typeof(Image)).GetComponent<Image>());
             SceneFile.Set(box, "countText", UiText(reward, "Count"));
+            reward.GetComponent<Button>().onClick.AddPersistentListener(box.OnClickReward);
             result.Rewards[i] = box;
         }
 

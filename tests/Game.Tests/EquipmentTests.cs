@@ -213,4 +213,93 @@ public class EquipmentTests
         Assert.Equal(SpareSailEntry, (int)profile["allSlotsEqIndx"][0]);
         Assert.Equal(1, GameRun.Count(profile, Sails02));
     }
+
+    [Fact]
+    public void ALockedPerkSlotIsBoughtForItsPriceAndRefusedWithoutTheGold()
+    {
+        string[] buySlot = { "click ConfigPanel.CallEquipment", "frames 2", "click EquipSlot_new@Slot1.ClickME", "frames 1", "screen", "click H_Message.Yes_Click", "frames 2" };
+        string poor = GameRun.NewSaveFolder();
+        string screen = Play(poor, Start, buySlot, Save);
+        Assert.Equal("Open for 5000", Line(screen, "Canvas/H_Message/MsgWin/Yes/Text"));
+        JObject profile = GameRun.Profile(poor);
+        Assert.False((bool)profile["buyedPerkSlots"][1]);
+        Assert.Equal(1000, (int)profile["piastresAmount"]);
+
+        string rich = GameRun.SavedGame(p => p["piastresAmount"] = 6000);
+        Play(rich, Start, buySlot, Save);
+        profile = GameRun.Profile(rich);
+        Assert.True((bool)profile["buyedPerkSlots"][1]);
+        Assert.False((bool)profile["buyedPerkSlots"][2]);
+        Assert.Equal(1000, (int)profile["piastresAmount"]);
+    }
+
+    const int Boarder1 = 44;
+
+    [Fact]
+    public void ACrewmanDraggedOntoAnotherDeckServesThere()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, Start, OpenCrew, Do("drag " + Decks + "ShipDecks/ParuDeck/Crew/Crewman1(Clone) " + Decks + "ShipDecks/AboardDeck", "frames 2", "screen"), Save);
+        Assert.Equal("X 9", Line(screen, Decks + "ShipDecks/ParuDeck/Crew/Crewman1(Clone)/Count/Text"));
+        Assert.Equal("X 11", Line(screen, Decks + "ShipDecks/AboardDeck/Crew/Crewman1(Clone)/Count/Text"));
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(9, Count(profile, Sailor1));
+        Assert.Equal(11, Count(profile, Boarder1));
+    }
+
+    [Fact]
+    public void InPortTheSailDraggedOffItsSlotGoesToTheHoldAndAtSeaItStays()
+    {
+        string[] dragSail = { "click ConfigPanel.CallEquipment", "frames 2", "drag " + Window + "SlotsPanel/Slot0 " + Window + "ItemList", "frames 2", "screen" };
+        string atSea = GameRun.NewSaveFolder();
+        Assert.Equal("15", Line(Play(atSea, Start, dragSail, Save), Info + "Speed"));
+        Assert.Equal(1, (int)GameRun.Profile(atSea)["allSlotsEqIndx"][0]);
+
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, Start, ToPortAurora, dragSail, Save);
+        Assert.Equal("10", Line(screen, Info + "Speed"));
+        Assert.Equal(-1, (int)GameRun.Profile(folder)["allSlotsEqIndx"][0]);
+    }
+
+    const string Customize = "Canvas/NEW_UI_aditional/UI_conf_decor_mobile/";
+    const string FactionWindow = "Canvas/NEW_UI_aditional/UI_faction_change_mobile/";
+
+    [Fact]
+    public void AFlagDroppedOnTheCustomisationFlagSlotIsHoisted()
+    {
+        string folder = GameRun.NewSaveFolder();
+        Play(folder, Start, Do("press Canvas/NEW_UI_aditional/CustomizeBtn", "frames 1",
+            "drag " + Customize + "Items/Content/CustomizeItem(Clone) " + Customize + "Slot51", "frames 2"), Save);
+        Assert.Equal(FlagEntry, (int)GameRun.Profile(folder)["allSlotsEqIndx"][51]);
+    }
+
+    [Fact]
+    public void AFactionChosenInTheFactionWindowIsShownAndKept()
+    {
+        string folder = GameRun.SavedGame(p =>
+        {
+            p["itemProduct"][16] = 31;
+            p["itemCount"][16] = 1;
+            p["itemProduct"][17] = 32;
+            p["itemCount"][17] = 1;
+        });
+        string[] open = { "press Canvas/NEW_UI_aditional/FactionChangeBtn", "frames 1" };
+        string screen = Play(folder, Start, open, Do("toggle " + FactionWindow + "Factions/FactionItem(Clone)", "frames 1", "screen"), Save);
+        Assert.Equal("Banner of the Crown", Line(screen, FactionWindow + "Title"));
+        Assert.Equal(16, (int)GameRun.Profile(folder)["allSlotsEqIndx"][52]);
+
+        Assert.Equal("Banner of the Crown", Line(Play(folder, Start, open, Do("screen")), FactionWindow + "Title"));
+    }
+
+    [Fact]
+    public void AnItemRewardInTheEventWindowShowsTheItemsDetails()
+    {
+        string screen = Play(GameRun.NewSaveFolder(), Start, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 5", "click QWEST_window.Run_QWEST 1", "frames 80",
+            "click M_Event_ResultWin.OnAcceptClick", "frames 80", "click ConfigPanel.Call_Exit", "frames 120", "click H_Core.SetSlowMo_nonstatc 4",
+            "click NewGlobalMap.ShipGotoCoords 0.1 -0.45", "frames 100", "click Events.FightBarActAuto 0", "frames 80",
+            "press Canvas/M_Event_ResultWin/MySelf/Window/Reward1", "frames 1", "screen"));
+        Assert.Equal("+3", Line(screen, "Canvas/M_Event_ResultWin/MySelf/Window/Reward1/Count"));
+        Assert.Equal("Rum", Line(screen, Details + "DescName"));
+        Assert.Equal("3", Line(screen, Details + "Tov_Count"));
+    }
 }
