@@ -152,8 +152,11 @@ public static partial class GameScene
         config.shineArtefBt3 = UiPart(config.ArtefBt, "Shine3", typeof(Image));
         config.Barelief1 = UiPart(ui.UI_conf, "Barelief1", typeof(Image));
         config.Barelief2 = UiPart(ui.UI_conf, "Barelief2", typeof(Image));
+        // The back button of the config windows closes them; Esc presses it.
         config.BackBtn = UiWindow(hud, "BackBtn");
-        UiButton(config.BackBtn, "Button");
+        Button back = UiButton(config.BackBtn, "Button");
+        back.onClick.AddPersistentListener(config.Call_BACK);
+        back.gameObject.AddComponent<Escape_key>();
         config.BackBtnMobile = UiButton(hud, "BackBtnMobile");
         config.BackBtnMobile.gameObject.SetActive(false);
         Button help = UiButton(hud, "HelpButtonMobile");

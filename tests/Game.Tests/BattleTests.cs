@@ -180,4 +180,12 @@ public class BattleTests
         map[10] = ps4[10];
         Assert.Equal(ps4, map);
     }
+
+    [Fact]
+    public void EscPressesTheBackButtonOfTheConfigWindows()
+    {
+        string screen = GameRun.Run(GameRun.NewSaveFolder(), "frames 600", "click ConfigPanel.CallEquipment", "frames 2", "screen", "key Escape", "frames 2", "screen", "quit");
+        // The ship's info shows beside the open window, and is gone once Esc closed it.
+        Assert.Single(Lines(screen, "Canvas/NEW_UI_aditional/Info_ship/HP"));
+    }
 }
