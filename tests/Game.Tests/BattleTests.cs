@@ -116,28 +116,24 @@ public class BattleTests
     }
 
     // At the pirates' the player sets full sail (A twice) and steers with the turn buttons onto the pirate brig, which meets the bow
-    // 20 frames later.
+    // 10 frames later.
     static readonly string[] SteerAtThePirate =
     {
-        "frames 20", "key A", "key A", "click NewControlling.setRight_touch true", "frames 80", "click NewControlling.setRight_touch false",
-        "frames 15", "click NewControlling.setLeft_touch true", "frames 30", "click NewControlling.setLeft_touch false",
-        "frames 25", "click NewControlling.setRight_touch true", "frames 20", "click NewControlling.setRight_touch false",
-        "frames 205", "click NewControlling.setLeft_touch true", "frames 30", "click NewControlling.setLeft_touch false",
-        "frames 85", "click NewControlling.setLeft_touch true",
+        "key A", "key A", "click NewControlling.setRight_touch true", "frames 70", "click NewControlling.setRight_touch false", "frames 280",
+        "click NewControlling.setLeft_touch true", "frames 35", "click NewControlling.setLeft_touch false", "frames 80", "click NewControlling.setLeft_touch true",
     };
 
     [Fact]
     public void RammingThePirateTakesHullFromTheRammingShip()
     {
-        string[] toThePirates = OnTheMap.Concat(new[] { "click NewGlobalMap.ShipGotoCoords 0.016 0.325", "frames 600", "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat" }).ToArray();
         string before = GameRun.NewSaveFolder();
-        Play(before, toThePirates, SteerAtThePirate, Do("click H_Core.SaveOnNextFrame", "frames 2"));
+        Play(before, ToThePirates, SteerAtThePirate, Do("click H_Core.SaveOnNextFrame", "frames 2"));
         string folder = GameRun.NewSaveFolder();
-        Play(folder, toThePirates, SteerAtThePirate, Do("frames 20", "click H_Core.SaveOnNextFrame", "frames 2"));
+        Play(folder, ToThePirates, SteerAtThePirate, Do("frames 20", "click H_Core.SaveOnNextFrame", "frames 2"));
         JObject start = GameRun.Profile(before), profile = GameRun.Profile(folder);
         Assert.Equal(0, Stat(start, "RAM_hits"));
         Assert.Equal(1, Stat(profile, "RAM_hits"));
-        // Each ship's own hull takes 7% of its most, at most 60 (1300 hull: 60); the brig (900) likewise takes 60 on its side.
+        // Each ship's own collision takes 7% of its most hull, at most 60 (1300: 60); no screen shows the brig's hull.
         Assert.Equal((int)start["shipCaseHP"][0] - 60, (int)profile["shipCaseHP"][0]);
     }
 
