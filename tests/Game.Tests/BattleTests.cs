@@ -115,6 +115,28 @@ public class BattleTests
         Assert.Equal(260, (int)profile["shipCaseHP"][0]);
     }
 
+    // At the pirates' the player sets full sail (A twice) and steers with the turn buttons onto the pirate brig, which meets the bow
+    // 10 frames later.
+    static readonly string[] SteerAtThePirate =
+    {
+        "key A", "key A", "click NewControlling.setRight_touch true", "frames 70", "click NewControlling.setRight_touch false", "frames 280",
+        "click NewControlling.setLeft_touch true", "frames 35", "click NewControlling.setLeft_touch false", "frames 80", "click NewControlling.setLeft_touch true",
+    };
+
+    [Fact]
+    public void RammingThePirateTakesHullFromTheRammingShip()
+    {
+        string before = GameRun.NewSaveFolder();
+        Play(before, ToThePirates, SteerAtThePirate, Do("click H_Core.SaveOnNextFrame", "frames 2"));
+        string folder = GameRun.NewSaveFolder();
+        Play(folder, ToThePirates, SteerAtThePirate, Do("frames 20", "click H_Core.SaveOnNextFrame", "frames 2"));
+        JObject start = GameRun.Profile(before), profile = GameRun.Profile(folder);
+        Assert.Equal(0, Stat(start, "RAM_hits"));
+        Assert.Equal(1, Stat(profile, "RAM_hits"));
+        // Each ship's own collision takes 7% of its most hull, at most 60 (1300: 60); no screen shows the brig's hull.
+        Assert.Equal((int)start["shipCaseHP"][0] - 60, (int)profile["shipCaseHP"][0]);
+    }
+
     [Fact]
     public void HealingPatchesHullAndSailsUpToAFifthAndRefillsTheCrew()
     {
@@ -179,5 +201,13 @@ public class BattleTests
         Assert.Equal(7, map[10]);
         map[10] = ps4[10];
         Assert.Equal(ps4, map);
+    }
+
+    [Fact]
+    public void EscPressesTheBackButtonOfTheConfigWindows()
+    {
+        string screen = GameRun.Run(GameRun.NewSaveFolder(), "frames 600", "click ConfigPanel.CallEquipment", "frames 2", "screen", "key Escape", "frames 2", "screen", "quit");
+        // The ship's info shows beside the open window, and is gone once Esc closed it.
+        Assert.Single(Lines(screen, "Canvas/NEW_UI_aditional/Info_ship/HP"));
     }
 }
