@@ -369,4 +369,21 @@ public class QuestTests
         Assert.True((bool)quest["enabled"]);
         Assert.Equal(3, (int)quest["EXE"]);
     }
+
+    // Job 5: the reef's second step, the passage: at sea by it the star compass lights the way; the player sets sail and
+    // turns the ship (S) towards it, and on the spot the gates open and the window pays the cache (gold and experience).
+    [Fact]
+    public void TheStarCompassLeadsToThePassageWhichPaysItsCache()
+    {
+        string folder = SavedGame(p => { }, e => SetQuest(e, "Micro_1", true, 3));
+        JObject before = GameRun.Profile(folder);
+        string screen = Play(folder, OnTheMap, SailTo(0.5f, -0.7f, 300), Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 200", "key A"),
+            Enumerable.Repeat("key S", 60), Do("frames 600", "screen"), Accept, Save);
+        Assert.Equal("Following the stars, you find the passage and the old gates open before you. The pirates' cache is yours.", Line(screen, Window + "Text"));
+        Assert.Equal(new[] { "+300", "+20" }, new[] { 0, 1 }.Select(i => Line(screen, Window + "Reward" + i + "/Count")));
+        JObject after = GameRun.Profile(folder);
+        Assert.Equal(Gold(before) + 300, Gold(after));
+        Assert.Equal(GameRun.Count(before, XpPoint) + 20, GameRun.Count(after, XpPoint));
+        Assert.Equal(6, (int)Quest(folder, "Micro_1")["EXE"]);
+    }
 }
