@@ -257,6 +257,21 @@ public class QuestTests
         Assert.Equal(0, (int)Quest(folder, "Pirates_2")["DaysTo_Block"]);
     }
 
+    // A fight on the bar has its hours (Fight's second number, 20 for the pirate sloop): left unanswered while the hours pass on
+    // the map (ProcessFights), its bar goes, the crew's morale drops, and the pirates wait at their fight step to be met again.
+    [Fact]
+    public void AFightLeftOnTheBarRunsOutAfterItsHoursAndCostsMorale()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, OnTheMap, ToPortAurora, TakeQuest(1), Accept, LeaveTown, SailTo(0.1f, -0.45f, 100), Do("screen"), SailTo(-0.3f, 0.3f, 600), Save);
+        Assert.Single(Lines(screen, "Canvas/Events/FightBar0/Title"), "Pirate sloop");
+        Assert.Equal(new[] { "100%", "98%" }, Lines(screen, "Canvas/NewControlling/MoraleText"));
+        JObject pirates = Quest(folder, "Pirates_2");
+        Assert.True((bool)pirates["enabled"]);
+        Assert.Equal(0, (int)pirates["EXE"]);
+        Assert.Equal(3, (int)Quest(folder, "Frac_0_2")["EXE"]);
+    }
+
     // "Pirate hunt" after its won fight waits a day at sea (WaitHours), then pays, a sailor stays ashore (RemoveSailsmans)
     // and the pirates are called off (DisableEvent). With no crew left to remove, the quest still ends.
     [Theory]
