@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -365,6 +366,53 @@ public class QuestTests
             Assert.Equal(new[] { 0, 0, -50 }, new[] { 0, 1, 2 }.Select(f => Reputation(profile, f)));
             Assert.Equal(110, sanLorcaPrice);
             Assert.Equal(1400, Gold(profile));
+        }
+    }
+
+    // Job 6: ghost ships. The game's server (stand-in) gives two captains' ships; on the map the player sails to one (each run's
+    // ghosts stand where its seeded draws put them), the map closes on the sea and she comes at the ship and is beaten: the
+    // window pays the ghost-fight reward and her own entry in GhostShips_1.ghost is marked beaten. Started again, only the other
+    // is on the map; beaten too, her entry is marked (not the first one's again) and the ghosts' time is kept.
+    static string GhostShip(string name)
+    {
+        return new PlayerShipConfig { playerID = name.ToLower(), playerName = name, shipTovarIndex = 1, Max_HP_case = 600, Max_HP_parus = 600, Max_HP_team = 60,
+            Base_Speed = 10, Base_Parus_Open = 5, Base_Maneur = 10, Base_Reload = 8, Base_Precission = 10, Base_Width = 25, Base_Shoot_count = 4,
+            Base_Abord_min = 2, Base_Abord_max = 6, Base_Abord_rel = 3, Base_Range = 30, Base_DefCase = 2, Base_DefTeam = 2, Base_DefParu = 2 }.SaveToJsonString();
+    }
+
+    [Fact]
+    public void AGhostShipFromTheServerIsFoughtAtSeaPaidAndSavedAsBeaten()
+    {
+        using (var servers = new LocalServers("--ntp-time", "2031-05-06T00:00:00Z"))
+        {
+            using (ZipArchive zip = ZipFile.Open(Path.Combine(servers.Files, "seremudat.zip"), ZipArchiveMode.Create))
+                foreach (string name in new[] { "Anna", "Bart" })
+                    using (var writer = new StreamWriter(zip.CreateEntry(name.ToLower()).Open()))
+                        writer.Write(GhostShip(name));
+            string remote = Path.Combine(servers.Files, "remote.json");
+            File.WriteAllText(remote, new JObject { ["ghotsShipsStartAfterWins"] = -1 }.ToString());
+            var settings = new Dictionary<string, string>(servers.Settings) { { "UNITY_REMOTE_CONFIG_FILE", remote } };
+            string folder = GameRun.NewSaveFolder(), ghosts = Path.Combine(folder, "default", "GhostShips_1.ghost");
+            string[] fight = { "screen", "click M_Event_ResultWin.OnAcceptClick", "frames 1500", "screen", "click M_Event_ResultWin.OnAcceptClick", "frames 80",
+                "click H_Core.SaveOnNextFrame", "frames 2", "quit" };
+
+            string first = LocalServers.Run(settings, folder, OnTheMap.Concat(SailTo(0.3f, 0.1f, 900)).Concat(SailTo(0.8587f, 0.2694f, 300)).Concat(fight).ToArray());
+            Assert.Equal(new[] { "The ghost ship of another captain comes at you!", "The ghost ship is beaten. Her hold is yours." }, Lines(first, Window + "Text"));
+            int reward = int.Parse(Line(first, Window + "Reward0/Count"));
+            Assert.InRange(reward, 500, 3000);
+            JObject profile = GameRun.Profile(folder);
+            Assert.Equal(1000 + reward, Gold(profile));
+            Assert.Equal(1, (int)profile["analitics"]["battlesWithGhost"]);
+            JObject list = JObject.Parse(File.ReadAllText(ghosts));
+            Assert.Equal(new[] { "Bart", "Anna" }, list["shipsJsonList"].Select(j => (string)JObject.Parse((string)j)["playerName"]));
+            Assert.Equal(new[] { 1, 0 }, list["shipsStateList"].Values<int>());
+
+            string second = LocalServers.Run(settings, folder, OnTheMap.Concat(SailTo(-0.7652f, 1.0727f, 700)).Concat(fight).ToArray());
+            Assert.Equal("The ghost ship is beaten. Her hold is yours.", Line(second, Window + "Text"));
+            Assert.Equal(new[] { 1, 1 }, JObject.Parse(File.ReadAllText(ghosts))["shipsStateList"].Values<int>());
+            profile = GameRun.Profile(folder);
+            Assert.Equal(2, (int)profile["analitics"]["battlesWithGhost"]);
+            Assert.Equal("2031-05-06T00:00:00Z", profile["lastTimeGhostShipsGenerate"].ToString(Newtonsoft.Json.Formatting.None).Trim('"'));
         }
     }
 

@@ -237,7 +237,7 @@ public class GhostShipsEventController : MonoBehaviour
             }
             component2.MyCMDindex = num;
             component.Name = playerShipConfig.playerName;
-            component.UniquieID = ships.Count;
+            component.UniquieID = shipsJsonCollection.shipsJsonList.IndexOf(shipsJsonList);
             ships.Add(gameObject);
             shipConfigs.Add(playerShipConfig);
         }
@@ -278,15 +278,16 @@ public class GhostShipsEventController : MonoBehaviour
 
     public void deleteShip(MapShipGhost ship)
     {
-        int uniquieID = ship.UniquieID;
-        deleteShip(uniquieID);
+        int index = ships.IndexOf(ship.gameObject);
+        deleteShip(index);
     }
 
     public void deleteShip(int index, GameObject ship = null)
     {
-        if (index < shipsJsonCollection.shipsStateList.Count)
+        int own = index > -1 && index < ships.Count ? ships[index].GetComponent<MapShipGhost>().UniquieID : -1;
+        if (own > -1 && own < shipsJsonCollection.shipsStateList.Count)
         {
-            shipsJsonCollection.shipsStateList[index] = GhostShipState.Dead;
+            shipsJsonCollection.shipsStateList[own] = GhostShipState.Dead;
             shipsJsonCollection.SaveToJsonFile(SaveLoadUtils.GetPersistentFilePath(eve.ID + ".ghost"));
         }
         if (index > -1 && index < ships.Count)
