@@ -164,9 +164,9 @@ public static partial class GameScene
 
     // The sea micro-events (MicroEvent on a location an IfVisitLocationInOpenWorld step loads at sea): the star compass
     // (children 1..16 of the night sky's stars, one a direction, lit towards the spot to reach) and the location pieces it
-    // looks for: the spot (a "StarsTarget" child), gates that open when it is reached, and the points where enemies
-    // (index 100) or allies (101) spawn when the ship comes near.
-    const int MicroTargetIndex = 90, MicroGatesIndex = 91, EnemySpawnIndex = 100, AllySpawnIndex = 101;
+    // looks for: the spot (a "StarsTarget" child), gates that open when it is reached, targets to sink, and the points where
+    // enemies (index 100) or allies (101) spawn when the ship comes near.
+    const int MicroTowerIndex = 58, MicroTargetIndex = 90, MicroGatesIndex = 91, EnemySpawnIndex = 100, AllySpawnIndex = 101;
 
     static void WireMicroEvents()
     {
@@ -180,6 +180,14 @@ public static partial class GameScene
         gates.GetComponent<Gates>().OpenedGate = Scenes.Child(gates, "Opened", typeof(MeshRenderer));
         gates.GetComponent<Gates>().OpenedGate.SetActive(false);
         Resources.Provide("LocationsPrefabs/Location" + MicroGatesIndex, gates);
+        // A quest's target to sink: a tower with one shoot point (it does not shoot) and its own ship parameters (ShipList: SYS_target).
+        GameObject tower = ShipPrefab(1);
+        tower.name = "Target";
+        Ship towerShip = tower.GetComponent<Ship>();
+        towerShip.IsTower = true;
+        towerShip.Sys_config = "SYS_target";
+        while (towerShip.MyShootPoints.childCount > 1) Object.DestroyImmediate(towerShip.MyShootPoints.GetChild(0).gameObject);
+        Resources.Provide("LocationsPrefabs/Location" + MicroTowerIndex, tower);
         Resources.Provide("LocationsPrefabs/Location" + EnemySpawnIndex, new GameObject("ShipSpoun", typeof(ShipSpoun)));
         var allies = new GameObject("ShipSpounAllay", typeof(ShipSpoun));
         allies.GetComponent<ShipSpoun>().Allay = true;

@@ -447,6 +447,23 @@ public class QuestTests
         JObject after = GameRun.Profile(folder);
         Assert.Equal(Gold(before) + 300, Gold(after));
         Assert.Equal(GameRun.Count(before, XpPoint) + 20, GameRun.Count(after, XpPoint));
-        Assert.Equal(6, (int)Quest(folder, "Micro_1")["EXE"]);
+        Assert.Equal(7, (int)Quest(folder, "Micro_1")["EXE"]);
+    }
+
+    // Job 5: the reef's last step, the targets: in the cove the pirates' watchtower (a tower that does not shoot) stands within
+    // the broadsides of the ship come from the map; sunk, the window pays and the quest is done.
+    [Fact]
+    public void TheCovesWatchtowerSunkByTheBroadsidesEndsTheReefQuest()
+    {
+        string folder = SavedGame(p => { }, e => SetQuest(e, "Micro_1", true, 7));
+        string screen = Play(folder, OnTheMap, SailTo(0.45f, -0.8f, 300), Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 1700", "screen"), Accept, Save);
+        Assert.Equal("The pirates' watchtower in the cove is sunk. The lookouts pay you for it.", Line(screen, Window + "Text"));
+        Assert.Equal("+200", Line(screen, Window + "Reward0/Count"));
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(1200, Gold(profile));
+        Assert.Equal(1, (int)profile["statistics"]["kills"]);
+        JObject quest = Quest(folder, "Micro_1");
+        Assert.False((bool)quest["enabled"]);
+        Assert.Equal(9, (int)quest["EXE"]);
     }
 }

@@ -6,6 +6,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started;
+        internal long awakeOrder;
 
         internal override void ResetState()
         {

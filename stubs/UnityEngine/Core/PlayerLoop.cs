@@ -132,6 +132,7 @@ namespace UnityEngine
         {
             if (building || !(c is MonoBehaviour mb) || !c.gameObject.activeInHierarchy) return;
             mb.awoken = true;
+            mb.awakeOrder = ++awakeCount;
             Message(mb, "Awake");
             if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Message(mb, "OnEnable");
         }
@@ -153,6 +154,7 @@ namespace UnityEngine
                 if (!mb.awoken)
                 {
                     mb.awoken = true;
+                    mb.awakeOrder = ++awakeCount;
                     Message(mb, "Awake");
                 }
                 if (mb.enabled && !mb.destroyed && go.activeInHierarchy) Message(mb, "OnEnable");
@@ -342,6 +344,8 @@ namespace UnityEngine
             return invokes.Exists(e => ReferenceEquals(e.target, target) && (method == null || e.method == method));
         }
 
+        static long awakeCount;
+
         static void RunInvokes()
         {
             foreach (InvokeEntry e in invokes.ToArray())
@@ -369,15 +373,20 @@ namespace UnityEngine
                 }
         }
 
+        // As Unity, in the order the behaviours woke up.
         static void RunStarts()
         {
+            var waiting = new List<MonoBehaviour>();
             foreach (GameObject go in AllGameObjects(false))
                 foreach (MonoBehaviour mb in Behaviours(go))
-                {
-                    if (mb.started || !mb.enabled || !mb.awoken || !go.activeInHierarchy || mb.destroyed) continue;
-                    mb.started = true;
-                    Message(mb, "Start");
-                }
+                    if (!mb.started && mb.awoken) waiting.Add(mb);
+            waiting.Sort((a, b) => a.awakeOrder.CompareTo(b.awakeOrder));
+            foreach (MonoBehaviour mb in waiting)
+            {
+                if (mb.started || !mb.enabled || !mb.gameObject.activeInHierarchy || mb.destroyed) continue;
+                mb.started = true;
+                Message(mb, "Start");
+            }
         }
 
         public static void SendToAll(string message, object arg)
