@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -257,6 +258,21 @@ public class QuestTests
         Assert.Equal(0, (int)Quest(folder, "Pirates_2")["DaysTo_Block"]);
     }
 
+    // A fight on the bar has its hours (Fight's second number, 20 for the pirate sloop): left unanswered while the hours pass on
+    // the map (ProcessFights), its bar goes, the crew's morale drops, and the pirates wait at their fight step to be met again.
+    [Fact]
+    public void AFightLeftOnTheBarRunsOutAfterItsHoursAndCostsMorale()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, OnTheMap, ToPortAurora, TakeQuest(1), Accept, LeaveTown, SailTo(0.1f, -0.45f, 100), Do("screen"), SailTo(-0.3f, 0.3f, 600), Save);
+        Assert.Single(Lines(screen, "Canvas/Events/FightBar0/Title"), "Pirate sloop");
+        Assert.Equal(new[] { "100%", "98%" }, Lines(screen, "Canvas/NewControlling/MoraleText"));
+        JObject pirates = Quest(folder, "Pirates_2");
+        Assert.True((bool)pirates["enabled"]);
+        Assert.Equal(0, (int)pirates["EXE"]);
+        Assert.Equal(3, (int)Quest(folder, "Frac_0_2")["EXE"]);
+    }
+
     // "Pirate hunt" after its won fight waits a day at sea (WaitHours), then pays, a sailor stays ashore (RemoveSailsmans)
     // and the pirates are called off (DisableEvent). With no crew left to remove, the quest still ends.
     [Theory]
@@ -353,6 +369,53 @@ public class QuestTests
         }
     }
 
+    // Job 6: ghost ships. The game's server (stand-in) gives two captains' ships; on the map the player sails to one (each run's
+    // ghosts stand where its seeded draws put them), the map closes on the sea and she comes at the ship and is beaten: the
+    // window pays the ghost-fight reward and her own entry in GhostShips_1.ghost is marked beaten. Started again, only the other
+    // is on the map; beaten too, her entry is marked (not the first one's again) and the ghosts' time is kept.
+    static string GhostShip(string name)
+    {
+        return new PlayerShipConfig { playerID = name.ToLower(), playerName = name, shipTovarIndex = 1, Max_HP_case = 600, Max_HP_parus = 600, Max_HP_team = 60,
+            Base_Speed = 10, Base_Parus_Open = 5, Base_Maneur = 10, Base_Reload = 8, Base_Precission = 10, Base_Width = 25, Base_Shoot_count = 4,
+            Base_Abord_min = 2, Base_Abord_max = 6, Base_Abord_rel = 3, Base_Range = 30, Base_DefCase = 2, Base_DefTeam = 2, Base_DefParu = 2 }.SaveToJsonString();
+    }
+
+    [Fact]
+    public void AGhostShipFromTheServerIsFoughtAtSeaPaidAndSavedAsBeaten()
+    {
+        using (var servers = new LocalServers("--ntp-time", "2031-05-06T00:00:00Z"))
+        {
+            using (ZipArchive zip = ZipFile.Open(Path.Combine(servers.Files, "seremudat.zip"), ZipArchiveMode.Create))
+                foreach (string name in new[] { "Anna", "Bart" })
+                    using (var writer = new StreamWriter(zip.CreateEntry(name.ToLower()).Open()))
+                        writer.Write(GhostShip(name));
+            string remote = Path.Combine(servers.Files, "remote.json");
+            File.WriteAllText(remote, new JObject { ["ghotsShipsStartAfterWins"] = -1 }.ToString());
+            var settings = new Dictionary<string, string>(servers.Settings) { { "UNITY_REMOTE_CONFIG_FILE", remote } };
+            string folder = GameRun.NewSaveFolder(), ghosts = Path.Combine(folder, "default", "GhostShips_1.ghost");
+            string[] fight = { "screen", "click M_Event_ResultWin.OnAcceptClick", "frames 1500", "screen", "click M_Event_ResultWin.OnAcceptClick", "frames 80",
+                "click H_Core.SaveOnNextFrame", "frames 2", "quit" };
+
+            string first = LocalServers.Run(settings, folder, OnTheMap.Concat(SailTo(0.3f, 0.1f, 900)).Concat(SailTo(0.8587f, 0.2694f, 300)).Concat(fight).ToArray());
+            Assert.Equal(new[] { "The ghost ship of another captain comes at you!", "The ghost ship is beaten. Her hold is yours." }, Lines(first, Window + "Text"));
+            int reward = int.Parse(Line(first, Window + "Reward0/Count"));
+            Assert.InRange(reward, 500, 3000);
+            JObject profile = GameRun.Profile(folder);
+            Assert.Equal(1000 + reward, Gold(profile));
+            Assert.Equal(1, (int)profile["analitics"]["battlesWithGhost"]);
+            JObject list = JObject.Parse(File.ReadAllText(ghosts));
+            Assert.Equal(new[] { "Bart", "Anna" }, list["shipsJsonList"].Select(j => (string)JObject.Parse((string)j)["playerName"]));
+            Assert.Equal(new[] { 1, 0 }, list["shipsStateList"].Values<int>());
+
+            string second = LocalServers.Run(settings, folder, OnTheMap.Concat(SailTo(-0.7652f, 1.0727f, 700)).Concat(fight).ToArray());
+            Assert.Equal("The ghost ship is beaten. Her hold is yours.", Line(second, Window + "Text"));
+            Assert.Equal(new[] { 1, 1 }, JObject.Parse(File.ReadAllText(ghosts))["shipsStateList"].Values<int>());
+            profile = GameRun.Profile(folder);
+            Assert.Equal(2, (int)profile["analitics"]["battlesWithGhost"]);
+            Assert.Equal("2031-05-06T00:00:00Z", profile["lastTimeGhostShipsGenerate"].ToString(Newtonsoft.Json.Formatting.None).Trim('"'));
+        }
+    }
+
     // Job 5: the reef passage (Micro_1, opened by "Rum for the cove") is a sea micro-event: at sea by the reef its location
     // loads with a MicroEvent, whose pirates spawn as the ship comes near; that step done, back on the map its window pays
     // for the chart found, and the next step, the passage the star compass leads to, is on.
@@ -368,5 +431,39 @@ public class QuestTests
         JObject quest = Quest(folder, "Micro_1");
         Assert.True((bool)quest["enabled"]);
         Assert.Equal(3, (int)quest["EXE"]);
+    }
+
+    // Job 5: the reef's second step, the passage: at sea by it the star compass lights the way; the player sets sail and
+    // turns the ship (S) towards it, and on the spot the gates open and the window pays the cache (gold and experience).
+    [Fact]
+    public void TheStarCompassLeadsToThePassageWhichPaysItsCache()
+    {
+        string folder = SavedGame(p => { }, e => SetQuest(e, "Micro_1", true, 3));
+        JObject before = GameRun.Profile(folder);
+        string screen = Play(folder, OnTheMap, SailTo(0.5f, -0.7f, 300), Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 200", "key A"),
+            Enumerable.Repeat("key S", 60), Do("frames 600", "screen"), Accept, Save);
+        Assert.Equal("Following the stars, you find the passage and the old gates open before you. The pirates' cache is yours.", Line(screen, Window + "Text"));
+        Assert.Equal(new[] { "+300", "+20" }, new[] { 0, 1 }.Select(i => Line(screen, Window + "Reward" + i + "/Count")));
+        JObject after = GameRun.Profile(folder);
+        Assert.Equal(Gold(before) + 300, Gold(after));
+        Assert.Equal(GameRun.Count(before, XpPoint) + 20, GameRun.Count(after, XpPoint));
+        Assert.Equal(7, (int)Quest(folder, "Micro_1")["EXE"]);
+    }
+
+    // Job 5: the reef's last step, the targets: in the cove the pirates' watchtower (a tower that does not shoot) stands within
+    // the broadsides of the ship come from the map; sunk, the window pays and the quest is done.
+    [Fact]
+    public void TheCovesWatchtowerSunkByTheBroadsidesEndsTheReefQuest()
+    {
+        string folder = SavedGame(p => { }, e => SetQuest(e, "Micro_1", true, 7));
+        string screen = Play(folder, OnTheMap, SailTo(0.45f, -0.8f, 300), Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 1700", "screen"), Accept, Save);
+        Assert.Equal("The pirates' watchtower in the cove is sunk. The lookouts pay you for it.", Line(screen, Window + "Text"));
+        Assert.Equal("+200", Line(screen, Window + "Reward0/Count"));
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(1200, Gold(profile));
+        Assert.Equal(1, (int)profile["statistics"]["kills"]);
+        JObject quest = Quest(folder, "Micro_1");
+        Assert.False((bool)quest["enabled"]);
+        Assert.Equal(9, (int)quest["EXE"]);
     }
 }
