@@ -205,6 +205,24 @@ public class QuestTests
         Assert.Contains("Canvas/NewGlobalMap/DateOutput", last);
     }
 
+    // A told legend's pages in the journal (LegendClick) carry their saved dates (year, month, day): a page saved with only its
+    // year reads the 30th of January, an undated page is left out.
+    [Fact]
+    public void ALegendsPagesAreDatedFromTheirSavedDays()
+    {
+        string folder = SavedGame(p => { }, e =>
+        {
+            SetQuest(e, "Legend_1", false, 1);
+            JToken pages = e["events"].First(q => (string)q["ID"] == "Legend_1")["commands"];
+            pages[0]["param_journ_save"] = 0;
+            pages[1]["param_journ_save"] = 17040000;
+        });
+        string screen = GameRun.Run(folder, "frames 600", "click NEW_UI_aditional.Call_Journal", "click Journal.Legend_refresh", "click Journal.LegendClick 0", "frames 2", "screen", "quit");
+        Assert.Equal("The drowned bell", Line(screen, Journal + "Legend/Legend0"));
+        Assert.Contains("Describe: 30 January 1704:\nAn old captain tells you the bell belonged to the first church of Port Aurora.\n\n\n", screen.Replace("\r", ""));
+        Assert.DoesNotContain("Sailors say a bell rings", screen);
+    }
+
     // A quest's state in the saved quests (events.json): on or off, its step, and the saved value of one step.
     static void SetQuest(JObject events, string id, bool enabled, int exe, int step = -1, int saved = 0, int daysToBlock = 0)
     {

@@ -224,6 +224,14 @@ public class ServicesTests
         Assert.Equal(1000, (int)GameRun.Profile(folder)["piastresAmount"]);
     }
 
+    // The Android side's message (UnitySendMessage to DataFromKotlin.GetMessage) is logged with its text.
+    [Fact]
+    public void AMessageFromTheAndroidSideIsLogged()
+    {
+        string output = GameRun.Run(GameRun.NewSaveFolder(), "frames 600", "message DataFromKotlin GetMessage payment ok", "quit");
+        Assert.Contains("YANDEX_Unity_DataFromKotlin_payment ok", output);
+    }
+
     [Fact]
     public void TheSupportDumpNamesTheSupportAddressTheCountryAndTheDevice()
     {

@@ -353,7 +353,7 @@ public class Journal : MonoBehaviour
                     int year = bigParam / 10000;
                     int month = ((bigParam - year * 10000)/100);
                     if (month == 0) { month = 1; }
-                    int day = ((bigParam - year * 10000 - month * 100));
+                    int day = ((bigParam - year * 10000) % 100);
                     if (day == 0) { day = 30; }
                     Legend_Text = Legend_Text + day.ToString() + " " + H_Localization.GetTextLang("month" + month.ToString(), "") + " " + year.ToString() + ":\n" + H_Localization.GetTextLang(Legend_Event.SCR[i].param_str[0], "").Replace('#', '\n') + "\n\n";
                 }
