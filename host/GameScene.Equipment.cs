@@ -5,8 +5,8 @@ using SlotType = AWE_global.SlotType;
 
 public static partial class GameScene
 {
-    // The equipment window (UI_Equip, closed at start) with its slots, the decor window's and the crew window's slots, the fraction
-    // slot on the HUD, and the slot details / offer list that the equipment, hold and market windows share.
+    // The equipment window (UI_Equip, closed at start) with its slots, the artefact window's, the decor window's and the crew window's
+    // slots, the fraction slot on the HUD, and the slot details / offer list that the equipment, hold and market windows share.
     static void WireEquipment(NEW_UI_aditional ui, ConfigPanel config)
     {
         UI_Equip equip = Find<UI_Equip>();
@@ -20,7 +20,7 @@ public static partial class GameScene
         UiSlotGroup(slots, panel, 9, SlotType.Zoom);
         for (int main = 12; main <= 18; main += 3) UiSlotGroup(slots, panel, main, SlotType.Case);
         UiSlotGroup(slots, panel, 21, SlotType.Guns);
-        for (int main = 24; main <= 33; main += 3) UiSlotGroup(slots, panel, main, SlotType.Artefact);
+        for (int main = 24; main <= 33; main += 3) UiSlotGroup(slots, ui.UI_conf_artef, main, SlotType.Artefact);
         UiSlotGroup(slots, panel, 36, SlotType.Canon);
         UiSlotGroup(slots, panel, 39, SlotType.Canon);
         UiSlotGroup(slots, panel, 60, SlotType.Canon);
@@ -181,8 +181,10 @@ public static partial class GameScene
             ui.FF_BuySimple_tovar[i].SetActive(false);
         }
         ui.FF_Unequip = UiWindow(ff, "FF_Unequip");
+        ui.FF_Unequip.AddComponent<Button>().onClick.AddPersistentListener(config.Click_Unequip);
         UiText(ui.FF_Unequip, "Text", "Unequip");
         ui.FF_Equip = UiWindow(ff, "FF_Equip");
+        ui.FF_Equip.AddComponent<Button>().onClick.AddPersistentListener(config.Click_Change_or_Equip);
         UiText(ui.FF_Equip, "Text", "Equip");
         ui.FF_ToShip = UiWindow(ff, "FF_ToShip");
         ui.FF_ToStorage = UiWindow(ff, "FF_ToStorage");

@@ -168,17 +168,19 @@ public static partial class GameScene
         config.UpdatingWindow = UiWindow(hud, "UpdatingWindow");
         config.TeamEffectivityObject = UiWindow(hud, "TeamEffectivity");
 
-        // Totem buffs: up to six buttons with their timers.
+        // Totem buffs: up to six buttons with their timers, each telling its buff; the buffs' icons.
         GameObject buffs = UiPart(hud, "Buffs");
         config.TotBufsBtns = new Image[6];
         config.TotBufsTimers = new Image[6];
         for (int i = 0; i < 6; i++)
         {
             GameObject buff = UiPart(buffs, "Buff" + i, typeof(Image), typeof(Button));
+            buff.GetComponent<Button>().onClick.AddPersistentListener<int>(config.ClickBuf, i);
             config.TotBufsBtns[i] = buff.GetComponent<Image>();
             config.TotBufsTimers[i] = UiPart(buff, "Timer", typeof(Image)).GetComponent<Image>();
             buff.SetActive(false);
         }
+        Find<Explore>().TotPowIcons = Assets<Sprite>("TotPow", SaveDataProfile.TotemBuffsCount);
 
         // The ship's parameters beside the config windows.
         config.Info_ship = UiWindow(hud, "Info_ship");

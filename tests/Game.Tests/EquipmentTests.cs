@@ -302,4 +302,67 @@ public class EquipmentTests
         Assert.Equal("Rum", Line(screen, Details + "DescName"));
         Assert.Equal("3", Line(screen, Details + "Tov_Count"));
     }
+
+    const int Sails01 = 14, SparkCharm = 57;
+    const string Actions = "Canvas/NEW_UI_aditional/FF_PANEL/";
+    const string Offer = "Canvas/NEW_UI_aditional/UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)/Count";
+
+    [Fact]
+    public void InPortTheUnequipButtonTakesTheSailOffIntoTheHoldAndTheShipSlows()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string screen = Play(folder, Start, ToPortAurora, Do("click ConfigPanel.CallEquipment", "frames 2", "click EquipSlot_new@Slot0.ClickME", "frames 1",
+            "press " + Actions + "FF_Unequip", "frames 2", "screen"), Save);
+        Assert.Equal("10", Line(screen, Info + "Speed"));
+        Assert.Equal(2, screen.Split('\n').Count(l => l.StartsWith(Offer)));
+        Assert.Equal("Equip", Line(screen, Actions + "FF_Equip/Text"));
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(-1, (int)profile["allSlotsEqIndx"][0]);
+        Assert.Equal(1, Count(profile, Sails01));
+    }
+
+    [Fact]
+    public void ATotemBuffIsToldByItsButtonActsOnTheShipAndEndsWithItsHours()
+    {
+        string folder = GameRun.SavedGame(p =>
+        {
+            p["totemBuffs"][0] = 5;
+            p["totemBuffs"][4] = 1;
+        });
+        string[] close = { "frames 1", "screen", "click H_Message.Yes_Click", "click ConfigPanel.CallEquipment", "frames 2", "screen" };
+        string start = Play(folder, Start, Do("press Canvas/NEW_UI_aditional/Buffs/Buff1"), close);
+        Assert.Contains("H_Message/MsgWin/Text: Totem buff: defence of the hull, sails and crew +2.", start);
+        Assert.Equal("4", Line(start, Info + "DefenceHull"));
+        Assert.Equal("25%", Line(start, Info + "Precision"));
+
+        string later = Play(folder, Start, ToPortAurora, Do("press Canvas/NEW_UI_aditional/Buffs/Buff0"), close, Save);
+        Assert.Contains("H_Message/MsgWin/Text: Totem buff: accuracy +15%.", later);
+        Assert.Equal("2", Line(later, Info + "DefenceHull"));
+        Assert.Equal("25%", Line(later, Info + "Precision"));
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(1, (int)profile["totemBuffs"][0]);
+        Assert.Equal(0, (int)profile["totemBuffs"][4]);
+    }
+
+    [Fact]
+    public void AnArtefactOwnedIsOfferedInTheArtefactWindowAndEquippedShowsOnTheFightBar()
+    {
+        string folder = GameRun.SavedGame(p =>
+        {
+            p["itemProduct"][16] = SparkCharm;
+            p["itemCount"][16] = 1;
+        });
+        string screen = Play(folder, Start, ToPortAurora, Do("click ConfigPanel.CallArtefact", "frames 2", "click EquipSlot_new@Slot24.ClickME", "frames 1", "screen",
+            "click PredlogItem.ClickOnMe", "frames 1", "press " + Actions + "FF_Equip", "frames 2", "screen"), Save);
+        // Each screen ends with the ship's compass.
+        string[] parts = screen.Split(new[] { "Compass/Side3: E" }, System.StringSplitOptions.None);
+        Assert.Equal(1, parts[0].Split('\n').Count(l => l.StartsWith(Offer)));
+        Assert.DoesNotContain("Canvas/NewControlling/Artefact0/Power", parts[0]);
+        Assert.Equal("Spark charm", Line(parts[1], Details + "DescName"));
+        Assert.Equal("100%", Line(parts[1], "Canvas/NewControlling/Artefact0/Power"));
+        Assert.Equal("-20", Line(parts[1], "Canvas/NewControlling/Artefact0/EnergyCost"));
+        Assert.Equal(16, (int)GameRun.Profile(folder)["allSlotsEqIndx"][24]);
+
+        Assert.Equal("100%", Line(Play(folder, Start, Do("screen")), "Canvas/NewControlling/Artefact0/Power"));
+    }
 }
