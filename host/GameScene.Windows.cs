@@ -148,6 +148,7 @@ public static partial class GameScene
         config.AvailableShipAsSlot.gameObject.SetActive(false);
         config.ConfigShipBtn_icon = config.buttonsCONFIG[5].GetComponent<Image>();
         config.ArtefBt = config.buttonsCONFIG[3];
+        config.ArtefBt.GetComponent<Button>().onClick.AddPersistentListener(config.CallArtefact);
         config.bgArtefBt = UiPart(config.ArtefBt, "Background", typeof(Image));
         config.shineArtefBt1 = UiPart(config.ArtefBt, "Shine1", typeof(Image));
         config.shineArtefBt2 = UiPart(config.ArtefBt, "Shine2", typeof(Image));
@@ -288,13 +289,14 @@ public static partial class GameScene
         UiButton(shop.Window, "Close");
     }
 
-    // An EquipSlot_new: its Image and Button, child 0 the item icon, child 1 the "change" mark.
+    // An EquipSlot_new: its Image and Button (a click shows the slot), child 0 the item icon, child 1 the "change" mark.
     static EquipSlot_new UiSlot(GameObject parent, int index, SlotType type, int main, int perk1, int perk2)
     {
         GameObject go = UiPart(parent, "Slot" + index, typeof(Image), typeof(Button), typeof(EquipSlot_new));
         UiPart(go, "Icon", typeof(Image));
         UiPart(go, "Change", typeof(Image));
         EquipSlot_new slot = go.GetComponent<EquipSlot_new>();
+        go.GetComponent<Button>().onClick.AddPersistentListener(slot.ClickME);
         slot.EquipType = type;
         slot.Auto_InedxNumber = index;
         slot.MyMainLink = main;

@@ -311,7 +311,7 @@ public class EquipmentTests
     public void InPortTheUnequipButtonTakesTheSailOffIntoTheHoldAndTheShipSlows()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, Start, ToPortAurora, Do("click ConfigPanel.CallEquipment", "frames 2", "click EquipSlot_new@Slot0.ClickME", "frames 1",
+        string screen = Play(folder, Start, ToPortAurora, Do("click ConfigPanel.CallEquipment", "frames 2", "press " + Window + "SlotsPanel/Slot0", "frames 1",
             "press " + Actions + "FF_Unequip", "frames 2", "screen"), Save);
         Assert.Equal("10", Line(screen, Info + "Speed"));
         Assert.Equal(2, screen.Split('\n').Count(l => l.StartsWith(Offer)));
@@ -352,7 +352,8 @@ public class EquipmentTests
             p["itemProduct"][16] = SparkCharm;
             p["itemCount"][16] = 1;
         });
-        string screen = Play(folder, Start, ToPortAurora, Do("click ConfigPanel.CallArtefact", "frames 2", "click EquipSlot_new@Slot24.ClickME", "frames 1", "screen",
+        string screen = Play(folder, Start, ToPortAurora, Do("press Canvas/NEW_UI_aditional/UI_conf/Artefact", "frames 2",
+            "press Canvas/NEW_UI_aditional/UI_conf_artef/Slot24", "frames 1", "screen",
             "click PredlogItem.ClickOnMe", "frames 1", "press " + Actions + "FF_Equip", "frames 2", "screen"), Save);
         // Each screen ends with the ship's compass.
         string[] parts = screen.Split(new[] { "Compass/Side3: E" }, System.StringSplitOptions.None);
