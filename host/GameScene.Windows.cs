@@ -148,6 +148,7 @@ public static partial class GameScene
         config.AvailableShipAsSlot.gameObject.SetActive(false);
         config.ConfigShipBtn_icon = config.buttonsCONFIG[5].GetComponent<Image>();
         config.ArtefBt = config.buttonsCONFIG[3];
+        config.ArtefBt.GetComponent<Button>().onClick.AddPersistentListener(config.CallArtefact);
         config.bgArtefBt = UiPart(config.ArtefBt, "Background", typeof(Image));
         config.shineArtefBt1 = UiPart(config.ArtefBt, "Shine1", typeof(Image));
         config.shineArtefBt2 = UiPart(config.ArtefBt, "Shine2", typeof(Image));
@@ -168,17 +169,19 @@ public static partial class GameScene
         config.UpdatingWindow = UiWindow(hud, "UpdatingWindow");
         config.TeamEffectivityObject = UiWindow(hud, "TeamEffectivity");
 
-        // Totem buffs: up to six buttons with their timers.
+        // Totem buffs: up to six buttons with their timers, each telling its buff; the buffs' icons.
         GameObject buffs = UiPart(hud, "Buffs");
         config.TotBufsBtns = new Image[6];
         config.TotBufsTimers = new Image[6];
         for (int i = 0; i < 6; i++)
         {
             GameObject buff = UiPart(buffs, "Buff" + i, typeof(Image), typeof(Button));
+            buff.GetComponent<Button>().onClick.AddPersistentListener<int>(config.ClickBuf, i);
             config.TotBufsBtns[i] = buff.GetComponent<Image>();
             config.TotBufsTimers[i] = UiPart(buff, "Timer", typeof(Image)).GetComponent<Image>();
             buff.SetActive(false);
         }
+        Find<Explore>().TotPowIcons = Assets<Sprite>("TotPow", SaveDataProfile.TotemBuffsCount);
 
         // The ship's parameters beside the config windows.
         config.Info_ship = UiWindow(hud, "Info_ship");
@@ -286,13 +289,14 @@ public static partial class GameScene
         UiButton(shop.Window, "Close");
     }
 
-    // An EquipSlot_new: its Image and Button, child 0 the item icon, child 1 the "change" mark.
+    // An EquipSlot_new: its Image and Button (a click shows the slot), child 0 the item icon, child 1 the "change" mark.
     static EquipSlot_new UiSlot(GameObject parent, int index, SlotType type, int main, int perk1, int perk2)
     {
         GameObject go = UiPart(parent, "Slot" + index, typeof(Image), typeof(Button), typeof(EquipSlot_new));
         UiPart(go, "Icon", typeof(Image));
         UiPart(go, "Change", typeof(Image));
         EquipSlot_new slot = go.GetComponent<EquipSlot_new>();
+        go.GetComponent<Button>().onClick.AddPersistentListener(slot.ClickME);
         slot.EquipType = type;
         slot.Auto_InedxNumber = index;
         slot.MyMainLink = main;
