@@ -1,5 +1,6 @@
 // The host's part of a run, the player's screen and fingers: frames, click, message, press, drag (a finger drags one object onto
-// another), slide (a slider set to a value), toggle (a toggle flipped), hold (a finger held on a point of the sea), key, screen, quit.
+// another), slide (a slider set to a value), toggle (a toggle flipped), hold (a finger held on a point of the sea),
+// focus (the game loses or gets back the focus), key, screen, quit.
 using System;
 using System.Globalization;
 using System.IO;
@@ -39,6 +40,9 @@ public static class Commands
                 break;
             case "hold":
                 Hold(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), int.Parse(words[3]));
+                break;
+            case "focus":
+                PlayerLoop.SendToAll("OnApplicationFocus", bool.Parse(words[1]));
                 break;
             case "key":
                 Input.SimulateKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));

@@ -49,4 +49,13 @@ public class StartTests
         string broken = GameRun.Run(folder, "frames 600", "screen", "quit");
         Assert.Contains("MoneyOut/Piastres: 1000", broken);
     }
+
+    // The player switches away while sailing on the map: the game pauses (the pause menu), so the map's clock stands still.
+    [Fact]
+    public void LosingTheFocusPausesTheGame()
+    {
+        string screen = GameRun.Run(GameRun.NewSaveFolder(), "frames 600", "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0",
+            "frames 5", "focus false", "click NewGlobalMap.ShipGotoCoords -0.7154 0.015", "frames 100", "screen", "quit");
+        Assert.Contains("Canvas/NewGlobalMap/Timer: 12:00", screen);
+    }
 }
