@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -403,13 +402,11 @@ public class QuestTests
     {
         using (var servers = new LocalServers("--ntp-time", "2031-05-06T00:00:00Z"))
         {
-            using (ZipArchive zip = ZipFile.Open(Path.Combine(servers.Files, "seremudat.zip"), ZipArchiveMode.Create))
-                foreach (string name in new[] { "Anna", "Bart" })
-                    using (var writer = new StreamWriter(zip.CreateEntry(name.ToLower()).Open()))
-                        writer.Write(GhostShip(name));
-            string remote = Path.Combine(servers.Files, "remote.json");
-            File.WriteAllText(remote, new JObject { ["ghotsShipsStartAfterWins"] = -1 }.ToString());
-            var settings = new Dictionary<string, string>(servers.Settings) { { "UNITY_REMOTE_CONFIG_FILE", remote } };
+            servers.PlayerDatabase(GhostShip, "Anna", "Bart");
+            var settings = new Dictionary<string, string>(servers.Settings)
+            {
+                { "UNITY_REMOTE_CONFIG_FILE", ServicesTests.RemoteConfig(servers.Files, new JObject { ["ghotsShipsStartAfterWins"] = -1 }) }
+            };
             string folder = GameRun.NewSaveFolder(), ghosts = Path.Combine(folder, "default", "GhostShips_1.ghost");
             string[] fight = { "screen", "click M_Event_ResultWin.OnAcceptClick", "frames 1500", "screen", "click M_Event_ResultWin.OnAcceptClick", "frames 80",
                 "click H_Core.SaveOnNextFrame", "frames 2", "quit" };

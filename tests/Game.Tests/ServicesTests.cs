@@ -46,6 +46,15 @@ public sealed class LocalServers : IDisposable
 
     public string[] Requests() { return Get("test/requests").Split('\n'); }
 
+    // The game server's player database (what HCSClient downloads): an entry a captain, named by the id, holding the ship's JSON.
+    public void PlayerDatabase(Func<string, string> ship, params string[] names)
+    {
+        using (ZipArchive zip = ZipFile.Open(Path.Combine(Files, "seremudat.zip"), ZipArchiveMode.Create))
+            foreach (string name in names)
+                using (var writer = new StreamWriter(zip.CreateEntry(name.ToLower()).Open()))
+                    writer.Write(ship(name));
+    }
+
     public string Run(string folder, params string[] commands) { return Run(Settings, folder, commands); }
 
     // Runs the game with these environment settings (the child process inherits them), then puts the test's own back.
@@ -181,10 +190,7 @@ public class ServicesTests
     {
         using (var servers = new LocalServers("--ntp-time", "2031-05-06T00:00:00Z"))
         {
-            using (ZipArchive zip = ZipFile.Open(Path.Combine(servers.Files, "seremudat.zip"), ZipArchiveMode.Create))
-                foreach (string name in new[] { "Anna", "Bart" })
-                    using (var writer = new StreamWriter(zip.CreateEntry(name.ToLower()).Open()))
-                        writer.Write(new PlayerShipConfig { playerID = name.ToLower(), playerName = name, shipTovarIndex = 1 }.SaveToJsonString());
+            servers.PlayerDatabase(name => new PlayerShipConfig { playerID = name.ToLower(), playerName = name, shipTovarIndex = 1 }.SaveToJsonString(), "Anna", "Bart");
             var settings = new Dictionary<string, string>(servers.Settings)
             {
                 { "UNITY_REMOTE_CONFIG_FILE", RemoteConfig(servers.Files, new JObject { ["ghotsShipsStartAfterWins"] = -1 }) }
