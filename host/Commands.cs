@@ -111,14 +111,17 @@ public static class Commands
         if (button.interactable) button.onClick.Invoke();
     }
 
-    // A finger dragging one object onto another: the source's drag begins and moves, the target takes the drop, the drag ends.
-    // A handler's failure is logged and the others run, as the event system does.
+    // A finger dragging one object onto another: the source's drag begins, the pointer moves onto the target (its screen point
+    // through the UI camera) and the source's drag follows it, two frames pass (what the dragged thing meets there it stays on),
+    // the target takes the drop, the drag ends. A handler's failure is logged and the others run, as the event system does.
     public static void Drag(string fromPath, string toPath)
     {
         GameObject from = Active<Transform>(fromPath).gameObject, to = Active<Transform>(toPath).gameObject;
         var pointer = new PointerEventData(EventSystem.current) { pointerDrag = from };
         Handle<IBeginDragHandler>(from, h => h.OnBeginDrag(pointer));
+        Input.SimulateMove(H_UI_Resizer.singletone.CameraUI.WorldToScreenPoint(to.transform.position));
         Handle<IDragHandler>(from, h => h.OnDrag(pointer));
+        PlayerLoop.RunFrames(2);
         Handle<IDropHandler>(to, h => h.OnDrop(pointer));
         Handle<IEndDragHandler>(from, h => h.OnEndDrag(pointer));
     }

@@ -100,6 +100,7 @@ public static partial class GameScene
         // Prefabs the HUD instantiates.
         ui.PopupInfoViewMobilePrefab = UiPrefab("PopupInfoViewMobile", typeof(Image), typeof(PopupInfoViewMobile)).GetComponent<PopupInfoViewMobile>();
         GameObject equipSlotDrag = UiPrefab("EquipSlotDrag", typeof(Image), typeof(EquipSlot_newDrag));
+        equipSlotDrag.AddComponent<BoxCollider2D>().size = new Vector2(80f, 80f);
         UiPart(equipSlotDrag, "Icon", typeof(Image));
         SceneFile.Set(ui, "equipSlotDrag", equipSlotDrag);
         SceneFile.Set(ui, "adTimerPrefab", UiPrefab("AdvertisingTimer", typeof(AdvertisingTimer)).GetComponent<AdvertisingTimer>());
@@ -297,6 +298,9 @@ public static partial class GameScene
         UiPart(go, "Change", typeof(Image));
         EquipSlot_new slot = go.GetComponent<EquipSlot_new>();
         go.GetComponent<Button>().onClick.AddPersistentListener(slot.ClickME);
+        // Main slots side by side, a perk sub-slot on its main slot; a dragged item meets a slot's box.
+        if (parent.GetComponent<EquipSlot_new>() == null) go.transform.localPosition = new Vector3(100f * (index + 1), 0f, 0f);
+        go.AddComponent<BoxCollider2D>().size = new Vector2(80f, 80f);
         slot.EquipType = type;
         slot.Auto_InedxNumber = index;
         slot.MyMainLink = main;

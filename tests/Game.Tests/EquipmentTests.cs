@@ -261,6 +261,20 @@ public class EquipmentTests
         Assert.Equal(-1, (int)GameRun.Profile(folder)["allSlotsEqIndx"][0]);
     }
 
+    const int ShipS3 = 13;
+
+    [Fact]
+    public void InPortASailDraggedOntoTheOtherSailSlotMovesThere()
+    {
+        string folder = GameRun.SavedGame(p => p["itemProduct"][(int)p["allSlotsEqIndx"][59]] = ShipS3);
+        int sail = (int)GameRun.Profile(folder)["allSlotsEqIndx"][0];
+        Play(folder, Start, ToPortAurora, Do("frames 200", "click ConfigPanel.CallEquipment", "frames 2",
+            "drag " + Window + "SlotsPanel/Slot0 " + Window + "SlotsPanel/Slot3", "frames 2"), Save);
+        JObject profile = GameRun.Profile(folder);
+        Assert.Equal(-1, (int)profile["allSlotsEqIndx"][0]);
+        Assert.Equal(sail, (int)profile["allSlotsEqIndx"][3]);
+    }
+
     const string Customize = "Canvas/NEW_UI_aditional/UI_conf_decor_mobile/";
     const string FactionWindow = "Canvas/NEW_UI_aditional/UI_faction_change_mobile/";
 

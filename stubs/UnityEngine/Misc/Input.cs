@@ -1,5 +1,6 @@
 // Stand-in for Unity's Input: what the host was told; SimulateKey/SimulateClick press for the next frame and release the frame after,
-// SimulatePress holds the left button from the next frame until SimulateRelease; EndFrame (player loop) moves on.
+// SimulatePress holds the left button from the next frame until SimulateRelease, SimulateMove moves the pointer alone;
+// EndFrame (player loop) moves on.
 // inputString is what the keys down this frame type: letters (capitals with a shift key held), digits, space, backspace '\b', return '\n'.
 using System;
 using System.Collections.Generic;
@@ -30,6 +31,11 @@ namespace UnityEngine
         {
             mousePosition = position;
             mouseDown[0] = true;
+        }
+
+        public static void SimulateMove(Vector3 position)
+        {
+            mousePosition = position;
         }
 
         public static void SimulatePress(Vector3 position)
