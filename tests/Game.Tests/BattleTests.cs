@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static GameRun;
 
 public class BattleTests
 {
@@ -17,27 +18,6 @@ public class BattleTests
     static readonly string[] ToSea = { "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120" };
     static readonly string[] ToThePirates = OnTheMap.Concat(new[] { "click NewGlobalMap.ShipGotoCoords 0.016 0.325", "frames 600" }).Concat(ToSea).ToArray();
     static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
-
-    static string Play(string folder, params IEnumerable<string>[] parts)
-    {
-        return GameRun.Run(folder, parts.SelectMany(p => p).Concat(new[] { "screen", "quit" }).ToArray());
-    }
-
-    static string[] Do(params string[] commands) { return commands; }
-
-    static string[] Lines(string screen, string path)
-    {
-        return screen.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(path + ": ")).Select(l => l.Substring(path.Length + 2)).ToArray();
-    }
-
-    static int Count(JObject profile, int item)
-    {
-        var products = (JArray)profile["itemProduct"];
-        int count = 0;
-        for (int i = 0; i < products.Count; i++)
-            if ((int)products[i] == item && (int)profile["itemWhere"][i] == 0) count += (int)profile["itemCount"][i];
-        return count;
-    }
 
     static int Stat(JObject profile, string name) { return (int)profile["statistics"][name]; }
 

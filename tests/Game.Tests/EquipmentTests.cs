@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static GameRun;
 
 public class EquipmentTests
 {
@@ -26,22 +27,6 @@ public class EquipmentTests
     static string Play(string folder, params IEnumerable<string>[] parts)
     {
         return GameRun.Run(folder, parts.SelectMany(p => p).Concat(new[] { "quit" }).ToArray());
-    }
-
-    static string[] Do(params string[] commands) { return commands; }
-
-    static int Count(JObject profile, int item)
-    {
-        var products = (JArray)profile["itemProduct"];
-        int count = 0;
-        for (int i = 0; i < products.Count; i++)
-            if ((int)products[i] == item && (int)profile["itemWhere"][i] == 0) count += (int)profile["itemCount"][i];
-        return count;
-    }
-
-    static string Line(string screen, string path)
-    {
-        return screen.Split('\n').Select(l => l.TrimEnd('\r')).LastOrDefault(l => l.StartsWith(path + ": "))?.Substring(path.Length + 2);
     }
 
     [Fact]
@@ -303,18 +288,6 @@ public class EquipmentTests
         Assert.Equal(16, (int)GameRun.Profile(folder)["allSlotsEqIndx"][52]);
 
         Assert.Equal("Banner of the Crown", Line(Play(folder, Start, open, Do("screen")), FactionWindow + "Title"));
-    }
-
-    [Fact]
-    public void AnItemRewardInTheEventWindowShowsTheItemsDetails()
-    {
-        string screen = Play(GameRun.NewSaveFolder(), Start, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 5", "click QWEST_window.Run_QWEST 1", "frames 80",
-            "click M_Event_ResultWin.OnAcceptClick", "frames 80", "click ConfigPanel.Call_Exit", "frames 120", "click H_Core.SetSlowMo_nonstatc 4",
-            "click NewGlobalMap.ShipGotoCoords 0.1 -0.45", "frames 100", "click Events.FightBarActAuto 0", "frames 80",
-            "press Canvas/M_Event_ResultWin/MySelf/Window/Reward1", "frames 1", "screen"));
-        Assert.Equal("+3", Line(screen, "Canvas/M_Event_ResultWin/MySelf/Window/Reward1/Count"));
-        Assert.Equal("Rum", Line(screen, Details + "DescName"));
-        Assert.Equal("3", Line(screen, Details + "Tov_Count"));
     }
 
     const int Sails01 = 14, SparkCharm = 57;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static GameRun;
 
 public class MapTests
 {
@@ -16,30 +17,9 @@ public class MapTests
     // The ship's place on the map written into the profile (NewGlobalMap.SaveRespawnParameters), then saved after the save cooldown.
     static readonly string[] SavePosition = { "frames 70", "click NewGlobalMap.SaveRespawnParameters", "click H_Core.SaveOnNextFrame", "frames 2" };
 
-    static string Play(string folder, params IEnumerable<string>[] parts)
-    {
-        return GameRun.Run(folder, parts.SelectMany(p => p).Concat(new[] { "screen", "quit" }).ToArray());
-    }
-
-    static string[] Do(params string[] commands) { return commands; }
-
     static string[] SailTo(float x, float z, int frames)
     {
         return new[] { "click NewGlobalMap.ShipGotoCoords " + x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + z.ToString(System.Globalization.CultureInfo.InvariantCulture), "frames " + frames };
-    }
-
-    static string Line(string screen, string path)
-    {
-        return screen.Split('\n').Select(l => l.TrimEnd('\r')).LastOrDefault(l => l.StartsWith(path + ": "))?.Substring(path.Length + 2);
-    }
-
-    static int Count(JObject profile, int item)
-    {
-        var products = (JArray)profile["itemProduct"];
-        int count = 0;
-        for (int i = 0; i < products.Count; i++)
-            if ((int)products[i] == item && (int)profile["itemWhere"][i] == 0) count += (int)profile["itemCount"][i];
-        return count;
     }
 
     static float X(JObject profile) { return (float)profile["respawnPosX"]; }
@@ -112,13 +92,8 @@ public class MapTests
     [Fact]
     public void AnOverloadedShipDoesNotSail()
     {
-        string folder = GameRun.SavedGame(p =>
-        {
-            var products = (JArray)p["itemProduct"];
-            for (int i = 0; i < products.Count; i++)
-                if ((int)products[i] == Rum && (int)p["itemWhere"][i] == 0) p["itemCount"][i] = 1000;
-        });
-        // A course to Port Aurora, reached in 200 frames by a ship in trim (ArrivingAtATownMarker...): the ship stays where it was.
+        string folder = GameRun.SavedGame(p => SetCount(p, Rum, 1000));
+        // A course to Port Aurora, reached in 200 frames by a ship in trim (TownTests' AFriendlyPort...): the ship stays where it was.
         Play(folder, OnTheMap, SailTo(-0.7154f, 0.015f, 200), SavePosition);
         JObject profile = GameRun.Profile(folder);
         Assert.InRange(X(profile), -0.1f, 0.01f);
@@ -174,30 +149,8 @@ public class MapTests
         Assert.Equal("San Lorca", Line(dear, Title));
 
         // Port Aurora's prices made 90%: the cheaper town, to buy.
-        string folder = GameRun.SavedGame(p => { });
-        string file = Path.Combine(folder, "default", "events.json");
-        JObject events = JObject.Parse(File.ReadAllText(file));
-        events["events"].First(e => (string)e["ID"] == "Town_1")["commands"][0]["param_int_save"] = 90;
-        File.WriteAllText(file, events.ToString());
+        string folder = GameRun.SavedGame(p => { }, events => events["events"].First(e => (string)e["ID"] == "Town_1")["commands"][0]["param_int_save"] = 90);
         string cheap = Play(folder, OnTheMap, Do("click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.FindDiscountAndMove True", "frames 200"));
         Assert.Equal("Port Aurora", Line(cheap, Title));
-    }
-
-    [Fact]
-    public void ArrivingAtATownMarkerEntersTheTownAndTheFightMarkerStartsTheFight()
-    {
-        // From the start, a course to Port Aurora's marker: arriving there enters the port, which keeps the ship's place.
-        string town = GameRun.NewSaveFolder();
-        Play(town, OnTheMap, SailTo(-0.7154f, 0.015f, 200), Do("frames 70", "click H_Core.SaveOnNextFrame", "frames 2"));
-        JObject profile = GameRun.Profile(town);
-        Assert.Equal("Town_1", (string)profile["lastVisitedTown"]);
-        Assert.InRange(X(profile), -0.82f, -0.61f);
-        Assert.InRange(Z(profile), -0.09f, 0.12f);
-
-        // At the pirates' marker the map's "to sea" button takes the marker: the map closes and the fight begins.
-        string fight = GameRun.NewSaveFolder();
-        string fought = Play(fight, OnTheMap, SailTo(0.016f, 0.325f, 200), ToSea, Do("frames 70", "click H_Core.SaveOnNextFrame", "frames 2"));
-        Assert.Null(Line(fought, "Canvas/NewGlobalMap/DateOutput"));
-        Assert.Equal(1, (int)GameRun.Profile(fight)["analitics"]["battlesStarted"]);
     }
 }

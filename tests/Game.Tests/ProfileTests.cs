@@ -135,8 +135,7 @@ public class ProfileTests
         JObject settings = JObject.Parse(File.ReadAllText(SaveFile(folder, "settings.json")));
         Assert.Equal(0.3f, (float)settings["musicVolume"]);
         Assert.Equal(1, (int)settings["GraphicsQuality"]);
-        JObject quest = (JObject)JObject.Parse(File.ReadAllText(SaveFile(folder, "events.json")))["events"]
-            .First(e => (string)e["ID"] == (string)StarterEvent(0)["ID"]);
+        JObject quest = GameRun.Event(folder, (string)StarterEvent(0)["ID"]);
         Assert.Equal(7, (int)quest["DaysTo_Block"]);
         Assert.Equal(123, (int)quest["commands"][0]["param_int_save"]);
         Assert.False(File.Exists(SaveFile(folder, "nw_save0.save")));

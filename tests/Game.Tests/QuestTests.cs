@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static GameRun;
 
 public class QuestTests
 {
@@ -35,53 +36,7 @@ public class QuestTests
     // The town's faction office and its quest number i (0-based), whose first window opens.
     static string[] TakeQuest(int i) { return new[] { "click QWEST_window.CallWindow", "frames 5", "click QWEST_window.Run_QWEST " + i, "frames 80" }; }
 
-    static string[] Do(params string[] commands) { return commands; }
-
-    static string Play(string folder, params IEnumerable<string>[] parts)
-    {
-        return GameRun.Run(folder, parts.SelectMany(p => p).Concat(new[] { "screen", "quit" }).ToArray());
-    }
-
-    static string[] Lines(string screen, string path)
-    {
-        return screen.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(path + ": ")).Select(l => l.Substring(path.Length + 2)).ToArray();
-    }
-
-    static string Line(string screen, string path) { return Lines(screen, path).LastOrDefault(); }
-
-    static int Gold(JObject profile) { return (int)profile["piastresAmount"]; }
     static int Reputation(JObject profile, int faction) { return (int)profile["fractions"]["fractionToPlayer"][faction]; }
-
-    static JObject Quest(string folder, string id)
-    {
-        JObject events = JObject.Parse(File.ReadAllText(Path.Combine(folder, "default", "events.json")));
-        return (JObject)events["events"].First(e => (string)e["ID"] == id);
-    }
-
-    // A saved game to start from, its profile and quests changed as the test needs, then the game started again.
-    static string SavedGame(System.Action<JObject> changeProfile, System.Action<JObject> changeEvents = null)
-    {
-        string folder = GameRun.NewSaveFolder();
-        GameRun.Run(folder, "frames 600", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
-        JObject profile = GameRun.Profile(folder);
-        changeProfile(profile);
-        File.WriteAllText(GameRun.ProfilePath(folder), profile.ToString());
-        if (changeEvents != null)
-        {
-            string path = Path.Combine(folder, "default", "events.json");
-            JObject events = JObject.Parse(File.ReadAllText(path));
-            changeEvents(events);
-            File.WriteAllText(path, events.ToString());
-        }
-        return folder;
-    }
-
-    static void SetCount(JObject profile, int item, int count)
-    {
-        var products = (JArray)profile["itemProduct"];
-        for (int i = 0; i < products.Count; i++)
-            if ((int)products[i] == item && (int)profile["itemWhere"][i] == 0) profile["itemCount"][i] = count;
-    }
 
     // Job 1: the governor of Port Aurora offers "A letter to San Lorca"; taken, five rolls of cloth are in the hold and the
     // quest waits for San Lorca; saved and started again, the quest goes on: at San Lorca's mail the cloth is handed over for
@@ -95,7 +50,7 @@ public class QuestTests
         Assert.StartsWith("The governor asks you", Lines(taken, Window + "Text")[0]);
         JObject before = GameRun.Profile(folder);
         Assert.Equal(5, GameRun.Count(before, Cloth));
-        JObject quest = Quest(folder, "Frac_0_1");
+        JObject quest = Event(folder, "Frac_0_1");
         Assert.True((bool)quest["enabled"]);
         Assert.Equal(4, (int)quest["EXE"]);
 
@@ -112,8 +67,8 @@ public class QuestTests
         Assert.Equal(GameRun.Count(before, Boarders1) + 2, GameRun.Count(after, Boarders1));
         Assert.Equal(50, Reputation(after, 0));
         Assert.Equal(1, (int)after["statistics"]["questsDone"]);
-        Assert.False((bool)Quest(folder, "Frac_0_1")["enabled"]);
-        Assert.True((bool)Quest(folder, "Frac_0_1_culldown")["enabled"]);
+        Assert.False((bool)Event(folder, "Frac_0_1")["enabled"]);
+        Assert.True((bool)Event(folder, "Frac_0_1_culldown")["enabled"]);
     }
 
     // Job 2: San Lorca's office counts its quests on offer (CountAvailableQwests); "Two harbours" taken, the count drops and
@@ -136,7 +91,7 @@ public class QuestTests
         JObject profile = GameRun.Profile(folder);
         Assert.Equal(1250, Gold(profile));
         Assert.Equal(40, Reputation(profile, 2));
-        Assert.False((bool)Quest(folder, "Frac_2_1")["enabled"]);
+        Assert.False((bool)Event(folder, "Frac_2_1")["enabled"]);
 
         Assert.Equal("Rum", Line(screen, "Canvas/NEW_UI_aditional/UI_slot_details/DescName"));
         Assert.Contains("UI_slot_details/Describe: Sold here:\nPort Aurora, San Lorca\n", screen.Replace("\r", ""));
@@ -152,19 +107,22 @@ public class QuestTests
     {
         string folder = GameRun.NewSaveFolder();
         string screen = Play(folder, OnTheMap, ToPortAurora, TakeQuest(1), Accept, LeaveTown, SailTo(0.1f, -0.45f, 100),
-            Do("screen", "click Events.FightBarActAuto 0", "frames 80", "screen"), Accept, Do("click Events.FightBarAct 0", "frames 120"), Save);
+            Do("screen", "click Events.FightBarActAuto 0", "frames 80", "screen", "press " + Window + "Reward1", "frames 1", "screen"), Accept, Do("click Events.FightBarAct 0", "frames 120"), Save);
         Assert.Equal("Pirate sloop", Lines(screen, "Canvas/Events/FightBar0/Title")[0]);
         Assert.Equal("The pirate sloop is beaten. Its hold is yours.", Line(screen, Window + "Text"));
         Assert.Equal(new[] { "+150", "+3" }, new[] { 0, 1 }.Select(i => Line(screen, Window + "Reward" + i + "/Count")));
+        // A reward's button shows the item's details (RewardInMessageBox).
+        Assert.Equal("Rum", Line(screen, "Canvas/NEW_UI_aditional/UI_slot_details/DescName"));
+        Assert.Equal("3", Line(screen, "Canvas/NEW_UI_aditional/UI_slot_details/Tov_Count"));
         int[] money = Lines(screen, "Canvas/NEW_UI_aditional/MoneyOut/Piastres").Select(int.Parse).ToArray();
         Assert.InRange(money[1] - money[0], 100, 300);
         JObject profile = GameRun.Profile(folder);
         Assert.Equal(money[1] + 150, Gold(profile));
         Assert.Equal(8, GameRun.Count(profile, Rum));
         Assert.Equal(1, (int)profile["statistics"]["kills"]);
-        Assert.Equal(5, (int)Quest(folder, "Frac_0_2")["EXE"]);
+        Assert.Equal(5, (int)Event(folder, "Frac_0_2")["EXE"]);
 
-        Assert.Equal(2, Lines(screen, "Canvas/NewGlobalMap/DateOutput").Length);
+        Assert.Equal(3, Lines(screen, "Canvas/NewGlobalMap/DateOutput").Length);
         Assert.Contains("Canvas/NEW_UI_aditional/UI_fight_controll/", screen);
         Assert.Equal(1, (int)profile["analitics"]["battlesAutoCount"]);
     }
@@ -244,13 +202,13 @@ public class QuestTests
         Assert.Equal("Available", Line(screen, "Canvas/NEW_UI_aditional/QWEST_window/Qwest0/Available"));
         Assert.Equal("3", Line(screen, "Canvas/NEW_UI_aditional/TownPanel/QwestButton/AvailableQwestsCounter/Label"));
         Assert.Equal(0, GameRun.Count(GameRun.Profile(declined), Cloth));
-        Assert.False((bool)Quest(declined, "Frac_0_1")["enabled"]);
-        Assert.False((bool)Quest(declined, "Legend_1")["enabled"]);
+        Assert.False((bool)Event(declined, "Frac_0_1")["enabled"]);
+        Assert.False((bool)Event(declined, "Legend_1")["enabled"]);
 
         string noGoods = SavedGame(p => { }, e => SetQuest(e, "Frac_0_1", true, 4));
         string mail = Play(noGoods, OnTheMap, ToSanLorca, Do("click ConfigPanel.Call_MAIL", "frames 80"), Save);
         Assert.Null(Line(mail, Window + "Title"));
-        JObject quest = Quest(noGoods, "Frac_0_1");
+        JObject quest = Event(noGoods, "Frac_0_1");
         Assert.True((bool)quest["enabled"]);
         Assert.Equal(4, (int)quest["EXE"]);
         Assert.Equal(1, (int)quest["commands"][4]["param_int_save"]);
@@ -270,9 +228,9 @@ public class QuestTests
         string screen = Play(folder, OnTheMap, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 5", "screen"), LeaveTown, OverToSanLorca, Save);
         Assert.Equal("Taken", Lines(screen, "Canvas/NEW_UI_aditional/QWEST_window/Qwest0/Available")[0]);
         Assert.Equal("2", Lines(screen, "Canvas/NEW_UI_aditional/TownPanel/QwestButton/AvailableQwestsCounter/Label")[0]);
-        Assert.False((bool)Quest(folder, "Frac_0_1_culldown")["enabled"]);
-        Assert.False((bool)Quest(folder, "Pirates_2")["enabled"]);
-        Assert.Equal(0, (int)Quest(folder, "Pirates_2")["DaysTo_Block"]);
+        Assert.False((bool)Event(folder, "Frac_0_1_culldown")["enabled"]);
+        Assert.False((bool)Event(folder, "Pirates_2")["enabled"]);
+        Assert.Equal(0, (int)Event(folder, "Pirates_2")["DaysTo_Block"]);
     }
 
     // A fight on the bar has its hours (Fight's second number, 20 for the pirate sloop): left unanswered while the hours pass on
@@ -284,10 +242,10 @@ public class QuestTests
         string screen = Play(folder, OnTheMap, ToPortAurora, TakeQuest(1), Accept, LeaveTown, SailTo(0.1f, -0.45f, 100), Do("screen"), SailTo(-0.3f, 0.3f, 600), Save);
         Assert.Single(Lines(screen, "Canvas/Events/FightBar0/Title"), "Pirate sloop");
         Assert.Equal(new[] { "100%", "98%" }, Lines(screen, "Canvas/NewControlling/MoraleText"));
-        JObject pirates = Quest(folder, "Pirates_2");
+        JObject pirates = Event(folder, "Pirates_2");
         Assert.True((bool)pirates["enabled"]);
         Assert.Equal(0, (int)pirates["EXE"]);
-        Assert.Equal(3, (int)Quest(folder, "Frac_0_2")["EXE"]);
+        Assert.Equal(3, (int)Event(folder, "Frac_0_2")["EXE"]);
     }
 
     // "Pirate hunt" after its won fight waits a day at sea (WaitHours), then pays, a sailor stays ashore (RemoveSailsmans)
@@ -316,8 +274,8 @@ public class QuestTests
         Assert.Equal(Gold(before) + 300, Gold(after));
         Assert.Equal(GameRun.Count(before, XpPoint) + 30, GameRun.Count(after, XpPoint));
         Assert.Equal(30, Reputation(after, 0));
-        Assert.False((bool)Quest(folder, "Frac_0_2")["enabled"]);
-        Assert.False((bool)Quest(folder, "Pirates_2")["enabled"]);
+        Assert.False((bool)Event(folder, "Frac_0_2")["enabled"]);
+        Assert.False((bool)Event(folder, "Pirates_2")["enabled"]);
     }
 
     // "Rum for the cove" waits for five barrels in the hold (IfHasItem) and the ship in the cove (IfVisitArea): the journal's
@@ -333,7 +291,7 @@ public class QuestTests
             SailTo(0.1f, -0.45f, 650), Do("frames 80", "screen"), Accept, Save);
         Assert.Equal("Bring five barrels of rum to the southern cove.", Line(screen, Journal + "Task/Task_describe/Description"));
         JObject profile = GameRun.Profile(folder);
-        JObject quest = Quest(folder, "Frac_0_3");
+        JObject quest = Event(folder, "Frac_0_3");
         if (rum >= 5)
         {
             Assert.Equal("The lookouts cheer your crew and pay for the rum. They tell of a passage through the reef to the south-east.", Line(screen, Window + "Text"));
@@ -341,7 +299,7 @@ public class QuestTests
             Assert.Equal(0, GameRun.Count(profile, Rum));
             Assert.Equal(1200, Gold(profile));
             Assert.False((bool)quest["enabled"]);
-            Assert.True((bool)Quest(folder, "Micro_1")["enabled"]);
+            Assert.True((bool)Event(folder, "Micro_1")["enabled"]);
         }
         else
         {
@@ -367,8 +325,8 @@ public class QuestTests
         Assert.Equal("Turn them in", Line(screen, "Canvas/H_Message/MsgWin/Yes/Text"));
         Assert.Equal("Take the money", Line(screen, "Canvas/H_Message/MsgWin/No/Text"));
         JObject profile = GameRun.Profile(folder);
-        int sanLorcaPrice = (int)Quest(folder, "Town_2")["commands"][0]["param_int_save"];
-        Assert.False((bool)Quest(folder, "Frac_2_2")["enabled"]);
+        int sanLorcaPrice = (int)Event(folder, "Town_2")["commands"][0]["param_int_save"];
+        Assert.False((bool)Event(folder, "Frac_2_2")["enabled"]);
         if (turnIn)
         {
             Assert.Equal("The smugglers are in irons. San Lorca's merchants lower their prices for you.", Line(screen, Window + "Text"));
@@ -411,7 +369,7 @@ public class QuestTests
             string[] fight = { "screen", "click M_Event_ResultWin.OnAcceptClick", "frames 1500", "screen", "click M_Event_ResultWin.OnAcceptClick", "frames 80",
                 "click H_Core.SaveOnNextFrame", "frames 2", "quit" };
 
-            string first = LocalServers.Run(settings, folder, OnTheMap.Concat(SailTo(0.3f, 0.1f, 900)).Concat(SailTo(0.8587f, 0.2694f, 300)).Concat(fight).ToArray());
+            string first = GameRun.Run(settings, folder, OnTheMap.Concat(SailTo(0.3f, 0.1f, 900)).Concat(SailTo(0.8587f, 0.2694f, 300)).Concat(fight).ToArray());
             Assert.Equal(new[] { "The ghost ship of another captain comes at you!", "The ghost ship is beaten. Her hold is yours." }, Lines(first, Window + "Text"));
             int reward = int.Parse(Line(first, Window + "Reward0/Count"));
             Assert.InRange(reward, 500, 3000);
@@ -422,7 +380,7 @@ public class QuestTests
             Assert.Equal(new[] { "Bart", "Anna" }, list["shipsJsonList"].Select(j => (string)JObject.Parse((string)j)["playerName"]));
             Assert.Equal(new[] { 1, 0 }, list["shipsStateList"].Values<int>());
 
-            string second = LocalServers.Run(settings, folder, OnTheMap.Concat(SailTo(-0.7652f, 1.0727f, 700)).Concat(fight).ToArray());
+            string second = GameRun.Run(settings, folder, OnTheMap.Concat(SailTo(-0.7652f, 1.0727f, 700)).Concat(fight).ToArray());
             Assert.Equal("The ghost ship is beaten. Her hold is yours.", Line(second, Window + "Text"));
             Assert.Equal(new[] { 1, 1 }, JObject.Parse(File.ReadAllText(ghosts))["shipsStateList"].Values<int>());
             profile = GameRun.Profile(folder);
@@ -443,7 +401,7 @@ public class QuestTests
         Assert.Equal("Pirates lay in wait at the reef. You slip past them and find a chart of the passage in the water.", Line(screen, Window + "Text"));
         Assert.Equal("+100", Line(screen, Window + "Reward0/Count"));
         Assert.Equal(1100, Gold(GameRun.Profile(folder)));
-        JObject quest = Quest(folder, "Micro_1");
+        JObject quest = Event(folder, "Micro_1");
         Assert.True((bool)quest["enabled"]);
         Assert.Equal(3, (int)quest["EXE"]);
     }
@@ -462,7 +420,7 @@ public class QuestTests
         JObject after = GameRun.Profile(folder);
         Assert.Equal(Gold(before) + 300, Gold(after));
         Assert.Equal(GameRun.Count(before, XpPoint) + 20, GameRun.Count(after, XpPoint));
-        Assert.Equal(7, (int)Quest(folder, "Micro_1")["EXE"]);
+        Assert.Equal(7, (int)Event(folder, "Micro_1")["EXE"]);
     }
 
     // Job 5: the reef's last step, the targets: in the cove the pirates' watchtower (a tower that does not shoot) stands within
@@ -477,7 +435,7 @@ public class QuestTests
         JObject profile = GameRun.Profile(folder);
         Assert.Equal(1200, Gold(profile));
         Assert.Equal(1, (int)profile["statistics"]["kills"]);
-        JObject quest = Quest(folder, "Micro_1");
+        JObject quest = Event(folder, "Micro_1");
         Assert.False((bool)quest["enabled"]);
         Assert.Equal(9, (int)quest["EXE"]);
     }

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static GameRun;
 
 // The stand-in servers, started for one test and stopped after; Run starts the game with every address setting pointed at them.
 public sealed class LocalServers : IDisposable
@@ -55,22 +56,7 @@ public sealed class LocalServers : IDisposable
                     writer.Write(ship(name));
     }
 
-    public string Run(string folder, params string[] commands) { return Run(Settings, folder, commands); }
-
-    // Runs the game with these environment settings (the child process inherits them), then puts the test's own back.
-    public static string Run(Dictionary<string, string> settings, string folder, params string[] commands)
-    {
-        var old = settings.Keys.ToDictionary(k => k, Environment.GetEnvironmentVariable);
-        foreach (var s in settings) Environment.SetEnvironmentVariable(s.Key, s.Value);
-        try
-        {
-            return GameRun.Run(folder, commands);
-        }
-        finally
-        {
-            foreach (var s in old) Environment.SetEnvironmentVariable(s.Key, s.Value);
-        }
-    }
+    public string Run(string folder, params string[] commands) { return GameRun.Run(Settings, folder, commands); }
 
     public void Dispose()
     {
@@ -82,8 +68,6 @@ public sealed class LocalServers : IDisposable
 
 public class ServicesTests
 {
-    static JObject PlayerPrefs(string folder) { return JObject.Parse(File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"))); }
-
     internal static string RemoteConfig(string folder, JObject values)
     {
         string path = Path.Combine(folder, "remote.json");
@@ -98,7 +82,7 @@ public class ServicesTests
         {
             string folder = GameRun.NewSaveFolder();
             servers.Run(folder, "frames 600", "quit");
-            Assert.Equal("PT", (string)PlayerPrefs(folder)["detected_country"]);
+            Assert.Equal("PT", (string)Prefs(folder)["detected_country"]);
             servers.Run(folder, "frames 600", "quit");
             Assert.Single(servers.Requests(), r => r == "GET /country");
             Assert.Equal(2, servers.Requests().Count(r => r == "GET /country?from=ip-api"));
@@ -128,7 +112,7 @@ public class ServicesTests
             {
                 { "UNITY_REMOTE_CONFIG_FILE", RemoteConfig(servers.Files, new JObject { ["enabledLogLvl"] = "std;Analytics", ["ghotsShipsStartAfterWins"] = -1 }) }
             };
-            string remote = LocalServers.Run(settings, folder, "frames 600", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
+            string remote = GameRun.Run(settings, folder, "frames 600", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
             Assert.Contains("[Analytics]I GetCountryByIP country: DE", remote);
             Assert.True(GhostEventEnabled(folder), "the ghost ships did not start after -1 wins");
 
@@ -170,13 +154,13 @@ public class ServicesTests
                 { "UNITY_REMOTE_CONFIG_FILE", RemoteConfig(servers.Files, new JObject { ["enabledDevicesBlacklistURL"] = servers.Http + "files/blacklist.zip", ["enabledDevicesBlacklistFilename"] = "devices.txt" }) }
             };
             string folder = GameRun.NewSaveFolder();
-            string output = LocalServers.Run(settings, folder, "frames 600", "click CommonUtils.InitDownloadingBlacklistFile", "frames 200",
+            string output = GameRun.Run(settings, folder, "frames 600", "click CommonUtils.InitDownloadingBlacklistFile", "frames 200",
                 "click CommonUtils.IsDevicesInDevicesBlacklist PC 0", "click CommonUtils.IsDevicesInDevicesBlacklist PC 28",
                 "click CommonUtils.InitDownloadingBlacklistFile", "frames 200", "quit");
             Assert.Contains("CommonUtils.IsDevicesInDevicesBlacklist => Old office PC", output);
             Assert.Contains("CommonUtils.IsDevicesInDevicesBlacklist => \n", output.Replace("\r", ""));
             Assert.StartsWith("PC\t0", File.ReadAllText(Path.Combine(folder, "devices.txt")));
-            Assert.Equal(servers.Http + "files/blacklist.zip", (string)PlayerPrefs(folder)["blacklistUrl"]);
+            Assert.Equal(servers.Http + "files/blacklist.zip", (string)Prefs(folder)["blacklistUrl"]);
             Assert.Single(servers.Requests(), r => r == "GET /files/blacklist.zip");
         }
     }
@@ -196,7 +180,7 @@ public class ServicesTests
                 { "UNITY_REMOTE_CONFIG_FILE", RemoteConfig(servers.Files, new JObject { ["ghotsShipsStartAfterWins"] = -1 }) }
             };
             string folder = GameRun.NewSaveFolder(), ghosts = Path.Combine(folder, "default", "GhostShips_1.ghost");
-            LocalServers.Run(settings, folder, SailWithGhosts);
+            GameRun.Run(settings, folder, SailWithGhosts);
             JObject list = JObject.Parse(File.ReadAllText(ghosts));
             Assert.Equal(new[] { "Anna", "Bart" }, list["shipsJsonList"].Select(j => (string)JObject.Parse((string)j)["playerName"]).OrderBy(n => n));
             Assert.Equal(new[] { 0, 0 }, list["shipsStateList"].Values<int>());
@@ -205,13 +189,13 @@ public class ServicesTests
 
             list["shipsStateList"][0] = 1;
             File.WriteAllText(ghosts, list.ToString(Newtonsoft.Json.Formatting.None));
-            LocalServers.Run(settings, folder, SailWithGhosts);
+            GameRun.Run(settings, folder, SailWithGhosts);
             Assert.Equal(new[] { 1, 0 }, JObject.Parse(File.ReadAllText(ghosts))["shipsStateList"].Values<int>());
             Assert.Single(servers.Requests(), r => r == "GET /files/seremudat.zip");
 
             settings["HCS_DB_URL"] = "http://127.0.0.1:9/seremudat.zip";
             string without = GameRun.NewSaveFolder();
-            LocalServers.Run(settings, without, SailWithGhosts);
+            GameRun.Run(settings, without, SailWithGhosts);
             Assert.False(File.Exists(Path.Combine(without, "default", "GhostShips_1.ghost")));
             Assert.False(GhostEventEnabled(without), "the ghost ships stayed without their server");
         }

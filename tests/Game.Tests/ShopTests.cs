@@ -51,7 +51,7 @@ public class ShopTests
             {
                 { "UNITY_REMOTE_CONFIG_FILE", ServicesTests.RemoteConfig(servers.Files, new JObject { ["useSalesInShop"] = sale }) }
             };
-            string screen = LocalServers.Run(settings, GameRun.NewSaveFolder(), open);
+            string screen = GameRun.Run(settings, GameRun.NewSaveFolder(), open);
             Assert.Contains(Window + "Offers/FullVersion/SaleStar/SaleStarText: 30%", screen);
             Assert.Contains(Window + "Offers/FullVersion/SaleStar/priceOld: $9.99", screen);
             Assert.Contains(Window + "Offers/FullVersion/SaleStar/priceNew: $6.99", screen);
@@ -60,7 +60,7 @@ public class ShopTests
 
             // A sale from the third day after the first start: none yet.
             settings["UNITY_REMOTE_CONFIG_FILE"] = ServicesTests.RemoteConfig(servers.Files, new JObject { ["useSalesInShop"] = "DaysAfterInstall_From,3;" + sale });
-            string early = LocalServers.Run(settings, GameRun.NewSaveFolder(), open);
+            string early = GameRun.Run(settings, GameRun.NewSaveFolder(), open);
             Assert.DoesNotContain("SaleStar", early);
             Assert.Contains("App store: com.talrinix.game.tempest.full not paid", early);
         }
@@ -72,7 +72,7 @@ public class ShopTests
         string folder = GameRun.NewSaveFolder(), paid = Path.Combine(folder, "..", Path.GetFileName(folder) + "-paid.txt");
         File.WriteAllText(paid, "com.talrinix.game.tempest.starter\n");
         var settings = new Dictionary<string, string> { { "STORE_PAID_FILE", paid } };
-        string screen = LocalServers.Run(settings, folder, Commands(OpenShop, new[] { "press " + Window + "Offers/FullVersion/Buy", "press " + Window + "Offers/StarterPack/Buy", "frames 2", "screen" }, Save));
+        string screen = GameRun.Run(settings, folder, Commands(OpenShop, new[] { "press " + Window + "Offers/FullVersion/Buy", "press " + Window + "Offers/StarterPack/Buy", "frames 2", "screen" }, Save));
         Assert.Contains("MoneyOut/Piastres: 36000", screen);
         JObject profile = GameRun.Profile(folder);
         Assert.Equal(36000, (int)profile["piastresAmount"]);

@@ -35,11 +35,7 @@ public class StartTests
     [Fact]
     public void ASavedProfileComesBackOnTheNextStartAndABrokenOneGivesANewGame()
     {
-        string folder = GameRun.NewSaveFolder();
-        GameRun.Run(folder, "frames 600", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
-        JObject profile = GameRun.Profile(folder);
-        profile["piastresAmount"] = 4321;
-        File.WriteAllText(GameRun.ProfilePath(folder), profile.ToString());
+        string folder = GameRun.SavedGame(p => p["piastresAmount"] = 4321);
 
         string again = GameRun.Run(folder, "frames 600", "screen", "click H_Core.SaveOnNextFrame", "frames 2", "quit");
         Assert.Contains("MoneyOut/Piastres: 4321", again);

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static GameRun;
 
 public class TownTests
 {
@@ -27,15 +28,6 @@ public class TownTests
     const string GoodsTab = "click UI_Hold.SelectCategory 6";
     const string MarketCount = "Canvas/NEW_UI_aditional/UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)/Count";
 
-    static string Play(string folder, params IEnumerable<string>[] parts)
-    {
-        return GameRun.Run(folder, parts.SelectMany(p => p).Concat(new[] { "screen", "quit" }).ToArray());
-    }
-
-    static string[] Do(params string[] commands) { return commands; }
-
-    static int Gold(JObject profile) { return (int)profile["piastresAmount"]; }
-
     // The crew aboard: gun crew, sailors, boarders and wounded of ranks 1 to 5 (TC_1 .. TW_5).
     static int Crew(JObject profile) { return Enumerable.Range(FirstCrew, 20).Sum(crew => GameRun.Count(profile, crew)); }
 
@@ -51,13 +43,6 @@ public class TownTests
         }
         return copy;
     }
-
-    static string[] Lines(string screen, string path)
-    {
-        return screen.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(path + ": ")).Select(l => l.Substring(path.Length + 2)).ToArray();
-    }
-
-    static string Line(string screen, string path) { return Lines(screen, path).LastOrDefault(); }
 
     // "52 / 101" -> 52
     static int Cargo(string capacity) { return int.Parse(capacity.Split(' ')[0]); }
@@ -75,6 +60,8 @@ public class TownTests
         // The port's own save comes too soon after the map's (SaveLoadUtils' cooldown): the next one keeps the visit.
         JObject entered = GameRun.Profile(folder);
         Assert.Equal("Town_1", (string)entered["lastVisitedTown"]);
+        Assert.InRange((float)entered["respawnPosX"], -0.82f, -0.61f);
+        Assert.InRange((float)entered["respawnPosY"], -0.09f, 0.12f);
         Assert.Equal(1, GameRun.Count(entered, IWasHere, AuroraStore));
 
         string left = Play(GameRun.NewSaveFolder(), ToPortAurora, Do("click ConfigPanel.Call_Exit", "frames 120"));
@@ -276,7 +263,7 @@ public class TownTests
         Assert.Equal("A letter to San Lorca", Line(screen, Office + "Qwest0/Title"));
         Assert.Equal(new[] { "Available", "Taken" }, Lines(screen, Office + "Qwest0/Available").Distinct());
         Assert.Equal("Available", Line(screen, Office + "Qwest1/Available"));
-        JObject quest = JObject.Parse(File.ReadAllText(Path.Combine(folder, "default", "events.json")))["events"].Cast<JObject>().First(e => (string)e["ID"] == "Frac_0_1");
+        JObject quest = Event(folder, "Frac_0_1");
         Assert.True((bool)quest["enabled"]);
     }
 

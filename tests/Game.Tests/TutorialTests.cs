@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static GameRun;
 
 public class TutorialTests
 {
@@ -25,38 +26,7 @@ public class TutorialTests
 
     static string[] Lesson(int number) { return new[] { "click QWEST_window.Run_QWEST " + (number - 1), "frames 20" }; }
 
-    static string[] Do(params string[] commands) { return commands; }
-
     static string[] Hold(string key, int frames) { return Enumerable.Repeat("key " + key, frames).ToArray(); }
-
-    static string Play(string folder, params IEnumerable<string>[] parts)
-    {
-        return GameRun.Run(folder, parts.SelectMany(p => p).Concat(new[] { "screen", "quit" }).ToArray());
-    }
-
-    static string[] Lines(string screen, string path)
-    {
-        return screen.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(path + ": ")).Select(l => l.Substring(path.Length + 2)).ToArray();
-    }
-
-    static string Line(string screen, string path) { return Lines(screen, path).LastOrDefault(); }
-
-    static JObject Prefs(string folder) { return JObject.Parse(File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"))); }
-
-    static JObject Event(string folder, string id)
-    {
-        JObject events = JObject.Parse(File.ReadAllText(Path.Combine(folder, "default", "events.json")));
-        return (JObject)events["events"].First(e => (string)e["ID"] == id);
-    }
-
-    static int Count(JObject profile, int item)
-    {
-        var products = (JArray)profile["itemProduct"];
-        int count = 0;
-        for (int i = 0; i < products.Count; i++)
-            if ((int)products[i] == item && (int)profile["itemWhere"][i] == 0) count += (int)profile["itemCount"][i];
-        return count;
-    }
 
     [Fact]
     public void TheWindLessonTurnsTheShipSetsSailSpeedsUpAtSeaAndOnTheMap()
