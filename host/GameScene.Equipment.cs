@@ -12,7 +12,7 @@ public static partial class GameScene
         UI_Equip equip = Find<UI_Equip>();
         GameObject window = equip.gameObject;
         window.transform.SetParent(ui.transform, false);
-        GameObject panel = UiPart(window, "SlotsPanel");
+        GameObject panel = Scenes.Child(window, "SlotsPanel");
         equip.SlotsPanel = panel.GetComponent<RectTransform>();
 
         var slots = new EquipSlot_new[EquipSlots];
@@ -106,22 +106,22 @@ public static partial class GameScene
         }
 
         // The hold's items for equipping: a list whose child 0 is the item template (selection frame, icon).
-        equip.ItemList = UiPart(window, "ItemList");
+        equip.ItemList = Scenes.Child(window, "ItemList");
         SceneFile.Set(equip, "itemListRT", equip.ItemList.GetComponent<RectTransform>());
-        GameObject equipItem = UiPart(equip.ItemList, "Item", typeof(Image), typeof(Button), typeof(Equip_Item), typeof(PredlogItem));
+        GameObject equipItem = Scenes.Child(equip.ItemList, "Item", typeof(Image), typeof(Button), typeof(Equip_Item), typeof(PredlogItem));
         UiWindow(equipItem, "Selection");
-        UiPart(equipItem, "Icon", typeof(Image));
+        Scenes.Child(equipItem, "Icon", typeof(Image));
         equipItem.GetComponent<Equip_Item>().CurrentTowarAmount = UiText(equipItem, "Amount");
         equipItem.SetActive(false);
-        equip.SlotList = UiPart(window, "SlotList");
-        equip.ContentList = UiPart(window, "ContentList");
-        equip.ItemsBG = UiPart(window, "ItemsBG");
-        equip.ItemsBG_hide = UiPart(window, "ItemsBG_hide");
-        equip.ItemsDescribtion = UiPart(window, "ItemsDescribtion");
+        equip.SlotList = Scenes.Child(window, "SlotList");
+        equip.ContentList = Scenes.Child(window, "ContentList");
+        equip.ItemsBG = Scenes.Child(window, "ItemsBG");
+        equip.ItemsBG_hide = Scenes.Child(window, "ItemsBG_hide");
+        equip.ItemsDescribtion = Scenes.Child(window, "ItemsDescribtion");
         equip.SelectorTemplate = UiWindow(window, "SelectorTemplate");
         UiText(equip.SelectorTemplate, "Text", "Drop here");
         equip.CantReconfigTXT = UiWindow(window, "CantReconfigTXT");
-        equip.UI_Artef = UiPart(window, "UI_Artef");
+        equip.UI_Artef = Scenes.Child(window, "UI_Artef");
         equip.WindowNameEquip = UiText(window, "WindowNameEquip");
         equip.WindowNameArtef = UiText(window, "WindowNameArtef");
         equip.comparePanel = UiComparePanel(window, true, equip.ItemsDescribtion, equip.ItemList);
@@ -141,15 +141,15 @@ public static partial class GameScene
         config.Unequip = UiButton(details, "Unequip").gameObject;
         config.Change_or_Equip = UiButton(details, "Change_or_Equip").gameObject;
         config.Close_In_describe = UiButton(details, "Close_In_describe").gameObject;
-        config.MainSlotAll = UiPart(details, "MainSlot", typeof(Image));
-        UiPart(config.MainSlotAll, "Icon", typeof(Image));
-        UiPart(config.MainSlotAll, "Change", typeof(Image));
+        config.MainSlotAll = Scenes.Child(details, "MainSlot", typeof(Image));
+        Scenes.Child(config.MainSlotAll, "Icon", typeof(Image));
+        Scenes.Child(config.MainSlotAll, "Change", typeof(Image));
         config.PerkSlotsAllToHideOrShow = new GameObject[3];
         for (int i = 0; i < 3; i++)
         {
-            config.PerkSlotsAllToHideOrShow[i] = UiPart(details, "PerkSlot" + i, typeof(Image));
-            UiPart(config.PerkSlotsAllToHideOrShow[i], "Icon", typeof(Image));
-            UiPart(config.PerkSlotsAllToHideOrShow[i], "Change", typeof(Image));
+            config.PerkSlotsAllToHideOrShow[i] = Scenes.Child(details, "PerkSlot" + i, typeof(Image));
+            Scenes.Child(config.PerkSlotsAllToHideOrShow[i], "Icon", typeof(Image));
+            Scenes.Child(config.PerkSlotsAllToHideOrShow[i], "Change", typeof(Image));
         }
         config.Selector_M = UiWindow(details, "Selector_M");
         config.Selector_P1 = UiWindow(details, "Selector_P1");
@@ -157,7 +157,7 @@ public static partial class GameScene
         config.Selector_P3 = UiWindow(details, "Selector_P3");
 
         ui.UI_slot_predlog = UiWindow(ui.gameObject, "UI_slot_predlog");
-        GameObject list = UiPart(ui.UI_slot_predlog, "ItemsPredlog_LIST");
+        GameObject list = Scenes.Child(ui.UI_slot_predlog, "ItemsPredlog_LIST");
         config.ItemsPredlog_LIST = list.GetComponent<RectTransform>();
         config.Selector = UiWindow(list, "Selector");
         config.Prev = UiButton(ui.UI_slot_predlog, "Prev");
@@ -168,6 +168,8 @@ public static partial class GameScene
         ui.FF_PANEL = UiWindow(ui.gameObject, "FF_PANEL");
         GameObject ff = ui.FF_PANEL;
         ui.FF_BuySimple = UiWindow(ff, "FF_BuySimple");
+        // The buy and sell buttons (the trade lesson listens to them).
+        ui.FF_BuySimple.AddComponent<Button>().onClick.AddPersistentListener(config.BUY_DEFAULT);
         ui.FF_BuySimple_price_all = UiText(ui.FF_BuySimple, "PriceAll");
         ui.FF_BuySimple_price = UiText(ui.FF_BuySimple, "Price");
         ui.FF_BuySimple_tovar = new GameObject[3];
@@ -175,8 +177,8 @@ public static partial class GameScene
         ui.FF_BuySimple_tovar_icon = new Image[3];
         for (int i = 0; i < 3; i++)
         {
-            ui.FF_BuySimple_tovar[i] = UiPart(ui.FF_BuySimple, "Tovar" + i);
-            ui.FF_BuySimple_tovar_icon[i] = UiPart(ui.FF_BuySimple_tovar[i], "Icon", typeof(Image)).GetComponent<Image>();
+            ui.FF_BuySimple_tovar[i] = Scenes.Child(ui.FF_BuySimple, "Tovar" + i);
+            ui.FF_BuySimple_tovar_icon[i] = Scenes.Child(ui.FF_BuySimple_tovar[i], "Icon", typeof(Image)).GetComponent<Image>();
             ui.FF_BuySimple_tovar_text[i] = UiText(ui.FF_BuySimple_tovar[i], "Count");
             ui.FF_BuySimple_tovar[i].SetActive(false);
         }
@@ -190,10 +192,11 @@ public static partial class GameScene
         ui.FF_ToStorage = UiWindow(ff, "FF_ToStorage");
         ui.FF_ThrowAway = UiWindow(ff, "FF_ThrowAway");
         ui.FF_Sell = UiWindow(ff, "FF_Sell");
+        ui.FF_Sell.AddComponent<Button>().onClick.AddPersistentListener(config.SELL_Selected);
         ui.FF_Sell_price_all = UiText(ui.FF_Sell, "PriceAll");
         ui.FF_Sell_price = UiText(ui.FF_Sell, "Price");
         ui.FF_Progressbar = UiWindow(ff, "FF_Progressbar");
-        ui.FF_ProgressbarSlider = UiPart(ui.FF_Progressbar, "Slider", typeof(Slider)).GetComponent<Slider>();
+        ui.FF_ProgressbarSlider = Scenes.Child(ui.FF_Progressbar, "Slider", typeof(Slider)).GetComponent<Slider>();
         ui.FF_ProgressbarText = UiText(ui.FF_Progressbar, "Text");
         ui.FF_NoReconfig = UiWindow(ff, "FF_NoReconfig");
         UiText(ui.FF_NoReconfig, "Text", "Only a port's shipyard refits the ship");
@@ -206,17 +209,17 @@ public static partial class GameScene
     {
         GameObject window = ui.UI_conf_decor_mobile;
         ConfigCustomizeMobile customize = window.AddComponent<ConfigCustomizeMobile>();
-        GameObject items = UiPart(window, "Items", typeof(ScrollRect));
+        GameObject items = Scenes.Child(window, "Items", typeof(ScrollRect));
         customize.ScrollItemsRect = items.GetComponent<ScrollRect>();
-        customize.ScrollItemsPanelRT = UiPart(items, "Content").GetComponent<RectTransform>();
+        customize.ScrollItemsPanelRT = Scenes.Child(items, "Content").GetComponent<RectTransform>();
         customize.ItemPrefab = UiCustomizeItemPrefab("CustomizeItem");
         customize.ItemPrefab.gameObject.AddComponent<Drag>();
         foreach (int index in new[] { 51, 53, 54, 55, 56, 57, 58, 63 })
         {
-            GameObject go = UiPart(window, "Slot" + index, typeof(Image), typeof(CustomizeEquipSlotMobile), typeof(PopupInfoMobile));
+            GameObject go = Scenes.Child(window, "Slot" + index, typeof(Image), typeof(CustomizeEquipSlotMobile), typeof(PopupInfoMobile));
             CustomizeEquipSlotMobile slot = go.GetComponent<CustomizeEquipSlotMobile>();
             SceneFile.Set(slot, "equipSlot", slots[index]);
-            SceneFile.Set(slot, "iconImage", UiPart(go, "Icon", typeof(Image)).GetComponent<Image>());
+            SceneFile.Set(slot, "iconImage", Scenes.Child(go, "Icon", typeof(Image)).GetComponent<Image>());
             SceneFile.Set(slot, "highlightImage", UiWindow(go, "Highlight").AddComponent<Image>());
             SceneFile.Set(slot, "popupInfo", go.GetComponent<PopupInfoMobile>());
             SceneFile.Set(slot, "lockIcon", UiWindow(go, "Lock"));
@@ -226,7 +229,7 @@ public static partial class GameScene
         GameObject factions = ui.UI_faction_change_mobile;
         FactionChangeMobile change = factions.AddComponent<FactionChangeMobile>();
         SceneFile.Set(change, "factionTitleText", UiText(factions, "Title"));
-        SceneFile.Set(change, "factionsPanel", UiPart(factions, "Factions", typeof(ToggleGroup)).GetComponent<ToggleGroup>());
+        SceneFile.Set(change, "factionsPanel", Scenes.Child(factions, "Factions", typeof(ToggleGroup)).GetComponent<ToggleGroup>());
         SceneFile.Set(change, "factionItemPrefab", UiCustomizeItemPrefab("FactionItem"));
         SceneFile.Set(change, "factionEquipSlot", slots[52]);
         SceneFile.Set(change, "selectionPrefab", UiPrefab("FactionSelection", typeof(RectTransform), typeof(Image)).GetComponent<RectTransform>());
@@ -238,15 +241,13 @@ public static partial class GameScene
     {
         GameObject go = UiPrefab(name, typeof(RectTransform), typeof(Image), typeof(Toggle), typeof(CustomizeItemMobile));
         CustomizeItemMobile item = go.GetComponent<CustomizeItemMobile>();
-        item.IconImage = UiPart(go, "Icon", typeof(Image)).GetComponent<Image>();
+        item.IconImage = Scenes.Child(go, "Icon", typeof(Image)).GetComponent<Image>();
         item.LockImage = UiWindow(go, "Lock").AddComponent<Image>();
         item.Toggle = go.GetComponent<Toggle>();
-        item.SelectionPlace = UiPart(go, "Selection").transform;
+        item.SelectionPlace = Scenes.Child(go, "Selection").transform;
         return item;
     }
 
-    // The hold / market / storage window (UI_Hold, closed at start: its OnEnable acts on the open hold) and the trade panel
-    // (UI_trum_storage_market) holding Trum_managment_new, which UI_Hold hides while it is open.
     // The crew window (Team_managment_new, closed at start; NEW_UI_aditional.Awake opens it once so its Awake runs, as the day's
     // wages read it) and the captain's skills window (Skills, closed at start).
     static void WireCrew(NEW_UI_aditional ui, ConfigPanel config)
@@ -254,12 +255,11 @@ public static partial class GameScene
         Team_managment_new team = Find<Team_managment_new>();
         GameObject window = team.gameObject;
         window.transform.SetParent(ui.transform, false);
-        team.TabernBG = UiPart(window, "TabernBG", typeof(Image));
-        team.TabernBG_2 = UiPart(window, "TabernBG_2", typeof(Image));
-        team.TabernBG_3 = UiPart(window, "TabernBG_3", typeof(Image));
-        team.team_case = new Image[4];
-        for (int i = 0; i < team.team_case.Length; i++) team.team_case[i] = UiPart(window, "TeamCase" + i, typeof(Image)).GetComponent<Image>();
-        config.Hire_Price_output = new[] { UiText(window, "HirePrice0"), UiText(window, "HirePrice1"), UiText(window, "HirePrice2") };
+        team.TabernBG = Scenes.Child(window, "TabernBG", typeof(Image));
+        team.TabernBG_2 = Scenes.Child(window, "TabernBG_2", typeof(Image));
+        team.TabernBG_3 = Scenes.Child(window, "TabernBG_3", typeof(Image));
+        team.team_case = Many<Image>(window, "TeamCase", 4);
+        config.Hire_Price_output = Many<Text>(window, "HirePrice", 3);
         WireDecks(window, config);
         ui.UI_conf_team = window;
         window.SetActive(false);
@@ -267,8 +267,8 @@ public static partial class GameScene
         Skills skills = Find<Skills>();
         GameObject book = skills.gameObject;
         book.transform.SetParent(ui.transform, false);
-        skills.BookPanel = UiPart(book, "BookPanel").GetComponent<RectTransform>();
-        skills.XpPointsPanel = UiPart(book, "XpPointsPanel").GetComponent<RectTransform>();
+        skills.BookPanel = Scenes.Child(book, "BookPanel").GetComponent<RectTransform>();
+        skills.XpPointsPanel = Scenes.Child(book, "XpPointsPanel").GetComponent<RectTransform>();
         skills.BooksHave = UiText(skills.BookPanel.gameObject, "BooksHave");
         skills.XpPointsCount = UiText(skills.XpPointsPanel.gameObject, "Count");
         skills.Desription = UiText(book, "Desription");
@@ -292,14 +292,14 @@ public static partial class GameScene
         {
             skills.SkillLevelTexts[i] = UiText(book, "Level" + i);
             skills.SkillLevelPrices[i] = UiText(book, "LevelPrice" + i);
-            skills.SkillLevelImages[i] = UiPart(book, "LevelImage" + i, typeof(Image)).GetComponent<Image>();
+            skills.SkillLevelImages[i] = Scenes.Child(book, "LevelImage" + i, typeof(Image)).GetComponent<Image>();
         }
-        skills.LearnedRepair = UiParts(book, "LearnedRepair", 4);
-        skills.LearnedHeal = UiParts(book, "LearnedHeal", 4);
-        skills.LearnedShoot = UiParts(book, "LearnedShoot", 4);
-        skills.LearnedArtef = UiParts(book, "LearnedArtef", 4);
-        skills.LearnedSail = UiParts(book, "LearnedSail", 4);
-        skills.LearnedAbord = UiParts(book, "LearnedAbord", 4);
+        skills.LearnedRepair = Scenes.Children(book, "LearnedRepair", 4);
+        skills.LearnedHeal = Scenes.Children(book, "LearnedHeal", 4);
+        skills.LearnedShoot = Scenes.Children(book, "LearnedShoot", 4);
+        skills.LearnedArtef = Scenes.Children(book, "LearnedArtef", 4);
+        skills.LearnedSail = Scenes.Children(book, "LearnedSail", 4);
+        skills.LearnedAbord = Scenes.Children(book, "LearnedAbord", 4);
         ui.UI_conf_skill = book;
         book.SetActive(false);
     }
@@ -309,9 +309,9 @@ public static partial class GameScene
     // (the equipment slots 42/45/48 and their two sub-slots); the crewman's card and the officers window open over the decks.
     static void WireDecks(GameObject window, ConfigPanel config)
     {
-        GameObject decks = UiPart(window, "Decks", typeof(ConfigTeamMobile));
+        GameObject decks = Scenes.Child(window, "Decks", typeof(ConfigTeamMobile));
         ConfigTeamMobile team = decks.GetComponent<ConfigTeamMobile>();
-        GameObject shipDecks = UiPart(decks, "ShipDecks", typeof(TeamManageShipMobile));
+        GameObject shipDecks = Scenes.Child(decks, "ShipDecks", typeof(TeamManageShipMobile));
         TeamManageShipMobile manage = shipDecks.GetComponent<TeamManageShipMobile>();
         team.teamManageShip = manage;
         team.teamManageTavern = UiWindow(decks, "Tavern").AddComponent<TeamManageTavernMobile>();
@@ -329,11 +329,11 @@ public static partial class GameScene
         int[] officerSlots = { 42, 45, 48 };
         for (int i = 0; i < states.Length; i++)
         {
-            GameObject deck = UiPart(shipDecks, states[i] + "Deck", typeof(Image), typeof(AcceptDrop), typeof(DeckPanelMobile));
+            GameObject deck = Scenes.Child(shipDecks, states[i] + "Deck", typeof(Image), typeof(AcceptDrop), typeof(DeckPanelMobile));
             DeckPanelMobile panel = deck.GetComponent<DeckPanelMobile>();
             SceneFile.Set(panel, "teamManageShipMobile", manage);
             SceneFile.Set(panel, "teamState", states[i]);
-            SceneFile.Set(manage, fields[i], UiPart(deck, "Crew").transform);
+            SceneFile.Set(manage, fields[i], Scenes.Child(deck, "Crew").transform);
             if (i < officerSlots.Length)
                 SceneFile.Set(manage, stats[i], UiDeckStats(deck, officers, config, officerSlots[i]));
         }
@@ -343,7 +343,7 @@ public static partial class GameScene
         SceneFile.Set(info, "titleText", UiText(card, "Title"));
         SceneFile.Set(info, "countText", UiText(card, "Count"));
         SceneFile.Set(info, "descriptionText", UiText(card, "Description"));
-        SceneFile.Set(info, "statsPanel", UiPart(card, "Stats").transform);
+        SceneFile.Set(info, "statsPanel", Scenes.Child(card, "Stats").transform);
         SceneFile.Set(info, "statPanelPrefab", UiStatPanelPrefab("CrewmanStat"));
         SceneFile.Set(manage, "crewmanInfoWindow", info);
     }
@@ -360,8 +360,8 @@ public static partial class GameScene
         Button action = UiButton(go, "Action");
         SceneFile.Set(crewman, "actionButton", action);
         SceneFile.Set(crewman, "actionButtonText", UiText(action.gameObject, "Text", "Upgrade"));
-        SceneFile.Set(crewman, "rankPanel", UiPart(go, "Rank").transform);
-        GameObject count = UiPart(go, "Count");
+        SceneFile.Set(crewman, "rankPanel", Scenes.Child(go, "Rank").transform);
+        GameObject count = Scenes.Child(go, "Count");
         SceneFile.Set(crewman, "textParent", count.transform);
         SceneFile.Set(crewman, "text", UiText(count, "Text"));
         SceneFile.Set(crewman, "starPrefab", star);
@@ -372,13 +372,13 @@ public static partial class GameScene
     // A deck's officer slots: the equipment slot, its icon and button, and the tip shown while it is empty.
     static DeckStatsMobile UiDeckStats(GameObject deck, OfficersWindowMobile officers, ConfigPanel config, int mainSlot)
     {
-        GameObject go = UiPart(deck, "Officers", typeof(DeckStatsMobile));
+        GameObject go = Scenes.Child(deck, "Officers", typeof(DeckStatsMobile));
         DeckStatsMobile stats = go.GetComponent<DeckStatsMobile>();
         SceneFile.Set(stats, "officersWindow", officers);
         stats.officerSlots = new DeckStatsMobile.OfficerSlot[3];
         for (int i = 0; i < 3; i++)
         {
-            GameObject place = UiPart(go, "Officer" + i, typeof(Image), typeof(Button), typeof(PopupInfoMobile));
+            GameObject place = Scenes.Child(go, "Officer" + i, typeof(Image), typeof(Button), typeof(PopupInfoMobile));
             var slot = new DeckStatsMobile.OfficerSlot();
             SceneFile.Set(slot, "equipSlot", config.AllSlots_New[mainSlot + i]);
             SceneFile.Set(slot, "icon", place.GetComponent<Image>());
@@ -392,13 +392,13 @@ public static partial class GameScene
     // The officers of a deck (closed at start): three places with a toggle each, the chosen one's card and the assign/remove button.
     static OfficersWindowMobile UiOfficersWindow(GameObject parent, TeamManageShipMobile manage)
     {
-        GameObject go = UiPart(parent, "OfficersWindow", typeof(OfficersWindowMobile));
+        GameObject go = Scenes.Child(parent, "OfficersWindow", typeof(OfficersWindowMobile));
         OfficersWindowMobile window = go.GetComponent<OfficersWindowMobile>();
         SceneFile.Set(window, "teamManageShipMobile", manage);
         SceneFile.Set(window, "windowTitleText", UiText(go, "Title"));
         SceneFile.Set(window, "officerTitleText", UiText(go, "OfficerTitle"));
         SceneFile.Set(window, "officerDescriptionText", UiText(go, "OfficerDescription"));
-        SceneFile.Set(window, "statsPanel", UiPart(go, "Stats").transform);
+        SceneFile.Set(window, "statsPanel", Scenes.Child(go, "Stats").transform);
         SceneFile.Set(window, "statPanelPrefab", UiStatPanelPrefab("OfficerStat"));
         SceneFile.Set(window, "selectionColor", Color.yellow);
         SceneFile.Set(window, "selectionPrefab", UiPrefab("OfficerSelection", typeof(RectTransform), typeof(Image)).GetComponent<RectTransform>());
@@ -409,15 +409,15 @@ public static partial class GameScene
         for (int i = 0; i < 3; i++)
         {
             int index = i;
-            GameObject place = UiPart(go, "Officer" + i, typeof(Image), typeof(Toggle));
+            GameObject place = Scenes.Child(go, "Officer" + i, typeof(Image), typeof(Toggle));
             Toggle toggle = place.GetComponent<Toggle>();
             toggle.group = group;
             toggle.onValueChanged.AddPersistentListener(isOn => window.OfficerSlotToggleOnChanged(index));
             var slot = new OfficersWindowMobile.OfficerSlot();
             SceneFile.Set(slot, "toggle", toggle);
-            SceneFile.Set(slot, "icon", UiPart(place, "Icon", typeof(Image)).GetComponent<Image>());
-            SceneFile.Set(slot, "checkmarkPlace", UiPart(place, "Checkmark").transform);
-            SceneFile.Set(slot, "equippedMark", UiPart(place, "Equipped", typeof(Image)).GetComponent<Image>());
+            SceneFile.Set(slot, "icon", Scenes.Child(place, "Icon", typeof(Image)).GetComponent<Image>());
+            SceneFile.Set(slot, "checkmarkPlace", Scenes.Child(place, "Checkmark").transform);
+            SceneFile.Set(slot, "equippedMark", Scenes.Child(place, "Equipped", typeof(Image)).GetComponent<Image>());
             window.officerSlots[i] = slot;
         }
         go.SetActive(false);
@@ -433,7 +433,4 @@ public static partial class GameScene
         Resources.Provide("ScenePrefabs/Windows/" + name, go);
         return panel;
     }
-
-    // The journal: Journal is read while it is closed (reputation on loading, a day passing), so it stays awake and its window
-    // child UI_Journal is what Call_Journal / Close_Journal open and close. Tabs: tasks, legends, goods, factions, statistics.
 }

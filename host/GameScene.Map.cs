@@ -35,7 +35,7 @@ public static partial class GameScene
         foreach (SpriteRenderer mark in map.WayPoints) mark.gameObject.SetActive(false);
         GameObject hint = Scenes.Child(sea, "QwestList");
         map.QwestList = hint.transform;
-        map.QwestListText = Scenes.Child(hint, "Text", typeof(Text)).GetComponent<Text>();
+        map.QwestListText = UiText(hint, "Text");
         hint.SetActive(false);
         map.QwestListShadow = Scenes.Child(sea, "QwestListShadow", typeof(SpriteRenderer)).transform;
         map.QwestListShadow.gameObject.SetActive(false);

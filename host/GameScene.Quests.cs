@@ -1,7 +1,6 @@
 // The quest screens of the game scene: the journal and the faction office.
 using UnityEngine;
 using UnityEngine.UI;
-using SlotType = AWE_global.SlotType;
 
 public static partial class GameScene
 {
@@ -12,7 +11,7 @@ public static partial class GameScene
         Journal journal = Find<Journal>();
         GameObject window = UiWindow(journal.gameObject, "UI_Journal");
         ui.UI_Journal = window;
-        journal.SelectorDownMenu = UiPart(window, "SelectorDownMenu").transform;
+        journal.SelectorDownMenu = Scenes.Child(window, "SelectorDownMenu").transform;
         journal.Btn_Task = UiButton(window, "Btn_Task").transform;
         journal.Btn_Lege = UiButton(window, "Btn_Lege").transform;
         journal.Btn_Immu = UiButton(window, "Btn_Immu").transform;
@@ -20,12 +19,12 @@ public static partial class GameScene
         journal.Btn_Stat = UiButton(window, "Btn_Stat").transform;
         SceneFile.Set(journal, "linkToQuestText", UiText(window, "LinkToQuest"));
 
-        journal.Task = UiPart(window, "Task");
+        journal.Task = Scenes.Child(window, "Task");
         journal.Task_describe = UiWindow(journal.Task, "Task_describe");
         journal.Task_ev_desc = UiText(journal.Task_describe, "Description");
         journal.Task_ev_choose = UiText(journal.Task_describe, "Choose");
         SceneFile.Set(journal, "taskDescribeScroll", journal.Task_describe.AddComponent<ScrollRect>());
-        journal.Task_show_on_map = UiPart(journal.Task_describe, "ShowOnMap", typeof(Toggle)).GetComponent<Toggle>();
+        journal.Task_show_on_map = Scenes.Child(journal.Task_describe, "ShowOnMap", typeof(Toggle)).GetComponent<Toggle>();
         journal.SelectorLINE_task = UiWindow(journal.Task, "SelectorLINE_task").GetComponent<RectTransform>();
         journal.Task_next = UiButton(journal.Task, "Next");
         journal.Task_prev = UiButton(journal.Task, "Prev");
@@ -34,10 +33,10 @@ public static partial class GameScene
         var toggles = new Toggle[10];
         for (int i = 0; i < 10; i++)
         {
-            GameObject line = UiPart(journal.Task, "Task" + i, typeof(Text), typeof(Toggle));
-            UiPart(line, "Flag", typeof(Image));
-            UiPart(line, "New", typeof(Image));
-            UiPart(line, "Mark", typeof(Image));
+            GameObject line = Scenes.Child(journal.Task, "Task" + i, typeof(Text), typeof(Toggle));
+            Scenes.Child(line, "Flag", typeof(Image));
+            Scenes.Child(line, "New", typeof(Image));
+            Scenes.Child(line, "Mark", typeof(Image));
             journal.Task_List[i] = line;
             toggles[i] = line.GetComponent<Toggle>();
             line.SetActive(false);
@@ -49,8 +48,8 @@ public static partial class GameScene
         journal.Legend_next = UiButton(journal.Legend, "Next");
         journal.Legend_prev = UiButton(journal.Legend, "Prev");
         journal.Legend_pages_out = UiText(journal.Legend, "Pages");
-        journal.Legend_Image = UiPart(journal.Legend, "Image", typeof(Image)).GetComponent<Image>();
-        journal.Legend_Describe = UiText(UiPart(journal.Legend, "DescribeScroll", typeof(ScrollRect)), "Describe");
+        journal.Legend_Image = Scenes.Child(journal.Legend, "Image", typeof(Image)).GetComponent<Image>();
+        journal.Legend_Describe = UiText(Scenes.Child(journal.Legend, "DescribeScroll", typeof(ScrollRect)), "Describe");
         journal.Legend_List = new GameObject[10];
         for (int i = 0; i < 10; i++) journal.Legend_List[i] = UiText(journal.Legend, "Legend" + i).gameObject;
 
@@ -66,7 +65,7 @@ public static partial class GameScene
         {
             GameObject tovar = UiButton(journal.Goods, "Tovar" + i).gameObject;
             UiText(tovar, "Name");
-            UiPart(tovar, "Icon", typeof(Image));
+            Scenes.Child(tovar, "Icon", typeof(Image));
             journal.Goods_Tovars[i] = tovar;
             tovar.SetActive(false);
         }
@@ -78,19 +77,18 @@ public static partial class GameScene
         journal.Status_Progress = new Slider[Fractions];
         for (int i = 0; i < Fractions; i++)
         {
-            GameObject line = UiPart(journal.Status, "Fraction" + i);
+            GameObject line = Scenes.Child(journal.Status, "Fraction" + i);
             journal.Status_StatePoints[i] = UiText(line, "Points");
             journal.Status_StateName[i] = UiText(line, "Name");
-            journal.Status_Flags[i] = UiPart(line, "Flag", typeof(Image)).GetComponent<Image>();
-            GameObject progress = UiPart(line, "Progress", typeof(Slider));
-            UiPart(progress, "Background", typeof(Image));
-            UiPart(UiPart(progress, "FillArea"), "Fill", typeof(Image));
+            journal.Status_Flags[i] = Scenes.Child(line, "Flag", typeof(Image)).GetComponent<Image>();
+            GameObject progress = Scenes.Child(line, "Progress", typeof(Slider));
+            Scenes.Child(progress, "Background", typeof(Image));
+            Scenes.Child(Scenes.Child(progress, "FillArea"), "Fill", typeof(Image));
             journal.Status_Progress[i] = progress.GetComponent<Slider>();
         }
 
         journal.Statistic = UiWindow(window, "Statistic");
-        journal.Statistic_Text = new Text[15];
-        for (int i = 0; i < 15; i++) journal.Statistic_Text[i] = UiText(journal.Statistic, "Stat" + i);
+        journal.Statistic_Text = Many<Text>(journal.Statistic, "Stat", 15);
 
         journal.ReputationICONS = new Button[5];
         journal.Reputation_Percent = new Text[5];
@@ -102,7 +100,7 @@ public static partial class GameScene
         journal.Reputation_Desc = UiText(window, "Reputation_Desc");
 
         // The map button's hint (child 1), shown for a while by the journal's "show on map" when the map is not open.
-        UiPart(ui.UI_SwitchToMap, "Icon", typeof(Image));
+        Scenes.Child(ui.UI_SwitchToMap, "Icon", typeof(Image));
         UiText(UiWindow(ui.UI_SwitchToMap, "OpenMapHint"), "Text", "Open the map to see the place.");
 
         WireEvents(ui, journal);
@@ -115,7 +113,7 @@ public static partial class GameScene
     {
         Events events = Find<Events>();
         GameObject owner = events.gameObject;
-        events.FightBAR_shadow = UiPart(owner, "FightBarShadow", typeof(Image)).GetComponent<Image>();
+        events.FightBAR_shadow = Scenes.Child(owner, "FightBarShadow", typeof(Image)).GetComponent<Image>();
         events.FightBAR_shadow.gameObject.SetActive(false);
         events.FightBAR = new GameObject[3];
         events.FightBAR_rect = new RectTransform[3];
@@ -129,15 +127,15 @@ public static partial class GameScene
         events.FightBAR_icon = new Image[3];
         for (int i = 0; i < 3; i++)
         {
-            GameObject bar = UiPart(owner, "FightBar" + i);
+            GameObject bar = Scenes.Child(owner, "FightBar" + i);
             events.FightBAR[i] = bar;
             events.FightBAR_rect[i] = bar.GetComponent<RectTransform>();
-            events.FightBAR_skip1[i] = UiPart(bar, "Skip1", typeof(Image)).GetComponent<Image>();
-            events.FightBAR_skip2[i] = UiPart(bar, "Skip2", typeof(Image)).GetComponent<Image>();
-            events.FightBAR_skip3[i] = UiPart(bar, "Skip3", typeof(Image)).GetComponent<Image>();
+            events.FightBAR_skip1[i] = Scenes.Child(bar, "Skip1", typeof(Image)).GetComponent<Image>();
+            events.FightBAR_skip2[i] = Scenes.Child(bar, "Skip2", typeof(Image)).GetComponent<Image>();
+            events.FightBAR_skip3[i] = Scenes.Child(bar, "Skip3", typeof(Image)).GetComponent<Image>();
             events.FightBAR_auto[i] = UiButton(bar, "Auto").gameObject;
-            events.FightBAR_f1[i] = UiPart(bar, "Flag1", typeof(Image)).GetComponent<Image>();
-            events.FightBAR_f2[i] = UiPart(bar, "Flag2", typeof(Image)).GetComponent<Image>();
+            events.FightBAR_f1[i] = Scenes.Child(bar, "Flag1", typeof(Image)).GetComponent<Image>();
+            events.FightBAR_f2[i] = Scenes.Child(bar, "Flag2", typeof(Image)).GetComponent<Image>();
             events.FightBAR_title[i] = UiText(bar, "Title");
             events.FightBAR_icon[i] = UiButton(bar, "Icon").GetComponent<Image>();
             bar.SetActive(false);
@@ -156,8 +154,8 @@ public static partial class GameScene
         events.skipAllay1 = new Color(0.1f, 0.7f, 0.2f, 1f);
         events.skipAllay2 = new Color(0.05f, 0.5f, 0.1f, 1f);
         events.skipAllay3 = new Color(0.3f, 0.9f, 0.4f, 1f);
-        events.NewTask_main_btn = UiPart(ui.UI_journBtn, "NewTask", typeof(Image));
-        events.NewTask_journ_btn = UiPart(journal.Btn_Task.gameObject, "NewTask", typeof(Image));
+        events.NewTask_main_btn = Scenes.Child(ui.UI_journBtn, "NewTask", typeof(Image));
+        events.NewTask_journ_btn = Scenes.Child(journal.Btn_Task.gameObject, "NewTask", typeof(Image));
 
         WireMicroEvents();
     }
@@ -205,12 +203,12 @@ public static partial class GameScene
         ui.UI_conf_qwest = window;
         quests.Frac_describe = UiText(window, "Frac_describe");
         quests.Frac_specialization = UiText(window, "Frac_specialization");
-        quests.FlagOnTop = UiPart(window, "FlagOnTop", typeof(Image)).GetComponent<Image>();
+        quests.FlagOnTop = Scenes.Child(window, "FlagOnTop", typeof(Image)).GetComponent<Image>();
         quests.ReputatoionText = UiText(window, "ReputationText");
         quests.ReputatoionPoints = UiText(window, "ReputationPoints");
-        GameObject bar = UiPart(window, "ReputationBar", typeof(Slider));
-        UiParts(bar, "Part", 3);
-        UiPart(UiPart(bar, "Fill"), "Image", typeof(Image));
+        GameObject bar = Scenes.Child(window, "ReputationBar", typeof(Slider));
+        Scenes.Children(bar, "Part", 3);
+        Scenes.Child(Scenes.Child(bar, "Fill"), "Image", typeof(Image));
         quests.ReputatoionBar = bar.GetComponent<Slider>();
         quests.qwests_titles = new Text[10];
         quests.qwests_buttons = new Button[10];
@@ -221,7 +219,7 @@ public static partial class GameScene
             quests.qwests_titles[i] = UiText(quests.qwests_buttons[i].gameObject, "Title");
             quests.qwests_available[i] = UiText(quests.qwests_buttons[i].gameObject, "Available");
         }
-        quests.Fraction_spec_panel = UiPart(window, "Fraction_spec_panel").GetComponent<RectTransform>();
+        quests.Fraction_spec_panel = Scenes.Child(window, "Fraction_spec_panel").GetComponent<RectTransform>();
         quests.Fraction_spec_button = new GameObject[Fractions];
         for (int i = 0; i < Fractions; i++)
         {
@@ -229,9 +227,9 @@ public static partial class GameScene
             quests.Fraction_spec_button[i].SetActive(false);
         }
         quests.OrdenDLC = UiWindow(window, "OrdenDLC");
-        SceneFile.Set(quests, "FRAC_reputation_FLAG", UiPart(window, "FRAC_reputation_FLAG", typeof(Image)));
-        SceneFile.Set(quests, "FRAC_reputation_Shadow", UiPart(window, "FRAC_reputation_Shadow", typeof(Image)));
-        quests.Artef_energy = UiPart(window, "Artef_energy", typeof(Slider)).GetComponent<Slider>();
+        SceneFile.Set(quests, "FRAC_reputation_FLAG", Scenes.Child(window, "FRAC_reputation_FLAG", typeof(Image)));
+        SceneFile.Set(quests, "FRAC_reputation_Shadow", Scenes.Child(window, "FRAC_reputation_Shadow", typeof(Image)));
+        quests.Artef_energy = Scenes.Child(window, "Artef_energy", typeof(Slider)).GetComponent<Slider>();
         quests.Bank_output = UiText(window, "Bank_output");
         SceneFile.Set(quests, "adTimerPrefab", UiPrefab("QwestAdvertisingTimer", typeof(AdvertisingTimer)).GetComponent<AdvertisingTimer>());
         window.SetActive(false);

@@ -116,9 +116,10 @@ public static partial class GameScene
         return mesh;
     }
 
-    static GameObject[] Hidden(GameObject parent, string name, int count)
+    // Children closed at start.
+    static GameObject[] Hidden(GameObject parent, string name, int count, params System.Type[] components)
     {
-        GameObject[] list = Scenes.Children(parent, name, count, typeof(MeshRenderer));
+        GameObject[] list = Scenes.Children(parent, name, count, components);
         foreach (GameObject go in list) go.SetActive(false);
         return list;
     }
@@ -158,13 +159,13 @@ public static partial class GameScene
         ship.FlagsArray = new H_Flag[3];
         for (int i = 0; i < 3; i++) ship.FlagsArray[i] = Scenes.Child(visual, "Flag" + i, typeof(MeshRenderer), typeof(MeshFilter), typeof(H_Flag)).GetComponent<H_Flag>();
         ship.Canons = Many<Transform>(visual, "Canon", perSide * 2);
-        ship.Damages = Hidden(visual, "Damage", 4);
-        ship.DamagesDeck = Hidden(visual, "DamageDeck", 2);
-        ship.Decor_NOSE = Hidden(visual, "Nose", DecorKinds);
-        ship.Decor_BORT = Hidden(visual, "Bort", DecorKinds);
-        ship.Decor_AURA = Hidden(visual, "Aura", DecorKinds);
-        ship.Decor_WATR = Hidden(visual, "Water", DecorKinds);
-        ship.Decor_PTCH = Hidden(visual, "Patch", DecorKinds);
+        ship.Damages = Hidden(visual, "Damage", 4, typeof(MeshRenderer));
+        ship.DamagesDeck = Hidden(visual, "DamageDeck", 2, typeof(MeshRenderer));
+        ship.Decor_NOSE = Hidden(visual, "Nose", DecorKinds, typeof(MeshRenderer));
+        ship.Decor_BORT = Hidden(visual, "Bort", DecorKinds, typeof(MeshRenderer));
+        ship.Decor_AURA = Hidden(visual, "Aura", DecorKinds, typeof(MeshRenderer));
+        ship.Decor_WATR = Hidden(visual, "Water", DecorKinds, typeof(MeshRenderer));
+        ship.Decor_PTCH = Hidden(visual, "Patch", DecorKinds, typeof(MeshRenderer));
         ship.PirateOnShip = Scenes.Child(visual, "PirateOnShip", typeof(MeshRenderer));
         ship.PirateOnShip.SetActive(false);
         ship.Wheel = Scenes.Child(visual, "Wheel").transform;

@@ -28,16 +28,15 @@ public static partial class GameScene
             item.itemButton.onClick.AddPersistentListener(item.OnItemButtonClick);
         }
         ItemButtonInBundle gold = Scenes.Child(items, "Gold", typeof(ItemButtonInBundle)).GetComponent<ItemButtonInBundle>();
-        gold.itemAmountText = Scenes.Child(gold.gameObject, "Amount", typeof(Text)).GetComponent<Text>();
-        gold.itemAmountText.text = "35000";
+        gold.itemAmountText = UiText(gold.gameObject, "Amount", "35000");
 
         ShopOffer<BundleWindow>(shop, offers, "NoAds", ShopDialogNew.NoAdsId, "shop_no_ads");
         FullVersionBundleWindow full = ShopOffer<FullVersionBundleWindow>(shop, offers, "FullVersion", ShopDialogNew.FullVersionId, "shop_full_version");
-        ShopButton(full.gameObject, "MoreDetails").AddPersistentListener(full.OnClickMoreDetails);
+        UiButton(full.gameObject, "MoreDetails").onClick.AddPersistentListener(full.OnClickMoreDetails);
         ShopOffer<FullVersionBundleWindowPromo>(shop, offers, "FullVersionPromo", ShopDialogNew.FullVersionId, "shop_full_version");
         ShopOffer<FreeGoldAdsBundleWindow>(shop, offers, "FreeGold", "free_gold_ads", "shop_free_gold");
         ShopOffer<TapjoyBundleWindow>(shop, offers, "Tapjoy", "tapjoy_offers", "shop_tapjoy");
-        ShopButton(shop.Window, "PayByYooMoney").AddPersistentListener(shop.OnYooMoneyBuyClick);
+        UiButton(shop.Window, "PayByYooMoney").onClick.AddPersistentListener(shop.OnYooMoneyBuyClick);
 
         foreach (System.Type service in new[] { typeof(YMoneyCore), typeof(HeroProperties), typeof(YandexPayExample), typeof(DataFromKotlin),
             typeof(XsollaPurchaseCancelledEventHandler), typeof(UTCTime), typeof(HCSClient), typeof(CommonUtils), typeof(InternetChecker) })
@@ -47,7 +46,7 @@ public static partial class GameScene
         PointOnMap ghost = MapPointPrefab();
         ghost.name = "GhostShip";
         ghost.gameObject.AddComponent<MapShipGhost>();
-        Resources.Provide("ScenePrefabs/GhostShip", ghost.gameObject);
+        Prefab(ghost.gameObject);
         SceneFile.Set(ghosts, "shipGhostPrefab", ghost.gameObject);
     }
 
@@ -55,17 +54,12 @@ public static partial class GameScene
     {
         T card = Scenes.Child(offers, name, typeof(T)).GetComponent<T>();
         shop.Offers.Add(new ShopDialogNew.Offer { id = id, image = name, description = description, card = card });
-        ShopButton(card.gameObject, "Buy").AddPersistentListener(card.OnButtonBuyClick);
+        UiButton(card.gameObject, "Buy").onClick.AddPersistentListener(card.OnButtonBuyClick);
         GameObject star = Scenes.Child(card.gameObject, "SaleStar");
         star.SetActive(false);
         SceneFile.Set(card, "SaleStar", star);
         foreach (string text in new[] { "SaleStarText", "SaleStarTextShadow", "SaleStarTextGlow", "priceOld", "priceOldShadow", "priceNew", "priceNewShadow" })
-            SceneFile.Set(card, text, Scenes.Child(star, text, typeof(Text)).GetComponent<Text>());
+            SceneFile.Set(card, text, UiText(star, text));
         return card;
-    }
-
-    static Button.ButtonClickedEvent ShopButton(GameObject parent, string name)
-    {
-        return Scenes.Child(parent, name, typeof(Image), typeof(Button)).GetComponent<Button>().onClick;
     }
 }

@@ -1,7 +1,6 @@
 // The town screens of the game scene: the town panel, the market, hold and storage, the shipyard.
 using UnityEngine;
 using UnityEngine.UI;
-using SlotType = AWE_global.SlotType;
 
 public static partial class GameScene
 {
@@ -10,7 +9,7 @@ public static partial class GameScene
     {
         GameObject town = Find<TownPanel>().gameObject;
         town.transform.SetParent(ui.transform, false);
-        GameObject offers = UiPart(town, "Offers", typeof(Image));
+        GameObject offers = Scenes.Child(town, "Offers", typeof(Image));
         config.OffersOutput = UiText(offers, "Output");
         offers.SetActive(false);
         config.Twn_Btn_MAIL = UiButton(town, "Twn_Btn_MAIL").gameObject;
@@ -31,16 +30,14 @@ public static partial class GameScene
 
         TownInfoItems items = Find<TownInfoItems>();
         items.transform.SetParent(ui.transform, false);
-        SceneFile.Set(items, "itemsParent", UiPart(items.gameObject, "Items").transform);
+        SceneFile.Set(items, "itemsParent", Scenes.Child(items.gameObject, "Items").transform);
         SceneFile.Set(items, "caption", UiText(items.gameObject, "Caption"));
         GameObject townItem = UiPrefab("TownInfoItem", typeof(Image));
-        UiPart(townItem, "Icon", typeof(Image));
+        Scenes.Child(townItem, "Icon", typeof(Image));
         SceneFile.Set(items, "itemPrefab", townItem);
         ui.townInfo = items.gameObject;
     }
 
-    // The equipment window (UI_Equip, closed at start) with its slots, the decor window's and the crew window's slots, the fraction
-    // slot on the HUD, and the slot details / offer list that the equipment, hold and market windows share.
     // The hold / market / storage window (UI_Hold, closed at start: its OnEnable acts on the open hold) and the trade panel
     // (UI_trum_storage_market), the object of Trum_managment_new: the game reads its active state as "the trade window is open".
     static void WireTrade(NEW_UI_aditional ui, ConfigPanel config)
@@ -62,18 +59,18 @@ public static partial class GameScene
         UI_Hold hold = Find<UI_Hold>();
         GameObject window = hold.gameObject;
         window.transform.SetParent(ui.transform, false);
-        hold.WindowUpPanel = UiPart(window, "WindowUpPanel", typeof(Image)).GetComponent<Image>();
-        hold.ItemsPanel = UiPart(window, "ItemsPanel", typeof(Image)).GetComponent<Image>();
-        hold.WindowDownPanel = UiPart(window, "WindowDownPanel", typeof(Image)).GetComponent<Image>();
-        GameObject scroll = UiPart(hold.ItemsPanel.gameObject, "Scroll", typeof(ScrollRect));
+        hold.WindowUpPanel = Scenes.Child(window, "WindowUpPanel", typeof(Image)).GetComponent<Image>();
+        hold.ItemsPanel = Scenes.Child(window, "ItemsPanel", typeof(Image)).GetComponent<Image>();
+        hold.WindowDownPanel = Scenes.Child(window, "WindowDownPanel", typeof(Image)).GetComponent<Image>();
+        GameObject scroll = Scenes.Child(hold.ItemsPanel.gameObject, "Scroll", typeof(ScrollRect));
         hold.ItemsScrollRect = scroll.GetComponent<ScrollRect>();
-        hold.ItemList = UiPart(scroll, "ItemList", typeof(GridLayoutGroup));
+        hold.ItemList = Scenes.Child(scroll, "ItemList", typeof(GridLayoutGroup));
         SceneFile.Set(hold, "itemsGridLayoutGroup", hold.ItemList.GetComponent<GridLayoutGroup>());
-        GameObject holdItem = UiPart(hold.ItemList, "Item", typeof(Image), typeof(Button), typeof(Hold_Item), typeof(PredlogItem));
+        GameObject holdItem = Scenes.Child(hold.ItemList, "Item", typeof(Image), typeof(Button), typeof(Hold_Item), typeof(PredlogItem));
         UiWindow(holdItem, "Selection");
-        UiPart(holdItem, "Icon", typeof(Image));
+        Scenes.Child(holdItem, "Icon", typeof(Image));
         Hold_Item template = holdItem.GetComponent<Hold_Item>();
-        template.itemAmountBG = UiPart(holdItem, "AmountBG", typeof(Image));
+        template.itemAmountBG = Scenes.Child(holdItem, "AmountBG", typeof(Image));
         template.itemAmount = UiText(template.itemAmountBG, "Amount");
         // A tap on an item of the list selects it and shows it in the offer panel (UI_Hold.SelectNextTovar does the same).
         Button holdItemButton = holdItem.GetComponent<Button>();
@@ -98,32 +95,32 @@ public static partial class GameScene
         hold.ItemParamsOLD = UiText(window, "ItemParamsOLD");
         hold.ItemParamsTitle2 = UiText(window, "ItemParamsTitle2");
         hold.ItemParams2 = UiText(window, "ItemParams2");
-        hold.ItemParamsScrollRect = UiPart(window, "ItemParamsScroll", typeof(ScrollRect)).GetComponent<ScrollRect>();
+        hold.ItemParamsScrollRect = Scenes.Child(window, "ItemParamsScroll", typeof(ScrollRect)).GetComponent<ScrollRect>();
         hold.ItemAmountParam = UiText(window, "ItemAmountParam");
         hold.ItemPriceParam = UiText(window, "ItemPriceParam");
         hold.ItemWeightParam = UiText(window, "ItemWeightParam");
         hold.CapacityTXT = UiText(window, "Capacity").gameObject;
-        hold.CapacitySlider = UiPart(window, "CapacitySlider", typeof(Slider)).GetComponent<Slider>();
+        hold.CapacitySlider = Scenes.Child(window, "CapacitySlider", typeof(Slider)).GetComponent<Slider>();
         hold.AmountLeftBTN = UiButton(window, "AmountLeft").GetComponent<RectTransform>();
         hold.AmountCenterBTN = UiButton(window, "AmountCenter").GetComponent<RectTransform>();
         hold.AmountRightBTN = UiButton(window, "AmountRight").GetComponent<RectTransform>();
-        hold.craftComponentsPanel = UiPart(window, "CraftComponents").GetComponent<RectTransform>();
+        hold.craftComponentsPanel = Scenes.Child(window, "CraftComponents").GetComponent<RectTransform>();
         hold.craftComponentPrefab = UiPrefab("CraftComponent", typeof(Image), typeof(CraftComponentMobile)).GetComponent<CraftComponentMobile>();
 
         // The sell / buy / move panel of the selected item.
         hold.SellWindow = UiWindow(window, "SellWindow");
         GameObject sell = hold.SellWindow;
-        hold.SellOnePanel = UiPart(sell, "SellOnePanel");
+        hold.SellOnePanel = Scenes.Child(sell, "SellOnePanel");
         hold.SellOneBTN = UiButton(hold.SellOnePanel, "SellOne").GetComponent<RectTransform>();
         hold.SellOneTXT = UiText(hold.SellOnePanel, "Price");
         hold.SellOneTitle = UiText(hold.SellOnePanel, "Title");
-        hold.SellTenPanel = UiPart(sell, "SellTenPanel");
+        hold.SellTenPanel = Scenes.Child(sell, "SellTenPanel");
         hold.SellTenBTN = UiButton(hold.SellTenPanel, "SellTen").GetComponent<RectTransform>();
         hold.SellTenTXT = UiText(hold.SellTenPanel, "Price");
         hold.SellTenTitle = UiText(hold.SellTenPanel, "Title");
         hold.SellWeightTXT = UiText(sell, "Weight").gameObject;
-        hold.SellWeightICN = UiPart(sell, "WeightIcon", typeof(Image));
-        hold.SellCoinstICN = UiPart(sell, "CoinsIcon", typeof(Image));
+        hold.SellWeightICN = Scenes.Child(sell, "WeightIcon", typeof(Image));
+        hold.SellCoinstICN = Scenes.Child(sell, "CoinsIcon", typeof(Image));
         hold.compareButton = UiButton(window, "Compare");
         ComparePanel compare = UiComparePanel(window, false, sell, hold.ItemList);
         SceneFile.Set(hold, "comparePanel", compare);
@@ -137,14 +134,14 @@ public static partial class GameScene
     // first child, whose tap shows that item beside the chosen one; child 0 the selection frame, child 1 the icon, then the perk mark.
     static void WireCompareList(ComparePanel compare)
     {
-        GameObject list = UiPart(compare.gameObject, "CompareList");
+        GameObject list = Scenes.Child(compare.gameObject, "CompareList");
         SceneFile.Set(compare, "compareList", list);
-        GameObject item = UiPart(list, "CompareItem", typeof(Image), typeof(Button), typeof(CompareItem), typeof(SmallItemImageSetup));
+        GameObject item = Scenes.Child(list, "CompareItem", typeof(Image), typeof(Button), typeof(CompareItem), typeof(SmallItemImageSetup));
         UiWindow(item, "Selection");
-        UiPart(item, "Icon", typeof(Image));
+        Scenes.Child(item, "Icon", typeof(Image));
         SmallItemImageSetup perk = item.GetComponent<SmallItemImageSetup>();
         SceneFile.Set(perk, "infoSource", SmallItemImageSetup.InfoSource.compareTovar);
-        SceneFile.Set(perk, "image", UiPart(item, "PerkMark", typeof(Image)).GetComponent<Image>());
+        SceneFile.Set(perk, "image", Scenes.Child(item, "PerkMark", typeof(Image)).GetComponent<Image>());
         SceneFile.Set(perk, "images", Assets<Sprite>("PerkMark", 6));
         CompareItem compareItem = item.GetComponent<CompareItem>();
         SceneFile.Set(compareItem, "itemList", list.transform);
@@ -154,8 +151,6 @@ public static partial class GameScene
         item.SetActive(false);
     }
 
-    // The crew window (Team_managment_new, closed at start; NEW_UI_aditional.Awake opens it once so its Awake runs, as the day's
-    // wages read it) and the captain's skills window (Skills, closed at start).
     // The town's repair service: Services_Repair is used by the quests' repair too, so it stays awake; UI_RepairServ is its window.
     static void WireRepair(NEW_UI_aditional ui)
     {
@@ -167,17 +162,14 @@ public static partial class GameScene
         repair.Repair_Prem = UiButton(window, "Repair_Prem").gameObject;
         repair.Pricing_Perc = UiText(window, "Pricing_Perc");
         repair.Pricing_Piastr = UiText(window, "Pricing_Piastr");
-        repair.RepairVal = UiPart(window, "RepairVal", typeof(Slider)).GetComponent<Slider>();
+        repair.RepairVal = Scenes.Child(window, "RepairVal", typeof(Slider)).GetComponent<Slider>();
         repair.RepairVal.maxValue = 100f;
         repair.RepairVal.value = 100f;
         // The share to repair: moving the slider prices it.
         repair.RepairVal.onValueChanged.AddPersistentListener(share => repair.ProgerssbarChanging());
-        ui.UI_RepairSlider = UiPart(window, "UI_RepairSlider").GetComponent<RectTransform>();
-        ui.Repair_LONG = UiPart(window, "Repair_LONG").GetComponent<RectTransform>();
-        ui.Repair_SHORT = UiPart(window, "Repair_SHORT").GetComponent<RectTransform>();
-        ui.Repair_NOGOLD = UiPart(window, "Repair_NOGOLD").GetComponent<RectTransform>();
+        ui.UI_RepairSlider = Scenes.Child(window, "UI_RepairSlider").GetComponent<RectTransform>();
+        ui.Repair_LONG = Scenes.Child(window, "Repair_LONG").GetComponent<RectTransform>();
+        ui.Repair_SHORT = Scenes.Child(window, "Repair_SHORT").GetComponent<RectTransform>();
+        ui.Repair_NOGOLD = Scenes.Child(window, "Repair_NOGOLD").GetComponent<RectTransform>();
     }
-
-    // The event result window, the message box, notices, main menu and profile, settings, shop: each component stays awake,
-    // its window closed at start.
 }

@@ -27,25 +27,20 @@ public static partial class GameScene
         // The academy's lessons in the office: each lesson's button marks the lesson to take next (child 3, hidden on all but the first).
         foreach (Button lesson in Find<QWEST_window>().qwests_buttons)
         {
-            UiPart(lesson.gameObject, "Icon", typeof(Image));
-            UiPart(lesson.gameObject, "NextLesson", typeof(Image));
+            Scenes.Child(lesson.gameObject, "Icon", typeof(Image));
+            Scenes.Child(lesson.gameObject, "NextLesson", typeof(Image));
         }
 
         // The pointing hand of the highlight.
-        UiPart(ui.highlightInterface.ButtonHighlight, "Hand", typeof(Image), typeof(Tutorial_Animation));
+        Scenes.Child(ui.highlightInterface.ButtonHighlight, "Hand", typeof(Image), typeof(Tutorial_Animation));
 
         // The HUD buttons that had no component of their own: sails (opens the speed panel), ammunition, shoot, network.
         Button sails = UiButton(hud, "BtnSails");
-        UiPart(sails.gameObject, "Icon", typeof(Image));
+        Scenes.Child(sails.gameObject, "Icon", typeof(Image));
         NewControlling controls = Find<NewControlling>();
         sails.onClick.AddPersistentListener(controls.Toggle_Speed);
         // The captain's button of the config bar opens the skill book (the button the skills lesson waits for).
         config.buttonsCONFIG[1].GetComponent<Button>().onClick.AddPersistentListener(config.CallHeroXP);
-        // The offer panel's buy and sell buttons (the trade lesson listens to them).
-        if (ui.FF_BuySimple.GetComponent<Button>() == null)
-            ui.FF_BuySimple.AddComponent<Button>().onClick.AddPersistentListener(config.BUY_DEFAULT);
-        if (ui.FF_Sell.GetComponent<Button>() == null)
-            ui.FF_Sell.AddComponent<Button>().onClick.AddPersistentListener(config.SELL_Selected);
         Button ammunition = UiButton(hud, "BtnChooseAmmunition");
         Button shoot = UiButton(hud, "BtnShoot");
         Button network = UiButton(hud, "BtnNetwork");

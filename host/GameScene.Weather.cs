@@ -50,7 +50,7 @@ public static partial class GameScene
             new ComunityOceanWeather.WeatherParams { windPower = 0.7f },
             new ComunityOceanWeather.WeatherParams { windPower = 1f },
         });
-        Resources.Provide("ScenePrefabs/ComunityOceanWeather", oceanWeather);
+        Prefab(oceanWeather);
         WaterWeatherController water = Scenes.Child(canvas, "WaterWeatherController", typeof(WaterWeatherController)).GetComponent<WaterWeatherController>();
         SceneFile.Set(water, "comunityWeather", community);
         SceneFile.None(water, "weather");
@@ -63,15 +63,9 @@ public static partial class GameScene
         Prefab(new GameObject("Colossus", typeof(Colossus)));
 
         Compass compass = Find<Compass>();
-        GameObject[] towns = Scenes.Children(compass.gameObject, "TownPoint", 4, typeof(Image));
-        GameObject[] enemies = Scenes.Children(compass.gameObject, "Enemy", 10, typeof(Image));
-        GameObject[] allies = Scenes.Children(compass.gameObject, "Ally", 10, typeof(Image));
-        foreach (GameObject point in towns) point.SetActive(false);
-        foreach (GameObject point in enemies) point.SetActive(false);
-        foreach (GameObject point in allies) point.SetActive(false);
-        SceneFile.Set(compass, "TownsPoints", towns);
-        SceneFile.Set(compass, "Enemy", enemies);
-        SceneFile.Set(compass, "Allay", allies);
+        SceneFile.Set(compass, "TownsPoints", Hidden(compass.gameObject, "TownPoint", 4, typeof(Image)));
+        SceneFile.Set(compass, "Enemy", Hidden(compass.gameObject, "Enemy", 10, typeof(Image)));
+        SceneFile.Set(compass, "Allay", Hidden(compass.gameObject, "Ally", 10, typeof(Image)));
         // The compass is the sea HUD's: NEW_UI_aditional shows it at sea, after the events are loaded.
         Find<NEW_UI_aditional>().UI_Compass = compass.gameObject;
         compass.gameObject.SetActive(false);
@@ -85,8 +79,8 @@ public static partial class GameScene
         {
             GameObject icon = controls.Artefact_ICON[i].gameObject;
             icon.AddComponent<Button>();
-            controls.Artefact_txt_power[i] = Scenes.Child(icon, "Power", typeof(Text)).GetComponent<Text>();
-            controls.Artefact_txt_energycost[i] = Scenes.Child(icon, "EnergyCost", typeof(Text)).GetComponent<Text>();
+            controls.Artefact_txt_power[i] = UiText(icon, "Power");
+            controls.Artefact_txt_energycost[i] = UiText(icon, "EnergyCost");
             icon.SetActive(false);
             controls.Atefact_BG[i].gameObject.SetActive(false);
         }
@@ -112,7 +106,7 @@ public static partial class GameScene
         GameObject gamepadPage = Scenes.Child(input.gameObject, "GamepadPage");
         input.Gamepad_Title = new Text[24];
         for (int i = 0; i < input.Gamepad_Title.Length; i++)
-            input.Gamepad_Title[i] = Scenes.Child(Scenes.Child(gamepadPage, "GamepadKey" + i, typeof(Button)), "Title", typeof(Text)).GetComponent<Text>();
+            input.Gamepad_Title[i] = UiText(Scenes.Child(gamepadPage, "GamepadKey" + i, typeof(Button)), "Title");
         input.Gamepad_Close = Scenes.Child(gamepadPage, "Close", typeof(Button)).GetComponent<Button>();
         input.UseGamepad = Scenes.Child(gamepadPage, "UseGamepad", typeof(Toggle)).GetComponent<Toggle>();
         input.UseGamepad.onValueChanged.AddPersistentListener(on => input.GamepadEnaTogg());

@@ -1,6 +1,6 @@
 // The game's windows and HUD: the sea/map HUD of NEW_UI_aditional and the windows it opens and closes (each window is the object of
 // its component, or its component's own window child where the component is read while the window is closed), ConfigPanel's
-// config bar, money, ship info, town panel and the 64 equipment slots, the event result window, message box, notices, menu and shop.
+// config bar, money and ship info, the event result window, message box, notices, menu, settings and shop; the parts the windows share.
 using UnityEngine;
 using UnityEngine.UI;
 using SlotType = AWE_global.SlotType;
@@ -33,25 +33,25 @@ public static partial class GameScene
     {
         GameObject hud = ui.gameObject;
         hud.AddComponent<CanvasGroup>();
-        ui.UI_map = UiPart(hud, "UI_map");
-        ui.UI_base_down = UiPart(hud, "UI_base_down");
-        ui.UI_base_MENU_HELP = UiPart(hud, "UI_base_MENU_HELP");
-        ui.UI_morale = UiPart(hud, "UI_morale");
-        ui.UI_journBtn = UiPart(hud, "UI_journBtn", typeof(Image), typeof(Button));
-        UiPart(ui.UI_journBtn, "Icon", typeof(Image));
+        ui.UI_map = Scenes.Child(hud, "UI_map");
+        ui.UI_base_down = Scenes.Child(hud, "UI_base_down");
+        ui.UI_base_MENU_HELP = Scenes.Child(hud, "UI_base_MENU_HELP");
+        ui.UI_morale = Scenes.Child(hud, "UI_morale");
+        ui.UI_journBtn = Scenes.Child(hud, "UI_journBtn", typeof(Image), typeof(Button));
+        Scenes.Child(ui.UI_journBtn, "Icon", typeof(Image));
         ui.UI_fight = UiWindow(hud, "UI_fight");
-        ui.UI_fight_controll = UiPart(hud, "UI_fight_controll");
-        ui.ReloadTimeL_img = UiPart(ui.UI_fight_controll, "ReloadLeft", typeof(Image)).GetComponent<Image>();
+        ui.UI_fight_controll = Scenes.Child(hud, "UI_fight_controll");
+        ui.ReloadTimeL_img = Scenes.Child(ui.UI_fight_controll, "ReloadLeft", typeof(Image)).GetComponent<Image>();
         ui.ReloadTimeL = UiText(ui.ReloadTimeL_img.gameObject, "Time");
-        ui.ReloadTimeR_img = UiPart(ui.UI_fight_controll, "ReloadRight", typeof(Image)).GetComponent<Image>();
+        ui.ReloadTimeR_img = Scenes.Child(ui.UI_fight_controll, "ReloadRight", typeof(Image)).GetComponent<Image>();
         ui.ReloadTimeR = UiText(ui.ReloadTimeR_img.gameObject, "Time");
         ui.UI_artefact_btns = UiWindow(hud, "UI_artefact_btns");
         ui.UI_fight_CanonsRotation = UiWindow(hud, "UI_fight_CanonsRotation");
         ui.UI_fight_pickup = UiWindow(hud, "UI_fight_pickup");
-        ui.UI_SwitchToMap = UiPart(hud, "UI_SwitchToMap", typeof(Image), typeof(Button));
+        ui.UI_SwitchToMap = Scenes.Child(hud, "UI_SwitchToMap", typeof(Image), typeof(Button));
         ui.UI_SwitchToWorld = UiWindow(hud, "UI_SwitchToWorld");
         ui.UI_Zoom = UiWindow(hud, "UI_Zoom");
-        ui.PauseBt = UiPart(hud, "PauseBt", typeof(Image), typeof(Button));
+        ui.PauseBt = Scenes.Child(hud, "PauseBt", typeof(Image), typeof(Button));
         ui.speedUpHighLight = UiWindow(hud, "speedUpHighLight");
         ui.UI_DailyReward_Button = UiWindow(hud, "UI_DailyReward_Button");
         ui.UI_ContaierDailyRewardAndHelpButton = UiWindow(hud, "UI_ContaierDailyRewardAndHelpButton");
@@ -59,19 +59,19 @@ public static partial class GameScene
         ui.Map_title = UiWindow(hud, "Map_title");
         ui.Map_title_text = UiText(ui.Map_title, "Text");
         ui.Map_title_bg = ui.Map_title.AddComponent<Image>();
-        GameObject title = UiPart(hud, "UI_top_title");
+        GameObject title = Scenes.Child(hud, "UI_top_title");
         ui.UI_top_title_parent = title.GetComponent<RectTransform>();
         ui.UI_top_title = UiText(title, "Text");
         title.SetActive(false);
-        GameObject fraction = UiPart(hud, "UI_fraction");
+        GameObject fraction = Scenes.Child(hud, "UI_fraction");
         ui.UI_fraction_parent = fraction.GetComponent<RectTransform>();
         ui.UI_fraction = UiText(fraction, "Text");
         fraction.SetActive(false);
-        SceneFile.Set(ui, "pc_fracButtonParrent", UiPart(hud, "FractionButton").transform);
+        SceneFile.Set(ui, "pc_fracButtonParrent", Scenes.Child(hud, "FractionButton").transform);
         ui.UI_top_alert = UiBadge(hud, "UI_top_alert");
         ui.UI_top_alert.gameObject.SetActive(false);
         ui.UI_email_window = UiWindow(hud, "UI_email_window");
-        ui.UI_email_field = UiPart(ui.UI_email_window, "Field", typeof(Image), typeof(InputField)).GetComponent<InputField>();
+        ui.UI_email_field = Scenes.Child(ui.UI_email_window, "Field", typeof(Image), typeof(InputField)).GetComponent<InputField>();
         ui.UI_email_confirm_btn = UiButton(ui.UI_email_window, "Confirm");
         ui.UI_email_cancle_btn = UiButton(ui.UI_email_window, "Cancel");
         ui.UI_faction_change_mobile = UiWindow(hud, "UI_faction_change_mobile");
@@ -85,13 +85,13 @@ public static partial class GameScene
         SceneFile.Set(ui, "cheatsEventMonitor", UiWindow(hud, "CheatsEventMonitor"));
 
         // Tutorial helpers, hidden until a tutorial step shows them.
-        ui.taskWindow = UiPart(hud, "TaskWindow", typeof(TaskWindow)).GetComponent<TaskWindow>();
+        ui.taskWindow = Scenes.Child(hud, "TaskWindow", typeof(TaskWindow)).GetComponent<TaskWindow>();
         ui.taskWindow.TaskText = UiText(ui.taskWindow.gameObject, "Text");
         ui.taskWindow.gameObject.SetActive(false);
-        ui.highlightInterface = UiPart(hud, "HighlightInterface", typeof(HighlightInterface)).GetComponent<HighlightInterface>();
+        ui.highlightInterface = Scenes.Child(hud, "HighlightInterface", typeof(HighlightInterface)).GetComponent<HighlightInterface>();
         SceneFile.Set(ui.highlightInterface, "mobileTutorialButtonHighlight", UiWindow(ui.highlightInterface.gameObject, "ButtonHighlight"));
         ui.highlightInterface.gameObject.SetActive(false);
-        ui.taskExplanationWindow = UiPart(hud, "TaskExplanationWindow", typeof(TaskExplanationWindow)).GetComponent<TaskExplanationWindow>();
+        ui.taskExplanationWindow = Scenes.Child(hud, "TaskExplanationWindow", typeof(TaskExplanationWindow)).GetComponent<TaskExplanationWindow>();
         GameObject explanation = UiWindow(ui.taskExplanationWindow.gameObject, "Window");
         SceneFile.Set(ui.taskExplanationWindow, "explanationWindow", explanation);
         SceneFile.Set(ui.taskExplanationWindow, "explanationRT", explanation.GetComponent<RectTransform>());
@@ -101,7 +101,7 @@ public static partial class GameScene
         ui.PopupInfoViewMobilePrefab = UiPrefab("PopupInfoViewMobile", typeof(Image), typeof(PopupInfoViewMobile)).GetComponent<PopupInfoViewMobile>();
         GameObject equipSlotDrag = UiPrefab("EquipSlotDrag", typeof(Image), typeof(EquipSlot_newDrag));
         equipSlotDrag.AddComponent<BoxCollider2D>().size = new Vector2(80f, 80f);
-        UiPart(equipSlotDrag, "Icon", typeof(Image));
+        Scenes.Child(equipSlotDrag, "Icon", typeof(Image));
         SceneFile.Set(ui, "equipSlotDrag", equipSlotDrag);
         SceneFile.Set(ui, "adTimerPrefab", UiPrefab("AdvertisingTimer", typeof(AdvertisingTimer)).GetComponent<AdvertisingTimer>());
         SceneFile.Set(ui, "ghostShipsControllerPrefab", UiPrefab("GhostShipsController", typeof(GhostShipsEventController)));
@@ -111,7 +111,7 @@ public static partial class GameScene
         infoBar.transform.SetParent(hud.transform, false);
         infoBar.Alert = UiWindow(infoBar.gameObject, "Alert");
         SceneFile.Set(ui, "ui_InfoBar_PC", infoBar.gameObject);
-        SceneFile.Set(ui, "ui_InfoBar_Mobile", UiPart(hud, "InfoBarMobile"));
+        SceneFile.Set(ui, "ui_InfoBar_Mobile", Scenes.Child(hud, "InfoBarMobile"));
 
         // The speed-up button at sea and on the map.
         ButtonSpeedUpDown speed = Find<ButtonSpeedUpDown>();
@@ -121,19 +121,19 @@ public static partial class GameScene
         ui.UI_fight_victory_speedUP = speed.gameObject;
 
         // Money: the PC panel stays (ConfigPanel.Start), the mobile one and its XP points are destroyed.
-        config.MoneyOut = UiPart(hud, "MoneyOut");
+        config.MoneyOut = Scenes.Child(hud, "MoneyOut");
         config.Money_panel = config.MoneyOut.GetComponent<RectTransform>();
         config.PiastrOutputPC = UiText(config.MoneyOut, "Piastres");
         SceneFile.None(config, "GoldOutput");
-        config.MoneyPlusIcon = UiPart(config.MoneyOut, "Plus", typeof(Image), typeof(Button));
+        config.MoneyPlusIcon = Scenes.Child(config.MoneyOut, "Plus", typeof(Image), typeof(Button));
         config.Repair_PIASTRES = UiWindow(config.MoneyOut, "Repair_PIASTRES");
-        config.MoneyOutMobile = UiPart(hud, "MoneyOutMobile");
+        config.MoneyOutMobile = Scenes.Child(hud, "MoneyOutMobile");
         config.PiastrOutputMobile = UiText(config.MoneyOutMobile, "Piastres");
-        config.XpPointsParent = UiPart(hud, "XpPoints");
+        config.XpPointsParent = Scenes.Child(hud, "XpPoints");
         config.XpPointsCount = UiText(config.XpPointsParent, "Count");
 
         // The config bar (shown at sea): decor, captain, quests, artefacts, crew, equipment, hold; its selector; back buttons.
-        ui.UI_conf = UiPart(hud, "UI_conf");
+        ui.UI_conf = Scenes.Child(hud, "UI_conf");
         config.buttonsCONFIG = new[]
         {
             UiButton(ui.UI_conf, "Decor").gameObject, UiButton(ui.UI_conf, "HeroXP").gameObject, UiButton(ui.UI_conf, "Qwest").gameObject,
@@ -150,12 +150,12 @@ public static partial class GameScene
         config.ConfigShipBtn_icon = config.buttonsCONFIG[5].GetComponent<Image>();
         config.ArtefBt = config.buttonsCONFIG[3];
         config.ArtefBt.GetComponent<Button>().onClick.AddPersistentListener(config.CallArtefact);
-        config.bgArtefBt = UiPart(config.ArtefBt, "Background", typeof(Image));
-        config.shineArtefBt1 = UiPart(config.ArtefBt, "Shine1", typeof(Image));
-        config.shineArtefBt2 = UiPart(config.ArtefBt, "Shine2", typeof(Image));
-        config.shineArtefBt3 = UiPart(config.ArtefBt, "Shine3", typeof(Image));
-        config.Barelief1 = UiPart(ui.UI_conf, "Barelief1", typeof(Image));
-        config.Barelief2 = UiPart(ui.UI_conf, "Barelief2", typeof(Image));
+        config.bgArtefBt = Scenes.Child(config.ArtefBt, "Background", typeof(Image));
+        config.shineArtefBt1 = Scenes.Child(config.ArtefBt, "Shine1", typeof(Image));
+        config.shineArtefBt2 = Scenes.Child(config.ArtefBt, "Shine2", typeof(Image));
+        config.shineArtefBt3 = Scenes.Child(config.ArtefBt, "Shine3", typeof(Image));
+        config.Barelief1 = Scenes.Child(ui.UI_conf, "Barelief1", typeof(Image));
+        config.Barelief2 = Scenes.Child(ui.UI_conf, "Barelief2", typeof(Image));
         // The back button of the config windows closes them; Esc presses it.
         config.BackBtn = UiWindow(hud, "BackBtn");
         Button back = UiButton(config.BackBtn, "Button");
@@ -171,15 +171,15 @@ public static partial class GameScene
         config.TeamEffectivityObject = UiWindow(hud, "TeamEffectivity");
 
         // Totem buffs: up to six buttons with their timers, each telling its buff; the buffs' icons.
-        GameObject buffs = UiPart(hud, "Buffs");
+        GameObject buffs = Scenes.Child(hud, "Buffs");
         config.TotBufsBtns = new Image[6];
         config.TotBufsTimers = new Image[6];
         for (int i = 0; i < 6; i++)
         {
-            GameObject buff = UiPart(buffs, "Buff" + i, typeof(Image), typeof(Button));
+            GameObject buff = Scenes.Child(buffs, "Buff" + i, typeof(Image), typeof(Button));
             buff.GetComponent<Button>().onClick.AddPersistentListener<int>(config.ClickBuf, i);
             config.TotBufsBtns[i] = buff.GetComponent<Image>();
-            config.TotBufsTimers[i] = UiPart(buff, "Timer", typeof(Image)).GetComponent<Image>();
+            config.TotBufsTimers[i] = Scenes.Child(buff, "Timer", typeof(Image)).GetComponent<Image>();
             buff.SetActive(false);
         }
         Find<Explore>().TotPowIcons = Assets<Sprite>("TotPow", SaveDataProfile.TotemBuffsCount);
@@ -206,12 +206,14 @@ public static partial class GameScene
         config.___info_SHIP_HP = UiText(info, "HP");
     }
 
+    // The event result window, the message box, notices, main menu and profile, settings, shop: each component stays awake,
+    // its window closed at start.
     static void WireDialogs(NEW_UI_aditional ui)
     {
         M_Event_ResultWin result = Find<M_Event_ResultWin>();
         GameObject win = UiWindow(result.gameObject, "MySelf");
         result.MySelf = win;
-        result.WindowRect = UiPart(win, "Window", typeof(Image)).GetComponent<RectTransform>();
+        result.WindowRect = Scenes.Child(win, "Window", typeof(Image)).GetComponent<RectTransform>();
         GameObject frame = result.WindowRect.gameObject;
         result.TitleText = UiText(frame, "Title");
         result.MainText = UiText(frame, "Text");
@@ -223,15 +225,14 @@ public static partial class GameScene
         result.ChoiceButton1Text = UiText(result.ChoiceButton1.gameObject, "Text");
         result.ChoiceButton2 = UiButton(frame, "Choice2");
         result.ChoiceButton2Text = UiText(result.ChoiceButton2.gameObject, "Text");
-        result.LineImages = new Image[3];
-        for (int i = 0; i < 3; i++) result.LineImages[i] = UiPart(frame, "Line" + i, typeof(Image)).GetComponent<Image>();
+        result.LineImages = Many<Image>(frame, "Line", 3);
         result.Rewards = new RewardInMessageBox[4];
         for (int i = 0; i < 4; i++)
         {
-            GameObject reward = UiPart(frame, "Reward" + i, typeof(Image), typeof(Button), typeof(RewardInMessageBox));
+            GameObject reward = Scenes.Child(frame, "Reward" + i, typeof(Image), typeof(Button), typeof(RewardInMessageBox));
             RewardInMessageBox box = reward.GetComponent<RewardInMessageBox>();
             SceneFile.Set(box, "button", reward.GetComponent<Button>());
-            SceneFile.Set(box, "icon", UiPart(reward, "Icon", typeof(Image)).GetComponent<Image>());
+            SceneFile.Set(box, "icon", Scenes.Child(reward, "Icon", typeof(Image)).GetComponent<Image>());
             SceneFile.Set(box, "countText", UiText(reward, "Count"));
             reward.GetComponent<Button>().onClick.AddPersistentListener(box.OnClickReward);
             result.Rewards[i] = box;
@@ -252,7 +253,7 @@ public static partial class GameScene
         notify.Notify = new Image[4];
         for (int i = 0; i < notify.Notify.Length; i++)
         {
-            notify.Notify[i] = UiPart(notify.gameObject, "Notify" + i, typeof(Image)).GetComponent<Image>();
+            notify.Notify[i] = Scenes.Child(notify.gameObject, "Notify" + i, typeof(Image)).GetComponent<Image>();
             UiText(notify.Notify[i].gameObject, "Text");
         }
 
@@ -261,7 +262,7 @@ public static partial class GameScene
         H_profile profile = Find<H_profile>();
         profile.transform.SetParent(menu.transform, false);
         // The captain's name window: the typed name checked as it changes, Close keeps it and closes the window (it is not interactable under three characters).
-        profile.PlayerName = UiPart(profile.gameObject, "PlayerName", typeof(Image), typeof(InputField)).GetComponent<InputField>();
+        profile.PlayerName = Scenes.Child(profile.gameObject, "PlayerName", typeof(Image), typeof(InputField)).GetComponent<InputField>();
         profile.PlayerName.textComponent = UiText(profile.PlayerName.gameObject, "Text");
         profile.PlayerName.onValueChanged.AddPersistentListener(name => profile.OnPlayerNameChanged());
         profile.Close = UiButton(profile.gameObject, "Close");
@@ -275,8 +276,8 @@ public static partial class GameScene
         // (WateQualityDropDownSetup adds the fourth when the remote config allows it).
         H_Settings settings = Find<H_Settings>();
         settings.SettingsWindow = UiWindow(settings.gameObject, "SettingsWindow");
-        settings.WaterQualityLevels = UiParts(settings.gameObject, "WaterQuality", 4);
-        GameObject quality = UiPart(settings.SettingsWindow, "WaterQuality", typeof(Image), typeof(Dropdown), typeof(WateQualityDropDownSetup));
+        settings.WaterQualityLevels = Scenes.Children(settings.gameObject, "WaterQuality", 4);
+        GameObject quality = Scenes.Child(settings.SettingsWindow, "WaterQuality", typeof(Image), typeof(Dropdown), typeof(WateQualityDropDownSetup));
         Dropdown qualityDropdown = quality.GetComponent<Dropdown>();
         foreach (string level in new[] { "low", "medium", "high" }) qualityDropdown.options.Add(new Dropdown.OptionData { text = level });
         SceneFile.Set(quality.GetComponent<WateQualityDropDownSetup>(), "qualityDropdown", qualityDropdown);
@@ -293,9 +294,9 @@ public static partial class GameScene
     // An EquipSlot_new: its Image and Button (a click shows the slot), child 0 the item icon, child 1 the "change" mark.
     static EquipSlot_new UiSlot(GameObject parent, int index, SlotType type, int main, int perk1, int perk2)
     {
-        GameObject go = UiPart(parent, "Slot" + index, typeof(Image), typeof(Button), typeof(EquipSlot_new));
-        UiPart(go, "Icon", typeof(Image));
-        UiPart(go, "Change", typeof(Image));
+        GameObject go = Scenes.Child(parent, "Slot" + index, typeof(Image), typeof(Button), typeof(EquipSlot_new));
+        Scenes.Child(go, "Icon", typeof(Image));
+        Scenes.Child(go, "Change", typeof(Image));
         EquipSlot_new slot = go.GetComponent<EquipSlot_new>();
         go.GetComponent<Button>().onClick.AddPersistentListener(slot.ClickME);
         // Main slots side by side, a perk sub-slot on its main slot; a dragged item meets a slot's box.
@@ -321,7 +322,7 @@ public static partial class GameScene
     // The compare panel of a window: the equipment's hides the item description while open, the hold's slides over the sell panel.
     static ComparePanel UiComparePanel(GameObject window, bool equipment, GameObject hide, GameObject items)
     {
-        GameObject go = UiPart(window, "ComparePanel", typeof(Image), typeof(ComparePanel));
+        GameObject go = Scenes.Child(window, "ComparePanel", typeof(Image), typeof(ComparePanel));
         ComparePanel panel = go.GetComponent<ComparePanel>();
         SceneFile.Set(panel, "isEquipComparePanel", equipment);
         SceneFile.Set(panel, "hideGameObject", hide);
@@ -336,7 +337,7 @@ public static partial class GameScene
     {
         var go = new GameObject("ItemPredlog", typeof(Image), typeof(Button), typeof(PredlogItem));
         go.tag = "ItemInventory";
-        UiPart(go, "Icon", typeof(Image));
+        Scenes.Child(go, "Icon", typeof(Image));
         UiText(go, "Count");
         Resources.Provide("ScenePrefabs/Windows/ItemPredlog", go);
         return go;
@@ -348,7 +349,7 @@ public static partial class GameScene
         var list = new GameObject[count];
         for (int i = 0; i < count; i++)
         {
-            list[i] = UiPart(parent, name + i, typeof(Image), typeof(Button));
+            list[i] = Scenes.Child(parent, name + i, typeof(Image), typeof(Button));
             if (labels) UiText(list[i], "Label");
         }
         return list;
@@ -364,21 +365,11 @@ public static partial class GameScene
 
     static Alert UiBadge(GameObject parent, string name)
     {
-        GameObject go = UiPart(parent, name, typeof(Image), typeof(Alert));
+        GameObject go = Scenes.Child(parent, name, typeof(Image), typeof(Alert));
         Alert alert = go.GetComponent<Alert>();
         alert.Background = go.GetComponent<Image>();
         alert.Label = UiText(go, "Label");
         return alert;
-    }
-
-    static GameObject UiPart(GameObject parent, string name, params System.Type[] components)
-    {
-        return Scenes.Child(parent, name, components);
-    }
-
-    static GameObject[] UiParts(GameObject parent, string name, int count)
-    {
-        return Scenes.Children(parent, name, count);
     }
 
     // A window or a part closed at start.
