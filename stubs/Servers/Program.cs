@@ -77,8 +77,13 @@ public static class Program
                 else if (path.StartsWith("/files/"))
                 {
                     string file = Path.Combine(filesFolder, Path.GetFileName(path));
-                    answer = File.Exists(file) ? File.ReadAllBytes(file) : Text("not found");
-                    if (!File.Exists(file)) status = 404;
+                    if (File.Exists(file))
+                        answer = File.ReadAllBytes(file);
+                    else
+                    {
+                        status = 404;
+                        answer = Text("not found");
+                    }
                 }
                 else if (path.StartsWith("/ymoney/"))
                     answer = Text(YooMoney.Answer(path.Substring("/ymoney".Length), body, context.Request.Headers["HC_SIGN"], "http://127.0.0.1:" + context.Request.Url.Port + "/"));

@@ -16,7 +16,6 @@ public class LTDescr
     private bool started;
     private float from;
     private Graphic graphic;
-    private CanvasGroup canvasGroup;
 
     internal LTDescr(RectTransform rectTransform, float to, float time)
     {
@@ -54,11 +53,7 @@ public class LTDescr
         {
             started = true;
             graphic = rectTransform.GetComponent<Graphic>();
-            if (graphic == null)
-            {
-                canvasGroup = rectTransform.GetComponent<CanvasGroup>();
-            }
-            from = graphic != null ? graphic.color.a : canvasGroup != null ? canvasGroup.alpha : 1f;
+            from = graphic != null ? graphic.color.a : 1f;
         }
         passed += dt;
         float ratio = time > 0f ? Mathf.Clamp01(passed / time) : 1f;
@@ -73,10 +68,6 @@ public class LTDescr
             Color color = graphic.color;
             color.a = value;
             graphic.color = color;
-        }
-        else if (canvasGroup != null)
-        {
-            canvasGroup.alpha = value;
         }
     }
 }
