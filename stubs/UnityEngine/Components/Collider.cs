@@ -1,11 +1,10 @@
-// Stand-in for Unity's Collider and MeshCollider: enabled state, trigger flag and shape held; the world bounds that the
+// Stand-in for Unity's Collider and MeshCollider: enabled state and shape held; the world bounds that the
 // physics step (Physics.Simulate) tests for contacts: a mesh collider's box around its mesh, any other collider a point.
 namespace UnityEngine
 {
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 

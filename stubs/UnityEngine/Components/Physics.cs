@@ -1,6 +1,6 @@
 // Stand-in for Unity's Physics: no shapes of the land, so a ray meets nothing. The player loop's physics step (Simulate,
 // after FixedUpdate) moves the bodies and, when the world bounds of two enabled colliders of different bodies (one at least
-// with a Rigidbody) start to meet, sends OnTriggerEnter (either is a trigger) or OnCollisionEnter to both, once a contact.
+// with a Rigidbody) start to meet, sends OnCollisionEnter to both, once a contact.
 // 2D: enabled 2D colliders whose boxes meet in x and y are in contact; each step a contact that ended sends OnCollisionExit2D
 // to both, then one that goes on since the last step OnCollisionStay2D (the game has no OnCollisionEnter2D).
 using System.Collections.Generic;
@@ -18,10 +18,12 @@ namespace UnityEngine
         {
             var bodies = new List<Rigidbody>();
             var colliders = new List<Collider>();
+            var colliders2D = new List<Collider2D>();
             foreach (Object o in PlayerLoop.AllObjects(typeof(Component), false))
             {
                 if (o is Rigidbody body) bodies.Add(body);
                 else if (o is Collider collider && collider.enabled) colliders.Add(collider);
+                else if (o is Collider2D collider2D && collider2D.enabled) colliders2D.Add(collider2D);
             }
             foreach (Rigidbody body in bodies)
                 body.Step(dt);
@@ -39,17 +41,11 @@ namespace UnityEngine
                 {
                     Collider a = colliders[i], b = colliders[j];
                     Rigidbody bodyA = attached[i], bodyB = attached[j];
-                    if (bodyA == null && bodyB == null || bodyA == bodyB) continue;
+                    if (bodyA == bodyB) continue;
                     Bounds boundsA = box[i], boundsB = box[j];
                     if (!boundsA.Intersects(boundsB)) continue;
                     touching.Add((a, b));
                     if (contacts.Contains((a, b))) continue;
-                    if (a.isTrigger || b.isTrigger)
-                    {
-                        a.gameObject.SendMessage("OnTriggerEnter", b, SendMessageOptions.DontRequireReceiver);
-                        b.gameObject.SendMessage("OnTriggerEnter", a, SendMessageOptions.DontRequireReceiver);
-                        continue;
-                    }
                     Vector3 relative = (bodyA != null ? bodyA.velocity : Vector3.zero) - (bodyB != null ? bodyB.velocity : Vector3.zero);
                     Vector3 point = (Vector3.Max(boundsA.min, boundsB.min) + Vector3.Min(boundsA.max, boundsB.max)) * 0.5f;
                     a.gameObject.SendMessage("OnCollisionEnter", new Collision(b, relative, new ContactPoint(point)), SendMessageOptions.DontRequireReceiver);
@@ -57,14 +53,11 @@ namespace UnityEngine
                 }
             contacts.Clear();
             contacts.UnionWith(touching);
-            Simulate2D();
+            Simulate2D(colliders2D);
         }
 
-        static void Simulate2D()
+        static void Simulate2D(List<Collider2D> colliders)
         {
-            var colliders = new List<Collider2D>();
-            foreach (Object o in PlayerLoop.AllObjects(typeof(Collider2D), false))
-                if (((Collider2D)o).enabled) colliders.Add((Collider2D)o);
             var box = colliders.ConvertAll(c => c.bounds);
             var touching = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)

@@ -14,8 +14,6 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, new Type[0]) { }
 
         public GameObject(string name, params Type[] components)
@@ -28,15 +26,10 @@ namespace UnityEngine
             foreach (Type type in components) AddComponent(type);
         }
 
-        internal GameObject(string name, bool asset) : this(name)
-        {
-            if (asset) MakeAsset();
-        }
-
         internal void MakeAsset()
         {
             isAsset = true;
-            MoveToScene(default(Scene));
+            AttachToScene(default(Scene));
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
@@ -68,14 +61,10 @@ namespace UnityEngine
             if (value && !wasActive && activeInHierarchy) PlayerLoop.Activate(this);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         internal void AttachToScene(Scene s)
         {
             foreach (Transform t in transform.SelfAndDescendants()) t.gameObject.sceneHandle = s.handle;
         }
-
-        internal void MoveToScene(Scene s) { AttachToScene(s); }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -111,32 +100,11 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-                if (c.GetType().Name == type && !c.destroyed) return c;
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
             foreach (Component c in components)
                 if (c is T t && !c.destroyed) list.Add(t);
-            return list.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c) && !c.destroyed) list.Add(c);
             return list.ToArray();
         }
 
@@ -152,21 +120,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            foreach (Transform t in transform.SelfAndDescendants())
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                Component c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -186,19 +139,7 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -207,16 +148,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && !c.destroyed) received |= PlayerLoop.CallMessage(mb, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            foreach (Transform t in transform.SelfAndDescendants())
-                if (t.gameObject.activeInHierarchy) t.gameObject.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
         }
 
         public static GameObject Find(string name)
@@ -230,15 +161,6 @@ namespace UnityEngine
                 }
                 else if (go.name == name) return go;
             }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in PlayerLoop.AllGameObjects(false))
-                if (go.tag == tag) return go;
             return null;
         }
 
@@ -277,6 +199,4 @@ namespace UnityEngine
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

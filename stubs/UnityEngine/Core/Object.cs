@@ -9,7 +9,7 @@ namespace UnityEngine
     public class Object
     {
         static int nextId;
-        readonly int instanceId = ++nextId;
+        int instanceId = ++nextId;
         internal bool destroyed;
         string objectName = "";
 
@@ -18,10 +18,6 @@ namespace UnityEngine
             get { return objectName; }
             set { objectName = value; }
         }
-
-        public HideFlags hideFlags { get; set; }
-
-        public int GetInstanceID() { return instanceId; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
@@ -42,14 +38,11 @@ namespace UnityEngine
 
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-        public static Object Instantiate(Object original) { return Clone(original, null, false, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, false, Tuple.Create(position, rotation)); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, false, Tuple.Create(position, rotation)); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, false, Tuple.Create(position, rotation)); }
 
         static Object Clone(Object original, Transform parent, bool worldPositionStays, Tuple<Vector3, Quaternion> placement)
         {
@@ -82,7 +75,7 @@ namespace UnityEngine
         {
             var copy = (Object)MemberwiseClone();
             copy.destroyed = false;
-            typeof(Object).GetField("instanceId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, ++nextId);
+            copy.instanceId = ++nextId;
             return copy;
         }
 
@@ -118,14 +111,13 @@ namespace UnityEngine
         }
 
         public static void DestroyImmediate(Object obj) { PlayerLoop.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { PlayerLoop.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (go == null) return;
             if (go.transform.parent != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
-            else go.MoveToScene(SceneManagement.SceneManager.DontDestroyOnLoadScene);
+            else go.AttachToScene(SceneManagement.SceneManager.DontDestroyOnLoadScene);
         }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectOfType<T>(false); }
@@ -153,7 +145,4 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfType(Type type) { return new List<Object>(PlayerLoop.AllObjects(type, false)).ToArray(); }
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 }

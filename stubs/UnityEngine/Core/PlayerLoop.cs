@@ -13,14 +13,13 @@ namespace UnityEngine
         static readonly List<GameObject> gameObjects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
+        static readonly List<MonoBehaviour> unstarted = new List<MonoBehaviour>(); // woken and not yet started, in wake order
         static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         static readonly Dictionary<Type, FieldInfo[]> fields = new Dictionary<Type, FieldInfo[]>();
         internal static Scene buildingScene;
         internal static bool building;
 
-        public static int ExceptionCount { get; private set; }
-        public static Exception LastException { get; private set; }
         public static bool QuitRequested { get; internal set; }
 
         class InvokeEntry
@@ -28,7 +27,6 @@ namespace UnityEngine
             public MonoBehaviour target;
             public string method;
             public float time;
-            public float rate;
         }
 
         internal static Scene ConstructionScene() { return building ? buildingScene : SceneManager.GetActiveScene(); }
@@ -42,9 +40,11 @@ namespace UnityEngine
         internal static IEnumerable<GameObject> AllGameObjects(bool includeInactive)
         {
             foreach (GameObject go in gameObjects.ToArray())
-                if (!go.destroyed && !go.isAsset && SceneManager.IsLoadedHandle(go.sceneHandle) && (includeInactive || go.activeInHierarchy))
+                if (InWorld(go) && (includeInactive || go.activeInHierarchy))
                     yield return go;
         }
+
+        static bool InWorld(GameObject go) { return !go.destroyed && !go.isAsset && SceneManager.IsLoadedHandle(go.sceneHandle); }
 
         internal static IEnumerable<Object> AllObjects(Type type, bool includeInactive)
         {
@@ -106,8 +106,6 @@ namespace UnityEngine
 
         public static void ReportException(Exception e)
         {
-            ExceptionCount++;
-            LastException = e;
             Debug.LogException(e);
         }
 
@@ -131,10 +129,7 @@ namespace UnityEngine
         internal static void ComponentAdded(Component c)
         {
             if (building || !(c is MonoBehaviour mb) || !c.gameObject.activeInHierarchy) return;
-            mb.awoken = true;
-            mb.awakeOrder = ++awakeCount;
-            Message(mb, "Awake");
-            if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Message(mb, "OnEnable");
+            Wake(mb);
         }
 
         internal static void Activate(GameObject root)
@@ -151,14 +146,19 @@ namespace UnityEngine
             {
                 if (!go.activeInHierarchy) return;
                 if (onlyAsleep && mb.awoken) continue;
-                if (!mb.awoken)
-                {
-                    mb.awoken = true;
-                    mb.awakeOrder = ++awakeCount;
-                    Message(mb, "Awake");
-                }
-                if (mb.enabled && !mb.destroyed && go.activeInHierarchy) Message(mb, "OnEnable");
+                Wake(mb);
             }
+        }
+
+        static void Wake(MonoBehaviour mb)
+        {
+            if (!mb.awoken)
+            {
+                mb.awoken = true;
+                unstarted.Add(mb);
+                Message(mb, "Awake");
+            }
+            if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Message(mb, "OnEnable");
         }
 
         internal static void Deactivate(GameObject root) { Disable(Leaving(root)); }
@@ -232,7 +232,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 StopAllCoroutines(mb);
-                CancelInvoke(mb, null);
+                invokes.RemoveAll(e => ReferenceEquals(e.target, mb));
             }
         }
 
@@ -244,11 +244,9 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, object routine)
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine routine)
         {
-            foreach (Coroutine co in coroutines.ToArray())
-                if (co.owner == owner && (co == routine as Coroutine || co.root == routine || (routine is string s && co.methodName == s)))
-                    Finish(co);
+            if (routine != null && routine.owner == owner && coroutines.Contains(routine)) Finish(routine);
         }
 
         internal static void StopAllCoroutines(MonoBehaviour owner)
@@ -329,58 +327,34 @@ namespace UnityEngine
                 if (!co.finished && !Waiting(co, endOfFrame)) Step(co);
         }
 
-        internal static void AddInvoke(MonoBehaviour target, string method, float time, float rate)
+        internal static void AddInvoke(MonoBehaviour target, string method, float time)
         {
-            invokes.Add(new InvokeEntry { target = target, method = method, time = Time.time + time, rate = rate });
+            invokes.Add(new InvokeEntry { target = target, method = method, time = Time.time + time });
         }
-
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-        {
-            invokes.RemoveAll(e => ReferenceEquals(e.target, target) && (method == null || e.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invokes.Exists(e => ReferenceEquals(e.target, target) && (method == null || e.method == method));
-        }
-
-        static long awakeCount;
 
         static void RunInvokes()
         {
             foreach (InvokeEntry e in invokes.ToArray())
             {
                 if (!invokes.Contains(e) || Time.time < e.time) continue;
-                if (e.target.destroyed)
-                {
-                    invokes.Remove(e);
-                    continue;
-                }
-                if (e.rate < 0f) invokes.Remove(e);
-                else e.time += Mathf.Max(e.rate, Time.FrameStep);
-                if (e.target.gameObject.activeInHierarchy) CallMethod(e.target, e.method, null);
+                invokes.Remove(e);
+                if (!e.target.destroyed && e.target.gameObject.activeInHierarchy) CallMethod(e.target, e.method, null);
             }
         }
 
-        static void ForActive(string message, bool onlyStarted)
+        static void ForActive(string message)
         {
             foreach (GameObject go in AllGameObjects(false))
                 foreach (MonoBehaviour mb in Behaviours(go))
-                {
-                    if (!mb.enabled || !mb.awoken || !go.activeInHierarchy || mb.destroyed) continue;
-                    if (onlyStarted && !mb.started) continue;
-                    Message(mb, message);
-                }
+                    if (mb.enabled && mb.awoken && mb.started && go.activeInHierarchy && !mb.destroyed) Message(mb, message);
         }
 
-        // As Unity, in the order the behaviours woke up.
+        // As Unity, in the order the behaviours woke up: those woken, not started, in an active object of the world when
+        // the frame's starts begin (one that is disabled then can still be enabled by an earlier Start); the others wait.
         static void RunStarts()
         {
-            var waiting = new List<MonoBehaviour>();
-            foreach (GameObject go in AllGameObjects(false))
-                foreach (MonoBehaviour mb in Behaviours(go))
-                    if (!mb.started && mb.awoken) waiting.Add(mb);
-            waiting.Sort((a, b) => a.awakeOrder.CompareTo(b.awakeOrder));
+            unstarted.RemoveAll(mb => mb.destroyed || mb.started);
+            var waiting = unstarted.FindAll(mb => InWorld(mb.gameObject) && mb.gameObject.activeInHierarchy);
             foreach (MonoBehaviour mb in waiting)
             {
                 if (mb.started || !mb.enabled || !mb.gameObject.activeInHierarchy || mb.destroyed) continue;
@@ -406,13 +380,13 @@ namespace UnityEngine
             Time.Advance();
             SceneManager.ProcessPending();
             RunStarts();
-            ForActive("FixedUpdate", true);
+            ForActive("FixedUpdate");
             Physics.Simulate(Time.deltaTime);
-            ForActive("Update", true);
+            ForActive("Update");
             StepCoroutines(false);
             RunInvokes();
             DestroyPending();
-            ForActive("LateUpdate", true);
+            ForActive("LateUpdate");
             StepCoroutines(true);
             DestroyPending();
             Input.EndFrame();
@@ -440,17 +414,15 @@ namespace UnityEngine
         {
             building = true;
             buildingScene = scene;
-            int before = gameObjects.Count;
             try
             {
                 build();
-                SceneReferences.Fill(scene.handle);
+                SceneReferences.Fill(SceneObjects(scene.handle));
             }
             finally
             {
                 building = false;
             }
-            Time.levelLoadTime = Time.time;
             foreach (GameObject go in new List<GameObject>(SceneObjects(scene.handle)))
                 if (go.activeInHierarchy) WakeObject(go, true);
         }

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 
 namespace UnityEngine
@@ -57,11 +58,12 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
             {
-                var prefab = new GameObject(name, true);
+                var prefab = new GameObject(name);
+                prefab.MakeAsset();
                 if (type == typeof(GameObject) || type == typeof(Object)) return prefab;
                 if (type.IsAbstract) return null;
                 Component component = prefab.GetComponent(type) ?? prefab.AddComponent(type);
-                SceneReferences.FillPrefab(prefab);
+                SceneReferences.Fill(prefab.transform.SelfAndDescendants().Select(t => t.gameObject));
                 return component;
             }
             if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null) return null;
@@ -69,21 +71,6 @@ namespace UnityEngine
             asset.name = name;
             return asset;
         }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var list = new List<T>();
-            string dir = Path.Combine(Root, path);
-            if (Directory.Exists(dir))
-                foreach (string file in Directory.GetFiles(dir))
-                {
-                    string rel = Path.Combine(path, Path.GetFileNameWithoutExtension(file));
-                    if (Load(rel, typeof(T)) is T t) list.Add(t);
-                }
-            return list.ToArray();
-        }
-
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Object.FindObjectsOfType<T>(true); }
 
         public static Object[] FindObjectsOfTypeAll(Type type)
         {
@@ -102,7 +89,7 @@ namespace UnityEngine
         public static void Provide(string path, GameObject prefab)
         {
             prefab.MakeAsset();
-            SceneReferences.FillPrefab(prefab);
+            SceneReferences.Fill(prefab.transform.SelfAndDescendants().Select(t => t.gameObject));
             cache[typeof(GameObject).FullName + ":" + path] = prefab;
             cache[typeof(Object).FullName + ":" + path] = prefab;
             foreach (Component c in prefab.components) cache[c.GetType().FullName + ":" + path] = c;
@@ -136,7 +123,5 @@ namespace UnityEngine
     public class ScriptableObject : Object
     {
         public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
-
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
     }
 }

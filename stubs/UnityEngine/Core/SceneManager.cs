@@ -6,26 +6,14 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
 
-    public enum UnloadSceneOptions { None, UnloadAllEmbeddedSceneObjects }
-
     public struct Scene
     {
         internal int handle;
         internal int index;
 
-        public int buildIndex { get { return index; } }
         public string name { get { return SceneManager.NameOf(this); } }
         public bool isLoaded { get { return SceneManager.IsLoadedHandle(handle); } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
         public bool IsValid() { return handle != 0; }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            var list = new List<GameObject>();
-            foreach (GameObject go in PlayerLoop.SceneObjects(handle))
-                if (go.transform.parent == null) list.Add(go);
-            return list.ToArray();
-        }
 
         public override int GetHashCode() { return handle; }
         public override bool Equals(object other) { return other is Scene s && s.handle == handle; }
@@ -58,12 +46,6 @@ namespace UnityEngine.SceneManagement
         static Scene active;
         internal static readonly Scene DontDestroyOnLoadScene = new Scene { handle = 1, index = -1 };
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-
-        public static int sceneCount { get { return loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return registered.Count; } }
-
         public static void Register(int buildIndex, string name, Action build)
         {
             registered.Add(new SceneDef { index = buildIndex, name = name, build = build });
@@ -93,26 +75,10 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() { return active; }
 
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            active = scene;
-            return true;
-        }
-
-        public static Scene GetSceneAt(int index) { return loaded[index]; }
-
         public static Scene GetSceneByName(string name)
         {
             foreach (Scene s in loaded)
                 if (s.name == name) return s;
-            return default(Scene);
-        }
-
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (Scene s in loaded)
-                if (s.buildIndex == buildIndex) return s;
             return default(Scene);
         }
 
@@ -123,17 +89,10 @@ namespace UnityEngine.SceneManagement
             throw new ArgumentException("Scene '" + (name ?? index.ToString()) + "' couldn't be loaded because it has not been added to the build settings");
         }
 
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Queue(Find(sceneBuildIndex, null), mode, false); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(Find(0, sceneName), mode, false); }
+        public static void LoadScene(int sceneBuildIndex) { Queue(Find(sceneBuildIndex, null), LoadSceneMode.Single, false); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Queue(Find(sceneBuildIndex, null), LoadSceneMode.Single, false); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return Queue(Find(0, sceneName), LoadSceneMode.Single, false); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return Queue(Find(sceneBuildIndex, null), mode, false); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Queue(Find(0, sceneName), mode, false); }
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return Queue(Find(sceneBuildIndex, null), LoadSceneMode.Additive, true); }
         public static AsyncOperation UnloadSceneAsync(string sceneName) { return Queue(Find(0, sceneName), LoadSceneMode.Additive, true); }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) { return Queue(Find(scene.buildIndex, null), LoadSceneMode.Additive, true); }
 
         static AsyncOperation Queue(SceneDef def, LoadSceneMode mode, bool unload)
         {
@@ -158,24 +117,22 @@ namespace UnityEngine.SceneManagement
         {
             foreach (Scene s in loaded.ToArray())
             {
-                if (s.buildIndex != buildIndex) continue;
+                if (s.index != buildIndex) continue;
                 PlayerLoop.UnloadScene(s.handle);
                 loaded.Remove(s);
                 if (active == s) active = loaded.Count > 0 ? loaded[0] : default(Scene);
-                sceneUnloaded?.Invoke(s);
             }
         }
 
         static void Load(SceneDef def, LoadSceneMode mode)
         {
             if (mode == LoadSceneMode.Single)
-                foreach (Scene s in loaded.ToArray()) Unload(s.buildIndex);
+                foreach (Scene s in loaded.ToArray()) Unload(s.index);
             var scene = new Scene { handle = nextHandle++, index = def.index };
             defs[scene.handle] = def;
             loaded.Add(scene);
             if (mode == LoadSceneMode.Single || !active.IsValid()) active = scene;
             PlayerLoop.BuildScene(scene, def.build);
-            sceneLoaded?.Invoke(scene, mode);
         }
     }
 }

@@ -11,17 +11,11 @@ namespace UnityEngine
     {
         const int MaxDepth = 3;
 
-        internal static void Fill(int handle)
+        // objects: a scene's, or a prefab and its descendants.
+        internal static void Fill(IEnumerable<GameObject> objects)
         {
             var own = new List<Component>();
-            foreach (GameObject go in PlayerLoop.SceneObjects(handle)) own.AddRange(go.components);
-            Fill(own);
-        }
-
-        internal static void FillPrefab(GameObject prefab)
-        {
-            var own = new List<Component>();
-            foreach (Transform t in prefab.transform.SelfAndDescendants()) own.AddRange(t.gameObject.components);
+            foreach (GameObject go in objects) own.AddRange(go.components);
             Fill(own);
         }
 

@@ -23,16 +23,6 @@ namespace UnityEngine
                 Debug.Log("Android: no Java class " + className + " here, " + methodName + " does nothing");
         }
 
-        public ReturnType Call<ReturnType>(string methodName, params object[] args) => default;
-
-        public void CallStatic(string methodName, params object[] args)
-        {
-        }
-
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => default;
-
-        public FieldType Get<FieldType>(string fieldName) => default;
-
         public FieldType GetStatic<FieldType>(string fieldName)
         {
             if (typeof(FieldType) == typeof(AndroidJavaObject))

@@ -4,11 +4,8 @@ namespace UnityEngine
     public class Display
     {
         public static Display main { get; } = new Display();
-        public static Display[] displays { get; } = { main };
 
         public int systemWidth => 1920;
         public int systemHeight => 1080;
-        public int renderingWidth => Screen.width;
-        public int renderingHeight => Screen.height;
     }
 }

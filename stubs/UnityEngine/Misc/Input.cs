@@ -16,9 +16,6 @@ namespace UnityEngine
         private static bool held;
 
         public static Vector3 mousePosition { get; private set; }
-        public static Vector2 mouseScrollDelta => Vector2.zero;
-        public static Vector3 acceleration => Vector3.zero;
-        public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
 
@@ -91,37 +88,14 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
         public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
 
-        public static bool GetKey(string name) => GetKey(KeyFromName(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
-
         public static bool anyKey => keysDown.Count > 0 || mouseDown[0] || mouseDown[1] || mouseDown[2];
-        public static bool anyKeyDown => anyKey;
 
         public static bool GetMouseButton(int button) => button >= 0 && button < mouseDown.Length && mouseDown[button] || button == 0 && held;
         public static bool GetMouseButtonDown(int button) => button >= 0 && button < mouseDown.Length && mouseDown[button];
         public static bool GetMouseButtonUp(int button) => button >= 0 && button < mouseUp.Length && mouseUp[button];
 
         public static float GetAxis(string axisName) => 0f;
-        public static float GetAxisRaw(string axisName) => 0f;
-        public static bool GetButton(string buttonName) => false;
-        public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
 
         public static string[] GetJoystickNames() => new string[0];
-
-        public static Touch GetTouch(int index)
-        {
-            throw new ArgumentException("Index out of bounds.");
-        }
-
-        private static KeyCode KeyFromName(string name)
-        {
-            if (name.Length == 1 && char.IsDigit(name[0]))
-                return KeyCode.Alpha0 + (name[0] - '0');
-            if (name.Length > 0 && char.IsLetter(name[0]) && Enum.TryParse(name.Replace(" ", ""), true, out KeyCode key))
-                return key;
-            throw new ArgumentException("Input Key named: " + name + " is unknown");
-        }
     }
 }

@@ -34,13 +34,6 @@ namespace UnityEngine
             return JsonConvert.DeserializeObject(json, type, Settings);
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json))
-                return;
-            JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
-        }
-
         private sealed class UnityFieldsResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)

@@ -1,22 +1,9 @@
-// Stand-in for Unity's Touch and TouchPhase: one finger on the screen (the host sends none).
+// Stand-in for Unity's Touch: one finger on the screen (the host sends none).
 namespace UnityEngine
 {
-    public enum TouchPhase
-    {
-        Began = 0,
-        Moved = 1,
-        Stationary = 2,
-        Ended = 3,
-        Canceled = 4
-    }
-
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
     }
 }

@@ -11,8 +11,6 @@ namespace UnityEngine.Networking
 
         public string text => received == null ? null : new UTF8Encoding(false).GetString(received).TrimStart('\uFEFF');
 
-        public bool isDone => received != null;
-
         internal void ReceiveData(byte[] body)
         {
             received = body;

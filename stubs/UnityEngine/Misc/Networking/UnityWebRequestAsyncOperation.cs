@@ -7,13 +7,10 @@ namespace UnityEngine.Networking
     {
         private readonly Task task;
 
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request, Task task)
+        internal UnityWebRequestAsyncOperation(Task task)
         {
-            webRequest = request;
             this.task = task;
         }
-
-        public UnityWebRequest webRequest { get; }
 
         protected internal override bool KeepWaiting
         {

@@ -4,7 +4,6 @@ namespace UnityEngine.Networking
     public class UploadHandler
     {
         public byte[] data { get; protected set; }
-        public string contentType { get; set; }
     }
 
     public sealed class UploadHandlerRaw : UploadHandler

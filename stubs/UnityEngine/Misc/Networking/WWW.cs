@@ -13,8 +13,6 @@ namespace UnityEngine
             request.SendWebRequest();
         }
 
-        public string url => request.url;
-        public bool isDone => request.isDone;
         public override bool keepWaiting => !request.isDone;
 
         public string error
@@ -32,7 +30,6 @@ namespace UnityEngine
         }
 
         public string text => request.isDone ? request.downloadHandler.text ?? "" : "";
-        public byte[] bytes => request.isDone ? request.downloadHandler.data ?? new byte[0] : new byte[0];
 
         public void Dispose()
         {
