@@ -60,8 +60,9 @@ public class ShopDialogNew : MonoBehaviour
         {
             offer.card.InitWindow(offer.id, offer.image, offer.description, default(ECategory));
             bool onSale = BundleWindow.FindSale(offer.id, out offer.productId, out offer.sale);
-            offer.card.Price = AppStore.LocalizedPrice(offer.productId);
-            offer.card.ShowSale(onSale, offer.sale, AppStore.LocalizedPrice(offer.id), AppStore.LocalizedPrice(offer.productId));
+            string price = AppStore.LocalizedPrice(offer.productId);
+            offer.card.Price = price;
+            offer.card.ShowSale(onSale, offer.sale, AppStore.LocalizedPrice(offer.id), price);
         }
         if (YMoneyCore.Instance != null)
         {

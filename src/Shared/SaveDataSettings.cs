@@ -5,7 +5,6 @@ using UnityEngine;
 public class SaveDataSettings
 {
     public const int KeysCount = 44;
-    public const int GamepadMapCount = 24;
 
     // Gamepad actions (gamepadMap index) -> H_input.Gamepad_Down index (0-19 buttons, 20+j axis j+1 positive, 34+j negative):
     // 0 back, 1 menu, 2 map, 3 submit, 4 map click, 5 slider step, 6-9 list up/down/left/right,

@@ -36,11 +36,6 @@ namespace SimpleJSON.Ymoney
             get { return this as JSONArray; }
         }
 
-        public JSONObject AsObject
-        {
-            get { return this as JSONObject; }
-        }
-
         public virtual IEnumerator<KeyValuePair<string, JSONNode>> GetEnumerator()
         {
             yield break;

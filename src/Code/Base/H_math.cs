@@ -341,10 +341,6 @@ public class H_math : MonoBehaviour {
         }
     }
 
-    public static void Flow(ref float who, float to, int mul, int div, bool isUnscaledTime = false) {
-        float t = isUnscaledTime ? UnscaledDeltaTime : Time.deltaTime;
-        who = who + (((who * mul + to) / div) - who) * t * 10;
-    }
     public static void Flow(ref float who, float to, float mul, int div, bool isUnscaledTime = false) {
         float t = isUnscaledTime ? UnscaledDeltaTime : Time.deltaTime;
         who = who + (((who * mul + to) / div) - who) * t * 10;

@@ -9,13 +9,10 @@ public class Rank13Ship : MonoBehaviour
 
     public SailSetting CurrentSailSetting { get; private set; } = SailSetting.Full;
 
-    public Vector3 Wind { get; private set; }
-
     private float[] openness = new float[0];
 
     public void UpdateCloth(Vector3 windAcceleration)
     {
-        Wind = windAcceleration;
     }
 
     public void ImmediatelyFurlAllSails()

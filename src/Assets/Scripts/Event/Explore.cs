@@ -10,21 +10,15 @@ public class Explore : MonoBehaviour
         public bool Allay;
         public int HP = 100;
         public int Defence;
-        public bool Poisoned;
-        public bool KilledByPlayer;
-        public Transform LastAttacker;
 
         public void DamageIt(int damage, bool poison, bool byPlayer, Transform attacker, bool ignoreDefence)
         {
             if (HP <= 0)
                 return;
             HP -= ignoreDefence ? damage : Mathf.Max(1, damage - Defence);
-            Poisoned |= poison;
-            LastAttacker = attacker;
             if (HP <= 0)
             {
                 HP = 0;
-                KilledByPlayer = byPlayer;
                 AllEnemOrAllay.Remove(this);
                 Destroy(gameObject);
             }

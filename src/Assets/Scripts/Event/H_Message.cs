@@ -64,14 +64,15 @@ public class H_Message : MonoBehaviour
     private static H_Message Show(string text, string yes, string no, string third, Action yesFunc, Action noFunc, Action thirdFunc, Action closeFunc)
     {
         H_Message box = singletone;
-        Debug.Log("Message: " + H_Localization.GetTextLang(text));
+        string message = H_Localization.GetTextLang(text);
+        Debug.Log("Message: " + message);
         if (box == null)
             return null;
         box.yesFunc = yesFunc;
         box.noFunc = noFunc;
         box.thirdFunc = thirdFunc;
         box.closeFunc = closeFunc;
-        box.MsgText.text = H_Localization.GetTextLang(text);
+        box.MsgText.text = message;
         SetButton(box.YesBtn, box.YesText, yes);
         SetButton(box.NoBtn, box.NoText, no);
         SetButton(box.ThirdBtn, box.ThirdText, third);
