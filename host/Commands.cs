@@ -15,6 +15,13 @@ public static class Commands
     {
         string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;
+        try { Run(words, output); }
+        catch (ArgumentException e) { output.WriteLine(e.Message); }
+    }
+
+    // A command naming a path, object, type or method that doesn't exist throws ArgumentException: one line says so, the game goes on.
+    static void Run(string[] words, TextWriter output)
+    {
         switch (words[0])
         {
             case "frames":
@@ -108,7 +115,7 @@ public static class Commands
     public static void Press(string path)
     {
         Button button = Active<Button>(path);
-        if (button.interactable) button.onClick.Invoke();
+        if (button.interactable) Handle<Button>(button.gameObject, b => b.onClick.Invoke());
     }
 
     // A finger dragging one object onto another: the source's drag begins, the pointer moves onto the target (its screen point
@@ -139,14 +146,14 @@ public static class Commands
     public static void Slide(string path, float value)
     {
         Slider slider = Active<Slider>(path);
-        if (slider.interactable) slider.value = value;
+        if (slider.interactable) Handle<Slider>(slider.gameObject, s => s.value = value);
     }
 
     // A finger on an active, interactable toggle: it flips (a toggle group keeps one on) and its onValueChanged runs.
     public static void Toggle(string path)
     {
         Toggle toggle = Active<Toggle>(path);
-        if (toggle.interactable) toggle.isOn = !toggle.isOn;
+        if (toggle.interactable) Handle<Toggle>(toggle.gameObject, t => t.isOn = !t.isOn);
     }
 
     // A finger held still for some frames on the screen where the camera shows a point X Z of the sea (the touch plane of H_input).

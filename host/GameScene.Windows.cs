@@ -225,6 +225,10 @@ public static partial class GameScene
         result.ChoiceButton1Text = UiText(result.ChoiceButton1.gameObject, "Text");
         result.ChoiceButton2 = UiButton(frame, "Choice2");
         result.ChoiceButton2Text = UiText(result.ChoiceButton2.gameObject, "Text");
+        result.AcceptButton.onClick.AddPersistentListener(result.OnAcceptClick);
+        result.DeclineButton.onClick.AddPersistentListener(result.OnDeclineClick);
+        result.ChoiceButton1.onClick.AddPersistentListener(result.OnChoice1Click);
+        result.ChoiceButton2.onClick.AddPersistentListener(result.OnChoice2Click);
         result.LineImages = Many<Image>(frame, "Line", 3);
         result.Rewards = new RewardInMessageBox[4];
         for (int i = 0; i < 4; i++)
@@ -241,13 +245,13 @@ public static partial class GameScene
         H_Message message = Find<H_Message>();
         message.MsgWin = UiWindow(message.gameObject, "MsgWin");
         message.MsgText = UiText(message.MsgWin, "Text");
-        message.YesBtn = UiButton(message.MsgWin, "Yes").gameObject;
+        message.YesBtn = UiButton(message.MsgWin, "Yes", message.Yes_Click).gameObject;
         message.YesText = UiText(message.YesBtn, "Text");
-        message.NoBtn = UiButton(message.MsgWin, "No").gameObject;
+        message.NoBtn = UiButton(message.MsgWin, "No", message.No_Click).gameObject;
         message.NoText = UiText(message.NoBtn, "Text");
-        message.ThirdBtn = UiButton(message.MsgWin, "Third").gameObject;
+        message.ThirdBtn = UiButton(message.MsgWin, "Third", message.Third_Click).gameObject;
         message.ThirdText = UiText(message.ThirdBtn, "Text");
-        message.BackBtn = UiButton(message.MsgWin, "Back").gameObject;
+        message.BackBtn = UiButton(message.MsgWin, "Back", message.Back_Click).gameObject;
 
         H_Notify notify = Find<H_Notify>();
         notify.Notify = new Image[4];
@@ -387,8 +391,11 @@ public static partial class GameScene
         return label;
     }
 
-    static Button UiButton(GameObject parent, string name)
+    // A button, with what the scene wires to it when pressed.
+    static Button UiButton(GameObject parent, string name, UnityEngine.Events.UnityAction onClick = null)
     {
-        return Scenes.Child(parent, name, typeof(Image), typeof(Button)).GetComponent<Button>();
+        Button button = Scenes.Child(parent, name, typeof(Image), typeof(Button)).GetComponent<Button>();
+        if (onClick != null) button.onClick.AddPersistentListener(onClick);
+        return button;
     }
 }
