@@ -1,5 +1,5 @@
 // The host's part of a run, the player's screen and fingers: frames, click, message, press, drag (a finger drags one object onto
-// another), slide (a slider set to a value), toggle (a toggle flipped), hold (a finger held on a point of the sea),
+// another), slide (a slider set to a value), toggle (a toggle flipped), choose (a dropdown's option), hold (a finger held on a point of the sea),
 // focus (the game loses or gets back the focus), key, screen, quit.
 using System;
 using System.Globalization;
@@ -44,6 +44,9 @@ public static class Commands
                 break;
             case "toggle":
                 Toggle(words[1]);
+                break;
+            case "choose":
+                Choose(words[1], int.Parse(words[2]));
                 break;
             case "hold":
                 Hold(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), int.Parse(words[3]));
@@ -154,6 +157,13 @@ public static class Commands
     {
         Toggle toggle = Active<Toggle>(path);
         if (toggle.interactable) Handle<Toggle>(toggle.gameObject, t => t.isOn = !t.isOn);
+    }
+
+    // A finger choosing an option of an active, interactable dropdown: its onValueChanged runs.
+    public static void Choose(string path, int option)
+    {
+        Dropdown dropdown = Active<Dropdown>(path);
+        if (dropdown.interactable) Handle<Dropdown>(dropdown.gameObject, d => d.value = option);
     }
 
     // A finger held still for some frames on the screen where the camera shows a point X Z of the sea (the touch plane of H_input).

@@ -134,10 +134,13 @@ public static partial class GameScene
             events.FightBAR_skip2[i] = Scenes.Child(bar, "Skip2", typeof(Image)).GetComponent<Image>();
             events.FightBAR_skip3[i] = Scenes.Child(bar, "Skip3", typeof(Image)).GetComponent<Image>();
             events.FightBAR_auto[i] = UiButton(bar, "Auto").gameObject;
+            events.FightBAR_auto[i].GetComponent<Button>().onClick.AddPersistentListener<int>(events.FightBarActAuto, i);
             events.FightBAR_f1[i] = Scenes.Child(bar, "Flag1", typeof(Image)).GetComponent<Image>();
             events.FightBAR_f2[i] = Scenes.Child(bar, "Flag2", typeof(Image)).GetComponent<Image>();
             events.FightBAR_title[i] = UiText(bar, "Title");
-            events.FightBAR_icon[i] = UiButton(bar, "Icon").GetComponent<Image>();
+            Button icon = UiButton(bar, "Icon");
+            icon.onClick.AddPersistentListener<int>(events.FightBarAct, i);
+            events.FightBAR_icon[i] = icon.GetComponent<Image>();
             bar.SetActive(false);
         }
         events.FightBAR_skipSpeed = new float[3];

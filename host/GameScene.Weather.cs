@@ -106,8 +106,15 @@ public static partial class GameScene
         GameObject gamepadPage = Scenes.Child(input.gameObject, "GamepadPage");
         input.Gamepad_Title = new Text[24];
         for (int i = 0; i < input.Gamepad_Title.Length; i++)
-            input.Gamepad_Title[i] = UiText(Scenes.Child(gamepadPage, "GamepadKey" + i, typeof(Button)), "Title");
-        input.Gamepad_Close = Scenes.Child(gamepadPage, "Close", typeof(Button)).GetComponent<Button>();
+        {
+            GameObject key = Scenes.Child(gamepadPage, "GamepadKey" + i, typeof(Button));
+            key.GetComponent<Button>().onClick.AddPersistentListener<int>(input.Gamepad_ListenSet, i);
+            input.Gamepad_Title[i] = UiText(key, "Title");
+        }
+        UiButton(gamepadPage, "PresetXbox", input.Gamepad_PresetXbox);
+        UiButton(gamepadPage, "PresetPS", input.Gamepad_PresetPS);
+        UiButton(gamepadPage, "PresetPS4", input.Gamepad_PresetPS4);
+        input.Gamepad_Close = UiButton(gamepadPage, "Close", () => gamepadPage.SetActive(false));
         input.UseGamepad = Scenes.Child(gamepadPage, "UseGamepad", typeof(Toggle)).GetComponent<Toggle>();
         input.UseGamepad.onValueChanged.AddPersistentListener(on => input.GamepadEnaTogg());
         gamepadPage.SetActive(false);

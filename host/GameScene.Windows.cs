@@ -37,7 +37,7 @@ public static partial class GameScene
         ui.UI_base_down = Scenes.Child(hud, "UI_base_down");
         ui.UI_base_MENU_HELP = Scenes.Child(hud, "UI_base_MENU_HELP");
         ui.UI_morale = Scenes.Child(hud, "UI_morale");
-        ui.UI_journBtn = Scenes.Child(hud, "UI_journBtn", typeof(Image), typeof(Button));
+        ui.UI_journBtn = UiButton(hud, "UI_journBtn", ui.Call_Journal).gameObject;
         Scenes.Child(ui.UI_journBtn, "Icon", typeof(Image));
         ui.UI_fight = UiWindow(hud, "UI_fight");
         ui.UI_fight_controll = Scenes.Child(hud, "UI_fight_controll");
@@ -47,16 +47,19 @@ public static partial class GameScene
         ui.ReloadTimeR = UiText(ui.ReloadTimeR_img.gameObject, "Time");
         ui.UI_artefact_btns = UiWindow(hud, "UI_artefact_btns");
         ui.UI_fight_CanonsRotation = UiWindow(hud, "UI_fight_CanonsRotation");
+        // The pick-up button takes the chests around; the map button opens the map.
         ui.UI_fight_pickup = UiWindow(hud, "UI_fight_pickup");
-        ui.UI_SwitchToMap = Scenes.Child(hud, "UI_SwitchToMap", typeof(Image), typeof(Button));
+        ui.UI_fight_pickup.AddComponent<Button>().onClick.AddPersistentListener(Find<NewControlling>().PickUpAll);
+        ui.UI_SwitchToMap = UiButton(hud, "UI_SwitchToMap", config.Call_Exit).gameObject;
         ui.UI_SwitchToWorld = UiWindow(hud, "UI_SwitchToWorld");
         ui.UI_Zoom = UiWindow(hud, "UI_Zoom");
-        ui.PauseBt = Scenes.Child(hud, "PauseBt", typeof(Image), typeof(Button));
+        ui.PauseBt = UiButton(hud, "PauseBt", config.CallSettings).gameObject;
         ui.speedUpHighLight = UiWindow(hud, "speedUpHighLight");
         ui.UI_DailyReward_Button = UiWindow(hud, "UI_DailyReward_Button");
         ui.UI_ContaierDailyRewardAndHelpButton = UiWindow(hud, "UI_ContaierDailyRewardAndHelpButton");
         ui.skipTutBtn = UiWindow(hud, "skipTutBtn");
         ui.Map_title = UiWindow(hud, "Map_title");
+        ui.Map_title.AddComponent<Map_title_hider>();
         ui.Map_title_text = UiText(ui.Map_title, "Text");
         ui.Map_title_bg = ui.Map_title.AddComponent<Image>();
         GameObject title = Scenes.Child(hud, "UI_top_title");
@@ -275,20 +278,34 @@ public static partial class GameScene
         profile.Close.onClick.AddPersistentListener(() => profile.gameObject.SetActive(false));
         menu.Profile = profile.gameObject;
         menu.Profile.SetActive(false);
+        // The menu's settings button opens the settings window; Resume closes the menu and the game goes on.
+        H_Settings settings = Find<H_Settings>();
+        settings.SettingsWindow = UiWindow(settings.gameObject, "SettingsWindow");
+        UiButton(menu.Menu, "Settings", () => settings.SettingsWindow.SetActive(true));
+        UiButton(menu.Menu, "Resume", () => { menu.Menu.SetActive(false); menu.MM_ResumeOrPause(false); });
 
         // Settings: the water quality levels (only the chosen one active) and the window's water quality dropdown, three levels
         // (WateQualityDropDownSetup adds the fourth when the remote config allows it).
-        H_Settings settings = Find<H_Settings>();
-        settings.SettingsWindow = UiWindow(settings.gameObject, "SettingsWindow");
         settings.WaterQualityLevels = Scenes.Children(settings.gameObject, "WaterQuality", 4);
         GameObject quality = Scenes.Child(settings.SettingsWindow, "WaterQuality", typeof(Image), typeof(Dropdown), typeof(WateQualityDropDownSetup));
         Dropdown qualityDropdown = quality.GetComponent<Dropdown>();
         foreach (string level in new[] { "low", "medium", "high" }) qualityDropdown.options.Add(new Dropdown.OptionData { text = level });
         SceneFile.Set(quality.GetComponent<WateQualityDropDownSetup>(), "qualityDropdown", qualityDropdown);
         SceneFile.Set(quality.GetComponent<WateQualityDropDownSetup>(), "template", UiWindow(quality, "Template").GetComponent<RectTransform>());
+        qualityDropdown.onValueChanged.AddPersistentListener(settings.OnChangedWaterQuality);
+        // The volumes, the window's Close, and the gamepad page (of H_input) opened from it.
+        Slider sound = Scenes.Child(settings.SettingsWindow, "SoundVolume", typeof(Slider)).GetComponent<Slider>();
+        sound.value = 1f;
+        sound.onValueChanged.AddPersistentListener(settings.SetGlobalVolumeGame);
+        Slider music = Scenes.Child(settings.SettingsWindow, "MusicVolume", typeof(Slider)).GetComponent<Slider>();
+        music.value = 1f;
+        music.onValueChanged.AddPersistentListener(settings.SetGlobalVolumeMusic);
+        UiButton(settings.SettingsWindow, "Close", settings.CloseSettings);
+        GameObject gamepadPage = Find<H_input>().transform.Find("GamepadPage").gameObject;
+        UiButton(settings.SettingsWindow, "Gamepad", () => gamepadPage.SetActive(true));
         Settings_mobile mobile = Find<Settings_mobile>();
         mobile.Window = UiWindow(mobile.gameObject, "Window");
-        mobile.Close_btn = UiButton(mobile.Window, "Close").gameObject;
+        mobile.Close_btn = UiButton(mobile.Window, "Close", mobile.Close).gameObject;
 
         ShopDialogNew shop = Find<ShopDialogNew>();
         shop.Window = UiWindow(shop.gameObject, "Window");

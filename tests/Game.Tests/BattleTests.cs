@@ -18,6 +18,7 @@ public class BattleTests
     static readonly string[] ToSea = { "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120" };
     static readonly string[] ToThePirates = OnTheMap.Concat(new[] { "click NewGlobalMap.ShipGotoCoords 0.016 0.325", "frames 600" }).Concat(ToSea).ToArray();
     static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
+    const string MapButton = "Canvas/NEW_UI_aditional/UI_SwitchToMap";
 
     static int Stat(JObject profile, string name) { return (int)profile["statistics"][name]; }
 
@@ -59,7 +60,7 @@ public class BattleTests
         JObject start = GameRun.Profile(before);
 
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, ToThePirates, Do("frames 6000", "click NewControlling.PickUpAll", "frames 2", "click ConfigPanel.Call_Exit", "frames 60"), Save);
+        string screen = Play(folder, ToThePirates, Do("frames 4000", "press Canvas/NEW_UI_aditional/UI_fight_pickup", "frames 2", "press " + MapButton, "frames 60"), Save);
         JObject profile = GameRun.Profile(folder);
         Assert.Equal(1, Stat(profile, "kills"));
         // The pirate brig (ShipList: Пират_2, faction 3, 30 XP): pirates -10, the player's own faction (0) +5.
@@ -147,7 +148,7 @@ public class BattleTests
         var commands = new List<string>(OnTheMap);
         for (int roll = 0; roll < 6; roll++)
             commands.AddRange(new[] { "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 16", "click WeatherController.SetWeather true",
-                "frames 70", "screen", "click ConfigPanel.Call_Exit", "frames 60" });
+                "frames 70", "screen", "press " + MapButton, "frames 60" });
         string screen = Play(GameRun.NewSaveFolder(), commands);
         string[] reload = Lines(screen, ReloadLeft);
         Assert.Equal(6, reload.Length);
@@ -172,10 +173,12 @@ public class BattleTests
     public void GamepadPresetsAndAListenedButtonAreKeptInTheSettings()
     {
         string folder = GameRun.NewSaveFolder();
-        GameRun.Run(folder, "frames 600", "click H_input.Gamepad_PresetPS4",
-            "click H_input.Gamepad_ListenSet 11", "key Escape", "frames 2",
-            "click H_input.Gamepad_ListenSet 10", "key JoystickButton7", "frames 2",
-            "click H_Settings.CloseSettings", "frames 2", "quit");
+        const string Page = "Canvas/H_input/GamepadPage/";
+        GameRun.Run(folder, "frames 600", "press Canvas/NEW_UI_aditional/PauseBt", "frames 2", "press Canvas/H_Menu/Menu/Settings",
+            "press Canvas/H_Settings/SettingsWindow/Gamepad", "press " + Page + "PresetPS4",
+            "press " + Page + "GamepadKey11", "key Escape", "frames 2",
+            "press " + Page + "GamepadKey10", "key JoystickButton7", "frames 2",
+            "press " + Page + "Close", "press Canvas/H_Settings/SettingsWindow/Close", "frames 2", "quit");
         int[] map = Settings(folder)["gamepadMap"].Select(v => (int)v).ToArray();
         int[] ps4 = { 2, 9, 8, 1, 1, 0, 27, 41, 40, 26, 4, 5, 3, 10, 11, 0, 35, 21, 34, 20, 6, 7, 10, 11 };
         Assert.Equal(7, map[10]);

@@ -243,20 +243,23 @@ public class ProfileTests
         Assert.Contains("UI_slot_details/Describe: " + English("YouCanBuyHere") + "\n" + English((string)town["NAME"]) + "\n", screen);
     }
 
+    // The pause button opens the menu, whose settings button opens the settings window.
+    const string OpenSettings = "press Canvas/NEW_UI_aditional/PauseBt", Window = "Canvas/H_Settings/SettingsWindow/";
+
     [Fact]
     public void WaterQualityAndVolumesAreSavedWithTheSettingsAndReadBack()
     {
         string folder = GameRun.NewSaveFolder();
-        GameRun.Run(folder, "frames 600", "click H_Settings.OnChangedWaterQuality 0", "click H_Settings.SetGlobalVolumeMusic 0.25",
-            "click H_Settings.SetGlobalVolumeGame 0.5", "click H_Settings.CloseSettings", "quit");
+        GameRun.Run(folder, "frames 600", OpenSettings, "frames 2", "press Canvas/H_Menu/Menu/Settings", "choose " + Window + "WaterQuality 1",
+            "slide " + Window + "MusicVolume 0.25", "slide " + Window + "SoundVolume 0.5", "press " + Window + "Close", "quit");
         JObject settings = JObject.Parse(File.ReadAllText(SaveFile(folder, "settings.json")));
-        Assert.Equal(0, (int)settings["GraphicsQuality"]);
+        Assert.Equal(1, (int)settings["GraphicsQuality"]);
         Assert.Equal(0.25f, (float)settings["musicVolume"]);
         Assert.Equal(0.5f, (float)settings["soundVolume"]);
 
-        GameRun.Run(folder, "frames 600", "click H_Settings.OnChangedWaterQuality 9", "click H_Settings.CloseSettings", "quit");
+        GameRun.Run(folder, "frames 600", OpenSettings, "frames 2", "press Canvas/H_Menu/Menu/Settings", "choose " + Window + "WaterQuality 2", "press " + Window + "Close", "quit");
         settings = JObject.Parse(File.ReadAllText(SaveFile(folder, "settings.json")));
-        Assert.Equal(3, (int)settings["GraphicsQuality"]);
+        Assert.Equal(2, (int)settings["GraphicsQuality"]);
         Assert.Equal(0.25f, (float)settings["musicVolume"]);
         Assert.Equal(0.5f, (float)settings["soundVolume"]);
     }

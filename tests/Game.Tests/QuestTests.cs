@@ -107,7 +107,7 @@ public class QuestTests
     {
         string folder = GameRun.NewSaveFolder();
         string screen = Play(folder, OnTheMap, ToPortAurora, TakeQuest(1), Accept, LeaveTown, SailTo(0.1f, -0.45f, 100),
-            Do("screen", "click Events.FightBarActAuto 0", "frames 80", "screen", "press " + Window + "Reward1", "frames 1", "screen"), Accept, Do("click Events.FightBarAct 0", "frames 120"), Save);
+            Do("screen", "press Canvas/Events/FightBar0/Auto", "frames 80", "screen", "press " + Window + "Reward1", "frames 1", "screen"), Accept, Do("press Canvas/Events/FightBar0/Icon", "frames 120"), Save);
         Assert.Equal("Pirate sloop", Lines(screen, "Canvas/Events/FightBar0/Title")[0]);
         Assert.Equal("The pirate sloop is beaten. Its hold is yours.", Line(screen, Window + "Text"));
         Assert.Equal(new[] { "+150", "+3" }, new[] { 0, 1 }.Select(i => Line(screen, Window + "Reward" + i + "/Count")));

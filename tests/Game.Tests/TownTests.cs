@@ -64,7 +64,7 @@ public class TownTests
         Assert.InRange((float)entered["respawnPosY"], -0.09f, 0.12f);
         Assert.Equal(1, GameRun.Count(entered, IWasHere, AuroraStore));
 
-        string left = Play(GameRun.NewSaveFolder(), ToPortAurora, Do("click ConfigPanel.Call_Exit", "frames 120"));
+        string left = Play(GameRun.NewSaveFolder(), ToPortAurora, Do("press Canvas/NEW_UI_aditional/UI_SwitchToMap", "frames 120"));
         Assert.Null(Line(left, "Canvas/NEW_UI_aditional/UI_top_title/Text"));
         Assert.NotNull(Line(left, "Canvas/NewGlobalMap/DateOutput"));
     }
