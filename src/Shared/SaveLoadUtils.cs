@@ -144,6 +144,7 @@ public partial class SaveLoadUtils
             || File.Exists(GetPersistentFilePath("nw_save0.save")))
         {
             SaveDataProfile profile = SavesManager.Instance.CreateProfile();
+            SavesManager.Instance.SetProfile(profile);
             SaveDataSettings settings = SavesManager.Instance.CreateSettings();
             SaveDataEvents events = new SaveDataEvents();
 
@@ -155,7 +156,6 @@ public partial class SaveLoadUtils
             settings.CheckValues();
             events.CheckValues();
 
-            SavesManager.Instance.SetProfile(profile);
             SavesManager.Instance.SetSettings(settings);
 
             if (T_Core.MyShip == null)

@@ -22,7 +22,7 @@ public class ProfileTests
     static JObject StarterEvent(int index) { return (JObject)JObject.Parse(Resource("StarterSave/EventsScriptableObject.json"))["Events"][index]; }
 
     // The profile part of an old save (nw_save0.save, and the base part of an old cloud save): respawn point, date, gold,
-    // statistics, the equipped slots (each perk sub-slot outside the officers' followed by its "bought" flag) and the items.
+    // statistics, the equipped slots (each perk sub-slot outside the officers' followed by its "bought" flag, slot 1 bought) and the items.
     static List<string> OldProfile(int gold, int distance, int kills, params (int product, int count, int where)[] items)
     {
         var lines = new List<string> { "0.25", "-0.4", "0" };
@@ -39,7 +39,7 @@ public class ProfileTests
         for (int n = 0; n < 64; n++)
         {
             lines.Add(equipped.TryGetValue(n, out int item) ? item.ToString() : "-1");
-            if (perkSlots.Contains(n)) lines.Add("False");
+            if (perkSlots.Contains(n)) lines.Add(n == 1 ? "True" : "False");
         }
         for (int n = 0; n < 1200; n++)
         {
@@ -131,6 +131,7 @@ public class ProfileTests
         Assert.Equal(ItemIndex("Rum"), (int)profile["itemProduct"][2]);
         Assert.Equal(30, (int)profile["itemCount"][2]);
         Assert.Equal(1, (int)profile["purchases"]["dlc_unlock"]);
+        Assert.True((bool)profile["buyedPerkSlots"][1]);
         Assert.True((bool)profile["tutorialFinished"]);
         JObject settings = JObject.Parse(File.ReadAllText(SaveFile(folder, "settings.json")));
         Assert.Equal(0.3f, (float)settings["musicVolume"]);
@@ -173,6 +174,8 @@ public class ProfileTests
         }
         var profile = OldProfile(7777, 0, 0, OldItems());
         profile.Add("35");
+        profile.AddRange(Enumerable.Repeat("0", 20).Concat(Enumerable.Repeat("10000", 20)));
+        profile.Add("chptd1");
         Func<string, string> cloud = time => string.Join(";", time, "", string.Join("/", profile), "", "", Convert.ToBase64String(map.ToArray()));
 
         var output = new StringWriter();
@@ -199,6 +202,8 @@ public class ProfileTests
         JObject saved = GameRun.Profile(folder);
         Assert.Equal(35, (int)saved["teamPay"]);
         Assert.Equal(-0.4f, (float)saved["respawnPosY"]);
+        Assert.True((bool)saved["buyedPerkSlots"][1]);
+        Assert.Equal(1, (int)saved["purchases"]["dlc_unlock"]);
     }
 
     static string English(string key)

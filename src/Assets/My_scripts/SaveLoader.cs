@@ -30,6 +30,7 @@ using UnityEngine;
                 Debug.Log("!!Tempest cloud data base");
                 SaveDataProfile cloudProfile = new SaveDataProfile();
                 cloudProfile.CheckValues();
+                SavesManager.Instance.SetProfile(cloudProfile);
 
                 try
                 {
@@ -40,7 +41,6 @@ using UnityEngine;
                     Debug.LogError(e);
                 }
 
-                SavesManager.Instance.SetProfile(cloudProfile);
 
 
                 Debug.Log("!!Tempest cloud data quests");
