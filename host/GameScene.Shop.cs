@@ -6,8 +6,6 @@ using UnityEngine.UI;
 
 public static partial class GameScene
 {
-    static readonly string[] StarterPackItems = { "ShipS3", "Hull03", "Sails02", "Guns02", "Zoom03" };
-
     static partial void WireShop(GameObject canvas)
     {
         ShopDialogNew shop = Find<ShopDialogNew>();
@@ -16,19 +14,14 @@ public static partial class GameScene
 
         StarterPackBundleWindow starter = ShopOffer<StarterPackBundleWindow>(shop, offers, "StarterPack", ShopDialogNew.StarterPackId, "shop_starter_pack");
         GameObject items = Scenes.Child(starter.gameObject, "Items");
-        GameObject icon = Scenes.Child(items, "Icon", typeof(ItemButtonInBundle));
-        icon.SetActive(false);
+        ItemButtonInBundle icon = Scenes.Child(items, "Icon", typeof(Image), typeof(Button), typeof(ItemButtonInBundle)).GetComponent<ItemButtonInBundle>();
+        icon.itemIcon = icon.GetComponent<Image>();
+        icon.itemButton = icon.GetComponent<Button>();
+        icon.itemButton.onClick.AddPersistentListener(icon.OnItemButtonClick);
+        icon.itemAmountBG = UiWindow(icon.gameObject, "AmountBG");
+        icon.itemAmountText = UiText(icon.itemAmountBG, "Amount");
         SceneFile.Set(starter, "iconsLayout", items.transform);
-        SceneFile.Set(starter, "iconPrefab", icon);
-        foreach (string id in StarterPackItems)
-        {
-            ItemButtonInBundle item = Scenes.Child(items, id, typeof(Image), typeof(Button), typeof(ItemButtonInBundle)).GetComponent<ItemButtonInBundle>();
-            item.id = id;
-            item.itemButton = item.GetComponent<Button>();
-            item.itemButton.onClick.AddPersistentListener(item.OnItemButtonClick);
-        }
-        ItemButtonInBundle gold = Scenes.Child(items, "Gold", typeof(ItemButtonInBundle)).GetComponent<ItemButtonInBundle>();
-        gold.itemAmountText = UiText(gold.gameObject, "Amount", "35000");
+        SceneFile.Set(starter, "iconPrefab", icon.gameObject);
 
         ShopOffer<BundleWindow>(shop, offers, "NoAds", ShopDialogNew.NoAdsId, "shop_no_ads");
         FullVersionBundleWindow full = ShopOffer<FullVersionBundleWindow>(shop, offers, "FullVersion", ShopDialogNew.FullVersionId, "shop_full_version");

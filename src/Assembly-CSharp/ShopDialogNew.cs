@@ -58,7 +58,8 @@ public class ShopDialogNew : MonoBehaviour
     {
         foreach (Offer offer in Offers)
         {
-            offer.card.InitWindow(offer.id, offer.image, offer.description, default(ECategory));
+            if (!offer.card.IsInitialized)
+                offer.card.InitWindow(offer.id, offer.image, offer.description, default(ECategory));
             bool onSale = BundleWindow.FindSale(offer.id, out offer.productId, out offer.sale);
             string price = AppStore.LocalizedPrice(offer.productId);
             offer.card.Price = price;

@@ -14,6 +14,7 @@ public class StarterPackBundleWindow : BundleWindow
     protected override void WindowUpdate()
     {
         Log.OutDebug(Log.Lvl.ShopDialogNew, "StarterPackBundleWindow::WindowUpdate");
+        UpdateIconsLayout(StarterPackLogic.ItemsString);
     }
 
     private void UpdateIconsLayout(string items)

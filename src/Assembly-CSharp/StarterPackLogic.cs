@@ -10,7 +10,7 @@ public class StarterPackLogic
 
     private static int gold = 35000;
 
-    private static string ItemsString
+    public static string ItemsString
     {
         get
         {

@@ -26,9 +26,9 @@ public class ShopTests
     public void TheShopShowsItsOffersAndAnUnpaidPurchaseGivesNothing()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = GameRun.Run(folder, Commands(OpenShop, new[] { "screen", "press " + Window + "Offers/StarterPack/Items/ShipS3", "press " + Window + "Offers/StarterPack/Buy", "frames 2", "screen" }, Save));
+        string screen = GameRun.Run(folder, Commands(OpenShop, new[] { "screen", "press " + Window + "Offers/StarterPack/Items/Icon(Clone)", "press " + Window + "Offers/StarterPack/Buy", "frames 2", "screen" }, Save));
         Assert.Contains("Offers/StarterPack/price: $4.99", screen);
-        Assert.Contains("Offers/StarterPack/Items/Gold/Amount: 35000", screen);
+        Assert.Contains("Offers/StarterPack/Items/Icon(Clone)/AmountBG/Amount: 35000", screen);
         Assert.Contains("Offers/NoAds/bundleText: No more ads", screen);
         Assert.Contains("Offers/NoAds/price: $2.99", screen);
         Assert.Contains("Offers/FullVersion/price: \n", screen.Replace("\r", ""));
