@@ -90,7 +90,7 @@ public static class Program
                 else if (path == "/test/requests")
                     answer = Text(string.Join("\n", requests));
                 else if (path == "/test/pay")
-                    answer = Text(YooMoney.SetAnswer(context.Request.QueryString["status"]));
+                    answer = Text(YooMoney.SetAnswer(context.Request.QueryString["status"], context.Request.QueryString["payment"]));
                 else
                 {
                     status = 404;

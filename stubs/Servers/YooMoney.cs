@@ -1,5 +1,6 @@
 // Stand-in for the game's YooMoney payment server: signed JSON requests (HC_SIGN), shop items, payments that stay PENDING
-// until a test's own call to /test/pay?status=SUCCESS (or CANCELED) answers them, non-consumed payments, mark consumed.
+// until a test's own call to /test/pay?status=SUCCESS (or CANCELED) settles them: the pending ones, or the one it names
+// (&payment=ID, a later one at its first poll), non-consumed payments, mark consumed.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -17,11 +18,15 @@ public static class YooMoney
     }
 
     static readonly List<Payment> payments = new List<Payment>();
-    static string testAnswer;
+    static readonly Dictionary<string, string> answers = new Dictionary<string, string>();
 
-    public static string SetAnswer(string status)
+    public static string SetAnswer(string status, string paymentId)
     {
-        testAnswer = status;
+        if (paymentId != null)
+            answers[paymentId] = status;
+        foreach (Payment p in payments)
+            if (p.status == "PENDING" && (paymentId == null || p.id == paymentId))
+                p.status = status;
         return "ok";
     }
 
@@ -52,8 +57,8 @@ public static class YooMoney
                 Payment asked = Find((string)request["payment_id"], (string)request["user_id"]);
                 if (asked == null)
                     return Error(requestId, "no such payment", 404);
-                if (asked.status == "PENDING" && testAnswer != null)
-                    asked.status = testAnswer;
+                if (asked.status == "PENDING" && answers.TryGetValue(asked.id, out string settled))
+                    asked.status = settled;
                 answer["payment_id"] = asked.id;
                 answer["status"] = asked.status;
                 answer["item_id"] = asked.item;

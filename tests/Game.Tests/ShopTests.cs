@@ -85,19 +85,21 @@ public class ShopTests
     {
         using (var servers = new LocalServers())
         {
-            servers.Get("test/pay?status=SUCCESS");
             string folder = GameRun.NewSaveFolder();
             string screen = servers.Run(folder, Commands(OpenShop, new[] { "frames 200", "screen", "press " + Window + "Offers/StarterPack/Buy", "press " + Window + "PayByYooMoney", "frames 600" }, Save));
             Assert.Contains("Offers/StarterPack/price: 299.00 RUB", screen);
             Assert.Contains("Offers/NoAds/price: $2.99", screen);
-            Assert.Equal(36000, (int)GameRun.Profile(folder)["piastresAmount"]);
-            string[] requests = servers.Requests();
-            Assert.Contains(requests, r => r.StartsWith("POST /ymoney/shop_items {"));
-            Assert.Contains(requests, r => r.StartsWith("POST /ymoney/payment/new {") && r.Contains("\"item_id\":\"com.talrinix.game.tempest.starter\""));
-            Assert.Single(requests, r => r.StartsWith("POST /ymoney/payment/mark_consumed {") && r.Contains("\"payment_id\":\"pay1\""));
+            Assert.Contains("YMoney payment status:PENDING", screen);
+            Assert.Equal(1000, (int)GameRun.Profile(folder)["piastresAmount"]);
+            Assert.Contains(servers.Requests(), r => r.StartsWith("POST /ymoney/shop_items {"));
+            Assert.Contains(servers.Requests(), r => r.StartsWith("POST /ymoney/payment/new {") && r.Contains("\"item_id\":\"com.talrinix.game.tempest.starter\""));
 
+            servers.Get("test/pay?status=SUCCESS");
             servers.Run(folder, Commands(OpenShop, new[] { "frames 300" }, Save));
             Assert.Equal(36000, (int)GameRun.Profile(folder)["piastresAmount"]);
+            servers.Run(folder, Commands(OpenShop, new[] { "frames 300" }, Save));
+            Assert.Equal(36000, (int)GameRun.Profile(folder)["piastresAmount"]);
+            Assert.Single(servers.Requests(), r => r.StartsWith("POST /ymoney/payment/mark_consumed {") && r.Contains("\"payment_id\":\"pay1\""));
         }
     }
 
@@ -114,7 +116,7 @@ public class ShopTests
             Assert.DoesNotContain("H_Message/MsgWin/Text", pending);
             Assert.Equal(0, (int)GameRun.Profile(folder)["purchases"]["fullVersionPurchased"]);
 
-            servers.Get("test/pay?status=CANCELED");
+            servers.Get("test/pay?status=CANCELED&payment=pay2");
             string cancelled = servers.Run(folder, pay);
             Assert.Contains("H_Message/MsgWin/Text: The purchase was not paid.", cancelled);
             Assert.Equal(0, (int)GameRun.Profile(folder)["purchases"]["fullVersionPurchased"]);
