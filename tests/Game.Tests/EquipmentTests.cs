@@ -87,8 +87,9 @@ public class EquipmentTests
             p["skills"]["sailsSpeed"] = 2;
             p["skills"]["shootDistance"] = 2;
         });
-        string screen = Play(folder, Start, OpenSkills, Do("screen", "click Skills.ResetAct", "frames 1", "click H_Message.Yes_Click", "frames 2", "screen"), Save);
+        string screen = Play(folder, Start, OpenSkills, Do("screen", "click Skills.ResetAct", "frames 1", "screen", "click H_Message.Yes_Click", "frames 2", "screen"), Save);
         Assert.Contains(Book + "ResetBtn/Text: Reset", screen);
+        Assert.Contains("H_Message/MsgWin/Text: Reset the skills? The skill points spent come back.", screen);
         Assert.Equal("3", Line(screen, Book + "BookPanel/BooksHave"));
         JObject profile = GameRun.Profile(folder);
         Assert.Equal(0, (int)profile["skills"]["sailsSpeed"]);
@@ -106,6 +107,7 @@ public class EquipmentTests
         Assert.Equal("X 2", Line(screen, Decks + "ShipDecks/WoundedDeck/Crew/Crewman1(Clone)/Count/Text"));
         Assert.Equal("Sailor, rank 1", Line(screen, Decks + "CrewmanInfo/Title"));
         Assert.Equal("10", Line(screen, Decks + "CrewmanInfo/Count"));
+        Assert.Contains(Decks + "CrewmanInfo/Stats/CrewmanStat(Clone)/Title: Sail efficiency", screen);
         Assert.Contains(Decks + "CrewmanInfo/Stats/CrewmanStat(Clone)/Value: +10%", screen);
     }
 

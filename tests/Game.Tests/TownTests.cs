@@ -157,6 +157,7 @@ public class TownTests
         JObject returned = GameRun.Profile(back);
         Assert.Equal(5, GameRun.Count(returned, Rum));
         Assert.Equal(0, GameRun.Count(returned, Rum, AuroraStore));
+        Assert.Equal(1, GameRun.Count(returned, IWasHere, AuroraStore));
     }
 
     [Fact]

@@ -526,7 +526,8 @@ public class ConfigPanel : MonoBehaviour
                         if (
                             tovar._Type != AWE_global.SlotType.Team_Abordage &&
                             tovar._Type != AWE_global.SlotType.Team_Canon &&
-                            tovar._Type != AWE_global.SlotType.Team_Parus
+                            tovar._Type != AWE_global.SlotType.Team_Parus &&
+                            tovar._Type != AWE_global.SlotType.XP_poin
                             )
                         {
                             int amount = profile.GetTowarCountUNIVERSAL(tovar._SysIndex, Events.InTown_SAVEINDEX);
