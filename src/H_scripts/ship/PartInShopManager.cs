@@ -5,10 +5,6 @@ public class PartInShopManager : MonoBehaviour
     public static PartInShopManager Singleton;
 
     public int PayOffHours = 24;
-    public int PayOffPeriod = 24;
-    public int IncomePerPart = 100;
-    public int MaxParts = 1;
-    public int PartsOwned;
 
     void Awake()
     {
@@ -17,17 +13,12 @@ public class PartInShopManager : MonoBehaviour
 
     public bool ShouldShowBuyButton()
     {
-        return Events.InTown && Events.InTown_serv_market && PartsOwned < MaxParts;
+        return Events.InTown && Events.InTown_serv_market;
     }
 
     public void HourPass()
     {
-        if (PartsOwned <= 0)
-            return;
-        PayOffHours--;
         if (PayOffHours > 0)
-            return;
-        PayOffHours = PayOffPeriod;
-        SavesManager.Profile.ChangePiastres(IncomePerPart * PartsOwned);
+            PayOffHours--;
     }
 }
