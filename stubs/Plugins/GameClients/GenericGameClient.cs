@@ -1,3 +1,4 @@
+// Stand-in for the game's own sign-in client (Assets.GameClients): no one is signed in here, so it answers "not signed in".
 namespace Assets.GameClients
 {
     public static class GenericGameClient
