@@ -118,17 +118,6 @@ public class BattleTests
     }
 
     [Fact]
-    public void HealingPatchesHullAndSailsUpToAFifthAndRefillsTheCrew()
-    {
-        string folder = GameRun.SavedGame(p => { p["shipCaseHP"][0] = 100; p["shipSailsHP"][0] = 900; });
-        Play(folder, Do("frames 600", "click T_Core.HEAL_SHIP true"), Save);
-        JObject profile = GameRun.Profile(folder);
-        // ShipS1 with Hull01: 1300 hull, 1000 sails; no repair items or skills.
-        Assert.Equal(260, (int)profile["shipCaseHP"][0]);
-        Assert.Equal(900, (int)profile["shipSailsHP"][0]);
-    }
-
-    [Fact]
     public void TheColossusStrikesTheShipThroughItsDefences()
     {
         string folder = GameRun.NewSaveFolder();

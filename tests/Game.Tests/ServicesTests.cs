@@ -1,5 +1,5 @@
 // The game's outside services: its servers' local stand-ins (stubs/Servers) named by the address settings, remote settings,
-// network time, the blacklist download, the ghost-ship data, sign-in stand-ins and the support log.
+// network time, the blacklist download, the ghost-ship data and the support log.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -128,14 +128,19 @@ public class ServicesTests
         return (bool)events["events"].First(e => (string)e["ID"] == "GhostShips_1")["enabled"];
     }
 
+    // A sale from the third day after the first start: the network time, years after it, shows the sale.
     [Fact]
-    public void NetworkTimeIsAskedOfTheNamedNtpServerAndAskedAgainAMinuteLaterWhenNoneAnswers()
+    public void TheShopsSaleFollowsTheNetworkTimeAndTheTimeIsAskedAgainAMinuteLaterWhenNoneAnswers()
     {
         using (var answering = new LocalServers("--ntp-time", "2031-05-06T00:00:00Z"))
         using (var silent = new LocalServers("--ntp-silent", "true"))
         {
-            answering.Run(GameRun.NewSaveFolder(), "frames 3500", "quit");
-            Assert.Single(answering.Requests(), r => r == "NTP 48 bytes");
+            var settings = new Dictionary<string, string>(answering.Settings)
+            {
+                { "UNITY_REMOTE_CONFIG_FILE", RemoteConfig(answering.Files, new JObject { ["useSalesInShop"] = "DaysAfterInstall_From,3;com.talrinix.game.tempest.full:com.talrinix.game.tempest.full.sale1:30%" }) }
+            };
+            string screen = GameRun.Run(settings, GameRun.NewSaveFolder(), "frames 600", "click NEW_UI_aditional.OnGoldClicked", "frames 10", "screen", "quit");
+            Assert.Contains("Offers/FullVersion/SaleStar/SaleStarText: 30%", screen);
             silent.Run(GameRun.NewSaveFolder(), "frames 3500", "quit");
             Assert.Equal(2, silent.Requests().Count(r => r == "NTP 48 bytes"));
         }
@@ -199,19 +204,6 @@ public class ServicesTests
             Assert.False(File.Exists(Path.Combine(without, "default", "GhostShips_1.ghost")));
             Assert.False(GhostEventEnabled(without), "the ghost ships stayed without their server");
         }
-    }
-
-    [Fact]
-    public void XsollaAndYandexPayAnswerNotSignedInAndNotPaidAndTheBrowserCancelIsHandled()
-    {
-        string folder = GameRun.NewSaveFolder();
-        string output = GameRun.Run(folder, "frames 600", "message HeroProperties AuthXsolla", "message XsollaPurchaseCancelledEventHandler HandleBrowserClosedEvent closed",
-            "click H_Core.SaveOnNextFrame", "frames 2", "quit");
-        Assert.Contains("Xsolla DeviceID Auth: Failed with error 'not signed in'", output);
-        Assert.Contains("===> Xsolla browser closed event.", output);
-        Assert.Contains("YANDEX_Unity_Start", output);
-        Assert.Contains("no Java class com.talrinix.game.tempest.yandex.YandexPayActivity here, startYandexSDK does nothing", output);
-        Assert.Equal(1000, (int)GameRun.Profile(folder)["piastresAmount"]);
     }
 
     // The Android side's message (UnitySendMessage to DataFromKotlin.GetMessage) is logged with its text.

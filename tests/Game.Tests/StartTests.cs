@@ -11,10 +11,9 @@ public class StartTests
     [Fact]
     public void LogosShowThenTheGameSceneLoadsAndAKeySkipsALogo()
     {
-        string waited = GameRun.Run(GameRun.NewSaveFolder(), "frames 250", "screen", "frames 200", "screen", "quit");
-        int lastLogo = waited.LastIndexOf("Canvas/Logos/"), game = waited.IndexOf("Canvas/NewGlobalMap/DateOutput:");
-        Assert.True(lastLogo >= 0, "no logo was shown");
-        Assert.True(game > lastLogo, "the game scene did not follow the logos");
+        // Two logos, each faded in, shown 2.5 s and faded out: the game scene comes after about 6 s.
+        Assert.False(InGameScene(GameRun.Run(GameRun.NewSaveFolder(), "frames 250", "screen", "quit")), "the game scene came before the logos ended");
+        Assert.True(InGameScene(GameRun.Run(GameRun.NewSaveFolder(), "frames 450", "screen", "quit")), "the game scene did not follow the logos");
 
         string skipped = GameRun.Run(GameRun.NewSaveFolder(), "frames 60", "key Space", "frames 190", "screen", "quit");
         Assert.True(InGameScene(skipped), "a key did not skip the first logo");
