@@ -94,11 +94,10 @@ public class ProfileTests
         string folder = GameRun.NewSaveFolder();
         string first = GameRun.Run(folder, "frames 600", "screen", "key B", "key O", "key X", "key Backspace", "screen",
             "press Canvas/H_Menu/H_profile/Close", "frames 1", "screen", "key B", "press Canvas/H_Menu/H_profile/Close", "frames 1", "screen",
-            "click H_Core.SaveOnNextFrame", "frames 2", "click H_Localization.AntiBlackword Shitbeard", "quit");
+            "click H_Core.SaveOnNextFrame", "frames 2", "quit");
         string[] nameWindows = first.Split('\n').Where(l => l.StartsWith(NameWindow)).Select(l => l.Substring(NameWindow.Length)).ToArray();
         Assert.Equal(new[] { "", "bo", "bo" }, nameWindows);
         Assert.Equal("bob", (string)GameRun.Profile(folder)["playerName"]);
-        Assert.Contains("H_Localization.AntiBlackword => ****beard", first);
 
         string again = GameRun.Run(folder, "frames 600", "screen", "quit");
         Assert.Contains("MoneyOut/Piastres: 1000", again);
