@@ -52,8 +52,8 @@ public class EquipmentTests
     public void WritingTheBookTurnsFiftyXpIntoAPointAndIsRefusedBelowFifty()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, Start, OpenSkills, Do("click Skills.WriteBook", "frames 1", "screen", "click H_Message.Yes_Click", "frames 2", "screen",
-            "click Skills.WriteBook", "frames 1", "screen", "click H_Message.Yes_Click", "frames 1"), Save);
+        string screen = Play(folder, Start, OpenSkills, Do("click Skills.WriteBook", "frames 1", "screen", "press Canvas/H_Message/MsgWin/Yes", "frames 2", "screen",
+            "click Skills.WriteBook", "frames 1", "screen", "press Canvas/H_Message/MsgWin/Yes", "frames 1"), Save);
         Assert.Contains("H_Message/MsgWin/Text: Write down 50 experience points as a skill point?", screen);
         Assert.Contains(Book + "BookPanel/BooksHave: 2", screen);
         Assert.Equal("Not enough experience: 50 points are needed.", Line(screen, "Canvas/H_Message/MsgWin/Text"));
@@ -66,7 +66,7 @@ public class EquipmentTests
     public void LearningOneSkillOfAPairLocksTheOtherAndNoPointOffersNoLearning()
     {
         string screen = Play(GameRun.NewSaveFolder(), Start, OpenSkills, Do("click Skills.SelectSkill 9", "click Skills.Learn", "frames 1",
-            "click Skills.WriteBook", "click H_Message.Yes_Click", "frames 2", "click Skills.SelectSkill 8", "frames 1", "screen",
+            "click Skills.WriteBook", "press Canvas/H_Message/MsgWin/Yes", "frames 2", "click Skills.SelectSkill 8", "frames 1", "screen",
             "click Skills.SelectSkill 4", "frames 1", "screen", "click Skills.Learn", "click Skills.SelectSkill 0", "frames 1", "screen"));
         string[] parts = screen.Split(new[] { Book + "BookPanel/BooksHave: " }, System.StringSplitOptions.None);
         Assert.Equal(4, parts.Length);
@@ -87,7 +87,7 @@ public class EquipmentTests
             p["skills"]["sailsSpeed"] = 2;
             p["skills"]["shootDistance"] = 2;
         });
-        string screen = Play(folder, Start, OpenSkills, Do("screen", "click Skills.ResetAct", "frames 1", "screen", "click H_Message.Yes_Click", "frames 2", "screen"), Save);
+        string screen = Play(folder, Start, OpenSkills, Do("screen", "click Skills.ResetAct", "frames 1", "screen", "press Canvas/H_Message/MsgWin/Yes", "frames 2", "screen"), Save);
         Assert.Contains(Book + "ResetBtn/Text: Reset", screen);
         Assert.Contains("H_Message/MsgWin/Text: Reset the skills? The skill points spent come back.", screen);
         Assert.Equal("3", Line(screen, Book + "BookPanel/BooksHave"));
@@ -204,7 +204,7 @@ public class EquipmentTests
     [Fact]
     public void ALockedPerkSlotIsBoughtForItsPriceAndRefusedWithoutTheGold()
     {
-        string[] buySlot = { "click ConfigPanel.CallEquipment", "frames 2", "click EquipSlot_new@Slot1.ClickME", "frames 1", "screen", "click H_Message.Yes_Click", "frames 2" };
+        string[] buySlot = { "click ConfigPanel.CallEquipment", "frames 2", "click EquipSlot_new@Slot1.ClickME", "frames 1", "screen", "press Canvas/H_Message/MsgWin/Yes", "frames 2" };
         string poor = GameRun.NewSaveFolder();
         string screen = Play(poor, Start, buySlot, Save);
         Assert.Equal("Open for 5000", Line(screen, "Canvas/H_Message/MsgWin/Yes/Text"));
@@ -318,7 +318,7 @@ public class EquipmentTests
             p["totemBuffs"][0] = 5;
             p["totemBuffs"][4] = 1;
         });
-        string[] close = { "frames 1", "screen", "click H_Message.Yes_Click", "click ConfigPanel.CallEquipment", "frames 2", "screen" };
+        string[] close = { "frames 1", "screen", "press Canvas/H_Message/MsgWin/Yes", "click ConfigPanel.CallEquipment", "frames 2", "screen" };
         string start = Play(folder, Start, Do("press Canvas/NEW_UI_aditional/Buffs/Buff1"), close);
         Assert.Contains("H_Message/MsgWin/Text: Totem buff: defence of the hull, sails and crew +2.", start);
         Assert.Equal("4", Line(start, Info + "DefenceHull"));

@@ -24,7 +24,7 @@ public class QuestTests
     static readonly string[] OverToSanLorca = SailTo(0.7156f, -0.171f, 620);
     static readonly string[] LeaveTown = { "click ConfigPanel.Call_Exit", "frames 120" };
     // An event window's accept button answers after a second and a half.
-    static readonly string[] Accept = { "click M_Event_ResultWin.OnAcceptClick", "frames 80" };
+    static readonly string[] Accept = { "press Canvas/M_Event_ResultWin/MySelf/Window/Accept", "frames 80" };
     static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
 
     // The speed-up button, then a tap on the map: the ship sails there while the frames run.
@@ -79,9 +79,9 @@ public class QuestTests
     {
         string folder = GameRun.NewSaveFolder();
         string screen = Play(folder, OnTheMap, ToSanLorca, Do("screen"), TakeQuest(0), Accept,
-            Do("click ConfigPanel.Call_BACK", "frames 5", "screen", "click ConfigPanel.Call_MAIL_townVisit", "frames 5", "screen"), Accept, LeaveTown,
+            Do("press Canvas/NEW_UI_aditional/BackBtn/Button", "frames 5", "screen", "click ConfigPanel.Call_MAIL_townVisit", "frames 5", "screen"), Accept, LeaveTown,
             OverToPortAurora, Do("click ConfigPanel.Call_MAIL_townVisit", "frames 80", "screen"), Accept, Save,
-            Do("click NEW_UI_aditional.Call_Journal", "frames 2", "click Journal.Goods_category 2", "frames 2", "click Journal.Goods_Show_Descr 0", "frames 2", "screen",
+            Do("press Canvas/NEW_UI_aditional/UI_journBtn", "frames 2", "click Journal.Goods_category 2", "frames 2", "click Journal.Goods_Show_Descr 0", "frames 2", "screen",
                 "click ConfigPanel.Button_GoTo", "frames 60"));
         const string Counter = "Canvas/NEW_UI_aditional/TownPanel/QwestButton/AvailableQwestsCounter/Label";
         // San Lorca: two quests on offer, one once "Two harbours" is taken; Port Aurora: its three.
@@ -134,14 +134,14 @@ public class QuestTests
     public void TheJournalListsTheTasksLegendsGoodsFactionsAndStatistics()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, OnTheMap, ToPortAurora, TakeQuest(0), Accept, Accept, Accept, Do("click ConfigPanel.Call_BACK", "frames 5",
-            "click NEW_UI_aditional.Call_Journal", "frames 2", "click Journal.Task_refresh", "click Journal.Task_List_Click 0", "frames 2", "screen",
+        string screen = Play(folder, OnTheMap, ToPortAurora, TakeQuest(0), Accept, Accept, Accept, Do("press Canvas/NEW_UI_aditional/BackBtn/Button", "frames 5",
+            "press Canvas/NEW_UI_aditional/UI_journBtn", "frames 2", "click Journal.Task_refresh", "click Journal.Task_List_Click 0", "frames 2", "screen",
             "click Journal.Legend_refresh", "frames 2", "screen",
             "click Journal.Goods_category 0", "frames 2", "click Journal.Goods_Show_Descr 8", "frames 2", "screen",
             "click Journal.Status_Refresh", "frames 2", "screen",
             "click Journal.Statistic_Refresh", "frames 2", "screen",
             "click Journal.Task_refresh", "click Journal.Task_List_Click 0", "click Journal.ShowQuestOnMap", "frames 2", "screen"),
-            LeaveTown, Do("click NEW_UI_aditional.Call_Journal", "frames 2", "screen", "click Journal.Task_refresh", "click Journal.Task_List_Click 0",
+            LeaveTown, Do("press Canvas/NEW_UI_aditional/UI_journBtn", "frames 2", "screen", "click Journal.Task_refresh", "click Journal.Task_List_Click 0",
             "click Journal.ShowQuestOnMap", "frames 2"), Save);
         string text = screen.Replace("\r", "");
         Assert.Equal("A letter to San Lorca", Line(screen, Journal + "Task/Task0"));
@@ -174,7 +174,7 @@ public class QuestTests
             pages[0]["param_journ_save"] = 0;
             pages[1]["param_journ_save"] = 17040000;
         });
-        string screen = GameRun.Run(folder, "frames 600", "click NEW_UI_aditional.Call_Journal", "click Journal.Legend_refresh", "click Journal.LegendClick 0", "frames 2", "screen", "quit");
+        string screen = GameRun.Run(folder, "frames 600", "press Canvas/NEW_UI_aditional/UI_journBtn", "click Journal.Legend_refresh", "click Journal.LegendClick 0", "frames 2", "screen", "quit");
         Assert.Equal("The drowned bell", Line(screen, Journal + "Legend/Legend0"));
         Assert.Contains("Describe: 30 January 1704:\nAn old captain tells you the bell belonged to the first church of Port Aurora.\n\n\n", screen.Replace("\r", ""));
         Assert.DoesNotContain("Sailors say a bell rings", screen);
@@ -196,8 +196,8 @@ public class QuestTests
     public void ADeclinedOfferIsNotTakenAndAQuestWithoutItsGoodsWaitsForThem()
     {
         string declined = GameRun.NewSaveFolder();
-        string screen = Play(declined, OnTheMap, ToPortAurora, TakeQuest(0), Do("screen", "click M_Event_ResultWin.OnDeclineClick", "frames 5",
-            "click ConfigPanel.Call_BACK", "frames 5", "click QWEST_window.CallWindow", "frames 5"), Save);
+        string screen = Play(declined, OnTheMap, ToPortAurora, TakeQuest(0), Do("screen", "press Canvas/M_Event_ResultWin/MySelf/Window/Decline", "frames 5",
+            "press Canvas/NEW_UI_aditional/BackBtn/Button", "frames 5", "click QWEST_window.CallWindow", "frames 5"), Save);
         Assert.Single(Lines(screen, Window + "Title"));
         Assert.Equal("Available", Line(screen, "Canvas/NEW_UI_aditional/QWEST_window/Qwest0/Available"));
         Assert.Equal("3", Line(screen, "Canvas/NEW_UI_aditional/TownPanel/QwestButton/AvailableQwestsCounter/Label"));
@@ -287,7 +287,7 @@ public class QuestTests
     {
         string folder = SavedGame(p => SetCount(p, Rum, rum));
         string screen = Play(folder, OnTheMap, ToPortAurora, TakeQuest(2), Accept, LeaveTown,
-            Do("click NEW_UI_aditional.Call_Journal", "frames 2", "click Journal.Task_refresh", "click Journal.Task_List_Click 0", "screen", "click Journal.ShowQuestOnMap", "frames 2"),
+            Do("press Canvas/NEW_UI_aditional/UI_journBtn", "frames 2", "click Journal.Task_refresh", "click Journal.Task_List_Click 0", "screen", "click Journal.ShowQuestOnMap", "frames 2"),
             SailTo(0.1f, -0.45f, 650), Do("frames 80", "screen"), Accept, Save);
         Assert.Equal("Bring five barrels of rum to the southern cove.", Line(screen, Journal + "Task/Task_describe/Description"));
         JObject profile = GameRun.Profile(folder);
@@ -319,8 +319,8 @@ public class QuestTests
     public void TheSmugglersChoiceOpensTheQuestOfTheChosenWay(bool turnIn)
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, OnTheMap, ToSanLorca, TakeQuest(1), Accept, Do("screen", "click H_Message." + (turnIn ? "Yes_Click" : "No_Click"), "frames 5",
-            "click ConfigPanel.Call_BACK", "frames 80", "screen"), Accept, Save);
+        string screen = Play(folder, OnTheMap, ToSanLorca, TakeQuest(1), Accept, Do("screen", "press Canvas/H_Message/MsgWin/" + (turnIn ? "Yes" : "No"), "frames 5",
+            "press Canvas/NEW_UI_aditional/BackBtn/Button", "frames 80", "screen"), Accept, Save);
         Assert.Equal("The smugglers' captain offers you 400 piastres to keep quiet.", Line(screen, "Canvas/H_Message/MsgWin/Text"));
         Assert.Equal("Turn them in", Line(screen, "Canvas/H_Message/MsgWin/Yes/Text"));
         Assert.Equal("Take the money", Line(screen, "Canvas/H_Message/MsgWin/No/Text"));
@@ -366,7 +366,7 @@ public class QuestTests
                 { "UNITY_REMOTE_CONFIG_FILE", ServicesTests.RemoteConfig(servers.Files, new JObject { ["ghotsShipsStartAfterWins"] = -1 }) }
             };
             string folder = GameRun.NewSaveFolder(), ghosts = Path.Combine(folder, "default", "GhostShips_1.ghost");
-            string[] fight = { "screen", "click M_Event_ResultWin.OnAcceptClick", "frames 1500", "screen", "click M_Event_ResultWin.OnAcceptClick", "frames 80",
+            string[] fight = { "screen", "press Canvas/M_Event_ResultWin/MySelf/Window/Accept", "frames 1500", "screen", "press Canvas/M_Event_ResultWin/MySelf/Window/Accept", "frames 80",
                 "click H_Core.SaveOnNextFrame", "frames 2", "quit" };
 
             string first = GameRun.Run(settings, folder, OnTheMap.Concat(SailTo(0.3f, 0.1f, 900)).Concat(SailTo(0.8587f, 0.2694f, 300)).Concat(fight).ToArray());

@@ -73,13 +73,13 @@ public class TownTests
     public void AHostilePortAsksAnEntryFeeThatIsPaidFromTheGoldOrRefused()
     {
         string folder = GameRun.SavedGame(p => p["fractions"]["fractionToPlayer"][2] = -300);
-        string asked = Play(folder, ToSanLorca, Do("screen", "click H_Message.Yes_Click", "frames 2", "screen", "click H_Message.No_Click", "frames 120"));
+        string asked = Play(folder, ToSanLorca, Do("screen", "press Canvas/H_Message/MsgWin/Yes", "frames 2", "screen", "press Canvas/H_Message/MsgWin/No", "frames 120"));
         Assert.Contains("H_Message/MsgWin/Text: This town does not trust you. The port is closed.", asked);
         Assert.Contains("H_Message/MsgWin/Text: Pay 500 gold to enter the port?", asked);
         Assert.Null(Line(asked, "Canvas/NEW_UI_aditional/UI_top_title/Text"));
         Assert.Equal("1000", Line(asked, "Canvas/NEW_UI_aditional/MoneyOut/Piastres"));
 
-        string paid = Play(folder, ToSanLorca, Do("click H_Message.Yes_Click", "frames 2", "click H_Message.Yes_Click", "frames 120", "screen"), OpenMarket);
+        string paid = Play(folder, ToSanLorca, Do("press Canvas/H_Message/MsgWin/Yes", "frames 2", "press Canvas/H_Message/MsgWin/Yes", "frames 120", "screen"), OpenMarket);
         Assert.Equal("San Lorca", Line(paid, "Canvas/NEW_UI_aditional/UI_top_title/Text"));
         Assert.Equal("Republic", Line(paid, "Canvas/NEW_UI_aditional/UI_fraction/Text"));
         Assert.Equal("+10%", Line(paid, "Canvas/NEW_UI_aditional/TownPanel/Offers/Output"));
@@ -93,13 +93,13 @@ public class TownTests
         JObject start = null;
         string folder = GameRun.SavedGame(p => { p["teamPay"] = 200; start = (JObject)p.DeepClone(); });
         string other = Copy(folder);
-        string paid = Play(folder, ToPortAurora, Do("screen", "click H_Message.Yes_Click"), Save);
+        string paid = Play(folder, ToPortAurora, Do("screen", "press Canvas/H_Message/MsgWin/Yes"), Save);
         Assert.Contains("H_Message/MsgWin/Text: The crew is owed 200 gold and wants to leave.", paid);
         JObject profile = GameRun.Profile(folder);
         Assert.Equal(800, Gold(profile));
         Assert.Equal(0, (int)profile["teamPay"]);
 
-        Play(other, ToPortAurora, Do("click H_Message.No_Click"), Save);
+        Play(other, ToPortAurora, Do("press Canvas/H_Message/MsgWin/No"), Save);
         JObject refused = GameRun.Profile(other);
         Assert.Equal(1000, Gold(refused));
         Assert.Equal(100, (int)refused["teamPay"]);
@@ -171,7 +171,7 @@ public class TownTests
 
         string rich = GameRun.SavedGame(p => p["piastresAmount"] = 3000);
         string screen = Play(rich, ToPortAurora, OpenMarket, Do(GoodsTab, "frames 2", "click UI_Hold.SelectAmount 2", "click UI_Hold.SellOne", "frames 2", "screen",
-            "click H_Message.Yes_Click", "frames 2"), Save);
+            "press Canvas/H_Message/MsgWin/Yes", "frames 2"), Save);
         Assert.Contains("H_Message/MsgWin/Text: The hold is overloaded.", screen);
         Assert.Matches("Canvas/H_Notify/Notify[0-9]/Text: Overload!", screen);
         string[] capacity = Lines(screen, "Canvas/NEW_UI_aditional/UI_Hold/Capacity");

@@ -15,7 +15,7 @@ public class TutorialTests
     // From the map the player sails to the academy (south-west of the start), goes ashore and opens the academy's office.
     static readonly string[] ToAcademy = { "frames 600", "click NewGlobalMap.ShipGotoCoords -0.938 -0.822", "frames 300" };
     static readonly string[] ToAcademyOffice = ToAcademy.Concat(new[] { "click QWEST_window.CallWindow", "frames 5" }).ToArray();
-    const string Accept = "click M_Event_ResultWin.OnAcceptClick";
+    const string Accept = "press Canvas/M_Event_ResultWin/MySelf/Window/Accept";
     const string Window = "Canvas/M_Event_ResultWin/MySelf/Window/Text";
     const string Task = "Canvas/NEW_UI_aditional/TaskWindow/Text";
     const string Gold = "Canvas/NEW_UI_aditional/MoneyOut/Piastres";
@@ -116,7 +116,7 @@ public class TutorialTests
     {
         string folder = GameRun.NewSaveFolder();
         string[] market = { "click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "click ConfigPanel.Show_MARKET_TOWAR NONE", "frames 2", "click PredlogItem.ClickOnMe",
-            "frames 2", "screen", "click ConfigPanel.Call_BACK", "frames 2" };
+            "frames 2", "screen", "press Canvas/NEW_UI_aditional/BackBtn/Button", "frames 2" };
         string screen = Play(folder, ToAcademyOffice, Lesson(9), Do("frames 40", Accept, "frames 10", "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120"),
             market, Do("click ConfigPanel.Call_Exit", "frames 60"), Save, Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120"), market);
 
