@@ -105,10 +105,11 @@ public static partial class GameScene
             equip.SlotsExtentions[2 * i + 1] = slots[mains[i] + 2].gameObject;
         }
 
-        // The hold's items for equipping: a list whose child 0 is the item template (selection frame, icon).
+        // The hold's items for equipping: a list whose child 0 is the item template (selection frame, icon); a tap shows the item.
         equip.ItemList = Scenes.Child(window, "ItemList");
         SceneFile.Set(equip, "itemListRT", equip.ItemList.GetComponent<RectTransform>());
         GameObject equipItem = Scenes.Child(equip.ItemList, "Item", typeof(Image), typeof(Button), typeof(Equip_Item), typeof(PredlogItem));
+        equipItem.GetComponent<Button>().onClick.AddPersistentListener(equipItem.GetComponent<PredlogItem>().ClickOnMe);
         UiWindow(equipItem, "Selection");
         Scenes.Child(equipItem, "Icon", typeof(Image));
         equipItem.GetComponent<Equip_Item>().CurrentTowarAmount = UiText(equipItem, "Amount");
@@ -216,8 +217,9 @@ public static partial class GameScene
         customize.ItemPrefab.gameObject.AddComponent<Drag>();
         foreach (int index in new[] { 51, 53, 54, 55, 56, 57, 58, 63 })
         {
-            GameObject go = Scenes.Child(window, "Slot" + index, typeof(Image), typeof(CustomizeEquipSlotMobile), typeof(PopupInfoMobile));
+            GameObject go = Scenes.Child(window, "Slot" + index, typeof(Image), typeof(Button), typeof(CustomizeEquipSlotMobile), typeof(PopupInfoMobile));
             CustomizeEquipSlotMobile slot = go.GetComponent<CustomizeEquipSlotMobile>();
+            go.GetComponent<Button>().onClick.AddPersistentListener(slot.CustomizeSlotOnClick);
             SceneFile.Set(slot, "equipSlot", slots[index]);
             SceneFile.Set(slot, "iconImage", Scenes.Child(go, "Icon", typeof(Image)).GetComponent<Image>());
             SceneFile.Set(slot, "highlightImage", UiWindow(go, "Highlight").AddComponent<Image>());
@@ -259,7 +261,15 @@ public static partial class GameScene
         team.TabernBG_2 = Scenes.Child(window, "TabernBG_2", typeof(Image));
         team.TabernBG_3 = Scenes.Child(window, "TabernBG_3", typeof(Image));
         team.team_case = Many<Image>(window, "TeamCase", 4);
-        config.Hire_Price_output = Many<Text>(window, "HirePrice", 3);
+        // The tavern's hire buttons (shown in a town with a tavern): a gun crewman of rank 2, 3 or 4, with his price.
+        GameObject[] tavern = { team.TabernBG, team.TabernBG_2, team.TabernBG_3 };
+        config.Hire_Price_output = new Text[tavern.Length];
+        for (int i = 0; i < tavern.Length; i++)
+        {
+            Button hire = UiButton(tavern[i], "Hire");
+            hire.onClick.AddPersistentListener<int>(config.Click_HIRE_BTN, i + 2);
+            config.Hire_Price_output[i] = UiText(hire.gameObject, "Price");
+        }
         WireDecks(window, config);
         ui.UI_conf_team = window;
         window.SetActive(false);
@@ -273,15 +283,16 @@ public static partial class GameScene
         skills.XpPointsCount = UiText(skills.XpPointsPanel.gameObject, "Count");
         skills.Desription = UiText(book, "Desription");
         skills.Selector = UiWindow(book, "Selector").GetComponent<RectTransform>();
-        skills.LearnBtn = UiButton(book, "LearnBtn").gameObject;
+        skills.LearnBtn = UiButton(book, "LearnBtn", skills.Learn).gameObject;
         UiText(skills.LearnBtn, "Text", "Learn");
-        skills.ResetBtn = UiButton(book, "ResetBtn").gameObject;
+        skills.ResetBtn = UiButton(book, "ResetBtn", skills.ResetAct).gameObject;
         UiText(skills.ResetBtn, "Text", "Reset");
         skills.ButtonsPos = new RectTransform[12];
         skills.ButtonsLOCK = new GameObject[12];
         for (int i = 0; i < 12; i++)
         {
             GameObject button = UiButton(book, "Skill" + i).gameObject;
+            button.GetComponent<Button>().onClick.AddPersistentListener<int>(skills.SelectSkill, i);
             skills.ButtonsPos[i] = button.GetComponent<RectTransform>();
             skills.ButtonsLOCK[i] = UiWindow(button, "Lock");
         }
@@ -335,7 +346,7 @@ public static partial class GameScene
             SceneFile.Set(panel, "teamState", states[i]);
             SceneFile.Set(manage, fields[i], Scenes.Child(deck, "Crew").transform);
             if (i < officerSlots.Length)
-                SceneFile.Set(manage, stats[i], UiDeckStats(deck, officers, config, officerSlots[i]));
+                SceneFile.Set(manage, stats[i], UiDeckStats(deck, states[i] + "Officers", officers, config, officerSlots[i]));
         }
 
         GameObject card = UiWindow(decks, "CrewmanInfo");
@@ -357,7 +368,7 @@ public static partial class GameScene
         go.GetComponent<Drag>().ExtraData = go;
         SceneFile.Set(crewman, "rank", rank);
         SceneFile.Set(crewman, "bodyImage", go.GetComponent<Image>());
-        Button action = UiButton(go, "Action");
+        Button action = UiButton(go, "Action", crewman.ActionButtonClick);
         SceneFile.Set(crewman, "actionButton", action);
         SceneFile.Set(crewman, "actionButtonText", UiText(action.gameObject, "Text", "Upgrade"));
         SceneFile.Set(crewman, "rankPanel", Scenes.Child(go, "Rank").transform);
@@ -369,10 +380,10 @@ public static partial class GameScene
         return crewman;
     }
 
-    // A deck's officer slots: the equipment slot, its icon and button, and the tip shown while it is empty.
-    static DeckStatsMobile UiDeckStats(GameObject deck, OfficersWindowMobile officers, ConfigPanel config, int mainSlot)
+    // A deck's officer slots: the equipment slot, its icon and button (opens the officers window), and the tip shown while it is empty.
+    static DeckStatsMobile UiDeckStats(GameObject deck, string name, OfficersWindowMobile officers, ConfigPanel config, int mainSlot)
     {
-        GameObject go = Scenes.Child(deck, "Officers", typeof(DeckStatsMobile));
+        GameObject go = Scenes.Child(deck, name, typeof(DeckStatsMobile));
         DeckStatsMobile stats = go.GetComponent<DeckStatsMobile>();
         SceneFile.Set(stats, "officersWindow", officers);
         stats.officerSlots = new DeckStatsMobile.OfficerSlot[3];
@@ -383,6 +394,7 @@ public static partial class GameScene
             SceneFile.Set(slot, "equipSlot", config.AllSlots_New[mainSlot + i]);
             SceneFile.Set(slot, "icon", place.GetComponent<Image>());
             SceneFile.Set(slot, "button", place.GetComponent<Button>());
+            place.GetComponent<Button>().onClick.AddPersistentListener<int>(stats.OfficerSlotOnClick, i);
             SceneFile.Set(slot, "popupInfo", place.GetComponent<PopupInfoMobile>());
             stats.officerSlots[i] = slot;
         }
@@ -404,7 +416,7 @@ public static partial class GameScene
         SceneFile.Set(window, "selectionPrefab", UiPrefab("OfficerSelection", typeof(RectTransform), typeof(Image)).GetComponent<RectTransform>());
         ToggleGroup group = go.AddComponent<ToggleGroup>();
         SceneFile.Set(window, "toggleGroup", group);
-        window.actionButtonText = UiText(UiButton(go, "Action").gameObject, "Text");
+        window.actionButtonText = UiText(UiButton(go, "Action", window.ActionButtonOnClick).gameObject, "Text");
         window.officerSlots = new OfficersWindowMobile.OfficerSlot[3];
         for (int i = 0; i < 3; i++)
         {

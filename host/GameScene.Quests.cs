@@ -216,6 +216,7 @@ public static partial class GameScene
         for (int i = 0; i < 10; i++)
         {
             quests.qwests_buttons[i] = UiButton(window, "Qwest" + i);
+            quests.qwests_buttons[i].onClick.AddPersistentListener<int>(quests.Run_QWEST, i);
             quests.qwests_titles[i] = UiText(quests.qwests_buttons[i].gameObject, "Title");
             quests.qwests_available[i] = UiText(quests.qwests_buttons[i].gameObject, "Available");
         }
@@ -223,7 +224,9 @@ public static partial class GameScene
         quests.Fraction_spec_button = new GameObject[Fractions];
         for (int i = 0; i < Fractions; i++)
         {
-            quests.Fraction_spec_button[i] = UiButton(quests.Fraction_spec_panel.gameObject, "Spec" + i).gameObject;
+            Button spec = UiButton(quests.Fraction_spec_panel.gameObject, "Spec" + i);
+            spec.onClick.AddPersistentListener<int>(quests.CALL_SPEC, i);
+            quests.Fraction_spec_button[i] = spec.gameObject;
             quests.Fraction_spec_button[i].SetActive(false);
         }
         quests.OrdenDLC = UiWindow(window, "OrdenDLC");

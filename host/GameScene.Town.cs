@@ -79,7 +79,9 @@ public static partial class GameScene
         holdItem.SetActive(false);
         hold.ContentList = config.ItemsPredlog_LIST.gameObject;
 
+        // The category tabs: All, Cannons, Rigging, Artefacts, Equipment, Goods (UI_Hold.SelectCategory counts them from 1).
         hold.Trum_Categories = UiCategories(window, "Category", 6, true);
+        for (int i = 0; i < 6; i++) hold.Trum_Categories[i].GetComponent<Button>().onClick.AddPersistentListener<int>(hold.SelectCategory, i + 1);
         hold.All = hold.Trum_Categories[0];
         hold.Cannons = hold.Trum_Categories[1];
         hold.Rigging = hold.Trum_Categories[2];
@@ -104,6 +106,9 @@ public static partial class GameScene
         hold.AmountLeftBTN = UiButton(window, "AmountLeft").GetComponent<RectTransform>();
         hold.AmountCenterBTN = UiButton(window, "AmountCenter").GetComponent<RectTransform>();
         hold.AmountRightBTN = UiButton(window, "AmountRight").GetComponent<RectTransform>();
+        // The amount to trade: 1, 10, 50.
+        RectTransform[] amounts = { hold.AmountLeftBTN, hold.AmountCenterBTN, hold.AmountRightBTN };
+        for (int i = 0; i < amounts.Length; i++) amounts[i].GetComponent<Button>().onClick.AddPersistentListener<int>(hold.SelectAmount, i);
         hold.craftComponentsPanel = Scenes.Child(window, "CraftComponents").GetComponent<RectTransform>();
         hold.craftComponentPrefab = UiPrefab("CraftComponent", typeof(Image), typeof(CraftComponentMobile)).GetComponent<CraftComponentMobile>();
 
@@ -111,11 +116,11 @@ public static partial class GameScene
         hold.SellWindow = UiWindow(window, "SellWindow");
         GameObject sell = hold.SellWindow;
         hold.SellOnePanel = Scenes.Child(sell, "SellOnePanel");
-        hold.SellOneBTN = UiButton(hold.SellOnePanel, "SellOne").GetComponent<RectTransform>();
+        hold.SellOneBTN = UiButton(hold.SellOnePanel, "SellOne", hold.SellOne).GetComponent<RectTransform>();
         hold.SellOneTXT = UiText(hold.SellOnePanel, "Price");
         hold.SellOneTitle = UiText(hold.SellOnePanel, "Title");
         hold.SellTenPanel = Scenes.Child(sell, "SellTenPanel");
-        hold.SellTenBTN = UiButton(hold.SellTenPanel, "SellTen").GetComponent<RectTransform>();
+        hold.SellTenBTN = UiButton(hold.SellTenPanel, "SellTen", hold.SellTen).GetComponent<RectTransform>();
         hold.SellTenTXT = UiText(hold.SellTenPanel, "Price");
         hold.SellTenTitle = UiText(hold.SellTenPanel, "Title");
         hold.SellWeightTXT = UiText(sell, "Weight").gameObject;
@@ -126,6 +131,7 @@ public static partial class GameScene
         SceneFile.Set(hold, "comparePanel", compare);
         hold.compareButton.onClick.AddPersistentListener(compare.ButtonClick);
         WireCompareList(compare);
+        UiButton(window, "Close", hold.CloseHold);
         ui.UI_Hold_Window = window;
         window.SetActive(false);
     }
@@ -158,7 +164,7 @@ public static partial class GameScene
         GameObject window = UiWindow(repair.gameObject, "UI_RepairServ");
         ui.UI_RepairServ = window;
         ui.UI_RepairServPiastr = UiWindow(repair.gameObject, "UI_RepairServPiastr");
-        repair.Repair = UiButton(window, "Repair").gameObject;
+        repair.Repair = UiButton(window, "Repair", repair.Repair_Act_Btn).gameObject;
         repair.Repair_Prem = UiButton(window, "Repair_Prem").gameObject;
         repair.Pricing_Perc = UiText(window, "Pricing_Perc");
         repair.Pricing_Piastr = UiText(window, "Pricing_Piastr");

@@ -136,9 +136,9 @@ public static partial class GameScene
         ui.UI_conf = Scenes.Child(hud, "UI_conf");
         config.buttonsCONFIG = new[]
         {
-            UiButton(ui.UI_conf, "Decor").gameObject, UiButton(ui.UI_conf, "HeroXP").gameObject, UiButton(ui.UI_conf, "Qwest").gameObject,
-            UiButton(ui.UI_conf, "Artefact").gameObject, UiButton(ui.UI_conf, "Team").gameObject, UiButton(ui.UI_conf, "Equipment").gameObject,
-            UiButton(ui.UI_conf, "Trum").gameObject,
+            UiButton(ui.UI_conf, "Decor", config.CallDecor).gameObject, UiButton(ui.UI_conf, "HeroXP").gameObject, UiButton(ui.UI_conf, "Qwest").gameObject,
+            UiButton(ui.UI_conf, "Artefact").gameObject, UiButton(ui.UI_conf, "Team", config.Call_TeamWindow).gameObject,
+            UiButton(ui.UI_conf, "Equipment", config.CallEquipment).gameObject, UiButton(ui.UI_conf, "Trum", config.Call_Trum_Store_Storage).gameObject,
         };
         config.SelectorCONFIG = UiWindow(ui.UI_conf, "SelectorCONFIG");
         config.AvailableSkillPoint = UiBadge(config.buttonsCONFIG[1], "AvailableSkillPoint");
@@ -336,10 +336,11 @@ public static partial class GameScene
         return panel;
     }
 
-    // The offer list's item prefab: tagged as an inventory item, child 0 the icon, child 1 the count.
+    // The offer list's item prefab (a tap shows the item): tagged as an inventory item, child 0 the icon, child 1 the count.
     static GameObject UiItemPredlogPrefab()
     {
         var go = new GameObject("ItemPredlog", typeof(Image), typeof(Button), typeof(PredlogItem));
+        go.GetComponent<Button>().onClick.AddPersistentListener(go.GetComponent<PredlogItem>().ClickOnMe);
         go.tag = "ItemInventory";
         Scenes.Child(go, "Icon", typeof(Image));
         UiText(go, "Count");

@@ -397,7 +397,7 @@ public class UI_Hold : MonoBehaviour
 	    addInlist = true;
 	}
 
-	private void CloseHold()
+	public void CloseHold()
 	{
 		SellWindow.SetActive(false);
 		gameObject.SetActive(false);

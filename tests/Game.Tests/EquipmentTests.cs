@@ -14,15 +14,19 @@ public class EquipmentTests
 
     static readonly string[] Start = { "frames 600" };
     static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
+    // The game starts on the map; the map closed, the ship is in Port Aurora and the config bar shows.
+    const string Bar = "Canvas/NEW_UI_aditional/UI_conf/";
+    static readonly string[] Ashore = { "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120" };
     // The equipment window first: the crew window that the start leaves open is closed by it.
-    static readonly string[] OpenCrew = { "click ConfigPanel.CallEquipment", "frames 1", "click ConfigPanel.Call_TeamWindow", "frames 2" };
-    static readonly string[] OpenSkills = { "click ConfigPanel.CallHeroXP", "frames 2" };
+    static readonly string[] OpenCrew = Ashore.Concat(new[] { "press " + Bar + "Equipment", "frames 1", "press " + Bar + "Team", "frames 2" }).ToArray();
+    static readonly string[] OpenSkills = Ashore.Concat(new[] { "press " + Bar + "HeroXP", "frames 2" }).ToArray();
     const string Info = "Canvas/NEW_UI_aditional/Info_ship/";
     const string Book = "Canvas/NEW_UI_aditional/Skills/";
     const string Decks = "Canvas/NEW_UI_aditional/Team_managment_new/Decks/";
     const string Officers = Decks + "OfficersWindow/";
     const string Window = "Canvas/NEW_UI_aditional/UI_Equip/";
     const string Details = "Canvas/NEW_UI_aditional/UI_slot_details/";
+    const string OfferItem = "Canvas/NEW_UI_aditional/UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)";
 
     static string Play(string folder, params IEnumerable<string>[] parts)
     {
@@ -33,13 +37,15 @@ public class EquipmentTests
     public void ASkillIsLearntForAPointAndTheShipSailsFaster()
     {
         string folder = GameRun.NewSaveFolder();
-        string before = Play(folder, Start, OpenSkills, Do("click Skills.SelectSkill 9", "frames 1", "screen"));
+        string before = Play(folder, Start, OpenSkills, Do("press " + Book + "Skill9", "frames 1", "screen"));
         Assert.Equal("Navigator: the ship sails faster.", Line(before, Book + "Desription"));
         Assert.Equal("+1 speed", Line(before, Book + "Level0"));
         Assert.Equal("Learn", Line(before, Book + "LearnBtn/Text"));
         Assert.Equal("15", Line(before, Info + "Speed"));
 
-        string after = Play(folder, Start, OpenSkills, Do("click Skills.SelectSkill 9", "frames 1", "click Skills.Learn", "frames 2", "screen"), Save);
+        // Learnt, the last point is spent: Learn is pressed again in vain.
+        string after = Play(folder, Start, OpenSkills, Do("press " + Book + "Skill9", "frames 1", "press " + Book + "LearnBtn", "frames 2", "screen",
+            "press " + Book + "LearnBtn", "frames 2"), Save);
         Assert.Equal("0", Line(after, Book + "BookPanel/BooksHave"));
         Assert.Null(Line(after, Book + "LearnBtn/Text"));
         Assert.Equal("16", Line(after, Info + "Speed"));
@@ -65,9 +71,9 @@ public class EquipmentTests
     [Fact]
     public void LearningOneSkillOfAPairLocksTheOtherAndNoPointOffersNoLearning()
     {
-        string screen = Play(GameRun.NewSaveFolder(), Start, OpenSkills, Do("click Skills.SelectSkill 9", "click Skills.Learn", "frames 1",
-            "click Skills.WriteBook", "click H_Message.Yes_Click", "frames 2", "click Skills.SelectSkill 8", "frames 1", "screen",
-            "click Skills.SelectSkill 4", "frames 1", "screen", "click Skills.Learn", "click Skills.SelectSkill 0", "frames 1", "screen"));
+        string screen = Play(GameRun.NewSaveFolder(), Start, OpenSkills, Do("press " + Book + "Skill9", "press " + Book + "LearnBtn", "frames 1",
+            "click Skills.WriteBook", "click H_Message.Yes_Click", "frames 2", "press " + Book + "Skill8", "frames 1", "screen",
+            "press " + Book + "Skill4", "frames 1", "screen", "press " + Book + "LearnBtn", "press " + Book + "Skill0", "frames 1", "screen"));
         string[] parts = screen.Split(new[] { Book + "BookPanel/BooksHave: " }, System.StringSplitOptions.None);
         Assert.Equal(4, parts.Length);
         Assert.DoesNotContain("LearnBtn/Text", parts[1]);
@@ -87,7 +93,7 @@ public class EquipmentTests
             p["skills"]["sailsSpeed"] = 2;
             p["skills"]["shootDistance"] = 2;
         });
-        string screen = Play(folder, Start, OpenSkills, Do("screen", "click Skills.ResetAct", "frames 1", "click H_Message.Yes_Click", "frames 2", "screen"), Save);
+        string screen = Play(folder, Start, OpenSkills, Do("screen", "press " + Book + "ResetBtn", "frames 1", "click H_Message.Yes_Click", "frames 2", "screen"), Save);
         Assert.Contains(Book + "ResetBtn/Text: Reset", screen);
         Assert.Equal("3", Line(screen, Book + "BookPanel/BooksHave"));
         JObject profile = GameRun.Profile(folder);
@@ -113,7 +119,7 @@ public class EquipmentTests
     public void UpgradingACrewmanCostsHisRankPlusOneXpAndIsNotOfferedWithout()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, Start, OpenCrew, Do("click CrewmanShipMobile.ActionButtonClick", "frames 2", "screen"), Save);
+        string screen = Play(folder, Start, OpenCrew, Do("press " + Decks + "ShipDecks/ParuDeck/Crew/Crewman1(Clone)/Action", "frames 2", "screen"), Save);
         Assert.Equal("X 9", Line(screen, Decks + "ShipDecks/ParuDeck/Crew/Crewman1(Clone)/Count/Text"));
         Assert.Equal("X 1", Line(screen, Decks + "ShipDecks/ParuDeck/Crew/Crewman2(Clone)/Count/Text"));
         JObject profile = GameRun.Profile(folder);
@@ -127,7 +133,7 @@ public class EquipmentTests
             for (int i = 0; i < products.Count; i++)
                 if ((int)products[i] == XpPoint) p["itemCount"][i] = 1;
         });
-        string refused = Play(poor, Start, OpenCrew, Do("screen", "click CrewmanShipMobile.ActionButtonClick", "frames 2"), Save);
+        string refused = Play(poor, Start, OpenCrew, Do("screen", "press " + Decks + "ShipDecks/ParuDeck/Crew/Crewman1(Clone)/Action", "frames 2"), Save);
         Assert.DoesNotContain("/Action/Text", refused);
         profile = GameRun.Profile(poor);
         Assert.Equal(10, Count(profile, Sailor1));
@@ -138,8 +144,8 @@ public class EquipmentTests
     public void ASailOfficerIsAssignedToHisDeckThenRemovedAndTheShipFollows()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, Start, OpenCrew, Do("click DeckStatsMobile.OfficerSlotOnClick 0", "frames 1", "screen",
-            "click OfficersWindowMobile.ActionButtonOnClick", "frames 2", "screen"), Save, Do("click OfficersWindowMobile.ActionButtonOnClick", "frames 2", "screen"));
+        string screen = Play(folder, Start, OpenCrew, Do("press " + Decks + "ShipDecks/ParuDeck/ParuOfficers/Officer0", "frames 1", "screen",
+            "press " + Officers + "Action", "frames 2", "screen"), Save, Do("press " + Officers + "Action", "frames 2", "screen"));
         Assert.Equal("Sail officers", Line(screen, Officers + "Title"));
         Assert.Equal("Boatswain", Line(screen, Officers + "OfficerTitle"));
         Assert.Contains(Officers + "Stats/OfficerStat(Clone)/Value: +2", screen);
@@ -156,7 +162,9 @@ public class EquipmentTests
     {
         string screen = Play(GameRun.NewSaveFolder(), Start, Do("click ConfigPanel.CallEquipment", "frames 2", "click UI_Equip.CheckItems",
             "click UI_Equip.SelectCategory Parus", "click UI_Equip.ComparePanelToggle", "click UI_Equip.ComparePanelInit", "click EquipSlot_new.CompareClick",
-            "frames 1", "screen", "click EquipSlot_new.ClickME", "frames 1", "click ConfigPanel.ClickMainSlot", "frames 1", "screen"));
+            "frames 1", "screen", "click EquipSlot_new.ClickME", "frames 1", "click ConfigPanel.ClickMainSlot", "frames 1",
+            // At sea the spare sail offered is not fitted: the equip button is not there.
+            "press " + OfferItem, "frames 1", "press " + Actions + "FF_Equip", "frames 2", "click ConfigPanel.ClickMainSlot", "frames 1", "screen"));
         Assert.Equal(4, screen.Split('\n').Count(l => l.StartsWith(Window + "ItemList/Item(Clone)/Amount: 1")));
         Assert.Contains(Window + "SlotsPanel/EquipSlotSelector_Slot0/Text", screen);
         Assert.DoesNotContain("EquipSlotSelector_Slot3", screen);
@@ -174,8 +182,8 @@ public class EquipmentTests
     public void AFlagIsHoistedFromTheDecorWindowAndComesBackWithTheProfile()
     {
         string folder = GameRun.NewSaveFolder();
-        string[] flagSlot = { "click ConfigPanel.CallDecor", "frames 2", "click EquipSlot_new.ClickME", "frames 1" };
-        string screen = Play(folder, Start, flagSlot, Do("screen", "click PredlogItem.ClickOnMe", "frames 2"), Save);
+        string[] flagSlot = Ashore.Concat(new[] { "press " + Bar + "Decor", "frames 2", "click EquipSlot_new.ClickME", "frames 1" }).ToArray();
+        string screen = Play(folder, Start, flagSlot, Do("screen", "press " + OfferItem, "frames 2"), Save);
         Assert.Contains("UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)", screen);
         Assert.Equal(FlagEntry, (int)GameRun.Profile(folder)["allSlotsEqIndx"][51]);
 
@@ -189,8 +197,8 @@ public class EquipmentTests
     public void InPortASpareSailIsEquippedInPlaceOfTheOldAndTheShipSailsFaster()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, Start, ToPortAurora, Do("click ConfigPanel.CallEquipment", "frames 2", "click EquipSlot_new.ClickME", "frames 1",
-            "click PredlogItem.ClickOnMe", "frames 1", "screen", "click ConfigPanel.Click_Change_or_Equip", "frames 2", "screen"), Save);
+        string screen = Play(folder, Start, ToPortAurora, Do("press " + Bar + "Equipment", "frames 2", "click EquipSlot_new.ClickME", "frames 1",
+            "press " + OfferItem, "frames 1", "screen", "press " + Actions + "FF_Equip", "frames 2", "screen"), Save);
         Assert.Contains("Canvas/NEW_UI_aditional/FF_PANEL/FF_Equip/Text: Equip", screen);
         Assert.Contains(Info + "Speed: 15", screen);
         Assert.Equal("18", Line(screen, Info + "Speed"));
@@ -253,7 +261,7 @@ public class EquipmentTests
     {
         string folder = GameRun.SavedGame(p => p["itemProduct"][(int)p["allSlotsEqIndx"][59]] = ShipS3);
         int sail = (int)GameRun.Profile(folder)["allSlotsEqIndx"][0];
-        Play(folder, Start, ToPortAurora, Do("frames 200", "click ConfigPanel.CallEquipment", "frames 2",
+        Play(folder, Start, ToPortAurora, Do("frames 200", "press " + Bar + "Equipment", "frames 2",
             "drag " + Window + "SlotsPanel/Slot0 " + Window + "SlotsPanel/Slot3", "frames 2"), Save);
         JObject profile = GameRun.Profile(folder);
         Assert.Equal(-1, (int)profile["allSlotsEqIndx"][0]);
@@ -298,7 +306,7 @@ public class EquipmentTests
     public void InPortTheUnequipButtonTakesTheSailOffIntoTheHoldAndTheShipSlows()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, Start, ToPortAurora, Do("click ConfigPanel.CallEquipment", "frames 2", "press " + Window + "SlotsPanel/Slot0", "frames 1",
+        string screen = Play(folder, Start, ToPortAurora, Do("press " + Bar + "Equipment", "frames 2", "press " + Window + "SlotsPanel/Slot0", "frames 1",
             "press " + Actions + "FF_Unequip", "frames 2", "screen"), Save);
         Assert.Equal("10", Line(screen, Info + "Speed"));
         Assert.Equal(2, screen.Split('\n').Count(l => l.StartsWith(Offer)));
@@ -341,7 +349,7 @@ public class EquipmentTests
         });
         string screen = Play(folder, Start, ToPortAurora, Do("press Canvas/NEW_UI_aditional/UI_conf/Artefact", "frames 2",
             "press Canvas/NEW_UI_aditional/UI_conf_artef/Slot24", "frames 1", "screen",
-            "click PredlogItem.ClickOnMe", "frames 1", "press " + Actions + "FF_Equip", "frames 2", "screen"), Save);
+            "press " + OfferItem, "frames 1", "press " + Actions + "FF_Equip", "frames 2", "screen"), Save);
         // Each screen ends with the ship's compass.
         string[] parts = screen.Split(new[] { "Compass/Side3: E" }, System.StringSplitOptions.None);
         Assert.Equal(1, parts[0].Split('\n').Count(l => l.StartsWith(Offer)));

@@ -34,7 +34,7 @@ public class QuestTests
     }
 
     // The town's faction office and its quest number i (0-based), whose first window opens.
-    static string[] TakeQuest(int i) { return new[] { "click QWEST_window.CallWindow", "frames 5", "click QWEST_window.Run_QWEST " + i, "frames 80" }; }
+    static string[] TakeQuest(int i) { return new[] { "click QWEST_window.CallWindow", "frames 5", "press Canvas/NEW_UI_aditional/QWEST_window/Qwest" + i, "frames 80" }; }
 
     static int Reputation(JObject profile, int faction) { return (int)profile["fractions"]["fractionToPlayer"][faction]; }
 

@@ -22,10 +22,15 @@ public class TownTests
     static readonly string[] ToSanLorca = OnTheMap.Concat(new[] { "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords 0.7156 -0.171", "frames 450" }).ToArray();
     // After a second the game may save again (SaveLoadUtils' cooldown).
     static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
-    static readonly string[] OpenMarket = { "click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "click NEW_UI_aditional.onHoldPointUP 1", "frames 2" };
-    static readonly string[] OpenHold = { "click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "click NEW_UI_aditional.onHoldPointUP 0", "frames 2" };
-    static readonly string[] OpenStorage = { "click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "click NEW_UI_aditional.onHoldPointUP 2", "frames 2" };
-    const string GoodsTab = "click UI_Hold.SelectCategory 6";
+    const string Trade = "press Canvas/NEW_UI_aditional/UI_conf/Trum";
+    static readonly string[] OpenMarket = { Trade, "frames 2", "click NEW_UI_aditional.onHoldPointUP 1", "frames 2" };
+    static readonly string[] OpenHold = { Trade, "frames 2", "click NEW_UI_aditional.onHoldPointUP 0", "frames 2" };
+    static readonly string[] OpenStorage = { Trade, "frames 2", "click NEW_UI_aditional.onHoldPointUP 2", "frames 2" };
+    const string Hold = "Canvas/NEW_UI_aditional/UI_Hold/";
+    const string GoodsTab = "press " + Hold + "Category5";
+    const string SellOne = "press " + Hold + "SellWindow/SellOnePanel/SellOne", SellTen = "press " + Hold + "SellWindow/SellTenPanel/SellTen";
+    static readonly string[] Amount = { "press " + Hold + "AmountLeft", "press " + Hold + "AmountCenter", "press " + Hold + "AmountRight" };
+    const string Repair = "press Canvas/Services_Repair/UI_RepairServ/Repair";
     const string MarketCount = "Canvas/NEW_UI_aditional/UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)/Count";
 
     // The crew aboard: gun crew, sailors, boarders and wounded of ranks 1 to 5 (TC_1 .. TW_5).
@@ -112,8 +117,8 @@ public class TownTests
     public void TheMarketSellsTheTownsGoodsAtItsMarkUpAndTheHoldGetsHeavier()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, ToSanLorca, OpenMarket, Do(GoodsTab, "frames 2", "screen", "click UI_Hold.SelectAmount 1", "click UI_Hold.SellOne", "frames 2", "screen",
-            "press Canvas/NEW_UI_aditional/UI_Hold/ItemsPanel/Scroll/ItemList/Item2", "click UI_Hold.SelectAmount 0", "click UI_Hold.SellOne", "frames 2"), Save);
+        string screen = Play(folder, ToSanLorca, OpenMarket, Do(GoodsTab, "frames 2", "screen", Amount[1], SellOne, "frames 2", "screen",
+            "press Canvas/NEW_UI_aditional/UI_Hold/ItemsPanel/Scroll/ItemList/Item2", Amount[0], SellOne, "frames 2"), Save);
         Assert.Equal(new[] { "Rum", "Tobacco" }, Lines(screen, "Canvas/NEW_UI_aditional/UI_Hold/ItemName").Distinct());
         // 10 rum at 30 and 1 tobacco at 45, +10%.
         Assert.Equal(new[] { "-330", "-50" }, Lines(screen, "Canvas/NEW_UI_aditional/UI_Hold/SellWindow/SellOnePanel/Price").Where(p => p != "").Distinct());
@@ -129,7 +134,7 @@ public class TownTests
     public void GoodsAreSoldFromTheHold()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, ToPortAurora, OpenHold, Do(GoodsTab, "frames 2", "click UI_Hold.SelectAmount 0", "click UI_Hold.SellOne", "frames 2",
+        string screen = Play(folder, ToPortAurora, OpenHold, Do(GoodsTab, "frames 2", Amount[0], SellOne, "frames 2",
             "click ConfigPanel.Dec_valuer", "click ConfigPanel.Dec_valuer", "click ConfigPanel.Inc_valuer", "frames 2", "screen", "click ConfigPanel.SELL_Selected", "frames 2"), Save);
         Assert.Equal("SELL 1", Line(screen, "Canvas/NEW_UI_aditional/UI_Hold/SellWindow/SellOnePanel/Title"));
         // The offer panel's counter starts at the 4 left, then -1 -1 +1: 3 sold at 24.
@@ -143,9 +148,9 @@ public class TownTests
     public void GoodsAreMovedToTheWarehouseAndBack()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, ToPortAurora, OpenHold, Do(GoodsTab, "frames 2", "click UI_Hold.SelectAmount 0", "click UI_Hold.SellTen", "frames 2",
+        string screen = Play(folder, ToPortAurora, OpenHold, Do(GoodsTab, "frames 2", Amount[0], SellTen, "frames 2",
             "click ConfigPanel.DropAllToStorage", "click NEW_UI_aditional.onHoldPointUP 2", GoodsTab, "frames 2", "screen",
-            "click UI_Hold.SelectAmount 0", "click UI_Hold.SellTen", "frames 2", "screen"), Save);
+            Amount[0], SellTen, "frames 2", "screen"), Save);
         Assert.Equal(new[] { "5", "4" }, Lines(screen, "Canvas/NEW_UI_aditional/UI_Hold/ItemAmountParam").Distinct());
         JObject profile = GameRun.Profile(folder);
         Assert.Equal(1, GameRun.Count(profile, Rum));
@@ -163,13 +168,13 @@ public class TownTests
     public void BuyingWithoutEnoughGoldIsRefusedAndAnOverloadingBuyIsAskedFirst()
     {
         string poor = GameRun.SavedGame(p => p["piastresAmount"] = 20);
-        Play(poor, ToPortAurora, OpenMarket, Do(GoodsTab, "frames 2", "click UI_Hold.SellOne", "frames 2", "click ConfigPanel.BUY_DEFAULT"), Save);
+        Play(poor, ToPortAurora, OpenMarket, Do(GoodsTab, "frames 2", SellOne, "frames 2", "press Canvas/NEW_UI_aditional/FF_PANEL/FF_BuySimple"), Save);
         JObject refused = GameRun.Profile(poor);
         Assert.Equal(20, Gold(refused));
         Assert.Equal(5, GameRun.Count(refused, Rum));
 
         string rich = GameRun.SavedGame(p => p["piastresAmount"] = 3000);
-        string screen = Play(rich, ToPortAurora, OpenMarket, Do(GoodsTab, "frames 2", "click UI_Hold.SelectAmount 2", "click UI_Hold.SellOne", "frames 2", "screen",
+        string screen = Play(rich, ToPortAurora, OpenMarket, Do(GoodsTab, "frames 2", Amount[2], SellOne, "frames 2", "screen",
             "click H_Message.Yes_Click", "frames 2"), Save);
         Assert.Contains("H_Message/MsgWin/Text: The hold is overloaded.", screen);
         Assert.Matches("Canvas/H_Notify/Notify[0-9]/Text: Overload!", screen);
@@ -185,7 +190,9 @@ public class TownTests
     public void AtSeaGoodsAreThrownOverboard()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, Do("frames 600"), OpenHold, Do(GoodsTab, "frames 2", "screen", "click UI_Hold.SelectAmount 0", "click UI_Hold.SellOne", "frames 2"), Save);
+        // On the map at the start the config bar is hidden: the hold is opened by its method.
+        string screen = Play(folder, Do("frames 600", "click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "click NEW_UI_aditional.onHoldPointUP 0", "frames 2",
+            GoodsTab, "frames 2", "screen", Amount[0], SellOne, "frames 2"), Save);
         Assert.Equal("THROW AWAY 1", Line(screen, "Canvas/NEW_UI_aditional/UI_Hold/SellWindow/SellOnePanel/Title"));
         string[] capacity = Lines(screen, "Canvas/NEW_UI_aditional/UI_Hold/Capacity");
         Assert.Equal(Cargo(capacity[0]) - 1, Cargo(capacity[capacity.Length - 1]));
@@ -200,7 +207,7 @@ public class TownTests
         // A saved game whose hull is down to 400 of 1300 (ShipS1 1000 + Hull01 300).
         System.Action<JObject> damaged = p => p["shipCaseHP"] = new JArray(Enumerable.Repeat(400, ((JArray)p["shipCaseHP"]).Count));
         string folder = GameRun.SavedGame(damaged);
-        string screen = Play(folder, ToPortAurora, Do("click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "screen", "click Services_Repair.Repair_Act_Btn", "frames 2"), Save);
+        string screen = Play(folder, ToPortAurora, Do(Trade, "frames 2", "screen", Repair, "frames 2"), Save);
         Assert.Equal("100%", Line(screen, "Canvas/Services_Repair/UI_RepairServ/Pricing_Perc"));
         // 900 points missing x AdvCnfg.MulPriceRepair 0.5 x the difficulty.
         Assert.Equal("450", Line(screen, "Canvas/Services_Repair/UI_RepairServ/Pricing_Piastr"));
@@ -209,7 +216,7 @@ public class TownTests
         Assert.Equal(1300, repaired["shipCaseHP"].Max(hp => (int)hp));
 
         string poor = GameRun.SavedGame(p => { damaged(p); p["piastresAmount"] = 100; });
-        Play(poor, ToPortAurora, Do("click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "click Services_Repair.Repair_Act_Btn", "frames 2"), Save);
+        Play(poor, ToPortAurora, Do(Trade, "frames 2", Repair, "frames 2"), Save);
         JObject refused = GameRun.Profile(poor);
         Assert.Equal(100, Gold(refused));
         Assert.Equal(400, refused["shipCaseHP"].Max(hp => (int)hp));
@@ -219,8 +226,8 @@ public class TownTests
     public void HalfTheRepairSetOnTheSliderCostsHalfAndMendsHalf()
     {
         string folder = GameRun.SavedGame(p => p["shipCaseHP"] = new JArray(Enumerable.Repeat(400, ((JArray)p["shipCaseHP"]).Count)));
-        string screen = Play(folder, ToPortAurora, Do("click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "slide Canvas/Services_Repair/UI_RepairServ/RepairVal 50",
-            "frames 1", "screen", "click Services_Repair.Repair_Act_Btn", "frames 2"), Save);
+        string screen = Play(folder, ToPortAurora, Do(Trade, "frames 2", "slide Canvas/Services_Repair/UI_RepairServ/RepairVal 50",
+            "frames 1", "screen", Repair, "frames 2"), Save);
         Assert.Equal(new[] { "50%", "50%" }, Lines(screen, "Canvas/Services_Repair/UI_RepairServ/Pricing_Perc"));
         // Half of the 900 points missing, then half of the 450 left.
         Assert.Equal(new[] { "225", "112" }, Lines(screen, "Canvas/Services_Repair/UI_RepairServ/Pricing_Piastr"));
@@ -240,8 +247,8 @@ public class TownTests
     public void TheTavernHiresCrewForGoldUpToTheShipsRoom()
     {
         string folder = GameRun.NewSaveFolder();
-        var hires = Enumerable.Repeat("click ConfigPanel.Click_HIRE_BTN 2", 11).ToArray();
-        string screen = Play(folder, ToPortAurora, Do("click ConfigPanel.Call_TeamWindow", "frames 2"), hires, Do("frames 2"), Save);
+        var hires = Enumerable.Repeat("press Canvas/NEW_UI_aditional/Team_managment_new/TabernBG/Hire", 11).ToArray();
+        string screen = Play(folder, ToPortAurora, Do("press Canvas/NEW_UI_aditional/UI_conf/Team", "frames 2"), hires, Do("frames 2"), Save);
         Assert.Contains("H_Message/MsgWin/Text: The crew is full.", screen);
         JObject profile = GameRun.Profile(folder);
         int hired = GameRun.Count(profile, GunCrew2);
@@ -256,7 +263,7 @@ public class TownTests
     public void TheFactionOfficeShowsTheTownsReputationAndGivesItsQuests()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 2", "screen", "click QWEST_window.Run_QWEST 0", "frames 2",
+        string screen = Play(folder, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 2", "screen", "press " + Office + "Qwest0", "frames 2",
             "click QWEST_window.CallWindow", "frames 2"), Save);
         Assert.Equal("Neutral", Line(screen, Office + "ReputationText"));
         Assert.Equal("0", Line(screen, Office + "ReputationPoints"));
@@ -283,7 +290,7 @@ public class TownTests
         string poor = Copy(folder);
         string screen = Play(folder, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 2", "click QWEST_window.CALL_SPEC 7", "frames 2",
             "click QWEST_window.CALL_SPEC 5", "frames 2", "screen", "click QWEST_window.CALL_SPEC 55",
-            "click QWEST_window.CALL_SPEC 8", "click QWEST_window.CALL_SPEC 3", "click QWEST_window.CALL_SPEC 0", "frames 2"), Save);
+            "click QWEST_window.CALL_SPEC 8", "click QWEST_window.CALL_SPEC 3", "press " + Office + "Fraction_spec_panel/Spec0", "frames 2"), Save);
         // Rating (7) costs 500; the bank takes up to 1000 (5) and gives back up to 1000 (55).
         Assert.Equal(new[] { "500", "0" }, Lines(screen, Office + "Bank_output"));
         JObject profile = GameRun.Profile(folder);
@@ -314,7 +321,7 @@ public class TownTests
     public void TheComparePanelShowsAMarketItemBesideTheEquippedOne()
     {
         const string panel = "Canvas/NEW_UI_aditional/UI_Hold/ComparePanel/";
-        string screen = Play(GameRun.NewSaveFolder(), ToSanLorca, OpenMarket, Do("click UI_Hold.SelectCategory 3", "frames 2",
+        string screen = Play(GameRun.NewSaveFolder(), ToSanLorca, OpenMarket, Do("press " + Hold + "Category2", "frames 2",
             "press Canvas/NEW_UI_aditional/UI_Hold/Compare", "frames 30", "press " + panel + "CompareList/CompareItem(Clone)", "frames 2"));
         Assert.Equal("Silk sails", Line(screen, panel + "item1Name"));
         Assert.Equal("(MARKETPLACE)", Line(screen, panel + "item1Hold"));

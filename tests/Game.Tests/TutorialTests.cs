@@ -22,9 +22,9 @@ public class TutorialTests
     static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
 
     // The wind lesson up to its first task: the lesson's sea, the wind's window read.
-    static readonly string[] WindLessonBegun = { "click QWEST_window.Run_QWEST 0", "frames 20", "screen", Accept, "frames 5", "screen" };
+    static readonly string[] WindLessonBegun = { "press Canvas/NEW_UI_aditional/QWEST_window/Qwest0", "frames 20", "screen", Accept, "frames 5", "screen" };
 
-    static string[] Lesson(int number) { return new[] { "click QWEST_window.Run_QWEST " + (number - 1), "frames 20" }; }
+    static string[] Lesson(int number) { return new[] { "press Canvas/NEW_UI_aditional/QWEST_window/Qwest" + (number - 1), "frames 20" }; }
 
     static string[] Hold(string key, int frames) { return Enumerable.Repeat("key " + key, frames).ToArray(); }
 
@@ -81,11 +81,12 @@ public class TutorialTests
         string screen = Play(folder, ToAcademyOffice, Lesson(9), Do("frames 40", "screen", Accept, "frames 10",
             // The cheap town is the academy itself: the player goes ashore again, opens the market's goods and buys the cargo.
             "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120", "screen",
-            "click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "click ConfigPanel.Show_MARKET_TOWAR NONE", "frames 2", "click PredlogItem.ClickOnMe", "frames 2",
+            "press Canvas/NEW_UI_aditional/UI_conf/Trum", "frames 2", "click ConfigPanel.Show_MARKET_TOWAR NONE", "frames 2",
+            "press Canvas/NEW_UI_aditional/UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)", "frames 2",
             "screen", "press Canvas/NEW_UI_aditional/FF_PANEL/FF_BuySimple", "frames 5", "screen",
             // Out at sea the lesson shows the dear town and sails there.
             "click ConfigPanel.Call_Exit", "frames 200", "screen", Accept, "frames 1000", "screen",
-            "click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "click NEW_UI_aditional.onHoldPointUP 0", "frames 2", "click UI_Hold.SelectCategory 6", "frames 2",
+            "press Canvas/NEW_UI_aditional/UI_conf/Trum", "frames 2", "click NEW_UI_aditional.onHoldPointUP 0", "frames 2", "press Canvas/NEW_UI_aditional/UI_Hold/Category5", "frames 2",
             "press Canvas/NEW_UI_aditional/UI_Hold/ItemsPanel/Scroll/ItemList/Item3", "frames 2", "screen", "press Canvas/NEW_UI_aditional/FF_PANEL/FF_Sell", "frames 5",
             "screen", Accept, "frames 5", "click ConfigPanel.Call_Exit", "frames 100"), Save);
 
@@ -115,8 +116,8 @@ public class TutorialTests
     public void LeavingTheCheapTownWithoutBuyingTakesTheTradeLessonBackToTheVisit()
     {
         string folder = GameRun.NewSaveFolder();
-        string[] market = { "click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "click ConfigPanel.Show_MARKET_TOWAR NONE", "frames 2", "click PredlogItem.ClickOnMe",
-            "frames 2", "screen", "click ConfigPanel.Call_BACK", "frames 2" };
+        string[] market = { "press Canvas/NEW_UI_aditional/UI_conf/Trum", "frames 2", "click ConfigPanel.Show_MARKET_TOWAR NONE", "frames 2",
+            "press Canvas/NEW_UI_aditional/UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)", "frames 2", "screen", "click ConfigPanel.Call_BACK", "frames 2" };
         string screen = Play(folder, ToAcademyOffice, Lesson(9), Do("frames 40", Accept, "frames 10", "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120"),
             market, Do("click ConfigPanel.Call_Exit", "frames 60"), Save, Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120"), market);
 
@@ -133,7 +134,7 @@ public class TutorialTests
         // The captain's skill book read once before the office (the book's Skills is awake from then on).
         string[] office = ToAcademy.Concat(new[] { "click ConfigPanel.CallHeroXP", "frames 2", "click QWEST_window.CallWindow", "frames 5" }).ToArray();
         string screen = Play(folder, office, Lesson(10), Do("screen", "press Canvas/NEW_UI_aditional/UI_conf/HeroXP", "frames 5", "screen", Accept, "frames 5",
-            "click Skills.SelectSkill 5", "frames 5", "screen", "press Canvas/NEW_UI_aditional/Skills/LearnBtn(Clone)", "frames 10", "screen", Accept, "frames 10",
+            "press Canvas/NEW_UI_aditional/Skills/Skill5", "frames 5", "screen", "press Canvas/NEW_UI_aditional/Skills/LearnBtn(Clone)", "frames 10", "screen", Accept, "frames 10",
             "click ConfigPanel.Call_Exit", "frames 100"), Save);
 
         // The lesson's profile has two skill points; the real captain has one and keeps it.
