@@ -33,7 +33,9 @@ public static partial class GameScene
     {
         GameObject hud = ui.gameObject;
         hud.AddComponent<CanvasGroup>();
+        // The map's HUD: its button sets sail from the map (to the chosen place, or the fight on the bar).
         ui.UI_map = Scenes.Child(hud, "UI_map");
+        UiButton(ui.UI_map, "SetSail", ui.Ship_Map_TimeGoStop_nodelegat);
         ui.UI_base_down = Scenes.Child(hud, "UI_base_down");
         ui.UI_base_MENU_HELP = Scenes.Child(hud, "UI_base_MENU_HELP");
         ui.UI_morale = Scenes.Child(hud, "UI_morale");

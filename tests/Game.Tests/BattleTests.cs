@@ -15,7 +15,7 @@ public class BattleTests
     // The player opens the map from the sea and the sea is loaded; sails to the pirates' fight marker (Pirates_1) and sets sail
     // there: the map closes on the sea and the fight begins.
     static readonly string[] OnTheMap = { "frames 600", "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0", "frames 5" };
-    static readonly string[] ToSea = { "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120" };
+    static readonly string[] ToSea = { "press Canvas/NEW_UI_aditional/UI_map/SetSail", "frames 120" };
     static readonly string[] ToThePirates = OnTheMap.Concat(new[] { "click NewGlobalMap.ShipGotoCoords 0.016 0.325", "frames 600" }).Concat(ToSea).ToArray();
     static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
     const string MapButton = "Canvas/NEW_UI_aditional/UI_SwitchToMap";
@@ -136,7 +136,7 @@ public class BattleTests
         // 70 frames (1.4 s) later they are loaded in dry weather and still loading in the rain (half the pace).
         var commands = new List<string>(OnTheMap);
         for (int roll = 0; roll < 6; roll++)
-            commands.AddRange(new[] { "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 16", "click WeatherController.SetWeather true",
+            commands.AddRange(new[] { "press Canvas/NEW_UI_aditional/UI_map/SetSail", "frames 16", "click WeatherController.SetWeather true",
                 "frames 70", "screen", "press " + MapButton, "frames 60" });
         string screen = Play(GameRun.NewSaveFolder(), commands);
         string[] reload = Lines(screen, ReloadLeft);

@@ -16,7 +16,7 @@ public class EquipmentTests
     static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
     // The game starts on the map; the map closed, the ship is in Port Aurora and the config bar shows.
     const string Bar = "Canvas/NEW_UI_aditional/UI_conf/";
-    static readonly string[] Ashore = { "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120" };
+    static readonly string[] Ashore = { "press Canvas/NEW_UI_aditional/UI_map/SetSail", "frames 120" };
     // The equipment window first: the crew window that the start leaves open is closed by it.
     static readonly string[] OpenCrew = Ashore.Concat(new[] { "press " + Bar + "Equipment", "frames 1", "press " + Bar + "Team", "frames 2" }).ToArray();
     static readonly string[] OpenSkills = Ashore.Concat(new[] { "press " + Bar + "HeroXP", "frames 2" }).ToArray();

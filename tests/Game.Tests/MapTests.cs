@@ -13,7 +13,7 @@ public class MapTests
 
     // The player opens the map from the sea (the map button, ConfigPanel.Call_Exit) and the sea's grid is loaded.
     static readonly string[] OnTheMap = { "frames 600", "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0", "frames 5" };
-    static readonly string[] ToSea = { "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120" };
+    static readonly string[] ToSea = { "press Canvas/NEW_UI_aditional/UI_map/SetSail", "frames 120" };
     // The ship's place on the map written into the profile (NewGlobalMap.SaveRespawnParameters), then saved after the save cooldown.
     static readonly string[] SavePosition = { "frames 70", "click NewGlobalMap.SaveRespawnParameters", "click H_Core.SaveOnNextFrame", "frames 2" };
 

@@ -396,7 +396,7 @@ public class QuestTests
     public void TheReefsMicroEventSpawnsItsPiratesAndPaysForTheChart()
     {
         string folder = SavedGame(p => { }, e => SetQuest(e, "Micro_1", true, 0));
-        string screen = Play(folder, OnTheMap, SailTo(0.3f, -0.6f, 150), Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 200",
+        string screen = Play(folder, OnTheMap, SailTo(0.3f, -0.6f, 150), Do("press Canvas/NEW_UI_aditional/UI_map/SetSail", "frames 200",
             "click ConfigPanel.Call_Exit", "frames 120", "screen"), Accept, Save);
         Assert.Equal("Pirates lay in wait at the reef. You slip past them and find a chart of the passage in the water.", Line(screen, Window + "Text"));
         Assert.Equal("+100", Line(screen, Window + "Reward0/Count"));
@@ -413,7 +413,7 @@ public class QuestTests
     {
         string folder = SavedGame(p => { }, e => SetQuest(e, "Micro_1", true, 3));
         JObject before = GameRun.Profile(folder);
-        string screen = Play(folder, OnTheMap, SailTo(0.5f, -0.7f, 300), Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 200", "key A"),
+        string screen = Play(folder, OnTheMap, SailTo(0.5f, -0.7f, 300), Do("press Canvas/NEW_UI_aditional/UI_map/SetSail", "frames 200", "key A"),
             Enumerable.Repeat("key S", 60), Do("frames 600", "screen"), Accept, Save);
         Assert.Equal("Following the stars, you find the passage and the old gates open before you. The pirates' cache is yours.", Line(screen, Window + "Text"));
         Assert.Equal(new[] { "+300", "+20" }, new[] { 0, 1 }.Select(i => Line(screen, Window + "Reward" + i + "/Count")));
@@ -429,7 +429,7 @@ public class QuestTests
     public void TheCovesWatchtowerSunkByTheBroadsidesEndsTheReefQuest()
     {
         string folder = SavedGame(p => { }, e => SetQuest(e, "Micro_1", true, 7));
-        string screen = Play(folder, OnTheMap, SailTo(0.45f, -0.8f, 300), Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 1700", "screen"), Accept, Save);
+        string screen = Play(folder, OnTheMap, SailTo(0.45f, -0.8f, 300), Do("press Canvas/NEW_UI_aditional/UI_map/SetSail", "frames 1700", "screen"), Accept, Save);
         Assert.Equal("The pirates' watchtower in the cove is sunk. The lookouts pay you for it.", Line(screen, Window + "Text"));
         Assert.Equal("+200", Line(screen, Window + "Reward0/Count"));
         JObject profile = GameRun.Profile(folder);

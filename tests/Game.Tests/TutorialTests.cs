@@ -80,7 +80,7 @@ public class TutorialTests
         string folder = GameRun.NewSaveFolder();
         string screen = Play(folder, ToAcademyOffice, Lesson(9), Do("frames 40", "screen", Accept, "frames 10",
             // The cheap town is the academy itself: the player goes ashore again, opens the market's goods and buys the cargo.
-            "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120", "screen",
+            "press Canvas/NEW_UI_aditional/UI_map/SetSail", "frames 120", "screen",
             "press Canvas/NEW_UI_aditional/UI_conf/Trum", "frames 2", "click ConfigPanel.Show_MARKET_TOWAR NONE", "frames 2",
             "press Canvas/NEW_UI_aditional/UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)", "frames 2",
             "screen", "press Canvas/NEW_UI_aditional/FF_PANEL/FF_BuySimple", "frames 5", "screen",
@@ -118,8 +118,8 @@ public class TutorialTests
         string folder = GameRun.NewSaveFolder();
         string[] market = { "press Canvas/NEW_UI_aditional/UI_conf/Trum", "frames 2", "click ConfigPanel.Show_MARKET_TOWAR NONE", "frames 2",
             "press Canvas/NEW_UI_aditional/UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)", "frames 2", "screen", "press Canvas/NEW_UI_aditional/BackBtn/Button", "frames 2" };
-        string screen = Play(folder, ToAcademyOffice, Lesson(9), Do("frames 40", Accept, "frames 10", "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120"),
-            market, Do("click ConfigPanel.Call_Exit", "frames 60"), Save, Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120"), market);
+        string screen = Play(folder, ToAcademyOffice, Lesson(9), Do("frames 40", Accept, "frames 10", "press Canvas/NEW_UI_aditional/UI_map/SetSail", "frames 120"),
+            market, Do("click ConfigPanel.Call_Exit", "frames 60"), Save, Do("press Canvas/NEW_UI_aditional/UI_map/SetSail", "frames 120"), market);
 
         // Left unbought, the cargo goes off the market and the lesson waits for the visit again; the next visit offers it again.
         Assert.Equal(3, (int)Event(folder, "t_quest_9")["EXE"]);
