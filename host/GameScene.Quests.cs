@@ -12,28 +12,35 @@ public static partial class GameScene
         GameObject window = UiWindow(journal.gameObject, "UI_Journal");
         ui.UI_Journal = window;
         journal.SelectorDownMenu = Scenes.Child(window, "SelectorDownMenu").transform;
-        journal.Btn_Task = UiButton(window, "Btn_Task").transform;
-        journal.Btn_Lege = UiButton(window, "Btn_Lege").transform;
-        journal.Btn_Immu = UiButton(window, "Btn_Immu").transform;
-        journal.Btn_Frac = UiButton(window, "Btn_Frac").transform;
-        journal.Btn_Stat = UiButton(window, "Btn_Stat").transform;
-        SceneFile.Set(journal, "linkToQuestText", UiText(window, "LinkToQuest"));
+        journal.Btn_Task = UiButton(window, "Btn_Task", journal.Task_refresh).transform;
+        journal.Btn_Lege = UiButton(window, "Btn_Lege", journal.Legend_refresh).transform;
+        journal.Btn_Immu = UiButton(window, "Btn_Immu", journal.Goods_refresh).transform;
+        journal.Btn_Frac = UiButton(window, "Btn_Frac", journal.Status_Refresh).transform;
+        journal.Btn_Stat = UiButton(window, "Btn_Stat", journal.Statistic_Refresh).transform;
+        UiButton(window, "Close", journal.Close_Journal);
 
         journal.Task = Scenes.Child(window, "Task");
         journal.Task_describe = UiWindow(journal.Task, "Task_describe");
         journal.Task_ev_desc = UiText(journal.Task_describe, "Description");
         journal.Task_ev_choose = UiText(journal.Task_describe, "Choose");
         SceneFile.Set(journal, "taskDescribeScroll", journal.Task_describe.AddComponent<ScrollRect>());
+        // The chosen task's button shows its place on the map; its "go to" label shows while the map is open.
+        SceneFile.Set(journal, "linkToQuestText", UiText(UiButton(journal.Task_describe, "ShowQuestOnMap", journal.ShowQuestOnMap).gameObject, "LinkToQuest"));
         journal.Task_show_on_map = Scenes.Child(journal.Task_describe, "ShowOnMap", typeof(Toggle)).GetComponent<Toggle>();
+        journal.Task_show_on_map.onValueChanged.AddPersistentListener(journal.OnTaskShowOnMapValueChanged);
         journal.SelectorLINE_task = UiWindow(journal.Task, "SelectorLINE_task").GetComponent<RectTransform>();
-        journal.Task_next = UiButton(journal.Task, "Next");
-        journal.Task_prev = UiButton(journal.Task, "Prev");
+        journal.Task_next = UiButton(journal.Task, "Next", journal.Task_next_ACT);
+        journal.Task_prev = UiButton(journal.Task, "Prev", journal.Task_prev_ACT);
         journal.Task_pages_out = UiText(journal.Task, "Pages");
         journal.Task_List = new GameObject[10];
         var toggles = new Toggle[10];
+        // A task's line shows the task; its toggle shows it on the map.
         for (int i = 0; i < 10; i++)
         {
-            GameObject line = Scenes.Child(journal.Task, "Task" + i, typeof(Text), typeof(Toggle));
+            int index = i;
+            GameObject line = Scenes.Child(journal.Task, "Task" + i, typeof(Text), typeof(Toggle), typeof(Button));
+            line.GetComponent<Button>().onClick.AddPersistentListener<int>(journal.Task_List_Click, i);
+            line.GetComponent<Toggle>().onValueChanged.AddPersistentListener(isOn => journal.OnTaskShowOnMapLine(index));
             Scenes.Child(line, "Flag", typeof(Image));
             Scenes.Child(line, "New", typeof(Image));
             Scenes.Child(line, "Mark", typeof(Image));
@@ -45,25 +52,34 @@ public static partial class GameScene
 
         journal.Legend = UiWindow(window, "Legend");
         journal.SelectorLINE_legend = UiWindow(journal.Legend, "SelectorLINE_legend").GetComponent<RectTransform>();
-        journal.Legend_next = UiButton(journal.Legend, "Next");
-        journal.Legend_prev = UiButton(journal.Legend, "Prev");
+        journal.Legend_next = UiButton(journal.Legend, "Next", journal.Legend_next_act);
+        journal.Legend_prev = UiButton(journal.Legend, "Prev", journal.Legend_prev_act);
         journal.Legend_pages_out = UiText(journal.Legend, "Pages");
         journal.Legend_Image = Scenes.Child(journal.Legend, "Image", typeof(Image)).GetComponent<Image>();
         journal.Legend_Describe = UiText(Scenes.Child(journal.Legend, "DescribeScroll", typeof(ScrollRect)), "Describe");
         journal.Legend_List = new GameObject[10];
-        for (int i = 0; i < 10; i++) journal.Legend_List[i] = UiText(journal.Legend, "Legend" + i).gameObject;
+        for (int i = 0; i < 10; i++)
+        {
+            journal.Legend_List[i] = UiText(journal.Legend, "Legend" + i).gameObject;
+            journal.Legend_List[i].AddComponent<Button>().onClick.AddPersistentListener<int>(journal.LegendClick, i);
+        }
 
         journal.Goods = UiWindow(window, "Goods");
         journal.SelectorLINE_goods = UiWindow(journal.Goods, "SelectorLINE_goods").GetComponent<RectTransform>();
-        journal.Goods_next = UiButton(journal.Goods, "Next");
-        journal.Goods_prev = UiButton(journal.Goods, "Prev");
+        journal.Goods_next = UiButton(journal.Goods, "Next", journal.Goods_next_act);
+        journal.Goods_prev = UiButton(journal.Goods, "Prev", journal.Goods_prev_act);
         journal.Goods_pages_out = UiText(journal.Goods, "Pages");
         journal.Goods_List = new GameObject[3];
-        for (int i = 0; i < 3; i++) journal.Goods_List[i] = UiButton(journal.Goods, "GoodsList" + i).gameObject;
+        for (int i = 0; i < 3; i++)
+        {
+            journal.Goods_List[i] = UiButton(journal.Goods, "GoodsList" + i).gameObject;
+            journal.Goods_List[i].GetComponent<Button>().onClick.AddPersistentListener<int>(journal.Goods_category, i);
+        }
         journal.Goods_Tovars = new GameObject[9];
         for (int i = 0; i < 9; i++)
         {
             GameObject tovar = UiButton(journal.Goods, "Tovar" + i).gameObject;
+            tovar.GetComponent<Button>().onClick.AddPersistentListener<int>(journal.Goods_Show_Descr, i);
             UiText(tovar, "Name");
             Scenes.Child(tovar, "Icon", typeof(Image));
             journal.Goods_Tovars[i] = tovar;

@@ -12,9 +12,9 @@ public static partial class GameScene
         GameObject offers = Scenes.Child(town, "Offers", typeof(Image));
         config.OffersOutput = UiText(offers, "Output");
         offers.SetActive(false);
-        config.Twn_Btn_MAIL = UiButton(town, "Twn_Btn_MAIL").gameObject;
-        config.Twn_Btn_MAIL_TownVisit = UiButton(town, "Twn_Btn_MAIL_TownVisit").gameObject;
-        config.AvailableQwestsCounter = UiBadge(UiButton(town, "QwestButton").gameObject, "AvailableQwestsCounter");
+        config.Twn_Btn_MAIL = UiButton(town, "Twn_Btn_MAIL", config.Call_MAIL).gameObject;
+        config.Twn_Btn_MAIL_TownVisit = UiButton(town, "Twn_Btn_MAIL_TownVisit", config.Call_MAIL_townVisit).gameObject;
+        config.AvailableQwestsCounter = UiBadge(UiButton(town, "QwestButton", Find<QWEST_window>().CallWindow).gameObject, "AvailableQwestsCounter");
         config.AvailableQwestsCounter.gameObject.SetActive(false);
         GameObject upgrade = UiButton(town, "TownUpgradeBtn").gameObject;
         upgrade.SetActive(false);

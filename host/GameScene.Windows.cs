@@ -130,7 +130,7 @@ public static partial class GameScene
         config.Money_panel = config.MoneyOut.GetComponent<RectTransform>();
         config.PiastrOutputPC = UiText(config.MoneyOut, "Piastres");
         SceneFile.None(config, "GoldOutput");
-        config.MoneyPlusIcon = Scenes.Child(config.MoneyOut, "Plus", typeof(Image), typeof(Button));
+        config.MoneyPlusIcon = UiButton(config.MoneyOut, "Plus", ui.OnGoldClicked).gameObject;
         config.Repair_PIASTRES = UiWindow(config.MoneyOut, "Repair_PIASTRES");
         config.MoneyOutMobile = Scenes.Child(hud, "MoneyOutMobile");
         config.PiastrOutputMobile = UiText(config.MoneyOutMobile, "Piastres");

@@ -115,7 +115,7 @@ public class ProfileTests
         WriteLines(folder, "nw_save10.save", OldMap());
 
         string screen = GameRun.Run(folder, "frames 600", "screen", "click H_Core.STRICT_LOAD False False True", "frames 100",
-            "press Canvas/NEW_UI_aditional/UI_journBtn", "click Journal.Statistic_Refresh", "frames 1", "screen",
+            "press Canvas/NEW_UI_aditional/UI_journBtn", "press Canvas/Journal/UI_Journal/Btn_Stat", "frames 1", "screen",
             "click H_Core.SaveOnNextFrame", "frames 2", "quit");
         Assert.Contains("MoneyOut/Piastres: 2500", screen);
         Assert.Contains("NewGlobalMap/DateOutput: 17.05.1703", screen);
@@ -188,7 +188,7 @@ public class ProfileTests
         bool older = OldCloudSaves.LoadCloudData(cloud("00:00:01").Split(';'));
         Commands.Run("frames 2", output);
         bool newer = OldCloudSaves.LoadCloudData(cloud("10:00:00").Split(';'));
-        foreach (string command in new[] { "frames 2", "press Canvas/NEW_UI_aditional/UI_journBtn", "click Journal.Statistic_Refresh", "frames 1", "screen" })
+        foreach (string command in new[] { "frames 2", "press Canvas/NEW_UI_aditional/UI_journBtn", "press Canvas/Journal/UI_Journal/Btn_Stat", "frames 1", "screen" })
             Commands.Run(command, output);
         PlayerLoop.Quit();
         Assert.False(older);
@@ -236,8 +236,8 @@ public class ProfileTests
         Directory.CreateDirectory(Path.Combine(folder, "default"));
         File.WriteAllText(GameRun.ProfilePath(folder), profile.ToString());
 
-        string screen = GameRun.Run(folder, "frames 600", "press Canvas/NEW_UI_aditional/UI_journBtn", "click Journal.Goods_category 0",
-            "click Journal.Goods_Show_Descr 1", "frames 1", "screen", "click Journal.Goods_category 2", "click Journal.Goods_Show_Descr 0",
+        string screen = GameRun.Run(folder, "frames 600", "press Canvas/NEW_UI_aditional/UI_journBtn", "press Canvas/Journal/UI_Journal/Btn_Immu", "press Canvas/Journal/UI_Journal/Goods/GoodsList0",
+            "press Canvas/Journal/UI_Journal/Goods/Tovar1", "frames 1", "screen", "press Canvas/Journal/UI_Journal/Btn_Immu", "press Canvas/Journal/UI_Journal/Goods/GoodsList2", "press Canvas/Journal/UI_Journal/Goods/Tovar0",
             "frames 1", "screen", "quit");
         Assert.Contains("Goods/Tovar0/Name: 1\n", screen);
         Assert.Contains("Goods/Tovar1/Name: 30\n", screen);

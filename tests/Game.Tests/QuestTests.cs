@@ -34,7 +34,7 @@ public class QuestTests
     }
 
     // The town's faction office and its quest number i (0-based), whose first window opens.
-    static string[] TakeQuest(int i) { return new[] { "click QWEST_window.CallWindow", "frames 5", "press Canvas/NEW_UI_aditional/QWEST_window/Qwest" + i, "frames 80" }; }
+    static string[] TakeQuest(int i) { return new[] { "press Canvas/NEW_UI_aditional/TownPanel/QwestButton", "frames 5", "press Canvas/NEW_UI_aditional/QWEST_window/Qwest" + i, "frames 80" }; }
 
     static int Reputation(JObject profile, int faction) { return (int)profile["fractions"]["fractionToPlayer"][faction]; }
 
@@ -54,7 +54,7 @@ public class QuestTests
         Assert.True((bool)quest["enabled"]);
         Assert.Equal(4, (int)quest["EXE"]);
 
-        string delivered = Play(folder, OnTheMap, OverToSanLorca, Do("click ConfigPanel.Call_MAIL", "frames 80", "screen", "click Journal.Choose_Btn_Act 0", "frames 2"), Accept, Save);
+        string delivered = Play(folder, OnTheMap, OverToSanLorca, Do("press Canvas/NEW_UI_aditional/TownPanel/Twn_Btn_MAIL", "frames 80", "screen", "click Journal.Choose_Btn_Act 0", "frames 2"), Accept, Save);
         Assert.Equal("The letter and the cloth are delivered. The Crown thanks you.", Line(delivered, Window + "Text"));
         Assert.Equal(new[] { "-5", "+500", "+50", "+2" }, new[] { 0, 1, 2, 3 }.Select(i => Line(delivered, Window + "Reward" + i + "/Count")));
         Assert.Equal("A roll of fine cloth.", Line(delivered, "Canvas/NEW_UI_aditional/UI_slot_details/Describe"));
@@ -79,9 +79,9 @@ public class QuestTests
     {
         string folder = GameRun.NewSaveFolder();
         string screen = Play(folder, OnTheMap, ToSanLorca, Do("screen"), TakeQuest(0), Accept,
-            Do("press Canvas/NEW_UI_aditional/BackBtn/Button", "frames 5", "screen", "click ConfigPanel.Call_MAIL_townVisit", "frames 5", "screen"), Accept, LeaveTown,
-            OverToPortAurora, Do("click ConfigPanel.Call_MAIL_townVisit", "frames 80", "screen"), Accept, Save,
-            Do("press Canvas/NEW_UI_aditional/UI_journBtn", "frames 2", "click Journal.Goods_category 2", "frames 2", "click Journal.Goods_Show_Descr 0", "frames 2", "screen",
+            Do("press Canvas/NEW_UI_aditional/BackBtn/Button", "frames 5", "screen", "press Canvas/NEW_UI_aditional/TownPanel/Twn_Btn_MAIL_TownVisit", "frames 5", "screen"), Accept, LeaveTown,
+            OverToPortAurora, Do("press Canvas/NEW_UI_aditional/TownPanel/Twn_Btn_MAIL_TownVisit", "frames 80", "screen"), Accept, Save,
+            Do("press Canvas/NEW_UI_aditional/BackBtn/Button", "frames 2", "press Canvas/NEW_UI_aditional/UI_journBtn", "frames 2", "press Canvas/Journal/UI_Journal/Btn_Immu", "press Canvas/Journal/UI_Journal/Goods/GoodsList2", "frames 2", "press Canvas/Journal/UI_Journal/Goods/Tovar0", "frames 2", "screen",
                 "click ConfigPanel.Button_GoTo", "frames 60"));
         const string Counter = "Canvas/NEW_UI_aditional/TownPanel/QwestButton/AvailableQwestsCounter/Label";
         // San Lorca: two quests on offer, one once "Two harbours" is taken; Port Aurora: its three.
@@ -135,14 +135,14 @@ public class QuestTests
     {
         string folder = GameRun.NewSaveFolder();
         string screen = Play(folder, OnTheMap, ToPortAurora, TakeQuest(0), Accept, Accept, Accept, Do("press Canvas/NEW_UI_aditional/BackBtn/Button", "frames 5",
-            "press Canvas/NEW_UI_aditional/UI_journBtn", "frames 2", "click Journal.Task_refresh", "click Journal.Task_List_Click 0", "frames 2", "screen",
-            "click Journal.Legend_refresh", "frames 2", "screen",
-            "click Journal.Goods_category 0", "frames 2", "click Journal.Goods_Show_Descr 8", "frames 2", "screen",
-            "click Journal.Status_Refresh", "frames 2", "screen",
-            "click Journal.Statistic_Refresh", "frames 2", "screen",
-            "click Journal.Task_refresh", "click Journal.Task_List_Click 0", "click Journal.ShowQuestOnMap", "frames 2", "screen"),
-            LeaveTown, Do("press Canvas/NEW_UI_aditional/UI_journBtn", "frames 2", "screen", "click Journal.Task_refresh", "click Journal.Task_List_Click 0",
-            "click Journal.ShowQuestOnMap", "frames 2"), Save);
+            "press Canvas/NEW_UI_aditional/UI_journBtn", "frames 2", "press Canvas/Journal/UI_Journal/Btn_Task", "press Canvas/Journal/UI_Journal/Task/Task0", "frames 2", "screen",
+            "press Canvas/Journal/UI_Journal/Btn_Lege", "frames 2", "screen",
+            "press Canvas/Journal/UI_Journal/Btn_Immu", "press Canvas/Journal/UI_Journal/Goods/GoodsList0", "frames 2", "press Canvas/Journal/UI_Journal/Goods/Tovar8", "frames 2", "screen",
+            "press Canvas/Journal/UI_Journal/Btn_Frac", "frames 2", "screen",
+            "press Canvas/Journal/UI_Journal/Btn_Stat", "frames 2", "screen",
+            "press Canvas/Journal/UI_Journal/Btn_Task", "press Canvas/Journal/UI_Journal/Task/Task0", "press Canvas/Journal/UI_Journal/Task/Task_describe/ShowQuestOnMap", "frames 2", "screen"),
+            LeaveTown, Do("press Canvas/NEW_UI_aditional/UI_journBtn", "frames 2", "screen", "press Canvas/Journal/UI_Journal/Btn_Task", "press Canvas/Journal/UI_Journal/Task/Task0",
+            "press Canvas/Journal/UI_Journal/Task/Task_describe/ShowQuestOnMap", "frames 2"), Save);
         string text = screen.Replace("\r", "");
         Assert.Equal("A letter to San Lorca", Line(screen, Journal + "Task/Task0"));
         Assert.Equal("Take the governor's letter and five rolls of cloth to San Lorca and hand them over at the mail office.", Line(screen, Journal + "Task/Task_describe/Description"));
@@ -174,7 +174,7 @@ public class QuestTests
             pages[0]["param_journ_save"] = 0;
             pages[1]["param_journ_save"] = 17040000;
         });
-        string screen = GameRun.Run(folder, "frames 600", "press Canvas/NEW_UI_aditional/UI_journBtn", "click Journal.Legend_refresh", "click Journal.LegendClick 0", "frames 2", "screen", "quit");
+        string screen = GameRun.Run(folder, "frames 600", "press Canvas/NEW_UI_aditional/UI_journBtn", "press Canvas/Journal/UI_Journal/Btn_Lege", "press Canvas/Journal/UI_Journal/Legend/Legend0", "frames 2", "screen", "quit");
         Assert.Equal("The drowned bell", Line(screen, Journal + "Legend/Legend0"));
         Assert.Contains("Describe: 30 January 1704:\nAn old captain tells you the bell belonged to the first church of Port Aurora.\n\n\n", screen.Replace("\r", ""));
         Assert.DoesNotContain("Sailors say a bell rings", screen);
@@ -197,7 +197,7 @@ public class QuestTests
     {
         string declined = GameRun.NewSaveFolder();
         string screen = Play(declined, OnTheMap, ToPortAurora, TakeQuest(0), Do("screen", "press Canvas/M_Event_ResultWin/MySelf/Window/Decline", "frames 5",
-            "press Canvas/NEW_UI_aditional/BackBtn/Button", "frames 5", "click QWEST_window.CallWindow", "frames 5"), Save);
+            "press Canvas/NEW_UI_aditional/BackBtn/Button", "frames 5", "press Canvas/NEW_UI_aditional/TownPanel/QwestButton", "frames 5"), Save);
         Assert.Single(Lines(screen, Window + "Title"));
         Assert.Equal("Available", Line(screen, "Canvas/NEW_UI_aditional/QWEST_window/Qwest0/Available"));
         Assert.Equal("3", Line(screen, "Canvas/NEW_UI_aditional/TownPanel/QwestButton/AvailableQwestsCounter/Label"));
@@ -206,7 +206,7 @@ public class QuestTests
         Assert.False((bool)Event(declined, "Legend_1")["enabled"]);
 
         string noGoods = SavedGame(p => { }, e => SetQuest(e, "Frac_0_1", true, 4));
-        string mail = Play(noGoods, OnTheMap, ToSanLorca, Do("click ConfigPanel.Call_MAIL", "frames 80"), Save);
+        string mail = Play(noGoods, OnTheMap, ToSanLorca, Do("press Canvas/NEW_UI_aditional/TownPanel/Twn_Btn_MAIL", "frames 80"), Save);
         Assert.Null(Line(mail, Window + "Title"));
         JObject quest = Event(noGoods, "Frac_0_1");
         Assert.True((bool)quest["enabled"]);
@@ -225,7 +225,7 @@ public class QuestTests
             SetQuest(e, "Frac_0_1_culldown", true, 0, 0, 40);
             SetQuest(e, "Pirates_2", true, 0, daysToBlock: 1);
         });
-        string screen = Play(folder, OnTheMap, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 5", "screen"), LeaveTown, OverToSanLorca, Save);
+        string screen = Play(folder, OnTheMap, ToPortAurora, Do("press Canvas/NEW_UI_aditional/TownPanel/QwestButton", "frames 5", "screen"), LeaveTown, OverToSanLorca, Save);
         Assert.Equal("Taken", Lines(screen, "Canvas/NEW_UI_aditional/QWEST_window/Qwest0/Available")[0]);
         Assert.Equal("2", Lines(screen, "Canvas/NEW_UI_aditional/TownPanel/QwestButton/AvailableQwestsCounter/Label")[0]);
         Assert.False((bool)Event(folder, "Frac_0_1_culldown")["enabled"]);
@@ -287,7 +287,7 @@ public class QuestTests
     {
         string folder = SavedGame(p => SetCount(p, Rum, rum));
         string screen = Play(folder, OnTheMap, ToPortAurora, TakeQuest(2), Accept, LeaveTown,
-            Do("press Canvas/NEW_UI_aditional/UI_journBtn", "frames 2", "click Journal.Task_refresh", "click Journal.Task_List_Click 0", "screen", "click Journal.ShowQuestOnMap", "frames 2"),
+            Do("press Canvas/NEW_UI_aditional/UI_journBtn", "frames 2", "press Canvas/Journal/UI_Journal/Btn_Task", "press Canvas/Journal/UI_Journal/Task/Task0", "screen", "press Canvas/Journal/UI_Journal/Task/Task_describe/ShowQuestOnMap", "frames 2"),
             SailTo(0.1f, -0.45f, 650), Do("frames 80", "screen"), Accept, Save);
         Assert.Equal("Bring five barrels of rum to the southern cove.", Line(screen, Journal + "Task/Task_describe/Description"));
         JObject profile = GameRun.Profile(folder);

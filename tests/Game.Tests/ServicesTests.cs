@@ -139,7 +139,7 @@ public class ServicesTests
             {
                 { "UNITY_REMOTE_CONFIG_FILE", RemoteConfig(answering.Files, new JObject { ["useSalesInShop"] = "DaysAfterInstall_From,3;com.talrinix.game.tempest.full:com.talrinix.game.tempest.full.sale1:30%" }) }
             };
-            string screen = GameRun.Run(settings, GameRun.NewSaveFolder(), "frames 600", "click NEW_UI_aditional.OnGoldClicked", "frames 10", "screen", "quit");
+            string screen = GameRun.Run(settings, GameRun.NewSaveFolder(), "frames 600", "press Canvas/NEW_UI_aditional/MoneyOut/Plus", "frames 10", "screen", "quit");
             Assert.Contains("Offers/FullVersion/SaleStar/SaleStarText: 30%", screen);
             silent.Run(GameRun.NewSaveFolder(), "frames 3500", "quit");
             Assert.Equal(2, silent.Requests().Count(r => r == "NTP 48 bytes"));

@@ -9,7 +9,7 @@ using Xunit;
 public class ShopTests
 {
     const string Window = "Canvas/ShopDialogNew/Window/";
-    static readonly string[] OpenShop = { "frames 600", "click NEW_UI_aditional.OnGoldClicked", "frames 10" };
+    static readonly string[] OpenShop = { "frames 600", "press Canvas/NEW_UI_aditional/MoneyOut/Plus", "frames 10" };
     static readonly string[] Save = { "click H_Core.SaveOnNextFrame", "frames 2", "quit" };
 
     static string[] Commands(params string[][] parts) { return parts.SelectMany(p => p).ToArray(); }

@@ -264,8 +264,8 @@ public class TownTests
     public void TheFactionOfficeShowsTheTownsReputationAndGivesItsQuests()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 2", "screen", "press " + Office + "Qwest0", "frames 2",
-            "click QWEST_window.CallWindow", "frames 2"), Save);
+        string screen = Play(folder, ToPortAurora, Do("press Canvas/NEW_UI_aditional/TownPanel/QwestButton", "frames 2", "screen", "press " + Office + "Qwest0", "frames 2",
+            "press Canvas/NEW_UI_aditional/TownPanel/QwestButton", "frames 2"), Save);
         Assert.Equal("Neutral", Line(screen, Office + "ReputationText"));
         Assert.Equal("0", Line(screen, Office + "ReputationPoints"));
         Assert.Equal("A letter to San Lorca", Line(screen, Office + "Qwest0/Title"));
@@ -289,7 +289,7 @@ public class TownTests
             start = (JObject)p.DeepClone();
         });
         string poor = Copy(folder);
-        string screen = Play(folder, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 2", "click QWEST_window.CALL_SPEC 7", "frames 2",
+        string screen = Play(folder, ToPortAurora, Do("press Canvas/NEW_UI_aditional/TownPanel/QwestButton", "frames 2", "click QWEST_window.CALL_SPEC 7", "frames 2",
             "click QWEST_window.CALL_SPEC 5", "frames 2", "screen", "click QWEST_window.CALL_SPEC 55",
             "click QWEST_window.CALL_SPEC 8", "click QWEST_window.CALL_SPEC 3", "press " + Office + "Fraction_spec_panel/Spec0", "frames 2"), Save);
         // Rating (7) costs 500; the bank takes up to 1000 (5) and gives back up to 1000 (55).
@@ -311,7 +311,7 @@ public class TownTests
         JObject before = GameRun.Profile(poor);
         before["piastresAmount"] = 100;
         File.WriteAllText(GameRun.ProfilePath(poor), before.ToString());
-        string refused = Play(poor, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 2", "click QWEST_window.CALL_SPEC 7", "click QWEST_window.CALL_SPEC 1", "frames 2"), Save);
+        string refused = Play(poor, ToPortAurora, Do("press Canvas/NEW_UI_aditional/TownPanel/QwestButton", "frames 2", "click QWEST_window.CALL_SPEC 7", "click QWEST_window.CALL_SPEC 1", "frames 2"), Save);
         Assert.Contains("H_Message/MsgWin/Text: The crew is not experienced enough for an expedition.", refused);
         JObject kept = GameRun.Profile(poor);
         Assert.Equal(100, Gold(kept));

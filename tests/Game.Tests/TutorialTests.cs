@@ -14,7 +14,7 @@ public class TutorialTests
 
     // From the map the player sails to the academy (south-west of the start), goes ashore and opens the academy's office.
     static readonly string[] ToAcademy = { "frames 600", "click NewGlobalMap.ShipGotoCoords -0.938 -0.822", "frames 300" };
-    static readonly string[] ToAcademyOffice = ToAcademy.Concat(new[] { "click QWEST_window.CallWindow", "frames 5" }).ToArray();
+    static readonly string[] ToAcademyOffice = ToAcademy.Concat(new[] { "press Canvas/NEW_UI_aditional/TownPanel/QwestButton", "frames 5" }).ToArray();
     const string Accept = "press Canvas/M_Event_ResultWin/MySelf/Window/Accept";
     const string Window = "Canvas/M_Event_ResultWin/MySelf/Window/Text";
     const string Task = "Canvas/NEW_UI_aditional/TaskWindow/Text";
@@ -132,7 +132,7 @@ public class TutorialTests
     {
         string folder = GameRun.NewSaveFolder();
         // The captain's skill book read once before the office (the book's Skills is awake from then on).
-        string[] office = ToAcademy.Concat(new[] { "click ConfigPanel.CallHeroXP", "frames 2", "click QWEST_window.CallWindow", "frames 5" }).ToArray();
+        string[] office = ToAcademy.Concat(new[] { "click ConfigPanel.CallHeroXP", "frames 2", "press Canvas/NEW_UI_aditional/TownPanel/QwestButton", "frames 5" }).ToArray();
         string screen = Play(folder, office, Lesson(10), Do("screen", "press Canvas/NEW_UI_aditional/UI_conf/HeroXP", "frames 5", "screen", Accept, "frames 5",
             "press Canvas/NEW_UI_aditional/Skills/Skill5", "frames 5", "screen", "press Canvas/NEW_UI_aditional/Skills/LearnBtn(Clone)", "frames 10", "screen", Accept, "frames 10",
             "click ConfigPanel.Call_Exit", "frames 100"), Save);
