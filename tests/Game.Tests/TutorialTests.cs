@@ -35,7 +35,7 @@ public class TutorialTests
         // Turning: W turns left, S right; the lesson stops the turn as soon as the stern is to the wind, whichever side it comes from.
         string screen = Play(folder, ToAcademyOffice, Do("screen"), WindLessonBegun, Hold("W", 80), Hold("S", 200), Do("frames 60", "screen", Accept, "frames 5",
             "key A", "frames 160", "screen", Accept, "frames 5", "click ButtonSpeedUpDown.SetSlowMo_nonstatc 2", "frames 150", "screen", Accept, "frames 5",
-            "click ButtonSpeedUpDown.SetSlowMo_nonstatc 2", "frames 60", "screen"), Save);
+            "click ButtonSpeedUpDown.SetSlowMo_nonstatc 2", "frames 60", "screen", "click ConfigPanel.Call_Exit", "frames 100"), Save);
 
         Assert.Equal(new[] { "Wind and sails", "The second sea fight", "Buy low, sell high", "The captain's skills" },
             new[] { 0, 7, 8, 9 }.Select(i => Line(screen, "Canvas/NEW_UI_aditional/QWEST_window/Qwest" + i + "/Title")));
@@ -47,14 +47,14 @@ public class TutorialTests
             "The speed-up button works on the map too.",
         }, string.Join("\n", screen.Split('\n').Select(l => l.TrimEnd('\r'))).Split(Window + ": ").Skip(1).Select(w => w.Split("\nCanvas/")[0]).Distinct());
         Assert.Equal("Turn the ship with the wind: hold W or S.", Line(screen, Task));
-        // The lesson is over: its task and windows are gone, the academy's step is cleared, the lesson's event is done with.
+        // The lesson is over: its task and windows are gone, the academy's step is cleared, the lesson's 100 paid when the
+        // player leaves the town, its event done with.
         string last = screen.Substring(screen.LastIndexOf("Canvas/NewGlobalMap/Timer"));
         Assert.DoesNotContain(Window, last);
         Assert.DoesNotContain(Task, last);
         Assert.Equal("", (string)Prefs(folder)["_current_academy_quest"]);
-        JObject lesson = Event(folder, "t_quest_1");
-        Assert.False((bool)lesson["enabled"]);
-        Assert.Equal(1, (int)lesson["EXE"]);
+        Assert.Equal(1100, (int)GameRun.Profile(folder)["piastresAmount"]);
+        Assert.False((bool)Event(folder, "t_quest_1")["enabled"]);
     }
 
     [Fact]

@@ -187,9 +187,15 @@ public abstract class AbstractQuest : MonoBehaviour
         });
     }
 
-    // The reward is given by the event's steps after the one that waits for this tutorial.
+    // The reward is given by the event's steps after the one that waits for this tutorial. A tutorial that loaded
+    // the save again finds its event as it was before the lesson (off, at its start): it is put back on that step.
     protected void GiveReward()
     {
+        if (currentEvent != null && currentEvent.ENABLE == 0)
+        {
+            currentEvent.ENABLE.Set(1);
+            currentEvent.EXE.Set(currentEvent.SCR.FindIndex(c => c.type == CommandTypes.WaitForNextScriptStep));
+        }
         IncreaseEventStep();
         EndQuest();
     }
