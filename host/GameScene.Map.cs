@@ -29,6 +29,10 @@ public static partial class GameScene
         GameObject sea = map.gameObject;
         map.FractionFlags = Assets<Sprite>("FractionFlag", 4);
         map.ShipPoint = Scenes.Child(sea, "ShipPoint", typeof(SpriteRenderer)).transform;
+        // The mark's model: blank parts, then the two faction flags Ship.SetFlag sets (its children 3 and 4).
+        GameObject model = Scenes.Child(map.ShipPoint.gameObject, "Model");
+        Scenes.Children(model, "Part", 3);
+        Scenes.Children(model, "Flag", 2, typeof(MeshRenderer), typeof(MeshFilter), typeof(H_Flag));
         map.MySelection = Scenes.Child(sea, "MySelection", typeof(SpriteRenderer)).transform;
         map.MySelection.GetComponent<Renderer>().enabled = false;
         map.WayPoints = Many<SpriteRenderer>(Scenes.Child(sea, "Course"), "WayPoint", WayPoints);

@@ -277,17 +277,20 @@ public class EquipmentTests
     {
         string folder = GameRun.SavedGame(p =>
         {
-            p["itemProduct"][16] = 31;
+            p["itemProduct"][16] = 32;
             p["itemCount"][16] = 1;
-            p["itemProduct"][17] = 32;
+            p["itemProduct"][17] = 31;
             p["itemCount"][17] = 1;
         });
+        // The Republic, not the ship's faction: its flag goes on the ship and on her mark on the map.
         string[] open = { "press Canvas/NEW_UI_aditional/FactionChangeBtn", "frames 1" };
         string screen = Play(folder, Start, open, Do("toggle " + FactionWindow + "Factions/FactionItem(Clone)", "frames 1", "screen"), Save);
-        Assert.Equal("Banner of the Crown", Line(screen, FactionWindow + "Title"));
+        Assert.Equal("Banner of the Republic", Line(screen, FactionWindow + "Title"));
         Assert.Equal(16, (int)GameRun.Profile(folder)["allSlotsEqIndx"][52]);
 
-        Assert.Equal("Banner of the Crown", Line(Play(folder, Start, open, Do("screen")), FactionWindow + "Title"));
+        string again = Play(folder, Start, open, Do("screen"));
+        Assert.Equal("Banner of the Republic", Line(again, FactionWindow + "Title"));
+        Assert.Equal("1000", Line(again, "Canvas/NEW_UI_aditional/MoneyOut/Piastres"));
     }
 
     const int Sails01 = 14, SparkCharm = 57;
