@@ -416,6 +416,8 @@ public partial class SaveLoadUtils
         {
             RecountAllCompletedLegends();
         }
+        T_Core.MyShip.case_HP = SavesManager.Profile.shipCaseHP[T_Core.MyShip.CaseIndex - 1];
+        T_Core.MyShip.parus_HP = SavesManager.Profile.shipSailsHP[T_Core.MyShip.CaseIndex - 1];
         ConfigPanel.CalculateShipParametrs(true);
                                
         if (SavesManager.Profile.playerName.Length < 3 && !H_Core.Main_Gameplay)
@@ -432,8 +434,6 @@ public partial class SaveLoadUtils
         SavesManager.Profile.RefreshPiastresView();
 
         ConfigPanel.Singleton.RefreshXpPointsView();
-        T_Core.MyShip.case_HP = SavesManager.Profile.shipCaseHP[T_Core.MyShip.CaseIndex - 1];
-        T_Core.MyShip.parus_HP = SavesManager.Profile.shipSailsHP[T_Core.MyShip.CaseIndex - 1];
         int curHours = (int)SavesManager.Profile.map.time;
         NewGlobalMap.singletone.Timer.text = curHours.ToString("0") + ":00";
     }

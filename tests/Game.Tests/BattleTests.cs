@@ -16,7 +16,7 @@ public class BattleTests
     // there: the map closes on the sea and the fight begins.
     static readonly string[] OnTheMap = { "frames 600", "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0", "frames 5" };
     static readonly string[] ToSea = { "click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 120" };
-    static readonly string[] ToThePirates = OnTheMap.Concat(new[] { "click NewGlobalMap.ShipGotoCoords 0.016 0.325", "frames 600" }).Concat(ToSea).ToArray();
+    static readonly string[] ToThePirates = OnTheMap.Concat(new[] { "click NewGlobalMap.ShipGotoCoords 0.016 0.325", "frames 850" }).Concat(ToSea).ToArray();
     static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
 
     static int Stat(JObject profile, string name) { return (int)profile["statistics"][name]; }
@@ -40,7 +40,7 @@ public class BattleTests
     public void TheBroadsidesFireAtTheEnemyFourBallsAtATimeAndReload()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, ToThePirates, Do("frames 1000", "screen", "frames 60", "screen"), Save);
+        string screen = Play(folder, ToThePirates, Do("frames 1300", "screen", "frames 60", "screen"), Save);
         JObject profile = GameRun.Profile(folder);
         int shots = Stat(profile, "canonballsShoot");
         Assert.True(shots > 0 && shots % 4 == 0, "shots " + shots);
@@ -96,11 +96,11 @@ public class BattleTests
     }
 
     // At the pirates' the player sets full sail (A twice) and steers with the turn buttons onto the pirate brig, which meets the bow
-    // 10 frames later.
+    // some 12 frames later.
     static readonly string[] SteerAtThePirate =
     {
-        "key A", "key A", "click NewControlling.setRight_touch true", "frames 70", "click NewControlling.setRight_touch false", "frames 280",
-        "click NewControlling.setLeft_touch true", "frames 35", "click NewControlling.setLeft_touch false", "frames 80", "click NewControlling.setLeft_touch true",
+        "key A", "key A", "click NewControlling.setLeft_touch true", "frames 45", "click NewControlling.setLeft_touch false", "frames 350",
+        "click NewControlling.setLeft_touch true", "frames 60", "click NewControlling.setLeft_touch false", "frames 100",
     };
 
     [Fact]

@@ -183,7 +183,7 @@ public class EquipmentTests
         Assert.Equal("Black flag", Line(again, Details + "DescName"));
     }
 
-    static readonly string[] ToPortAurora = { "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0", "frames 5", "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords -0.7154 0.015", "frames 200" };
+    static readonly string[] ToPortAurora = { "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0", "frames 5", "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords -0.7154 0.015", "frames 400" };
 
     [Fact]
     public void InPortASpareSailIsEquippedInPlaceOfTheOldAndTheShipSailsFaster()
@@ -316,7 +316,7 @@ public class EquipmentTests
     {
         string folder = GameRun.SavedGame(p =>
         {
-            p["totemBuffs"][0] = 5;
+            p["totemBuffs"][0] = 35;
             p["totemBuffs"][4] = 1;
         });
         string[] close = { "frames 1", "screen", "click H_Message.Yes_Click", "click ConfigPanel.CallEquipment", "frames 2", "screen" };
@@ -330,7 +330,8 @@ public class EquipmentTests
         Assert.Equal("2", Line(later, Info + "DefenceHull"));
         Assert.Equal("25%", Line(later, Info + "Precision"));
         JObject profile = GameRun.Profile(folder);
-        Assert.Equal(1, (int)profile["totemBuffs"][0]);
+        // 30 hours at sea to the port.
+        Assert.Equal(5, (int)profile["totemBuffs"][0]);
         Assert.Equal(0, (int)profile["totemBuffs"][4]);
     }
 

@@ -62,12 +62,14 @@ public class MapTests
     {
         // West of the western island (grid x 28-45): the straight line from the start crosses it.
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, OnTheMap, SailTo(-1.733f, 0.015f, 360), SavePosition);
+        string screen = Play(folder, OnTheMap, SailTo(-1.733f, 0.015f, 2300), SavePosition);
         JObject profile = GameRun.Profile(folder);
         Assert.InRange(X(profile), -1.78f, -1.69f);
         Assert.InRange(Z(profile), -0.03f, 0.06f);
         Assert.Equal(0, (int)profile["respawnMap"]);
-        Assert.InRange((float)profile["map"]["time"], 20f, 23f);
+        // Three days at sea, from noon of the first to morning of the fourth.
+        Assert.Equal(4, (int)profile["map"]["day"]);
+        Assert.InRange((float)profile["map"]["time"], 8f, 9f);
         Assert.Equal(((int)(float)profile["map"]["time"]).ToString() + ":00", Line(screen, "Canvas/NewGlobalMap/Timer"));
     }
 
@@ -76,14 +78,14 @@ public class MapTests
     {
         // The middle of the eastern island (grid x 94-112, y 18-40): the ship stops at its western shore.
         string land = GameRun.NewSaveFolder();
-        Play(land, OnTheMap, SailTo(1.065f, -0.171f, 300), SavePosition);
+        Play(land, OnTheMap, SailTo(1.065f, -0.171f, 1100), SavePosition);
         JObject stopped = GameRun.Profile(land);
         Assert.InRange(X(stopped), 0.3f, 0.78f);
         Assert.InRange(Z(stopped), -0.4f, 0.1f);
 
         // Far off the north-east corner: the course ends in the corner, on the map.
         string off = GameRun.NewSaveFolder();
-        Play(off, OnTheMap, SailTo(5f, 5f, 520), SavePosition);
+        Play(off, OnTheMap, SailTo(5f, 5f, 3400), SavePosition);
         JObject corner = GameRun.Profile(off);
         Assert.InRange(X(corner), 2.0f, 2.25f);
         Assert.InRange(Z(corner), 0.9f, 1.09f);
@@ -93,8 +95,8 @@ public class MapTests
     public void AnOverloadedShipDoesNotSail()
     {
         string folder = GameRun.SavedGame(p => SetCount(p, Rum, 1000));
-        // A course to Port Aurora, reached in 200 frames by a ship in trim (TownTests' AFriendlyPort...): the ship stays where it was.
-        Play(folder, OnTheMap, SailTo(-0.7154f, 0.015f, 200), SavePosition);
+        // A course to Port Aurora, reached in 400 frames by a ship in trim (TownTests' AFriendlyPort...): the ship stays where it was.
+        Play(folder, OnTheMap, SailTo(-0.7154f, 0.015f, 400), SavePosition);
         JObject profile = GameRun.Profile(folder);
         Assert.InRange(X(profile), -0.1f, 0.01f);
         Assert.InRange(Z(profile), -0.38f, 0.01f);
@@ -131,7 +133,7 @@ public class MapTests
     public void SailingThroughTheSeaGateLoadsTheNextSeaWithTheShipAtItsStart()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, OnTheMap, SailTo(1.924f, 0.015f, 420), Do("frames 70", "click H_Core.SaveOnNextFrame", "frames 2"));
+        string screen = Play(folder, OnTheMap, SailTo(1.924f, 0.015f, 2300), Do("frames 70", "click H_Core.SaveOnNextFrame", "frames 2"));
         Assert.Contains("Canvas/NEW_UI_aditional/Map_title/Text: Emerald Sea", screen);
         JObject profile = GameRun.Profile(folder);
         Assert.Equal(1, (int)profile["map"]["currentMapNumber"]);
@@ -145,12 +147,12 @@ public class MapTests
     {
         const string Title = "Canvas/NEW_UI_aditional/UI_top_title/Text";
         // San Lorca's prices are 110%: the dearer town, to sell.
-        string dear = Play(GameRun.NewSaveFolder(), OnTheMap, Do("click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.FindDiscountAndMove False", "frames 450"));
+        string dear = Play(GameRun.NewSaveFolder(), OnTheMap, Do("click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.FindDiscountAndMove False", "frames 600"));
         Assert.Equal("San Lorca", Line(dear, Title));
 
         // Port Aurora's prices made 90%: the cheaper town, to buy.
         string folder = GameRun.SavedGame(p => { }, events => events["events"].First(e => (string)e["ID"] == "Town_1")["commands"][0]["param_int_save"] = 90);
-        string cheap = Play(folder, OnTheMap, Do("click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.FindDiscountAndMove True", "frames 200"));
+        string cheap = Play(folder, OnTheMap, Do("click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.FindDiscountAndMove True", "frames 600"));
         Assert.Equal("Port Aurora", Line(cheap, Title));
     }
 }

@@ -18,7 +18,7 @@ public class QuestTests
     // The player opens the map from the sea and the sea is loaded: the ship stands at the sea's start.
     static readonly string[] OnTheMap = { "frames 600", "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0", "frames 5" };
     // From the start, and from the other town (or the place the ship was saved at).
-    static readonly string[] ToPortAurora = SailTo(-0.7154f, 0.015f, 200);
+    static readonly string[] ToPortAurora = SailTo(-0.7154f, 0.015f, 400);
     static readonly string[] ToSanLorca = SailTo(0.7156f, -0.171f, 450);
     static readonly string[] OverToPortAurora = SailTo(-0.7154f, 0.015f, 620);
     static readonly string[] OverToSanLorca = SailTo(0.7156f, -0.171f, 620);
@@ -222,7 +222,7 @@ public class QuestTests
     {
         string folder = SavedGame(p => { }, e =>
         {
-            SetQuest(e, "Frac_0_1_culldown", true, 0, 0, 40);
+            SetQuest(e, "Frac_0_1_culldown", true, 0, 0, 10);
             SetQuest(e, "Pirates_2", true, 0, daysToBlock: 1);
         });
         string screen = Play(folder, OnTheMap, ToPortAurora, Do("click QWEST_window.CallWindow", "frames 5", "screen"), LeaveTown, OverToSanLorca, Save);
@@ -366,10 +366,10 @@ public class QuestTests
                 { "UNITY_REMOTE_CONFIG_FILE", ServicesTests.RemoteConfig(servers.Files, new JObject { ["ghotsShipsStartAfterWins"] = -1 }) }
             };
             string folder = GameRun.NewSaveFolder(), ghosts = Path.Combine(folder, "default", "GhostShips_1.ghost");
-            string[] fight = { "screen", "click M_Event_ResultWin.OnAcceptClick", "frames 1500", "screen", "click M_Event_ResultWin.OnAcceptClick", "frames 80",
+            string[] fight = { "screen", "click M_Event_ResultWin.OnAcceptClick", "frames 3000", "screen", "click M_Event_ResultWin.OnAcceptClick", "frames 80",
                 "click H_Core.SaveOnNextFrame", "frames 2", "quit" };
 
-            string first = GameRun.Run(settings, folder, OnTheMap.Concat(SailTo(0.3f, 0.1f, 900)).Concat(SailTo(0.8587f, 0.2694f, 300)).Concat(fight).ToArray());
+            string first = GameRun.Run(settings, folder, OnTheMap.Concat(SailTo(-0.032f, -0.621f, 400)).Concat(fight).ToArray());
             Assert.Equal(new[] { "The ghost ship of another captain comes at you!", "The ghost ship is beaten. Her hold is yours." }, Lines(first, Window + "Text"));
             int reward = int.Parse(Line(first, Window + "Reward0/Count"));
             Assert.InRange(reward, 500, 3000);
@@ -380,7 +380,7 @@ public class QuestTests
             Assert.Equal(new[] { "Bart", "Anna" }, list["shipsJsonList"].Select(j => (string)JObject.Parse((string)j)["playerName"]));
             Assert.Equal(new[] { 1, 0 }, list["shipsStateList"].Values<int>());
 
-            string second = GameRun.Run(settings, folder, OnTheMap.Concat(SailTo(-0.7652f, 1.0727f, 700)).Concat(fight).ToArray());
+            string second = GameRun.Run(settings, folder, OnTheMap.Concat(SailTo(-0.594f, 0.993f, 700)).Concat(fight).ToArray());
             Assert.Equal("The ghost ship is beaten. Her hold is yours.", Line(second, Window + "Text"));
             Assert.Equal(new[] { 1, 1 }, JObject.Parse(File.ReadAllText(ghosts))["shipsStateList"].Values<int>());
             profile = GameRun.Profile(folder);
@@ -396,7 +396,7 @@ public class QuestTests
     public void TheReefsMicroEventSpawnsItsPiratesAndPaysForTheChart()
     {
         string folder = SavedGame(p => { }, e => SetQuest(e, "Micro_1", true, 0));
-        string screen = Play(folder, OnTheMap, SailTo(0.3f, -0.6f, 150), Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 200",
+        string screen = Play(folder, OnTheMap, SailTo(0.3f, -0.6f, 320), Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 200",
             "click ConfigPanel.Call_Exit", "frames 120", "screen"), Accept, Save);
         Assert.Equal("Pirates lay in wait at the reef. You slip past them and find a chart of the passage in the water.", Line(screen, Window + "Text"));
         Assert.Equal("+100", Line(screen, Window + "Reward0/Count"));
@@ -413,8 +413,8 @@ public class QuestTests
     {
         string folder = SavedGame(p => { }, e => SetQuest(e, "Micro_1", true, 3));
         JObject before = GameRun.Profile(folder);
-        string screen = Play(folder, OnTheMap, SailTo(0.5f, -0.7f, 300), Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 200", "key A"),
-            Enumerable.Repeat("key S", 60), Do("frames 600", "screen"), Accept, Save);
+        string screen = Play(folder, OnTheMap, SailTo(0.5f, -0.7f, 420), Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 200", "key A"),
+            Enumerable.Repeat("key S", 82), Do("frames 600", "screen"), Accept, Save);
         Assert.Equal("Following the stars, you find the passage and the old gates open before you. The pirates' cache is yours.", Line(screen, Window + "Text"));
         Assert.Equal(new[] { "+300", "+20" }, new[] { 0, 1 }.Select(i => Line(screen, Window + "Reward" + i + "/Count")));
         JObject after = GameRun.Profile(folder);
@@ -429,7 +429,7 @@ public class QuestTests
     public void TheCovesWatchtowerSunkByTheBroadsidesEndsTheReefQuest()
     {
         string folder = SavedGame(p => { }, e => SetQuest(e, "Micro_1", true, 7));
-        string screen = Play(folder, OnTheMap, SailTo(0.45f, -0.8f, 300), Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 1700", "screen"), Accept, Save);
+        string screen = Play(folder, OnTheMap, SailTo(0.46f, -0.77f, 350), Do("click NEW_UI_aditional.Ship_Map_TimeGoStop_nodelegat", "frames 1700", "screen"), Accept, Save);
         Assert.Equal("The pirates' watchtower in the cove is sunk. The lookouts pay you for it.", Line(screen, Window + "Text"));
         Assert.Equal("+200", Line(screen, Window + "Reward0/Count"));
         JObject profile = GameRun.Profile(folder);

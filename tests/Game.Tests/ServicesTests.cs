@@ -96,9 +96,10 @@ public class ServicesTests
         {
             string folder = GameRun.SavedGame(p => p["teamPay"] = 200);
             servers.Run(folder, "frames 600", "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0", "frames 5",
-                "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords -0.7154 0.015", "frames 200", "click H_Message.Yes_Click", "frames 2", "quit");
+                "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords -0.7154 0.015", "frames 400", "click H_Message.Yes_Click", "frames 2", "quit");
             string[] events = servers.Requests().Where(r => r.StartsWith("POST /analytics ")).ToArray();
-            Assert.Contains("POST /analytics {\"event\":\"Gold_Spend\",\"params\":{\"target\":\"TeamPay\",\"sum\":\"200\"}}", events);
+            // The 200 and the day's pay of the night at sea.
+            Assert.Contains("POST /analytics {\"event\":\"Gold_Spend\",\"params\":{\"target\":\"TeamPay\",\"sum\":\"216\"}}", events);
         }
     }
 

@@ -18,7 +18,7 @@ public class TownTests
     // The player opens the map from the sea and the sea is loaded; with the speed-up button on, a tap on a port's marker sails the ship
     // there and it goes ashore.
     static readonly string[] OnTheMap = { "frames 600", "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0", "frames 5" };
-    static readonly string[] ToPortAurora = OnTheMap.Concat(new[] { "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords -0.7154 0.015", "frames 200" }).ToArray();
+    static readonly string[] ToPortAurora = OnTheMap.Concat(new[] { "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords -0.7154 0.015", "frames 400" }).ToArray();
     static readonly string[] ToSanLorca = OnTheMap.Concat(new[] { "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords 0.7156 -0.171", "frames 450" }).ToArray();
     // After a second the game may save again (SaveLoadUtils' cooldown).
     static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
@@ -94,15 +94,16 @@ public class TownTests
         string folder = GameRun.SavedGame(p => { p["teamPay"] = 200; start = (JObject)p.DeepClone(); });
         string other = Copy(folder);
         string paid = Play(folder, ToPortAurora, Do("screen", "click H_Message.Yes_Click"), Save);
-        Assert.Contains("H_Message/MsgWin/Text: The crew is owed 200 gold and wants to leave.", paid);
+        // The 200 and the day's pay of the night at sea.
+        Assert.Contains("H_Message/MsgWin/Text: The crew is owed 216 gold and wants to leave.", paid);
         JObject profile = GameRun.Profile(folder);
-        Assert.Equal(800, Gold(profile));
+        Assert.Equal(784, Gold(profile));
         Assert.Equal(0, (int)profile["teamPay"]);
 
         Play(other, ToPortAurora, Do("click H_Message.No_Click"), Save);
         JObject refused = GameRun.Profile(other);
         Assert.Equal(1000, Gold(refused));
-        Assert.Equal(100, (int)refused["teamPay"]);
+        Assert.Equal(108, (int)refused["teamPay"]);
         Assert.Equal(-100, (int)refused["fractions"]["fractionToPlayer"][4]);
         // A quarter of the crew leaves.
         Assert.Equal(Crew(start) - Crew(start) / 4, Crew(refused));

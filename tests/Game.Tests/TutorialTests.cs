@@ -13,7 +13,7 @@ public class TutorialTests
     const int SkillPoint = 9, XpPoint = 10, AcademyCargo = 7;
 
     // From the map the player sails to the academy (south-west of the start), goes ashore and opens the academy's office.
-    static readonly string[] ToAcademy = { "frames 600", "click NewGlobalMap.ShipGotoCoords -0.938 -0.822", "frames 300" };
+    static readonly string[] ToAcademy = { "frames 600", "click NewGlobalMap.ShipGotoCoords -0.938 -0.822", "frames 1250" };
     static readonly string[] ToAcademyOffice = ToAcademy.Concat(new[] { "click QWEST_window.CallWindow", "frames 5" }).ToArray();
     const string Accept = "click M_Event_ResultWin.OnAcceptClick";
     const string Window = "Canvas/M_Event_ResultWin/MySelf/Window/Text";
@@ -34,7 +34,7 @@ public class TutorialTests
         string folder = GameRun.NewSaveFolder();
         // Turning: W turns left, S right; the lesson stops the turn as soon as the stern is to the wind, whichever side it comes from.
         string screen = Play(folder, ToAcademyOffice, Do("screen"), WindLessonBegun, Hold("W", 80), Hold("S", 200), Do("frames 60", "screen", Accept, "frames 5",
-            "key A", "frames 160", "screen", Accept, "frames 5", "click ButtonSpeedUpDown.SetSlowMo_nonstatc 2", "frames 150", "screen", Accept, "frames 5",
+            "key A", "frames 160", "screen", Accept, "frames 5", "click ButtonSpeedUpDown.SetSlowMo_nonstatc 2", "frames 250", "screen", Accept, "frames 5",
             "click ButtonSpeedUpDown.SetSlowMo_nonstatc 2", "frames 60", "screen", "click ConfigPanel.Call_Exit", "frames 100"), Save);
 
         Assert.Equal(new[] { "Wind and sails", "The second sea fight", "Buy low, sell high", "The captain's skills" },
