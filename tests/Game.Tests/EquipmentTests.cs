@@ -264,12 +264,15 @@ public class EquipmentTests
     const string FactionWindow = "Canvas/NEW_UI_aditional/UI_faction_change_mobile/";
 
     [Fact]
-    public void AFlagDroppedOnTheCustomisationFlagSlotIsHoisted()
+    public void AFlagDroppedOnTheCustomisationFlagSlotIsHoistedAndTakenOffAfterARestart()
     {
         string folder = GameRun.NewSaveFolder();
-        Play(folder, Start, Do("press Canvas/NEW_UI_aditional/CustomizeBtn", "frames 1",
-            "drag " + Customize + "Items/Content/CustomizeItem(Clone) " + Customize + "Slot51", "frames 2"), Save);
+        string[] open = { "press Canvas/NEW_UI_aditional/CustomizeBtn", "frames 1" };
+        Play(folder, Start, open, Do("drag " + Customize + "Items/Content/CustomizeItem(Clone) " + Customize + "Slot51", "frames 2"), Save);
         Assert.Equal(FlagEntry, (int)GameRun.Profile(folder)["allSlotsEqIndx"][51]);
+
+        Play(folder, Start, open, Do("click CustomizeEquipSlotMobile@Slot51.CustomizeSlotOnClick", "frames 2"), Save);
+        Assert.Equal(-1, (int)GameRun.Profile(folder)["allSlotsEqIndx"][51]);
     }
 
     [Fact]

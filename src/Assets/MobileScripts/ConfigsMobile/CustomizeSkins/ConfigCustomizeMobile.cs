@@ -20,6 +20,7 @@ public class ConfigCustomizeMobile : SingletonMonoBehaviour<ConfigCustomizeMobil
     {
         CustomizeEquipSlotMobile.OnAcceptDrop += EquipSlot;
         FillItems();
+        FillSlots();
     }
 
     void OnDisable()
@@ -45,6 +46,18 @@ public class ConfigCustomizeMobile : SingletonMonoBehaviour<ConfigCustomizeMobil
             item.transform.SetParent(ScrollItemsPanelRT, false);
             ConfigPanel.SetIconTovar(tovar, item.IconImage, true);
             item.TovarData = new TovarData(tovar, i);
+        }
+    }
+
+    // Each slot shows what the profile has equipped there.
+    private void FillSlots()
+    {
+        SaveDataProfile profile = SavesManager.Profile;
+        foreach (CustomizeEquipSlotMobile slot in GetComponentsInChildren<CustomizeEquipSlotMobile>())
+        {
+            int entry = profile.allSlotsEqIndx[slot.EquipSlot.Auto_InedxNumber];
+            slot.EquippedTovarData = entry < 0 ? null : new TovarData(ConfigPanel.Singleton.TowarListLoad.Tovars[profile.itemProduct[entry]], entry);
+            ConfigPanel.SetIconTovar(slot.EquippedTovarData == null ? null : slot.EquippedTovarData.Tovar, slot.IconImage);
         }
     }
 
