@@ -193,7 +193,7 @@ public class EquipmentTests
         Assert.Equal("Black flag", Line(again, Details + "DescName"));
     }
 
-    static readonly string[] ToPortAurora = { "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0", "frames 5", "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords -0.7154 0.015", "frames 200" };
+    static readonly string[] ToPortAurora = { "click ConfigPanel.Call_Exit", "frames 60", "click MapLoader.LOAD_MAP 0", "frames 5", "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords -0.7154 0.015", "frames 400" };
 
     [Fact]
     public void InPortASpareSailIsEquippedInPlaceOfTheOldAndTheShipSailsFaster()
@@ -274,12 +274,15 @@ public class EquipmentTests
     const string FactionWindow = "Canvas/NEW_UI_aditional/UI_faction_change_mobile/";
 
     [Fact]
-    public void AFlagDroppedOnTheCustomisationFlagSlotIsHoisted()
+    public void AFlagDroppedOnTheCustomisationFlagSlotIsHoistedAndTakenOffAfterARestart()
     {
         string folder = GameRun.NewSaveFolder();
-        Play(folder, Start, Do("press Canvas/NEW_UI_aditional/CustomizeBtn", "frames 1",
-            "drag " + Customize + "Items/Content/CustomizeItem(Clone) " + Customize + "Slot51", "frames 2"), Save);
+        string[] open = { "press Canvas/NEW_UI_aditional/CustomizeBtn", "frames 1" };
+        Play(folder, Start, open, Do("drag " + Customize + "Items/Content/CustomizeItem(Clone) " + Customize + "Slot51", "frames 2"), Save);
         Assert.Equal(FlagEntry, (int)GameRun.Profile(folder)["allSlotsEqIndx"][51]);
+
+        Play(folder, Start, open, Do("press " + Customize + "Slot51", "frames 2"), Save);
+        Assert.Equal(-1, (int)GameRun.Profile(folder)["allSlotsEqIndx"][51]);
     }
 
     [Fact]
@@ -287,17 +290,20 @@ public class EquipmentTests
     {
         string folder = GameRun.SavedGame(p =>
         {
-            p["itemProduct"][16] = 31;
+            p["itemProduct"][16] = 32;
             p["itemCount"][16] = 1;
-            p["itemProduct"][17] = 32;
+            p["itemProduct"][17] = 31;
             p["itemCount"][17] = 1;
         });
+        // The Republic, not the ship's faction: its flag goes on the ship and on her mark on the map.
         string[] open = { "press Canvas/NEW_UI_aditional/FactionChangeBtn", "frames 1" };
         string screen = Play(folder, Start, open, Do("toggle " + FactionWindow + "Factions/FactionItem(Clone)", "frames 1", "screen"), Save);
-        Assert.Equal("Banner of the Crown", Line(screen, FactionWindow + "Title"));
+        Assert.Equal("Banner of the Republic", Line(screen, FactionWindow + "Title"));
         Assert.Equal(16, (int)GameRun.Profile(folder)["allSlotsEqIndx"][52]);
 
-        Assert.Equal("Banner of the Crown", Line(Play(folder, Start, open, Do("screen")), FactionWindow + "Title"));
+        string again = Play(folder, Start, open, Do("screen"));
+        Assert.Equal("Banner of the Republic", Line(again, FactionWindow + "Title"));
+        Assert.Equal("1000", Line(again, "Canvas/NEW_UI_aditional/MoneyOut/Piastres"));
     }
 
     const int Sails01 = 14, SparkCharm = 57;
@@ -323,7 +329,7 @@ public class EquipmentTests
     {
         string folder = GameRun.SavedGame(p =>
         {
-            p["totemBuffs"][0] = 5;
+            p["totemBuffs"][0] = 35;
             p["totemBuffs"][4] = 1;
         });
         string[] close = { "frames 1", "screen", "press Canvas/H_Message/MsgWin/Yes", "click ConfigPanel.CallEquipment", "frames 2", "screen" };
@@ -337,7 +343,8 @@ public class EquipmentTests
         Assert.Equal("2", Line(later, Info + "DefenceHull"));
         Assert.Equal("25%", Line(later, Info + "Precision"));
         JObject profile = GameRun.Profile(folder);
-        Assert.Equal(1, (int)profile["totemBuffs"][0]);
+        // 30 hours at sea to the port.
+        Assert.Equal(5, (int)profile["totemBuffs"][0]);
         Assert.Equal(0, (int)profile["totemBuffs"][4]);
     }
 
