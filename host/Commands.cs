@@ -118,7 +118,7 @@ public static class Commands
     public static void Press(string path)
     {
         Button button = Active<Button>(path);
-        if (button.interactable) Handle<Button>(button.gameObject, b => b.onClick.Invoke());
+        if (button.interactable) Safely(button.onClick.Invoke);
     }
 
     // A finger dragging one object onto another: the source's drag begins, the pointer moves onto the target (its screen point
@@ -138,32 +138,35 @@ public static class Commands
 
     static void Handle<T>(GameObject target, Action<T> run)
     {
-        foreach (T handler in target.GetComponents<T>())
-        {
-            try { run(handler); }
-            catch (Exception e) { PlayerLoop.ReportException(e); }
-        }
+        foreach (T handler in target.GetComponents<T>()) Safely(() => run(handler));
+    }
+
+    // What a finger sets off runs as the event system runs it: a failure is logged and the game goes on.
+    static void Safely(Action action)
+    {
+        try { action(); }
+        catch (Exception e) { PlayerLoop.ReportException(e); }
     }
 
     // A finger moving an active, interactable slider to a value: its onValueChanged runs.
     public static void Slide(string path, float value)
     {
         Slider slider = Active<Slider>(path);
-        if (slider.interactable) Handle<Slider>(slider.gameObject, s => s.value = value);
+        if (slider.interactable) Safely(() => slider.value = value);
     }
 
     // A finger on an active, interactable toggle: it flips (a toggle group keeps one on) and its onValueChanged runs.
     public static void Toggle(string path)
     {
         Toggle toggle = Active<Toggle>(path);
-        if (toggle.interactable) Handle<Toggle>(toggle.gameObject, t => t.isOn = !t.isOn);
+        if (toggle.interactable) Safely(() => toggle.isOn = !toggle.isOn);
     }
 
     // A finger choosing an option of an active, interactable dropdown: its onValueChanged runs.
     public static void Choose(string path, int option)
     {
         Dropdown dropdown = Active<Dropdown>(path);
-        if (dropdown.interactable) Handle<Dropdown>(dropdown.gameObject, d => d.value = option);
+        if (dropdown.interactable) Safely(() => dropdown.value = option);
     }
 
     // A finger held still for some frames on the screen where the camera shows a point X Z of the sea (the touch plane of H_input).

@@ -266,8 +266,7 @@ public static partial class GameScene
         config.Hire_Price_output = new Text[tavern.Length];
         for (int i = 0; i < tavern.Length; i++)
         {
-            Button hire = UiButton(tavern[i], "Hire");
-            hire.onClick.AddPersistentListener<int>(config.Click_HIRE_BTN, i + 2);
+            Button hire = UiButton(tavern[i], "Hire", config.Click_HIRE_BTN, i + 2);
             config.Hire_Price_output[i] = UiText(hire.gameObject, "Price");
         }
         WireDecks(window, config);
@@ -291,8 +290,7 @@ public static partial class GameScene
         skills.ButtonsLOCK = new GameObject[12];
         for (int i = 0; i < 12; i++)
         {
-            GameObject button = UiButton(book, "Skill" + i).gameObject;
-            button.GetComponent<Button>().onClick.AddPersistentListener<int>(skills.SelectSkill, i);
+            GameObject button = UiButton(book, "Skill" + i, skills.SelectSkill, i).gameObject;
             skills.ButtonsPos[i] = button.GetComponent<RectTransform>();
             skills.ButtonsLOCK[i] = UiWindow(button, "Lock");
         }

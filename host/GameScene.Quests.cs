@@ -71,15 +71,11 @@ public static partial class GameScene
         journal.Goods_pages_out = UiText(journal.Goods, "Pages");
         journal.Goods_List = new GameObject[3];
         for (int i = 0; i < 3; i++)
-        {
-            journal.Goods_List[i] = UiButton(journal.Goods, "GoodsList" + i).gameObject;
-            journal.Goods_List[i].GetComponent<Button>().onClick.AddPersistentListener<int>(journal.Goods_category, i);
-        }
+            journal.Goods_List[i] = UiButton(journal.Goods, "GoodsList" + i, journal.Goods_category, i).gameObject;
         journal.Goods_Tovars = new GameObject[9];
         for (int i = 0; i < 9; i++)
         {
-            GameObject tovar = UiButton(journal.Goods, "Tovar" + i).gameObject;
-            tovar.GetComponent<Button>().onClick.AddPersistentListener<int>(journal.Goods_Show_Descr, i);
+            GameObject tovar = UiButton(journal.Goods, "Tovar" + i, journal.Goods_Show_Descr, i).gameObject;
             UiText(tovar, "Name");
             Scenes.Child(tovar, "Icon", typeof(Image));
             journal.Goods_Tovars[i] = tovar;
@@ -149,14 +145,11 @@ public static partial class GameScene
             events.FightBAR_skip1[i] = Scenes.Child(bar, "Skip1", typeof(Image)).GetComponent<Image>();
             events.FightBAR_skip2[i] = Scenes.Child(bar, "Skip2", typeof(Image)).GetComponent<Image>();
             events.FightBAR_skip3[i] = Scenes.Child(bar, "Skip3", typeof(Image)).GetComponent<Image>();
-            events.FightBAR_auto[i] = UiButton(bar, "Auto").gameObject;
-            events.FightBAR_auto[i].GetComponent<Button>().onClick.AddPersistentListener<int>(events.FightBarActAuto, i);
+            events.FightBAR_auto[i] = UiButton(bar, "Auto", events.FightBarActAuto, i).gameObject;
             events.FightBAR_f1[i] = Scenes.Child(bar, "Flag1", typeof(Image)).GetComponent<Image>();
             events.FightBAR_f2[i] = Scenes.Child(bar, "Flag2", typeof(Image)).GetComponent<Image>();
             events.FightBAR_title[i] = UiText(bar, "Title");
-            Button icon = UiButton(bar, "Icon");
-            icon.onClick.AddPersistentListener<int>(events.FightBarAct, i);
-            events.FightBAR_icon[i] = icon.GetComponent<Image>();
+            events.FightBAR_icon[i] = UiButton(bar, "Icon", events.FightBarAct, i).GetComponent<Image>();
             bar.SetActive(false);
         }
         events.FightBAR_skipSpeed = new float[3];
@@ -234,8 +227,7 @@ public static partial class GameScene
         quests.qwests_available = new Text[10];
         for (int i = 0; i < 10; i++)
         {
-            quests.qwests_buttons[i] = UiButton(window, "Qwest" + i);
-            quests.qwests_buttons[i].onClick.AddPersistentListener<int>(quests.Run_QWEST, i);
+            quests.qwests_buttons[i] = UiButton(window, "Qwest" + i, quests.Run_QWEST, i);
             quests.qwests_titles[i] = UiText(quests.qwests_buttons[i].gameObject, "Title");
             quests.qwests_available[i] = UiText(quests.qwests_buttons[i].gameObject, "Available");
         }
@@ -243,9 +235,7 @@ public static partial class GameScene
         quests.Fraction_spec_button = new GameObject[Fractions];
         for (int i = 0; i < Fractions; i++)
         {
-            Button spec = UiButton(quests.Fraction_spec_panel.gameObject, "Spec" + i);
-            spec.onClick.AddPersistentListener<int>(quests.CALL_SPEC, i);
-            quests.Fraction_spec_button[i] = spec.gameObject;
+            quests.Fraction_spec_button[i] = UiButton(quests.Fraction_spec_panel.gameObject, "Spec" + i, quests.CALL_SPEC, i).gameObject;
             quests.Fraction_spec_button[i].SetActive(false);
         }
         quests.OrdenDLC = UiWindow(window, "OrdenDLC");

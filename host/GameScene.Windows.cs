@@ -418,4 +418,12 @@ public static partial class GameScene
         if (onClick != null) button.onClick.AddPersistentListener(onClick);
         return button;
     }
+
+    // A button whose listener takes an argument set in the scene.
+    static Button UiButton(GameObject parent, string name, UnityEngine.Events.UnityAction<int> onClick, int argument)
+    {
+        Button button = UiButton(parent, name);
+        button.onClick.AddPersistentListener(onClick, argument);
+        return button;
+    }
 }
