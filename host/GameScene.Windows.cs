@@ -122,7 +122,7 @@ public static partial class GameScene
         ButtonSpeedUpDown speed = Find<ButtonSpeedUpDown>();
         speed.transform.SetParent(hud.transform, false);
         speed.Icon = speed.gameObject.AddComponent<Image>();
-        speed.gameObject.AddComponent<Button>();
+        speed.gameObject.AddComponent<Button>().onClick.AddPersistentListener(speed.SwitchSpeed);
         ui.UI_fight_victory_speedUP = speed.gameObject;
 
         // Money: the PC panel stays (ConfigPanel.Start), the mobile one and its XP points are destroyed.

@@ -31,6 +31,12 @@ public class ButtonSpeedUpDown : MonoBehaviour
         H_Core.SetSlowMo(targetTimeScale);
     }
 
+    // The button: time runs twice as fast, pressed again it is back to normal.
+    public void SwitchSpeed()
+    {
+        SetSlowMo_nonstatc(H_Core.UserSlowMo > 1f ? 1f : 2f);
+    }
+
     public void DisableIcon(bool interactable)
     {
         if (Icon != null)

@@ -19,6 +19,7 @@ public class TutorialTests
     const string Window = "Canvas/M_Event_ResultWin/MySelf/Window/Text";
     const string Task = "Canvas/NEW_UI_aditional/TaskWindow/Text";
     const string Gold = "Canvas/NEW_UI_aditional/MoneyOut/Piastres";
+    const string SpeedUp = "press Canvas/NEW_UI_aditional/ButtonSpeedUpDown";
     static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
 
     // The wind lesson up to its first task: the lesson's sea, the wind's window read.
@@ -34,8 +35,8 @@ public class TutorialTests
         string folder = GameRun.NewSaveFolder();
         // Turning: W turns left, S right; the lesson stops the turn as soon as the stern is to the wind, whichever side it comes from.
         string screen = Play(folder, ToAcademyOffice, Do("screen"), WindLessonBegun, Hold("W", 80), Hold("S", 200), Do("frames 60", "screen", Accept, "frames 5",
-            "key A", "frames 160", "screen", Accept, "frames 5", "click ButtonSpeedUpDown.SetSlowMo_nonstatc 2", "frames 250", "screen", Accept, "frames 5",
-            "click ButtonSpeedUpDown.SetSlowMo_nonstatc 2", "frames 60", "screen", "click ConfigPanel.Call_Exit", "frames 100"), Save);
+            "key A", "frames 160", "screen", Accept, "frames 5", SpeedUp, "frames 250", "screen", Accept, "frames 5",
+            SpeedUp, "frames 60", "screen", "click ConfigPanel.Call_Exit", "frames 100"), Save);
 
         Assert.Equal(new[] { "Wind and sails", "The second sea fight", "Buy low, sell high", "The captain's skills" },
             new[] { 0, 7, 8, 9 }.Select(i => Line(screen, "Canvas/NEW_UI_aditional/QWEST_window/Qwest" + i + "/Title")));

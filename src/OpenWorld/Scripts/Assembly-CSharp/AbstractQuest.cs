@@ -202,6 +202,7 @@ public abstract class AbstractQuest : MonoBehaviour
 
     protected void UnloadAcademy()
     {
+        NewGlobalMap.singletone.ClearOpenWorld();
         if (string.IsNullOrEmpty(additionalScene))
             return;
         if (SceneManager.GetSceneByName(additionalScene).isLoaded)
