@@ -199,6 +199,10 @@ public static class Commands
             if (text.enabled) output.WriteLine(PathOf(text.transform) + ": " + text.text);
         foreach (TextMesh text in UnityEngine.Object.FindObjectsOfType<TextMesh>())
             output.WriteLine(PathOf(text.transform) + ": " + text.text);
+        foreach (Slider slider in UnityEngine.Object.FindObjectsOfType<Slider>())
+            output.WriteLine(PathOf(slider.transform) + ": " + slider.value.ToString(CultureInfo.InvariantCulture));
+        foreach (Dropdown dropdown in UnityEngine.Object.FindObjectsOfType<Dropdown>())
+            output.WriteLine(PathOf(dropdown.transform) + ": " + dropdown.options[dropdown.value].text);
     }
 
     static string PathOf(Transform t)

@@ -283,25 +283,23 @@ public static partial class GameScene
         // The menu's settings button opens the settings window; Resume closes the menu and the game goes on.
         H_Settings settings = Find<H_Settings>();
         settings.SettingsWindow = UiWindow(settings.gameObject, "SettingsWindow");
-        UiButton(menu.Menu, "Settings", () => settings.SettingsWindow.SetActive(true));
+        UiButton(menu.Menu, "Settings", settings.OpenSettings);
         UiButton(menu.Menu, "Resume", () => { menu.Menu.SetActive(false); menu.MM_ResumeOrPause(false); });
 
         // Settings: the water quality levels (only the chosen one active) and the window's water quality dropdown, three levels
         // (WateQualityDropDownSetup adds the fourth when the remote config allows it).
         settings.WaterQualityLevels = Scenes.Children(settings.gameObject, "WaterQuality", 4);
         GameObject quality = Scenes.Child(settings.SettingsWindow, "WaterQuality", typeof(Image), typeof(Dropdown), typeof(WateQualityDropDownSetup));
-        Dropdown qualityDropdown = quality.GetComponent<Dropdown>();
+        Dropdown qualityDropdown = settings.WaterQualityDropdown = quality.GetComponent<Dropdown>();
         foreach (string level in new[] { "low", "medium", "high" }) qualityDropdown.options.Add(new Dropdown.OptionData { text = level });
         SceneFile.Set(quality.GetComponent<WateQualityDropDownSetup>(), "qualityDropdown", qualityDropdown);
         SceneFile.Set(quality.GetComponent<WateQualityDropDownSetup>(), "template", UiWindow(quality, "Template").GetComponent<RectTransform>());
         qualityDropdown.onValueChanged.AddPersistentListener(settings.OnChangedWaterQuality);
         // The volumes, the window's Close, and the gamepad page (of H_input) opened from it.
-        Slider sound = Scenes.Child(settings.SettingsWindow, "SoundVolume", typeof(Slider)).GetComponent<Slider>();
-        sound.value = 1f;
-        sound.onValueChanged.AddPersistentListener(settings.SetGlobalVolumeGame);
-        Slider music = Scenes.Child(settings.SettingsWindow, "MusicVolume", typeof(Slider)).GetComponent<Slider>();
-        music.value = 1f;
-        music.onValueChanged.AddPersistentListener(settings.SetGlobalVolumeMusic);
+        settings.SoundVolume = Scenes.Child(settings.SettingsWindow, "SoundVolume", typeof(Slider)).GetComponent<Slider>();
+        settings.SoundVolume.onValueChanged.AddPersistentListener(settings.SetGlobalVolumeGame);
+        settings.MusicVolume = Scenes.Child(settings.SettingsWindow, "MusicVolume", typeof(Slider)).GetComponent<Slider>();
+        settings.MusicVolume.onValueChanged.AddPersistentListener(settings.SetGlobalVolumeMusic);
         UiButton(settings.SettingsWindow, "Close", settings.CloseSettings);
         GameObject gamepadPage = Find<H_input>().transform.Find("GamepadPage").gameObject;
         UiButton(settings.SettingsWindow, "Gamepad", () => gamepadPage.SetActive(true));

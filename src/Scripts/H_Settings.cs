@@ -1,10 +1,14 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 public class H_Settings : MonoBehaviour
 {
     public static H_Settings singletone;
 
     public GameObject SettingsWindow;
+    public Dropdown WaterQualityDropdown;
+    public Slider SoundVolume;
+    public Slider MusicVolume;
     public H_camera mainCam;
     public H_camera zoomCam;
     // One object per water quality level (0..3), only the chosen one active.
@@ -24,6 +28,16 @@ public class H_Settings : MonoBehaviour
             if (WaterQualityLevels[i] != null)
                 WaterQualityLevels[i].SetActive(i == quality);
         }
+    }
+
+    // The window opens showing the saved choices, and the gamepad page opened from it each action's key.
+    public void OpenSettings()
+    {
+        SettingsWindow.SetActive(true);
+        WaterQualityDropdown.SetValueWithoutNotify(SavesManager.Instance.Settings.GraphicsQuality);
+        SoundVolume.SetValueWithoutNotify(GetGlobalVolumeGame());
+        MusicVolume.SetValueWithoutNotify(GetGlobalVolumeMusic());
+        H_input.singletone.UpdateGamepadTitles(SavesManager.Instance.Settings.gamepadMap);
     }
 
     // The window's choices are kept with the settings: the water quality as it is chosen, the volumes as they are now.

@@ -63,17 +63,24 @@ public class SaveDataSettings
 
     public void SetXboxGamepadPreset()
     {
-        gamepadMap = (int[])XboxPreset.Clone();
+        SetGamepadMap(XboxPreset);
     }
 
     public void SetPSGamepadPreset()
     {
-        gamepadMap = (int[])PSPreset.Clone();
+        SetGamepadMap(PSPreset);
     }
 
     public void SetPS4GamepadPreset()
     {
-        gamepadMap = (int[])PS4Preset.Clone();
+        SetGamepadMap(PS4Preset);
+    }
+
+    // A preset chosen on the gamepad page: its keys are shown there.
+    private void SetGamepadMap(int[] preset)
+    {
+        gamepadMap = (int[])preset.Clone();
+        H_input.singletone.UpdateGamepadTitles(gamepadMap);
     }
 
     public void CheckValues()

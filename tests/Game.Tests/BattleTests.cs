@@ -163,13 +163,15 @@ public class BattleTests
     {
         string folder = GameRun.NewSaveFolder();
         const string Page = "Canvas/H_input/GamepadPage/";
-        GameRun.Run(folder, "frames 600", "press Canvas/NEW_UI_aditional/PauseBt", "frames 2", "press Canvas/H_Menu/Menu/Settings",
-            "press Canvas/H_Settings/SettingsWindow/Gamepad", "press " + Page + "PresetPS4",
+        string screen = GameRun.Run(folder, "frames 600", "press Canvas/NEW_UI_aditional/PauseBt", "frames 2", "press Canvas/H_Menu/Menu/Settings",
+            "press Canvas/H_Settings/SettingsWindow/Gamepad", "screen", "press " + Page + "PresetPS4", "screen",
             "press " + Page + "GamepadKey11", "key Escape", "frames 2",
             "press " + Page + "GamepadKey10", "key JoystickButton7", "frames 2",
             "press " + Page + "Close", "press Canvas/H_Settings/SettingsWindow/Close", "frames 2", "quit");
         int[] map = Settings(folder)["gamepadMap"].Select(v => (int)v).ToArray();
         int[] ps4 = { 2, 9, 8, 1, 1, 0, 27, 41, 40, 26, 4, 5, 3, 10, 11, 0, 35, 21, 34, 20, 6, 7, 10, 11 };
+        // The page shows each action's key: the saved (Xbox) one, then the preset's.
+        Assert.Equal(new[] { "1", "2" }, Lines(screen, Page + "GamepadKey0/Title"));
         Assert.Equal(7, map[10]);
         map[10] = ps4[10];
         Assert.Equal(ps4, map);

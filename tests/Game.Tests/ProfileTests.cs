@@ -262,7 +262,9 @@ public class ProfileTests
         Assert.Equal(0.25f, (float)settings["musicVolume"]);
         Assert.Equal(0.5f, (float)settings["soundVolume"]);
 
-        GameRun.Run(folder, "frames 600", OpenSettings, "frames 2", "press Canvas/H_Menu/Menu/Settings", "choose " + Window + "WaterQuality 2", "press " + Window + "Close", "quit");
+        // After a restart the window shows what was saved.
+        string screen = GameRun.Run(folder, "frames 600", OpenSettings, "frames 2", "press Canvas/H_Menu/Menu/Settings", "screen", "choose " + Window + "WaterQuality 2", "press " + Window + "Close", "quit");
+        Assert.Equal(new[] { "medium", "0.25", "0.5" }, new[] { "WaterQuality", "MusicVolume", "SoundVolume" }.Select(c => GameRun.Line(screen, Window + c)));
         settings = JObject.Parse(File.ReadAllText(SaveFile(folder, "settings.json")));
         Assert.Equal(2, (int)settings["GraphicsQuality"]);
         Assert.Equal(0.25f, (float)settings["musicVolume"]);

@@ -180,6 +180,11 @@ namespace UnityEngine.UI
             m_Value = newValue;
             onValueChanged.Invoke(newValue);
         }
+
+        public void SetValueWithoutNotify(float input)
+        {
+            m_Value = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+        }
     }
 
     public class Scrollbar : Selectable
