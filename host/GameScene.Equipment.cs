@@ -203,9 +203,9 @@ public static partial class GameScene
         UiText(ui.FF_NoReconfig, "Text", "Only a port's shipyard refits the ship");
     }
 
-    // The mobile customisation window (closed at start, opened by its HUD button): the decorations in the hold (ConfigCustomizeMobile),
+    // The mobile customisation window (closed at start, opened by its HUD button, closed by its own): the decorations in the hold (ConfigCustomizeMobile),
     // each dragged onto its slot (CustomizeEquipSlotMobile); the faction window (FactionChangeMobile, closed at start, opened by
-    // its HUD button): a toggle per faction owned.
+    // its HUD button, closed by its own): a toggle per faction owned.
     static void WireCustomize(NEW_UI_aditional ui, EquipSlot_new[] slots)
     {
         GameObject window = ui.UI_conf_decor_mobile;
@@ -227,6 +227,7 @@ public static partial class GameScene
             SceneFile.Set(slot, "lockIcon", UiWindow(go, "Lock"));
         }
         UiButton(ui.gameObject, "CustomizeBtn").onClick.AddPersistentListener(() => window.SetActive(true));
+        UiButton(window, "Close", () => window.SetActive(false));
 
         GameObject factions = ui.UI_faction_change_mobile;
         FactionChangeMobile change = factions.AddComponent<FactionChangeMobile>();
@@ -236,6 +237,7 @@ public static partial class GameScene
         SceneFile.Set(change, "factionEquipSlot", slots[52]);
         SceneFile.Set(change, "selectionPrefab", UiPrefab("FactionSelection", typeof(RectTransform), typeof(Image)).GetComponent<RectTransform>());
         UiButton(ui.gameObject, "FactionChangeBtn").onClick.AddPersistentListener(() => factions.SetActive(true));
+        UiButton(factions, "Close", () => factions.SetActive(false));
     }
 
     // An item to choose or drag: its icon, lock mark, toggle and the place of the selection frame.

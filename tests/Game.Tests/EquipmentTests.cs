@@ -301,8 +301,9 @@ public class EquipmentTests
         Assert.Equal("Banner of the Republic", Line(screen, FactionWindow + "Title"));
         Assert.Equal(16, (int)GameRun.Profile(folder)["allSlotsEqIndx"][52]);
 
-        string again = Play(folder, Start, open, Do("screen"));
-        Assert.Equal("Banner of the Republic", Line(again, FactionWindow + "Title"));
+        // Its Close button closes it.
+        string again = Play(folder, Start, open, Do("screen", "press " + FactionWindow + "Close", "frames 1", "screen"));
+        Assert.Equal(new[] { "Banner of the Republic" }, Lines(again, FactionWindow + "Title"));
         Assert.Equal("1000", Line(again, "Canvas/NEW_UI_aditional/MoneyOut/Piastres"));
     }
 
