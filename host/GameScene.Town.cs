@@ -103,18 +103,16 @@ public static partial class GameScene
         hold.ItemWeightParam = UiText(window, "ItemWeightParam");
         hold.CapacityTXT = UiText(window, "Capacity").gameObject;
         hold.CapacitySlider = Scenes.Child(window, "CapacitySlider", typeof(Slider)).GetComponent<Slider>();
-        hold.AmountLeftBTN = UiButton(window, "AmountLeft").GetComponent<RectTransform>();
-        hold.AmountCenterBTN = UiButton(window, "AmountCenter").GetComponent<RectTransform>();
-        hold.AmountRightBTN = UiButton(window, "AmountRight").GetComponent<RectTransform>();
-        // The amount to trade: 1, 10, 50.
-        RectTransform[] amounts = { hold.AmountLeftBTN, hold.AmountCenterBTN, hold.AmountRightBTN };
-        for (int i = 0; i < amounts.Length; i++) amounts[i].GetComponent<Button>().onClick.AddPersistentListener<int>(hold.SelectAmount, i);
         hold.craftComponentsPanel = Scenes.Child(window, "CraftComponents").GetComponent<RectTransform>();
         hold.craftComponentPrefab = UiPrefab("CraftComponent", typeof(Image), typeof(CraftComponentMobile)).GetComponent<CraftComponentMobile>();
 
-        // The sell / buy / move panel of the selected item.
+        // The sell / buy / move panel of the selected item, with its amount buttons.
         hold.SellWindow = UiWindow(window, "SellWindow");
         GameObject sell = hold.SellWindow;
+        // The amount to trade: 1, 10, 50.
+        hold.AmountLeftBTN = UiButton(sell, "AmountLeft", hold.SelectAmount, 0).GetComponent<RectTransform>();
+        hold.AmountCenterBTN = UiButton(sell, "AmountCenter", hold.SelectAmount, 1).GetComponent<RectTransform>();
+        hold.AmountRightBTN = UiButton(sell, "AmountRight", hold.SelectAmount, 2).GetComponent<RectTransform>();
         hold.SellOnePanel = Scenes.Child(sell, "SellOnePanel");
         hold.SellOneBTN = UiButton(hold.SellOnePanel, "SellOne", hold.SellOne).GetComponent<RectTransform>();
         hold.SellOneTXT = UiText(hold.SellOnePanel, "Price");

@@ -29,7 +29,7 @@ public class TownTests
     const string Hold = "Canvas/NEW_UI_aditional/UI_Hold/";
     const string GoodsTab = "press " + Hold + "Category5";
     const string SellOne = "press " + Hold + "SellWindow/SellOnePanel/SellOne", SellTen = "press " + Hold + "SellWindow/SellTenPanel/SellTen";
-    static readonly string[] Amount = { "press " + Hold + "AmountLeft", "press " + Hold + "AmountCenter", "press " + Hold + "AmountRight" };
+    static readonly string[] Amount = { "press " + Hold + "SellWindow/AmountLeft", "press " + Hold + "SellWindow/AmountCenter", "press " + Hold + "SellWindow/AmountRight" };
     const string Repair = "press Canvas/Services_Repair/UI_RepairServ/Repair";
     const string MarketCount = "Canvas/NEW_UI_aditional/UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)/Count";
 
