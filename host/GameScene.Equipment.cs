@@ -226,7 +226,7 @@ public static partial class GameScene
             SceneFile.Set(slot, "popupInfo", go.GetComponent<PopupInfoMobile>());
             SceneFile.Set(slot, "lockIcon", UiWindow(go, "Lock"));
         }
-        UiButton(ui.gameObject, "CustomizeBtn").onClick.AddPersistentListener(() => window.SetActive(true));
+        UiButton(ui.gameObject, "CustomizeBtn", () => window.SetActive(true));
         UiButton(window, "Close", () => window.SetActive(false));
 
         GameObject factions = ui.UI_faction_change_mobile;
@@ -236,7 +236,7 @@ public static partial class GameScene
         SceneFile.Set(change, "factionItemPrefab", UiCustomizeItemPrefab("FactionItem"));
         SceneFile.Set(change, "factionEquipSlot", slots[52]);
         SceneFile.Set(change, "selectionPrefab", UiPrefab("FactionSelection", typeof(RectTransform), typeof(Image)).GetComponent<RectTransform>());
-        UiButton(ui.gameObject, "FactionChangeBtn").onClick.AddPersistentListener(() => factions.SetActive(true));
+        UiButton(ui.gameObject, "FactionChangeBtn", () => factions.SetActive(true));
         UiButton(factions, "Close", () => factions.SetActive(false));
     }
 

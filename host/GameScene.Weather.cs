@@ -106,11 +106,7 @@ public static partial class GameScene
         GameObject gamepadPage = Scenes.Child(input.gameObject, "GamepadPage");
         input.Gamepad_Title = new Text[24];
         for (int i = 0; i < input.Gamepad_Title.Length; i++)
-        {
-            GameObject key = Scenes.Child(gamepadPage, "GamepadKey" + i, typeof(Button));
-            key.GetComponent<Button>().onClick.AddPersistentListener<int>(input.Gamepad_ListenSet, i);
-            input.Gamepad_Title[i] = UiText(key, "Title");
-        }
+            input.Gamepad_Title[i] = UiText(UiButton(gamepadPage, "GamepadKey" + i, input.Gamepad_ListenSet, i).gameObject, "Title");
         UiButton(gamepadPage, "PresetXbox", input.Gamepad_PresetXbox);
         UiButton(gamepadPage, "PresetPS", input.Gamepad_PresetPS);
         UiButton(gamepadPage, "PresetPS4", input.Gamepad_PresetPS4);
