@@ -126,6 +126,7 @@ public static partial class GameScene
         equip.WindowNameEquip = UiText(window, "WindowNameEquip");
         equip.WindowNameArtef = UiText(window, "WindowNameArtef");
         equip.comparePanel = UiComparePanel(window, true, equip.ItemsDescribtion, equip.ItemList);
+        UiButton(window, "Compare", equip.ComparePanelToggle).onClick.AddPersistentListener(equip.ComparePanelInit);
         ui.UI_conf_equip = window;
         window.SetActive(false);
 
@@ -141,14 +142,17 @@ public static partial class GameScene
         config.Tov_Count = UiText(details, "Tov_Count");
         config.Unequip = UiButton(details, "Unequip").gameObject;
         config.Change_or_Equip = UiButton(details, "Change_or_Equip").gameObject;
-        config.Close_In_describe = UiButton(details, "Close_In_describe").gameObject;
-        config.MainSlotAll = Scenes.Child(details, "MainSlot", typeof(Image));
+        config.Close_In_describe = UiButton(details, "Close_In_describe", config.HideEquipmentDialog).gameObject;
+        UiButton(details, "GoTo", config.Button_GoTo);
+        // The main slot and its perk slots: a tap shows what is in that one.
+        config.MainSlotAll = UiButton(details, "MainSlot", config.ClickMainSlot).gameObject;
         Scenes.Child(config.MainSlotAll, "Icon", typeof(Image));
         Scenes.Child(config.MainSlotAll, "Change", typeof(Image));
         config.PerkSlotsAllToHideOrShow = new GameObject[3];
+        UnityEngine.Events.UnityAction[] perkClicks = { config.ClickPerkSlot_1, config.ClickPerkSlot_2, config.ClickPerkSlot_3 };
         for (int i = 0; i < 3; i++)
         {
-            config.PerkSlotsAllToHideOrShow[i] = Scenes.Child(details, "PerkSlot" + i, typeof(Image));
+            config.PerkSlotsAllToHideOrShow[i] = UiButton(details, "PerkSlot" + i, perkClicks[i]).gameObject;
             Scenes.Child(config.PerkSlotsAllToHideOrShow[i], "Icon", typeof(Image));
             Scenes.Child(config.PerkSlotsAllToHideOrShow[i], "Change", typeof(Image));
         }
@@ -162,7 +166,9 @@ public static partial class GameScene
         config.ItemsPredlog_LIST = list.GetComponent<RectTransform>();
         config.Selector = UiWindow(list, "Selector");
         config.Prev = UiButton(ui.UI_slot_predlog, "Prev");
+        config.Prev.onClick.AddPersistentListener<float>(config.Click_Prev, 200f);
         config.Next = UiButton(ui.UI_slot_predlog, "Next");
+        config.Next.onClick.AddPersistentListener<float>(config.Click_Next, 200f);
         config.ItemPredlogPrefab = UiItemPredlogPrefab();
 
         // The offer's action panel: buy (with up to three goods to give), equip, move, throw away, sell, amount.
@@ -199,6 +205,8 @@ public static partial class GameScene
         ui.FF_Progressbar = UiWindow(ff, "FF_Progressbar");
         ui.FF_ProgressbarSlider = Scenes.Child(ui.FF_Progressbar, "Slider", typeof(Slider)).GetComponent<Slider>();
         ui.FF_ProgressbarText = UiText(ui.FF_Progressbar, "Text");
+        UiButton(ui.FF_Progressbar, "Minus", config.Dec_valuer);
+        UiButton(ui.FF_Progressbar, "Plus", config.Inc_valuer);
         ui.FF_NoReconfig = UiWindow(ff, "FF_NoReconfig");
         UiText(ui.FF_NoReconfig, "Text", "Only a port's shipyard refits the ship");
     }
@@ -282,6 +290,7 @@ public static partial class GameScene
         skills.XpPointsPanel = Scenes.Child(book, "XpPointsPanel").GetComponent<RectTransform>();
         skills.BooksHave = UiText(skills.BookPanel.gameObject, "BooksHave");
         skills.XpPointsCount = UiText(skills.XpPointsPanel.gameObject, "Count");
+        UiButton(skills.BookPanel.gameObject, "WriteBook", skills.WriteBook);
         skills.Desription = UiText(book, "Desription");
         skills.Selector = UiWindow(book, "Selector").GetComponent<RectTransform>();
         skills.LearnBtn = UiButton(book, "LearnBtn", skills.Learn).gameObject;
@@ -356,6 +365,7 @@ public static partial class GameScene
         SceneFile.Set(info, "descriptionText", UiText(card, "Description"));
         SceneFile.Set(info, "statsPanel", Scenes.Child(card, "Stats").transform);
         SceneFile.Set(info, "statPanelPrefab", UiStatPanelPrefab("CrewmanStat"));
+        UiButton(card, "Close", () => card.SetActive(false));
         SceneFile.Set(manage, "crewmanInfoWindow", info);
     }
 
@@ -363,8 +373,9 @@ public static partial class GameScene
     // dragged by his body onto another deck.
     static CrewmanShipMobile UiCrewmanPrefab(int rank, LayoutElement star)
     {
-        var go = new GameObject("Crewman" + rank, typeof(RectTransform), typeof(Image), typeof(CrewmanShipMobile), typeof(Drag));
+        var go = new GameObject("Crewman" + rank, typeof(RectTransform), typeof(Image), typeof(Button), typeof(CrewmanShipMobile), typeof(Drag));
         CrewmanShipMobile crewman = go.GetComponent<CrewmanShipMobile>();
+        go.GetComponent<Button>().onClick.AddPersistentListener(crewman.BodyButtonClick);
         go.GetComponent<Drag>().ExtraData = go;
         SceneFile.Set(crewman, "rank", rank);
         SceneFile.Set(crewman, "bodyImage", go.GetComponent<Image>());

@@ -32,6 +32,7 @@ public static partial class GameScene
         items.transform.SetParent(ui.transform, false);
         SceneFile.Set(items, "itemsParent", Scenes.Child(items.gameObject, "Items").transform);
         SceneFile.Set(items, "caption", UiText(items.gameObject, "Caption"));
+        UiButton(items.gameObject, "Bg", items.BgOnPointerClick);
         GameObject townItem = UiPrefab("TownInfoItem", typeof(Image));
         Scenes.Child(townItem, "Icon", typeof(Image));
         SceneFile.Set(items, "itemPrefab", townItem);
@@ -49,9 +50,13 @@ public static partial class GameScene
         trum.Storage = UiWindow(trum.gameObject, "Storage");
         trum.Market = UiWindow(trum.gameObject, "Market");
         trum.NoStoreText = UiWindow(trum.gameObject, "NoStoreText");
-        trum.buttonAllToStorage = UiButton(trum.gameObject, "AllToStorage").gameObject;
-        trum.buttonAllToShip = UiButton(trum.gameObject, "AllToShip").gameObject;
+        trum.buttonAllToStorage = UiButton(trum.gameObject, "AllToStorage", config.DropAllToStorage).gameObject;
+        trum.buttonAllToShip = UiButton(trum.gameObject, "AllToShip", config.DropAllToTrum).gameObject;
         trum.Trum_Categories = UiCategories(trum.gameObject, "Trum", 8, false);
+        // A tap on the hold's categories, the market or the storage opens that window (UI_Hold.WindowType 0, 1, 2).
+        foreach (GameObject category in trum.Trum_Categories) category.GetComponent<Button>().onClick.AddPersistentListener<int>(ui.onHoldPointUP, 0);
+        trum.Market.AddComponent<Button>().onClick.AddPersistentListener<int>(ui.onHoldPointUP, 1);
+        trum.Storage.AddComponent<Button>().onClick.AddPersistentListener<int>(ui.onHoldPointUP, 2);
         trum.Storage_Categories = UiCategories(trum.Storage, "Storage", 8, false);
         trum.Market_Categories = UiCategories(trum.Market, "Market", 11, false);
         ui.UI_trum_storage_market = trade;

@@ -141,7 +141,7 @@ public static partial class GameScene
         ui.UI_conf = Scenes.Child(hud, "UI_conf");
         config.buttonsCONFIG = new[]
         {
-            UiButton(ui.UI_conf, "Decor", config.CallDecor).gameObject, UiButton(ui.UI_conf, "HeroXP").gameObject, UiButton(ui.UI_conf, "Qwest").gameObject,
+            UiButton(ui.UI_conf, "Decor", config.CallDecor).gameObject, UiButton(ui.UI_conf, "HeroXP").gameObject, UiButton(ui.UI_conf, "Qwest", Find<QWEST_window>().CallWindow).gameObject,
             UiButton(ui.UI_conf, "Artefact").gameObject, UiButton(ui.UI_conf, "Team", config.Call_TeamWindow).gameObject,
             UiButton(ui.UI_conf, "Equipment", config.CallEquipment).gameObject, UiButton(ui.UI_conf, "Trum", config.Call_Trum_Store_Storage).gameObject,
         };
@@ -280,11 +280,12 @@ public static partial class GameScene
         profile.Close.onClick.AddPersistentListener(() => profile.gameObject.SetActive(false));
         menu.Profile = profile.gameObject;
         menu.Profile.SetActive(false);
-        // The menu's settings button opens the settings window; Resume closes the menu and the game goes on.
+        // The menu's settings button opens the settings window; Resume closes the menu and the game goes on; PlayTutorial replays the academy.
         H_Settings settings = Find<H_Settings>();
         settings.SettingsWindow = UiWindow(settings.gameObject, "SettingsWindow");
         UiButton(menu.Menu, "Settings", settings.OpenSettings);
         UiButton(menu.Menu, "Resume", () => { menu.Menu.SetActive(false); menu.MM_ResumeOrPause(false); });
+        UiButton(menu.Menu, "PlayTutorial", menu.MM_PlayTutorial);
 
         // Settings: the water quality levels (only the chosen one active) and the window's water quality dropdown, three levels
         // (WateQualityDropDownSetup adds the fourth when the remote config allows it).

@@ -58,8 +58,8 @@ public class EquipmentTests
     public void WritingTheBookTurnsFiftyXpIntoAPointAndIsRefusedBelowFifty()
     {
         string folder = GameRun.NewSaveFolder();
-        string screen = Play(folder, Start, OpenSkills, Do("click Skills.WriteBook", "frames 1", "screen", "press Canvas/H_Message/MsgWin/Yes", "frames 2", "screen",
-            "click Skills.WriteBook", "frames 1", "screen", "press Canvas/H_Message/MsgWin/Yes", "frames 1"), Save);
+        string screen = Play(folder, Start, OpenSkills, Do("press " + Book + "BookPanel/WriteBook", "frames 1", "screen", "press Canvas/H_Message/MsgWin/Yes", "frames 2", "screen",
+            "press " + Book + "BookPanel/WriteBook", "frames 1", "screen", "press Canvas/H_Message/MsgWin/Yes", "frames 1"), Save);
         Assert.Contains("H_Message/MsgWin/Text: Write down 50 experience points as a skill point?", screen);
         Assert.Contains(Book + "BookPanel/BooksHave: 2", screen);
         Assert.Equal("Not enough experience: 50 points are needed.", Line(screen, "Canvas/H_Message/MsgWin/Text"));
@@ -72,7 +72,7 @@ public class EquipmentTests
     public void LearningOneSkillOfAPairLocksTheOtherAndNoPointOffersNoLearning()
     {
         string screen = Play(GameRun.NewSaveFolder(), Start, OpenSkills, Do("press " + Book + "Skill9", "press " + Book + "LearnBtn", "frames 1",
-            "click Skills.WriteBook", "press Canvas/H_Message/MsgWin/Yes", "frames 2", "press " + Book + "Skill8", "frames 1", "screen",
+            "press " + Book + "BookPanel/WriteBook", "press Canvas/H_Message/MsgWin/Yes", "frames 2", "press " + Book + "Skill8", "frames 1", "screen",
             "press " + Book + "Skill4", "frames 1", "screen", "press " + Book + "LearnBtn", "press " + Book + "Skill0", "frames 1", "screen"));
         string[] parts = screen.Split(new[] { Book + "BookPanel/BooksHave: " }, System.StringSplitOptions.None);
         Assert.Equal(4, parts.Length);
@@ -106,12 +106,14 @@ public class EquipmentTests
     [Fact]
     public void TheCrewWindowListsTheCrewByDeckAndOpensACrewmansCard()
     {
-        string screen = Play(GameRun.NewSaveFolder(), Start, OpenCrew, Do("screen", "click CrewmanShipMobile.BodyButtonClick", "frames 1", "screen"));
+        string screen = Play(GameRun.NewSaveFolder(), Start, OpenCrew, Do("screen", "press " + Decks + "ShipDecks/ParuDeck/Crew/Crewman1(Clone)", "frames 1", "screen",
+            "press " + Decks + "CrewmanInfo/Close", "frames 1"));
         Assert.Equal("X 10", Line(screen, Decks + "ShipDecks/ParuDeck/Crew/Crewman1(Clone)/Count/Text"));
         Assert.Equal("X 10", Line(screen, Decks + "ShipDecks/AboardDeck/Crew/Crewman1(Clone)/Count/Text"));
         Assert.Equal("X 10", Line(screen, Decks + "ShipDecks/CanonDeck/Crew/Crewman1(Clone)/Count/Text"));
         Assert.Equal("X 2", Line(screen, Decks + "ShipDecks/WoundedDeck/Crew/Crewman1(Clone)/Count/Text"));
-        Assert.Equal("Sailor, rank 1", Line(screen, Decks + "CrewmanInfo/Title"));
+        // His body opens his card; its Close hides it.
+        Assert.Equal(new[] { "Sailor, rank 1" }, Lines(screen, Decks + "CrewmanInfo/Title"));
         Assert.Equal("10", Line(screen, Decks + "CrewmanInfo/Count"));
         Assert.Contains(Decks + "CrewmanInfo/Stats/CrewmanStat(Clone)/Title: Sail efficiency", screen);
         Assert.Contains(Decks + "CrewmanInfo/Stats/CrewmanStat(Clone)/Value: +10%", screen);
@@ -163,10 +165,10 @@ public class EquipmentTests
     public void TheEquipmentWindowListsSpareItemsMarksTheSailSlotAndComparesWithTheEquippedSail()
     {
         string screen = Play(GameRun.NewSaveFolder(), Start, Do("click ConfigPanel.CallEquipment", "frames 2", "click UI_Equip.CheckItems",
-            "click UI_Equip.SelectCategory Parus", "click UI_Equip.ComparePanelToggle", "click UI_Equip.ComparePanelInit", "click EquipSlot_new.CompareClick",
-            "frames 1", "screen", "click EquipSlot_new.ClickME", "frames 1", "click ConfigPanel.ClickMainSlot", "frames 1",
+            "click UI_Equip.SelectCategory Parus", "press " + Window + "Compare", "click EquipSlot_new.CompareClick",
+            "frames 1", "screen", "click EquipSlot_new.ClickME", "frames 1", "press " + Details + "MainSlot", "frames 1",
             // At sea the spare sail offered is not fitted: the equip button is not there.
-            "press " + OfferItem, "frames 1", "press " + Actions + "FF_Equip", "frames 2", "click ConfigPanel.ClickMainSlot", "frames 1", "screen"));
+            "press " + OfferItem, "frames 1", "press " + Actions + "FF_Equip", "frames 2", "press " + Details + "MainSlot", "frames 1", "screen"));
         Assert.Equal(4, screen.Split('\n').Count(l => l.StartsWith(Window + "ItemList/Item(Clone)/Amount: 1")));
         Assert.Contains(Window + "SlotsPanel/EquipSlotSelector_Slot0/Text", screen);
         Assert.DoesNotContain("EquipSlotSelector_Slot3", screen);

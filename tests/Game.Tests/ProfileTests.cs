@@ -237,7 +237,8 @@ public class ProfileTests
         File.WriteAllText(GameRun.ProfilePath(folder), profile.ToString());
 
         string screen = GameRun.Run(folder, "frames 600", "press Canvas/NEW_UI_aditional/UI_journBtn", "press Canvas/Journal/UI_Journal/Btn_Immu", "press Canvas/Journal/UI_Journal/Goods/GoodsList0",
-            "press Canvas/Journal/UI_Journal/Goods/Tovar1", "frames 1", "screen", "press Canvas/Journal/UI_Journal/Btn_Immu", "press Canvas/Journal/UI_Journal/Goods/GoodsList2", "press Canvas/Journal/UI_Journal/Goods/Tovar0",
+            "press Canvas/Journal/UI_Journal/Goods/Tovar1", "frames 1", "screen", "press Canvas/NEW_UI_aditional/UI_slot_details/Close_In_describe", "frames 1", "screen",
+            "press Canvas/Journal/UI_Journal/Btn_Immu", "press Canvas/Journal/UI_Journal/Goods/GoodsList2", "press Canvas/Journal/UI_Journal/Goods/Tovar0",
             "frames 1", "screen", "quit");
         Assert.Contains("Goods/Tovar0/Name: 1\n", screen);
         Assert.Contains("Goods/Tovar1/Name: 30\n", screen);
@@ -246,6 +247,8 @@ public class ProfileTests
         string firstGood = (string)town["SCR"][0]["param_tovar_ids"][0];
         Assert.Contains("Goods/Tovar0/Name: " + English(firstGood) + "\n", screen);
         Assert.Contains("UI_slot_details/Describe: " + English("YouCanBuyHere") + "\n" + English((string)town["NAME"]) + "\n", screen);
+        // The details' close button hides them between the two.
+        Assert.Equal(new[] { English("Rum"), English(firstGood) }, GameRun.Lines(screen, "Canvas/NEW_UI_aditional/UI_slot_details/DescName"));
     }
 
     // The pause button opens the menu, whose settings button opens the settings window.

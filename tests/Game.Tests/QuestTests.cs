@@ -54,7 +54,7 @@ public class QuestTests
         Assert.True((bool)quest["enabled"]);
         Assert.Equal(4, (int)quest["EXE"]);
 
-        string delivered = Play(folder, OnTheMap, OverToSanLorca, Do("press Canvas/NEW_UI_aditional/TownPanel/Twn_Btn_MAIL", "frames 80", "screen", "click Journal.Choose_Btn_Act 0", "frames 2"), Accept, Save);
+        string delivered = Play(folder, OnTheMap, OverToSanLorca, Do("press Canvas/NEW_UI_aditional/TownPanel/Twn_Btn_MAIL", "frames 80", "screen", "press " + Window + "Reward0", "frames 2"), Accept, Save);
         Assert.Equal("The letter and the cloth are delivered. The Crown thanks you.", Line(delivered, Window + "Text"));
         Assert.Equal(new[] { "-5", "+500", "+50", "+2" }, new[] { 0, 1, 2, 3 }.Select(i => Line(delivered, Window + "Reward" + i + "/Count")));
         Assert.Equal("A roll of fine cloth.", Line(delivered, "Canvas/NEW_UI_aditional/UI_slot_details/Describe"));
@@ -82,7 +82,7 @@ public class QuestTests
             Do("press Canvas/NEW_UI_aditional/BackBtn/Button", "frames 5", "screen", "press Canvas/NEW_UI_aditional/TownPanel/Twn_Btn_MAIL_TownVisit", "frames 5", "screen"), Accept, LeaveTown,
             OverToPortAurora, Do("press Canvas/NEW_UI_aditional/TownPanel/Twn_Btn_MAIL_TownVisit", "frames 80", "screen"), Accept, Save,
             Do("press Canvas/NEW_UI_aditional/BackBtn/Button", "frames 2", "press Canvas/NEW_UI_aditional/UI_journBtn", "frames 2", "press Canvas/Journal/UI_Journal/Btn_Immu", "press Canvas/Journal/UI_Journal/Goods/GoodsList2", "frames 2", "press Canvas/Journal/UI_Journal/Goods/Tovar0", "frames 2", "screen",
-                "click ConfigPanel.Button_GoTo", "frames 60"));
+                "press Canvas/NEW_UI_aditional/UI_slot_details/GoTo", "frames 60"));
         const string Counter = "Canvas/NEW_UI_aditional/TownPanel/QwestButton/AvailableQwestsCounter/Label";
         // San Lorca: two quests on offer, one once "Two harbours" is taken; Port Aurora: its three.
         Assert.Equal(new[] { "2", "1", "1", "3", "3" }, Lines(screen, Counter));

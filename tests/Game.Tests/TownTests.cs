@@ -22,10 +22,11 @@ public class TownTests
     static readonly string[] ToSanLorca = OnTheMap.Concat(new[] { "click H_Core.SetSlowMo_nonstatc 4", "click NewGlobalMap.ShipGotoCoords 0.7156 -0.171", "frames 450" }).ToArray();
     // After a second the game may save again (SaveLoadUtils' cooldown).
     static readonly string[] Save = { "frames 70", "click H_Core.SaveOnNextFrame", "frames 2" };
-    const string Trade = "press Canvas/NEW_UI_aditional/UI_conf/Trum";
-    static readonly string[] OpenMarket = { Trade, "frames 2", "click NEW_UI_aditional.onHoldPointUP 1", "frames 2" };
-    static readonly string[] OpenHold = { Trade, "frames 2", "click NEW_UI_aditional.onHoldPointUP 0", "frames 2" };
-    static readonly string[] OpenStorage = { Trade, "frames 2", "click NEW_UI_aditional.onHoldPointUP 2", "frames 2" };
+    // The trade window: a tap on its hold part (a category of the hold), its market or its storage opens that window.
+    const string Trade = "press Canvas/NEW_UI_aditional/UI_conf/Trum", TradeWindow = "press Canvas/NEW_UI_aditional/Trum_managment_new/";
+    static readonly string[] OpenMarket = { Trade, "frames 2", TradeWindow + "Market", "frames 2" };
+    static readonly string[] OpenHold = { Trade, "frames 2", TradeWindow + "Trum0", "frames 2" };
+    static readonly string[] OpenStorage = { Trade, "frames 2", TradeWindow + "Storage", "frames 2" };
     const string Hold = "Canvas/NEW_UI_aditional/UI_Hold/";
     const string GoodsTab = "press " + Hold + "Category5";
     const string SellOne = "press " + Hold + "SellWindow/SellOnePanel/SellOne", SellTen = "press " + Hold + "SellWindow/SellTenPanel/SellTen";
@@ -134,12 +135,13 @@ public class TownTests
     [Fact]
     public void GoodsAreSoldFromTheHold()
     {
+        const string Counter = "Canvas/NEW_UI_aditional/FF_PANEL/FF_Progressbar/";
         string folder = GameRun.NewSaveFolder();
         string screen = Play(folder, ToPortAurora, OpenHold, Do(GoodsTab, "frames 2", Amount[0], SellOne, "frames 2",
-            "click ConfigPanel.Dec_valuer", "click ConfigPanel.Dec_valuer", "click ConfigPanel.Inc_valuer", "frames 2", "screen", "click ConfigPanel.SELL_Selected", "frames 2"), Save);
+            "press " + Counter + "Minus", "press " + Counter + "Minus", "press " + Counter + "Plus", "frames 2", "screen", "click ConfigPanel.SELL_Selected", "frames 2"), Save);
         Assert.Equal("SELL 1", Line(screen, "Canvas/NEW_UI_aditional/UI_Hold/SellWindow/SellOnePanel/Title"));
-        // The offer panel's counter starts at the 4 left, then -1 -1 +1: 3 sold at 24.
-        Assert.Contains("3", Lines(screen, "Canvas/NEW_UI_aditional/FF_PANEL/FF_Progressbar/Text"));
+        // The offer panel's counter starts at the 4 left, then - - +: 3 sold at 24.
+        Assert.Contains("3", Lines(screen, Counter + "Text"));
         JObject sold = GameRun.Profile(folder);
         Assert.Equal(1000 + 24 + 3 * 24, Gold(sold));
         Assert.Equal(1, GameRun.Count(sold, Rum));
@@ -150,7 +152,7 @@ public class TownTests
     {
         string folder = GameRun.NewSaveFolder();
         string screen = Play(folder, ToPortAurora, OpenHold, Do(GoodsTab, "frames 2", Amount[0], SellTen, "frames 2",
-            "click ConfigPanel.DropAllToStorage", "click NEW_UI_aditional.onHoldPointUP 2", GoodsTab, "frames 2", "screen",
+            "press " + Hold + "Close", TradeWindow + "AllToStorage", TradeWindow + "Storage", GoodsTab, "frames 2", "screen",
             Amount[0], SellTen, "frames 2", "screen"), Save);
         Assert.Equal(new[] { "5", "4" }, Lines(screen, "Canvas/NEW_UI_aditional/UI_Hold/ItemAmountParam").Distinct());
         JObject profile = GameRun.Profile(folder);
@@ -159,7 +161,7 @@ public class TownTests
         Assert.Equal(1000, Gold(profile));
 
         string back = GameRun.NewSaveFolder();
-        Play(back, ToPortAurora, Do("click ConfigPanel.DropAllToStorage", "click ConfigPanel.DropAllToTrum"), Save);
+        Play(back, ToPortAurora, Do(Trade, "frames 2", TradeWindow + "AllToStorage", TradeWindow + "AllToShip"), Save);
         JObject returned = GameRun.Profile(back);
         Assert.Equal(5, GameRun.Count(returned, Rum));
         Assert.Equal(0, GameRun.Count(returned, Rum, AuroraStore));
@@ -193,7 +195,7 @@ public class TownTests
     {
         string folder = GameRun.NewSaveFolder();
         // On the map at the start the config bar is hidden: the hold is opened by its method.
-        string screen = Play(folder, Do("frames 600", "click ConfigPanel.Call_Trum_Store_Storage", "frames 2", "click NEW_UI_aditional.onHoldPointUP 0", "frames 2",
+        string screen = Play(folder, Do("frames 600", "click ConfigPanel.Call_Trum_Store_Storage", "frames 2", TradeWindow + "Trum0", "frames 2",
             GoodsTab, "frames 2", "screen", Amount[0], SellOne, "frames 2"), Save);
         Assert.Equal("THROW AWAY 1", Line(screen, "Canvas/NEW_UI_aditional/UI_Hold/SellWindow/SellOnePanel/Title"));
         string[] capacity = Lines(screen, "Canvas/NEW_UI_aditional/UI_Hold/Capacity");
@@ -241,7 +243,9 @@ public class TownTests
     [Fact]
     public void APressHeldOnATownOfTheMapShowsItsGoods()
     {
-        string screen = Play(GameRun.NewSaveFolder(), OnTheMap, Do("screen", "hold -0.7154 0.015 40"));
+        string screen = Play(GameRun.NewSaveFolder(), OnTheMap, Do("screen", "hold -0.7154 0.015 40", "screen",
+            "press Canvas/NEW_UI_aditional/TownInfoItems/Bg", "frames 2"));
+        // A tap on its background closes it.
         Assert.Equal(new[] { "Port Aurora" }, Lines(screen, "Canvas/NEW_UI_aditional/TownInfoItems/Caption"));
     }
 
@@ -290,7 +294,8 @@ public class TownTests
             start = (JObject)p.DeepClone();
         });
         string poor = Copy(folder);
-        string screen = Play(folder, ToPortAurora, Do("press Canvas/NEW_UI_aditional/TownPanel/QwestButton", "frames 2", "click QWEST_window.CALL_SPEC 7", "frames 2",
+        // The office opened from the config bar's quest button.
+        string screen = Play(folder, ToPortAurora, Do("press Canvas/NEW_UI_aditional/UI_conf/Qwest", "frames 2", "click QWEST_window.CALL_SPEC 7", "frames 2",
             "click QWEST_window.CALL_SPEC 5", "frames 2", "screen", "click QWEST_window.CALL_SPEC 55",
             "click QWEST_window.CALL_SPEC 8", "click QWEST_window.CALL_SPEC 3", "press " + Office + "Fraction_spec_panel/Spec0", "frames 2"), Save);
         // Rating (7) costs 500; the bank takes up to 1000 (5) and gives back up to 1000 (55).

@@ -87,7 +87,7 @@ public class TutorialTests
             "screen", "press Canvas/NEW_UI_aditional/FF_PANEL/FF_BuySimple", "frames 5", "screen",
             // Out at sea the lesson shows the dear town and sails there.
             "click ConfigPanel.Call_Exit", "frames 200", "screen", Accept, "frames 1000", "screen",
-            "press Canvas/NEW_UI_aditional/UI_conf/Trum", "frames 2", "click NEW_UI_aditional.onHoldPointUP 0", "frames 2", "press Canvas/NEW_UI_aditional/UI_Hold/Category5", "frames 2",
+            "press Canvas/NEW_UI_aditional/UI_conf/Trum", "frames 2", "press Canvas/NEW_UI_aditional/Trum_managment_new/Trum0", "frames 2", "press Canvas/NEW_UI_aditional/UI_Hold/Category5", "frames 2",
             "press Canvas/NEW_UI_aditional/UI_Hold/ItemsPanel/Scroll/ItemList/Item3", "frames 2", "screen", "press Canvas/NEW_UI_aditional/FF_PANEL/FF_Sell", "frames 5",
             "screen", Accept, "frames 5", "click ConfigPanel.Call_Exit", "frames 100"), Save);
 
@@ -152,17 +152,20 @@ public class TutorialTests
     }
 
     [Fact]
-    public void RunTutorialStartsTheFirstTutorialAgainFromTheStart()
+    public void RunTutorialOrThePauseMenuStartsTheFirstTutorialAgainFromTheStart()
     {
-        string folder = GameRun.NewSaveFolder();
-        GameRun.Run(folder, ToAcademy.Concat(new[] { "click H_Core.RunTutorial", "frames 60", "click NewGlobalMap.SaveRespawnParameters" }).Concat(Save)
-            .Concat(new[] { "quit" }).ToArray());
-        JObject profile = GameRun.Profile(folder);
-        // The town entered before counted as the tutorial's end; started again, it is not finished, the ship is back at the
-        // tutorial's start and the experience points are gone.
-        Assert.False((bool)profile["tutorialFinished"]);
-        Assert.Equal(0.13f, (float)profile["respawnPosX"], 3);
-        Assert.Equal(0.13f, (float)profile["respawnPosY"], 3);
-        Assert.Equal(0, Count(profile, XpPoint));
+        foreach (string[] replay in new[] { new[] { "click H_Core.RunTutorial" }, new[] { "press Canvas/NEW_UI_aditional/PauseBt", "frames 2", "press Canvas/H_Menu/Menu/PlayTutorial" } })
+        {
+            string folder = GameRun.NewSaveFolder();
+            GameRun.Run(folder, ToAcademy.Concat(replay).Concat(new[] { "frames 60", "click NewGlobalMap.SaveRespawnParameters" }).Concat(Save)
+                .Concat(new[] { "quit" }).ToArray());
+            JObject profile = GameRun.Profile(folder);
+            // The town entered before counted as the tutorial's end; started again, it is not finished, the ship is back at the
+            // tutorial's start and the experience points are gone.
+            Assert.False((bool)profile["tutorialFinished"]);
+            Assert.Equal(0.13f, (float)profile["respawnPosX"], 3);
+            Assert.Equal(0.13f, (float)profile["respawnPosY"], 3);
+            Assert.Equal(0, Count(profile, XpPoint));
+        }
     }
 }
