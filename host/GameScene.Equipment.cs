@@ -25,6 +25,8 @@ public static partial class GameScene
         UiSlotGroup(slots, panel, 39, SlotType.Canon);
         UiSlotGroup(slots, panel, 60, SlotType.Canon);
         slots[59] = UiSlot(panel, 59, SlotType.SHIP, 59, -1, -1);
+        // The window's slots also compare their item while its compare panel is open.
+        foreach (EquipSlot_new slot in panel.GetComponentsInChildren<EquipSlot_new>(true)) slot.GetComponent<Button>().onClick.AddPersistentListener(slot.CompareClick);
 
         GameObject crew = Find<Team_managment_new>().gameObject;
         UiSlotGroup(slots, crew, 42, SlotType.Officer_Parus);
@@ -127,6 +129,9 @@ public static partial class GameScene
         equip.WindowNameArtef = UiText(window, "WindowNameArtef");
         equip.comparePanel = UiComparePanel(window, true, equip.ItemsDescribtion, equip.ItemList);
         UiButton(window, "Compare", equip.ComparePanelToggle).onClick.AddPersistentListener(equip.ComparePanelInit);
+        // The config bar's Equipment button lists the spare items, as EquipSlot_new.ProcessUnequip refreshes them.
+        config.buttonsCONFIG[5].GetComponent<Button>().onClick.AddPersistentListener(equip.DestroyItems);
+        config.buttonsCONFIG[5].GetComponent<Button>().onClick.AddPersistentListener(equip.CheckItems);
         ui.UI_conf_equip = window;
         window.SetActive(false);
 

@@ -164,9 +164,9 @@ public class EquipmentTests
     [Fact]
     public void TheEquipmentWindowListsSpareItemsMarksTheSailSlotAndComparesWithTheEquippedSail()
     {
-        string screen = Play(GameRun.NewSaveFolder(), Start, Do("click ConfigPanel.CallEquipment", "frames 2", "click UI_Equip.CheckItems",
-            "click UI_Equip.SelectCategory Parus", "press " + Window + "Compare", "click EquipSlot_new.CompareClick",
-            "frames 1", "screen", "click EquipSlot_new.ClickME", "frames 1", "press " + Details + "MainSlot", "frames 1",
+        string screen = Play(GameRun.NewSaveFolder(), Start, Ashore, Do("press " + Bar + "Equipment", "frames 2",
+            "click UI_Equip.SelectCategory Parus", "press " + Window + "Compare", "press " + Window + "SlotsPanel/Slot0",
+            "frames 1", "screen", "press " + Details + "MainSlot", "frames 1",
             // At sea the spare sail offered is not fitted: the equip button is not there.
             "press " + OfferItem, "frames 1", "press " + Actions + "FF_Equip", "frames 2", "press " + Details + "MainSlot", "frames 1", "screen"));
         Assert.Equal(4, screen.Split('\n').Count(l => l.StartsWith(Window + "ItemList/Item(Clone)/Amount: 1")));
