@@ -59,7 +59,7 @@ public class CommonUtils : MonoBehaviour
         using (UnityWebRequest www = UnityWebRequest.Get(url))
         {
             yield return www.SendWebRequest();
-            if (www.result == UnityWebRequest.Result.ConnectionError)
+            if (www.result != UnityWebRequest.Result.Success)
             {
                 Log.OutDebugError("CommonUtils::LoadFileFromURL - ConnectionError");
             }
@@ -101,7 +101,7 @@ public class CommonUtils : MonoBehaviour
         using (UnityWebRequest www = UnityWebRequest.Get(url))
         {
             yield return www.SendWebRequest();
-            if (www.result == UnityWebRequest.Result.ConnectionError)
+            if (www.result != UnityWebRequest.Result.Success)
             {
                 Log.OutDebug("CommonUtils::LoadZipFileFromURL - connection Error");
             }
