@@ -22,6 +22,7 @@ public static class H_Sound_Music
         source.volume = volume * SoundVolume;
         source.minDistance = minDistance;
         source.maxDistance = maxDistance;
+        source.spatialBlend = 1f;
         source.Play();
         Object.Destroy(go, clip.length);
     }

@@ -15,6 +15,7 @@ namespace UnityEngine
         public bool loop;
         public float minDistance = 1f;
         public float maxDistance = 500f;
+        public float spatialBlend;
         bool playing;
         float startTime;
 
