@@ -418,6 +418,8 @@ public class T_Core : MonoBehaviour
 
         if (Loot_Index == null)
             RTS.LootLink = RTS.ParamsLink.ShipLoot;
+        else
+            RTS.LootLink = Loot_Index;
 
         RTS.SetFlag(Flag, false);
         RTS.SetFlag(Frac, true);
