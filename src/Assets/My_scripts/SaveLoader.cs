@@ -39,6 +39,9 @@ using UnityEngine;
                 catch (Exception e)
                 {
                     Debug.LogError(e);
+                    SavesManager.Instance.Settings.timeInGame = localTime;
+                    H_Core.GLOBAL_LOAD(true, true, true, true);
+                    return false;
                 }
 
 
