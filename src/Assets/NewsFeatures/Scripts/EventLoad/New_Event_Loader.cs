@@ -251,7 +251,7 @@ public class New_Event_Loader : MonoBehaviour
                     areaRadialObject.GetComponent<SpriteRenderer>().color = (Color)color;
             }
         }
-        if (cmd.param_bool.Count > 1 && cmd.param_bool[1])
+        if (cmd.param_bool.Count > 1 && cmd.param_bool[1] && cmd.visualComponent != null)
         {
             var pointObject = cmd.visualComponent.transform.GetChild(0).gameObject;
 
