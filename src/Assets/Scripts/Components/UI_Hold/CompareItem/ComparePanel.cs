@@ -325,6 +325,7 @@ public class ComparePanel : MonoBehaviour
             StopAllCoroutines();
 		}
 
+		clickProgress = false;
 		Destroy(leftSign);
 		Destroy(rightSign);
     }
