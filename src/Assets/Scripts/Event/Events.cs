@@ -2022,7 +2022,7 @@ public class Events : MonoBehaviour
                                 }
                             }
 
-                        if (eve.SCR[i].type == CommandTypes.IfVisitLocationInOpenWorld && i + 2 < eve.SCR.Count || eve.SCR[i].type == CommandTypes.Fight ||  eve.SCR[i].type == CommandTypes.PlayerFight)
+                        if ((eve.SCR[i].type == CommandTypes.IfVisitLocationInOpenWorld && i + 2 < eve.SCR.Count || eve.SCR[i].type == CommandTypes.Fight ||  eve.SCR[i].type == CommandTypes.PlayerFight) && i + 1 < eve.SCR.Count)
                         {
                             next_type = eve.SCR[i + 1].type;
 
@@ -2045,11 +2045,10 @@ public class Events : MonoBehaviour
         switch (itType)
         {
             case (CommandTypes.GhostPlayerFightWaitHours):
-                var timeHoursAgo1 = UTCTime.CurrentUTCTime().AddHours(-UnityRemoteSettings.ghostShipsHoursInterval * 2);
                 var timeHoursAgo2 = UTCTime.CurrentUTCTime().AddHours(-UnityRemoteSettings.ghostShipsHoursInterval);
 
                 DateTime time = SavesManager.Profile.lastTimeGhostShipsGenerate;
-                if (time > timeHoursAgo2 && time < timeHoursAgo1)
+                if (time > timeHoursAgo2)
                 {
                     DoIT = false;
                 }
@@ -2759,7 +2758,7 @@ public class Events : MonoBehaviour
                 if(itType == CommandTypes.EnableEventRandom)
                 {
                     var options = eve.SCR[ex].param_str[0].Split(';');
-                    id = options[UnityEngine.Random.Range(0, options.Length - 1)];
+                    id = options[UnityEngine.Random.Range(0, options.Length)];
                     Log.OutDebug("EnableEventRandom: " + id);
                 }
                 else
