@@ -303,7 +303,8 @@ public class H_Core : MonoBehaviour {
             if (LoadReset)
                 GLOBAL_SAVE(false, true, false, false);
 
-        } catch {
+        } catch (Exception e) {
+            Log.OutError("[H_Core] STRICT_LOAD_INSTANT error: " + e);
         }
     }
 
