@@ -41,7 +41,10 @@ public class int_z
 
     public int_z LoadOldSave(StreamReader reader)
     {
-        return new int_z(int.Parse(reader.ReadLine().Trim(), CultureInfo.InvariantCulture));
+        string line = reader.ReadLine();
+        if (line == null)
+            return new int_z(0);
+        return new int_z(int.Parse(line.Trim(), CultureInfo.InvariantCulture));
     }
 
     public static implicit operator int_z(int value)
