@@ -172,7 +172,7 @@ public class PlayerShipConfig
 				{
 					playerShipSlot3.profileSlotIndex = 39;
 				}
-				this.caseSlots.Add(playerShipSlot3);
+				this.canonSlots.Add(playerShipSlot3);
 			}
 			if (artefactLimit == -1)
 			{
