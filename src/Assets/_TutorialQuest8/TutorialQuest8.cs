@@ -168,7 +168,7 @@ public class TutorialQuest8 : AbstractQuest
 
             case States.SetupPlayerAndEnemy:
                 ClearTrum();
-                RemoveArtefactsFromMyShip();
+                RemoveArtefactsFromMyShip(true);
                 AddItemToPlayer("Artef_weak_5", 1);
                 RefreshShipParametrs();
                 //Islands spawn on original -0.5f, -0.5f. 
