@@ -238,6 +238,7 @@ public class TutorialQuest9 : AbstractQuest
     private void OnDestroy()
     {
         isLockedIntestitialAdsInTutorial = false;
+        RemoveListenerOneTime();
         InGameEventManager.Unsubsribe(InGameEvents.OnResetProgress, OnResetProgress);
     }
 
