@@ -172,11 +172,14 @@ public class Location_Load : SingletonMonoBehaviour<Location_Load>
                     ret_pos.y = CommonUtils.ParseFloat(el[p]); p++;
                     ret_pos.z = CommonUtils.ParseFloat(el[p]); p++;
                     p++;//v
-                    PlayerSpawn.rotation = Quaternion.Euler(0, CommonUtils.ParseFloat(el[p]), 0);
+                    if (SETPLAYERSPOUN && j == 0)
+                        PlayerSpawn.rotation = Quaternion.Euler(0, CommonUtils.ParseFloat(el[p]), 0);
                     p++;
                     p++;//Size
-                    PlayerSpawn.position = ret_pos;
-                    PlayerSpawn.parent = go.transform;
+                    if (SETPLAYERSPOUN && j == 0)
+                        PlayerSpawn.position = ret_pos;
+                    if (SETPLAYERSPOUN && j == 0)
+                        PlayerSpawn.parent = go.transform;
                 }
             }
         }
