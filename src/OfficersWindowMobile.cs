@@ -121,7 +121,7 @@ public class OfficersWindowMobile : SingletonMonoBehaviour<OfficersWindowMobile>
         }
         else
         {
-            showedOfficerSlot = Array.Find(officerSlots, (OfficerSlot s) => !s.Equipped);
+            showedOfficerSlot = Array.Find(officerSlots, (OfficerSlot s) => !s.Equipped && s.OfficerData != null);
             
             if (showedOfficerSlot == null)
             {
