@@ -28,7 +28,7 @@ public class PolygonCollider : MonoBehaviour
 
 	public Rect GetSmallestBoardingArea(Rect anotherArea)
 	{
-		return (boardingArea.height <= anotherArea.height) ? anotherArea : boardingArea;
+		return (boardingArea.height <= anotherArea.height) ? boardingArea : anotherArea;
 	}
 
 	public Vector3[] GetSmallestBoardingAreaAsPolygon(PolygonCollider anotherCollider)
@@ -45,7 +45,7 @@ public class PolygonCollider : MonoBehaviour
 	public Vector3[] GetBoardingAreaAsPolygon()
 	{
 		Vector3[] corners = new Vector3[4];
-		Vector3 origin = new Vector3(boardingArea.x, 0f, boardingArea.y);
+		Vector3 origin = Vector3.zero;
 		corners[0] = origin + new Vector3(boardingArea.xMin, 0f, boardingArea.yMin);
 		corners[1] = origin + new Vector3(boardingArea.xMin, 0f, boardingArea.yMax);
 		corners[2] = origin + new Vector3(boardingArea.xMax, 0f, boardingArea.yMax);
