@@ -268,9 +268,10 @@ public class UI_Hold : MonoBehaviour
 		    ItemList.transform.GetChild(n).transform.GetChild(0).gameObject.SetActive(false);
 	    }
 
-	    for (int n = 1; n < ItemList.transform.childCount; n++)
+	    for (int n = ItemList.transform.childCount - 1; n >= 1; n--)
 	    {
 		    Destroy(ItemList.transform.GetChild(n).gameObject);
+		    ItemList.transform.GetChild(n).SetParent(null);
 	    }
 
 	    IndexingTovar();
