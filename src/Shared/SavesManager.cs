@@ -246,7 +246,10 @@ public class SavesManager : SingletonMonoBehaviour<SavesManager>
         try
         {
             File.WriteAllText(temp, JsonConvert.SerializeObject(data, JsonSettings));
-            File.Move(temp, path, true);
+            if (File.Exists(path))
+                File.Replace(temp, path, null);
+            else
+                File.Move(temp, path);
         }
         catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
         {
