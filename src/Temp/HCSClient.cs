@@ -96,7 +96,7 @@ public class HCSClient : SingletonMonoBehaviour<HCSClient>
         using (var www = UnityWebRequest.Get(url))
         {
             yield return www.SendWebRequest();
-            if (www.result == UnityWebRequest.Result.ConnectionError)
+            if (www.result != UnityWebRequest.Result.Success)
             {                
                 Log.OutDebugError("CommonUtils::LoadFileFromURL - ConnectionError");
             }

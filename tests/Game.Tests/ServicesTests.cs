@@ -109,6 +109,7 @@ public class ServicesTests
         using (var servers = new LocalServers())
         {
             string folder = GameRun.NewSaveFolder();
+            servers.PlayerDatabase(name => new PlayerShipConfig { playerID = name.ToLower(), playerName = name, shipTovarIndex = 1 }.SaveToJsonString(), "Anna");
             var settings = new Dictionary<string, string>(servers.Settings)
             {
                 { "UNITY_REMOTE_CONFIG_FILE", RemoteConfig(servers.Files, new JObject { ["enabledLogLvl"] = "std;Analytics", ["ghotsShipsStartAfterWins"] = -1 }) }
@@ -204,6 +205,13 @@ public class ServicesTests
             GameRun.Run(settings, without, SailWithGhosts);
             Assert.False(File.Exists(Path.Combine(without, "default", "GhostShips_1.ghost")));
             Assert.False(GhostEventEnabled(without), "the ghost ships stayed without their server");
+
+            // A server that answers the download with an error: its answer is not kept as the database.
+            settings["HCS_DB_URL"] = servers.Http + "files/missing.zip";
+            string notFound = GameRun.NewSaveFolder();
+            GameRun.Run(settings, notFound, SailWithGhosts);
+            Assert.False(File.Exists(Path.Combine(notFound, "seremudat.zip")));
+            Assert.False(GhostEventEnabled(notFound), "the ghost ships started on an error page");
         }
     }
 
