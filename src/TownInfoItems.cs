@@ -19,7 +19,7 @@ public class TownInfoItems : MonoBehaviour {
         foreach (Transform item in itemsParent)
             Destroy(item.gameObject);
 
-        foreach (Tovar item in townEvent.SCR[0].param_tovar) {
+        foreach (Tovar item in enviCmd.param_tovar) {
             bool isFraction = item._Type == AWE_global.SlotType.Fraction;
             if (!item.IsTownAll && !isFraction)
                 continue;
