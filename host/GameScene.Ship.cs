@@ -6,7 +6,7 @@ using UnityEngine.UI;
 public static partial class GameScene
 {
     // Ranks a save can hold (SaveDataProfile.shipCaseHP has one entry a rank).
-    const int ShipRanks = 20;
+    const int ShipRanks = SaveDataProfile.ShipsCount;
     const int CaseColors = 16;
     const int ArtefactKinds = 16;
     const int DecorKinds = 4;
@@ -198,8 +198,8 @@ public static partial class GameScene
         ship.BoardingSizer = Scenes.Child(root, "BoardingSizer").transform;
 
         ship.Officers1 = Scenes.Child(visual, "Officers", typeof(ParticleSystem), typeof(PFX_Officers)).GetComponent<PFX_Officers>();
-        foreach (string none in new[] { "lastHitedBy", "NearestEnemyShip", "FlameThisShip", "UnderAbordage", "OctoOnMe", "MyMarker", "MyMarkerLabel", "TargetLeft", "TargetRight" })
-            SceneFile.None(ship, none);
+        foreach (string field in new[] { "lastHitedBy", "NearestEnemyShip", "FlameThisShip", "UnderAbordage", "OctoOnMe", "MyMarker", "MyMarkerLabel", "TargetLeft", "TargetRight" })
+            SceneFile.None(ship, field);
         return root;
     }
 }

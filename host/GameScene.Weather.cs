@@ -71,11 +71,11 @@ public static partial class GameScene
         compass.gameObject.SetActive(false);
 
         NewControlling controls = Find<NewControlling>();
-        controls.Artefact_ICON = Many<Image>(controls.gameObject, "Artefact", 4);
-        controls.Atefact_BG = Many<Image>(controls.gameObject, "ArtefactBG", 4);
-        controls.Artefact_txt_power = new Text[4];
-        controls.Artefact_txt_energycost = new Text[4];
-        for (int i = 0; i < 4; i++)
+        controls.Artefact_ICON = Many<Image>(controls.gameObject, "Artefact", ShipListLoader.ArtefactSlots);
+        controls.Atefact_BG = Many<Image>(controls.gameObject, "ArtefactBG", ShipListLoader.ArtefactSlots);
+        controls.Artefact_txt_power = new Text[ShipListLoader.ArtefactSlots];
+        controls.Artefact_txt_energycost = new Text[ShipListLoader.ArtefactSlots];
+        for (int i = 0; i < ShipListLoader.ArtefactSlots; i++)
         {
             GameObject icon = controls.Artefact_ICON[i].gameObject;
             icon.AddComponent<Button>();

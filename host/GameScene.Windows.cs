@@ -9,7 +9,7 @@ public static partial class GameScene
 {
     // Equipment slots: groups of main slot + two perk sub-slots (children 2 and 3 of the main), as PlayerShipConfig numbers them
     // (sails 0/3/6, zoom 9, hull 12/15/18, guns 21, artefacts 24..33, cannons 36/60/39), officers 42/45/48, decor and the ship.
-    const int EquipSlots = 64;
+    const int EquipSlots = SaveDataProfile.SlotsCount;
     const int Fractions = SaveDataFractions.FractionsCount;
 
     static partial void WireWindows(GameObject canvas)

@@ -53,7 +53,7 @@ namespace UnityEngine.SceneManagement
 
         internal static bool IsLoadedHandle(int handle)
         {
-            if (handle == 1) return true;
+            if (handle == DontDestroyOnLoadScene.handle) return true;
             foreach (Scene s in loaded)
                 if (s.handle == handle) return true;
             return false;
@@ -61,7 +61,7 @@ namespace UnityEngine.SceneManagement
 
         internal static Scene SceneFromHandle(int handle)
         {
-            if (handle == 1) return DontDestroyOnLoadScene;
+            if (handle == DontDestroyOnLoadScene.handle) return DontDestroyOnLoadScene;
             foreach (Scene s in loaded)
                 if (s.handle == handle) return s;
             return default(Scene);
@@ -69,7 +69,7 @@ namespace UnityEngine.SceneManagement
 
         internal static string NameOf(Scene s)
         {
-            if (s.handle == 1) return "DontDestroyOnLoad";
+            if (s.handle == DontDestroyOnLoadScene.handle) return "DontDestroyOnLoad";
             return defs.TryGetValue(s.handle, out SceneDef d) ? d.name : "";
         }
 
