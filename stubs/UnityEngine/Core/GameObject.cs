@@ -182,11 +182,11 @@ namespace UnityEngine
             foreach (Component c in components)
             {
                 if (c.destroyed) continue;
-                var cc = (Component)c.MemberwiseCloneObject();
-                cc.SetOwner(copy);
-                cc.ResetState();
-                copy.components.Add(cc);
-                map[c] = cc;
+                var componentCopy = (Component)c.MemberwiseCloneObject();
+                componentCopy.SetOwner(copy);
+                componentCopy.ResetState();
+                copy.components.Add(componentCopy);
+                map[c] = componentCopy;
             }
             Transform t = transform, ct = copy.transform;
             foreach (Transform child in t.Children())
