@@ -37,7 +37,7 @@ public class ConfigCustomizeMobile : SingletonMonoBehaviour<ConfigCustomizeMobil
         for (int i = 0; i < profile.itemCount.Length; i++)
         {
             int tovarIndex = profile.itemProduct[i];
-            if (tovarIndex < 0 || profile.itemCount[i] < 1 || profile.itemWhere[i] != 0)
+            if (tovarIndex < 0 || profile.itemCount[i] < 1 || profile.itemWhere[i] != DataSaveItemWhere.TRUM)
                 continue;
             Tovar tovar = ConfigPanel.Singleton.TowarListLoad.Tovars[tovarIndex];
             if (!EquipSlot_new.IsSlotVisualEquipment(tovar._Type))
