@@ -108,38 +108,38 @@ public class SavesManager : SingletonMonoBehaviour<SavesManager>
         data.CheckValues();
 
         Dictionary<string, SaveDataEvent> saved = new Dictionary<string, SaveDataEvent>();
-        foreach (SaveDataEvent e in data.events)
-            saved[e.ID] = e;
+        foreach (SaveDataEvent savedEvent in data.events)
+            saved[savedEvent.ID] = savedEvent;
 
-        foreach (NewEvent nw in Events.Singletone.NewEventsList)
+        foreach (NewEvent eve in Events.Singletone.NewEventsList)
         {
-            SaveDataEvent e;
-            if (nw.ID == null || !saved.TryGetValue(nw.ID, out e))
+            SaveDataEvent savedEvent;
+            if (eve.ID == null || !saved.TryGetValue(eve.ID, out savedEvent))
                 continue;
 
-            nw.EXE.Set(e.EXE);
-            nw.debug_EXE = e.EXE;
-            nw.ENABLE.Set(e.enabled ? 1 : 0);
-            nw.DaysTo_Block.Set(e.DaysTo_Block);
-            nw.DaysTo_Unblock.Set(e.DaysTo_Unblock);
-            nw.NewQwestInJournal = e.NewQwestInJournal;
-            nw.ShowOnMap = e.ShowOnMap;
+            eve.EXE.Set(savedEvent.EXE);
+            eve.debug_EXE = savedEvent.EXE;
+            eve.ENABLE.Set(savedEvent.enabled ? 1 : 0);
+            eve.DaysTo_Block.Set(savedEvent.DaysTo_Block);
+            eve.DaysTo_Unblock.Set(savedEvent.DaysTo_Unblock);
+            eve.NewQwestInJournal = savedEvent.NewQwestInJournal;
+            eve.ShowOnMap = savedEvent.ShowOnMap;
 
-            for (int n = 0; n < nw.SCR.Count; n++)
+            for (int n = 0; n < eve.SCR.Count; n++)
             {
-                CMD cmd = nw.SCR[n];
-                if (cmd.visualComponent != null && n > e.EXE)
+                CMD cmd = eve.SCR[n];
+                if (cmd.visualComponent != null && n > savedEvent.EXE)
                     cmd.visualComponent.SetActive(false);
-                if (n >= e.commands.Length)
+                if (n >= savedEvent.commands.Length)
                     continue;
 
-                SaveDataCommand c = e.commands[n];
+                SaveDataCommand savedCommand = savedEvent.commands[n];
                 if (cmd.param_int_save.Get() != -1)
-                    cmd.param_int_save.Set(c.param_int_save);
+                    cmd.param_int_save.Set(savedCommand.param_int_save);
                 if (cmd.param_journ_save.Get() != -1)
-                    cmd.param_journ_save.Set(c.param_journ_save);
-                for (int i = 0; i < cmd.param_bool.Count && i < c.param_bool.Count; i++)
-                    cmd.param_bool[i] = c.param_bool[i];
+                    cmd.param_journ_save.Set(savedCommand.param_journ_save);
+                for (int i = 0; i < cmd.param_bool.Count && i < savedCommand.param_bool.Count; i++)
+                    cmd.param_bool[i] = savedCommand.param_bool[i];
             }
         }
     }
