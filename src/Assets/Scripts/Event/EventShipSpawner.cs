@@ -107,14 +107,14 @@ public static class EventShipSpawner
     private static int FleetFraction(NewEvent eve, CMD step, bool secondFleet)
     {
         int faction = secondFleet ? step.param_int[4] : step.param_int[3];
-        int fraction = faction + (secondFleet ? 200 : 100);
+        int hostileFracIndex = faction + (secondFleet ? 200 : 100);
         int myFraction = T_Core.MyShip.FracIndex;
         bool ownFaction = faction == myFraction;
         if (step.param_int[4] != -1 && ownFaction)
             return myFraction;
         if (step.param_int[4] == -1 && ownFaction && !eve.HAVE_QWEST && !eve.IS_LEGEND && faction < SavesManager.Fractions.count && SavesManager.Fractions.fractionToPlayer[faction].Get() >= -250)
             return myFraction;
-        return fraction;
+        return hostileFracIndex;
     }
 
     private static float Attack(int shootCount, int reload, int boardingMin, int boardingMax)
