@@ -313,26 +313,26 @@ public class M_Event_ResultWin : MonoBehaviour
             if (step.type != CommandTypes.ChangeItemAmount && step.type != CommandTypes.ChangeItemAmountForWarehouse)
                 break;
 
-            int mark = step.param_int.Count > 0 ? step.param_int[0] : -1;
+            int itemCode = step.param_int.Count > 0 ? step.param_int[0] : -1;
             int value = step.param_int.Count > 1 ? step.param_int[1] : 0;
             Tovar tovar = null;
             int index = int.MinValue;
 
-            if (mark >= 0)
+            if (itemCode >= 0)
             {
-                tovar = ConfigPanel.Singleton.TowarListLoad.Tovars[mark];
-                index = mark;
+                tovar = ConfigPanel.Singleton.TowarListLoad.Tovars[itemCode];
+                index = itemCode;
             }
-            else if (mark == -2)
+            else if (itemCode == -2)
             {
                 index = -2;
             }
-            else if (mark == -200)
+            else if (itemCode == -200)
             {
                 value = UnityEngine.Random.Range(Mathf.Min(value / 2, value), Mathf.Max(value / 2, value) + 1);
                 index = -200;
             }
-            else if (mark <= -201)
+            else if (itemCode <= -201)
             {
                 tovar = RandomRewardTovar();
                 if (value <= 0)
