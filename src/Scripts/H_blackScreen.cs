@@ -26,7 +26,7 @@ public class H_blackScreen : MonoBehaviour
 
     public static void CallBlackScreen(H_Core.H_delegate onBlack)
     {
-        Begin(onBlack == null ? (Action)null : () => onBlack(), true);
+        Begin(onBlack == null ? null : () => onBlack(), true);
     }
 
     public static void ShowBlackScreen(Action onBlack)
