@@ -114,8 +114,8 @@ namespace SimpleJSON.Ymoney
                 }
                 if (pos >= text.Length)
                     break;
-                char e = text[pos++];
-                switch (e)
+                char escaped = text[pos++];
+                switch (escaped)
                 {
                     case 'n': sb.Append('\n'); break;
                     case 'r': sb.Append('\r'); break;
@@ -128,7 +128,7 @@ namespace SimpleJSON.Ymoney
                         sb.Append((char)int.Parse(text.Substring(pos, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture));
                         pos += 4;
                         break;
-                    default: sb.Append(e); break;
+                    default: sb.Append(escaped); break;
                 }
             }
             throw new FormatException("JSON: unterminated string");
