@@ -43,7 +43,7 @@ public class SaveDataSettings
     public bool networkAllAlly;
     public bool lightnings = true;
     public bool shadowsOnLand = true;
-    // KeyCode of each keyboard action (2 forward, 3 back, 4 fire left, 5 fire right).
+    // KeyCode of each keyboard action (2 turn left, 3 turn right, 4 fire left, 5 fire right).
     public int[] keys = DefaultKeys();
     public int[] gamepadMap = (int[])XboxPreset.Clone();
     public TimeSpan timeInGame;
