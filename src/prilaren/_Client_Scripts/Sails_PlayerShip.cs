@@ -44,7 +44,7 @@ public class Sails_GrimReaper : SailsController
         windAllowed = true;
         if (value == 0)
         {
-            if (shipSpeed != ShipSpeed.Stop && shipSails.CurrentSailSetting != 0)
+            if (shipSpeed != ShipSpeed.Stop && shipSails.CurrentSailSetting != SailSetting.Furled)
             {
                 shipSails.ImmediatelyFurlAllSails();
                 shipSpeed = ShipSpeed.Stop;
