@@ -84,7 +84,7 @@ public class UTCTime : MonoBehaviour
 			refreshDelay -= Time.unscaledDeltaTime;
 			if (refreshDelay < 0f)
 			{
-				refreshDelay = 60f;
+				refreshDelay = refreshTime;
 				Log.OutDebug(Log.Lvl.UTCTime, "try get time from ntp");
 				CurrentUTCTime();
 			}
