@@ -226,9 +226,9 @@ public class PlayerShipConfig
 		this.playerID = Social.localUser.id;
 		int caseIndex = T_Core.MyShip.CaseIndex;
 		int artefactsLimit = T_Core.MyShip.ArtefactsLimit;
-		this.Max_HP_case = (int)T_Core.MyShip.Max_HP_case;
-		this.Max_HP_parus = (int)T_Core.MyShip.Max_HP_parus;
-		this.Max_HP_team = (int)T_Core.MyShip.Max_HP_team;
+		this.Max_HP_case = T_Core.MyShip.Max_HP_case;
+		this.Max_HP_parus = T_Core.MyShip.Max_HP_parus;
+		this.Max_HP_team = T_Core.MyShip.Max_HP_team;
 		this.Base_Speed = T_Core.MyShip.ParamsLink.Base_Speed;
 		this.Base_Parus_Open = T_Core.MyShip.ParamsLink.Base_Parus_Open;
 		this.Base_Maneur = T_Core.MyShip.ParamsLink.Base_Maneur;
@@ -285,21 +285,21 @@ public class PlayerShipConfig
 		this.decorIndexAura = ConfigPanel.Decor_Index_Aura;
 		this.decorIndexWater = ConfigPanel.Decor_Index_Watr;
 		this.decorIndexPatch = ConfigPanel.Decor_Index_Patch;
-		this.zoomSlot._UnvrsalSysIndex = PlayerShipConfig.profileIndexToTovarIndex((int)profile.allSlotsEqIndx[this.zoomSlot.profileSlotIndex]);
-		this.zoomSlot.subSlot1SysIndex = PlayerShipConfig.profileIndexToTovarIndex((int)profile.allSlotsEqIndx[this.zoomSlot.profileSlotIndex + 1]);
-		this.zoomSlot.subSlot2SysIndex = PlayerShipConfig.profileIndexToTovarIndex((int)profile.allSlotsEqIndx[this.zoomSlot.profileSlotIndex + 2]);
-		this.gunSlot._UnvrsalSysIndex = PlayerShipConfig.profileIndexToTovarIndex((int)profile.allSlotsEqIndx[this.gunSlot.profileSlotIndex]);
-		this.gunSlot.subSlot1SysIndex = PlayerShipConfig.profileIndexToTovarIndex((int)profile.allSlotsEqIndx[this.gunSlot.profileSlotIndex + 1]);
-		this.gunSlot.subSlot2SysIndex = PlayerShipConfig.profileIndexToTovarIndex((int)profile.allSlotsEqIndx[this.gunSlot.profileSlotIndex + 2]);
+		this.zoomSlot._UnvrsalSysIndex = PlayerShipConfig.profileIndexToTovarIndex(profile.allSlotsEqIndx[this.zoomSlot.profileSlotIndex]);
+		this.zoomSlot.subSlot1SysIndex = PlayerShipConfig.profileIndexToTovarIndex(profile.allSlotsEqIndx[this.zoomSlot.profileSlotIndex + 1]);
+		this.zoomSlot.subSlot2SysIndex = PlayerShipConfig.profileIndexToTovarIndex(profile.allSlotsEqIndx[this.zoomSlot.profileSlotIndex + 2]);
+		this.gunSlot._UnvrsalSysIndex = PlayerShipConfig.profileIndexToTovarIndex(profile.allSlotsEqIndx[this.gunSlot.profileSlotIndex]);
+		this.gunSlot.subSlot1SysIndex = PlayerShipConfig.profileIndexToTovarIndex(profile.allSlotsEqIndx[this.gunSlot.profileSlotIndex + 1]);
+		this.gunSlot.subSlot2SysIndex = PlayerShipConfig.profileIndexToTovarIndex(profile.allSlotsEqIndx[this.gunSlot.profileSlotIndex + 2]);
 	}
 
 	private void FillList(List<PlayerShipSlot> slotList, SaveDataProfile profile)
 	{
 		foreach (PlayerShipSlot playerShipSlot in slotList)
 		{
-			playerShipSlot._UnvrsalSysIndex = PlayerShipConfig.profileIndexToTovarIndex((int)profile.allSlotsEqIndx[playerShipSlot.profileSlotIndex]);
-			playerShipSlot.subSlot1SysIndex = PlayerShipConfig.profileIndexToTovarIndex((int)profile.allSlotsEqIndx[playerShipSlot.profileSlotIndex + 1]);
-			playerShipSlot.subSlot2SysIndex = PlayerShipConfig.profileIndexToTovarIndex((int)profile.allSlotsEqIndx[playerShipSlot.profileSlotIndex + 2]);
+			playerShipSlot._UnvrsalSysIndex = PlayerShipConfig.profileIndexToTovarIndex(profile.allSlotsEqIndx[playerShipSlot.profileSlotIndex]);
+			playerShipSlot.subSlot1SysIndex = PlayerShipConfig.profileIndexToTovarIndex(profile.allSlotsEqIndx[playerShipSlot.profileSlotIndex + 1]);
+			playerShipSlot.subSlot2SysIndex = PlayerShipConfig.profileIndexToTovarIndex(profile.allSlotsEqIndx[playerShipSlot.profileSlotIndex + 2]);
 		}
 	}
 
@@ -307,7 +307,7 @@ public class PlayerShipConfig
 	{
 		if (profileIndex >= 0 && profileIndex < SavesManager.Profile.itemProduct.Length)
 		{
-			return ConfigPanel.Singleton.TowarListLoad.Tovars[(int)SavesManager.Profile.itemProduct[profileIndex]]._UnvrsalSysIndex;
+			return ConfigPanel.Singleton.TowarListLoad.Tovars[SavesManager.Profile.itemProduct[profileIndex]]._UnvrsalSysIndex;
 		}
 		return 0;
 	}
