@@ -111,12 +111,12 @@ public class GhostShipsEventController : MonoBehaviour
         {
             File.Delete(SaveLoadUtils.GetPersistentFilePath(eve.ID + ".ghost"));
         }
-        foreach (NewEvent newEvents in Events.Singletone.NewEventsList)
+        foreach (NewEvent newEvent in Events.Singletone.NewEventsList)
         {
-            if (newEvents.ID == eve.ID)
+            if (newEvent.ID == eve.ID)
             {
-                newEvents.ENABLE = 0;
-                newEvents.EXE = 0;
+                newEvent.ENABLE = 0;
+                newEvent.EXE = 0;
             }
         }
         if (shipsJsonCollection != null)
@@ -153,12 +153,12 @@ public class GhostShipsEventController : MonoBehaviour
         }
         Object.Destroy(base.gameObject);
         Events.Singletone.ghostDataFail = true;
-        foreach (NewEvent newEvents in Events.Singletone.NewEventsList)
+        foreach (NewEvent newEvent in Events.Singletone.NewEventsList)
         {
-            if (newEvents.ID == eve.ID)
+            if (newEvent.ID == eve.ID)
             {
-                newEvents.ENABLE = 0;
-                newEvents.EXE = 0;
+                newEvent.ENABLE = 0;
+                newEvent.EXE = 0;
             }
         }
     }
@@ -188,14 +188,14 @@ public class GhostShipsEventController : MonoBehaviour
         Log.Out(Log.Lvl.GamePlayEvent, "Ghost Ships - create " + numOfShips + " ships");
         ships.Clear();
         shipConfigs.Clear();
-        foreach (string shipsJsonList in shipsJsonCollection.shipsJsonList)
+        foreach (string shipJson in shipsJsonCollection.shipsJsonList)
         {
-            if (shipsJsonCollection.shipsStateList[shipsJsonCollection.shipsJsonList.IndexOf(shipsJsonList)] != 0)
+            if (shipsJsonCollection.shipsStateList[shipsJsonCollection.shipsJsonList.IndexOf(shipJson)] != 0)
             {
                 continue;
             }
-            GameObject gameObject = Object.Instantiate(shipGhostPrefab);
-            gameObject.transform.SetParent(NewGlobalMap.singletone.transform);
+            GameObject ghostObject = Object.Instantiate(shipGhostPrefab);
+            ghostObject.transform.SetParent(NewGlobalMap.singletone.transform);
             int gridStartX = NewGlobalMap.WrldToGridX(NewGlobalMap.singletone.ShipPointVirtual.x);
             int gridStartY = NewGlobalMap.WrldToGridY(NewGlobalMap.singletone.ShipPointVirtual.z);
             int gridTargetX = NewGlobalMap.WrldToGridX(Random.Range(-2f, 2f));
@@ -207,38 +207,38 @@ public class GhostShipsEventController : MonoBehaviour
             }
             float x = path[path.Count - 1].x;
             float z = path[path.Count - 1].z;
-            gameObject.transform.position = new Vector3(x, 0f, z);
-            gameObject.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-            var component = gameObject.GetComponent<MapShipGhost>();
-            PointOnMap component2 = gameObject.GetComponent<PointOnMap>();
-            component2.MyEvent = eve;
-            component2.mypos = new Vector2(x, z);
+            ghostObject.transform.position = new Vector3(x, 0f, z);
+            ghostObject.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            var ghost = ghostObject.GetComponent<MapShipGhost>();
+            PointOnMap pointOnMap = ghostObject.GetComponent<PointOnMap>();
+            pointOnMap.MyEvent = eve;
+            pointOnMap.mypos = new Vector2(x, z);
             PlayerShipConfig playerShipConfig = new PlayerShipConfig();
-            playerShipConfig = PlayerShipConfig.CreateFromJson(shipsJsonList);
+            playerShipConfig = PlayerShipConfig.CreateFromJson(shipJson);
             if (playerShipConfig.fracIndex < 100)
             {
                 playerShipConfig.fracIndex += 100;
             }
-            int num = 0;
-            foreach (NewEvent newEvents in Events.Singletone.NewEventsList)
+            int fightCmdIndex = 0;
+            foreach (NewEvent newEvent in Events.Singletone.NewEventsList)
             {
-                if (newEvents.ID == eve.ID)
+                if (newEvent.ID == eve.ID)
                 {
-                    foreach (CMD s in newEvents.SCR)
+                    foreach (CMD s in newEvent.SCR)
                     {
                         if (s.type == CommandTypes.GhostPlayerFight)
                         {
                             break;
                         }
-                        num++;
+                        fightCmdIndex++;
                     }
                     break;
                 }
             }
-            component2.MyCMDindex = num;
-            component.Name = playerShipConfig.playerName;
-            component.UniquieID = shipsJsonCollection.shipsJsonList.IndexOf(shipsJsonList);
-            ships.Add(gameObject);
+            pointOnMap.MyCMDindex = fightCmdIndex;
+            ghost.Name = playerShipConfig.playerName;
+            ghost.UniquieID = shipsJsonCollection.shipsJsonList.IndexOf(shipJson);
+            ships.Add(ghostObject);
             shipConfigs.Add(playerShipConfig);
         }
         ShowShips(isShow: false);
@@ -326,15 +326,15 @@ public class GhostShipsEventController : MonoBehaviour
     {
         for (int i = 0; i < ships.Count; i++)
         {
-            GameObject gameObject = ships[i];
-            bool flag = false;
-            Transform transform = gameObject.transform.GetChild(4);
-            if (transform != null && transform.gameObject.activeSelf)
+            GameObject ship = ships[i];
+            bool markerActive = false;
+            Transform marker = ship.transform.GetChild(4);
+            if (marker != null && marker.gameObject.activeSelf)
             {
-                flag = true;
+                markerActive = true;
             }
-            Vector2 vector = new Vector2(gameObject.transform.position.x, gameObject.transform.position.z);
-            if (H_math.FindDistance2D(new Vector2(NewGlobalMap.singletone.ShipPoint.position.x, NewGlobalMap.singletone.ShipPoint.position.z), vector) < 0.1f && flag)
+            Vector2 vector = new Vector2(ship.transform.position.x, ship.transform.position.z);
+            if (H_math.FindDistance2D(new Vector2(NewGlobalMap.singletone.ShipPoint.position.x, NewGlobalMap.singletone.ShipPoint.position.z), vector) < 0.1f && markerActive)
             {
                 return i;
             }
