@@ -314,7 +314,7 @@ public class GhostShipsEventController : MonoBehaviour
     {
         foreach (GameObject ship in Ships)
         {
-            if (ship.gameObject.activeSelf && (ship.transform.position - cursorVec3).sqrMagnitude < 0.018f)
+            if (ship.gameObject.activeSelf && (ship.transform.position - cursorVec3).sqrMagnitude < checkDistance)
             {
                 return true;
             }
