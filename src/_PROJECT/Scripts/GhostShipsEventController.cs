@@ -213,8 +213,7 @@ public class GhostShipsEventController : MonoBehaviour
             PointOnMap pointOnMap = ghostObject.GetComponent<PointOnMap>();
             pointOnMap.MyEvent = eve;
             pointOnMap.mypos = new Vector2(x, z);
-            PlayerShipConfig playerShipConfig = new PlayerShipConfig();
-            playerShipConfig = PlayerShipConfig.CreateFromJson(shipJson);
+            PlayerShipConfig playerShipConfig = PlayerShipConfig.CreateFromJson(shipJson);
             if (playerShipConfig.fracIndex < 100)
             {
                 playerShipConfig.fracIndex += 100;
