@@ -479,7 +479,7 @@ public class H_input : MonoBehaviour
 			Vector2 vector = new Vector2(this.Gamepad_Cursor.transform.position.x, this.Gamepad_Cursor.transform.position.y);
 			if (this.Link != null && this.Link.Length != 0)
 			{
-				if (H_input.Gamepad_Down[(int)SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[6]])
+				if (H_input.Gamepad_Down[SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[6]])
 				{
 					if (GamepadAddon.CurrLinkList == 5 || GamepadAddon.CurrLinkList == 8)
 					{
@@ -511,7 +511,7 @@ public class H_input : MonoBehaviour
 						}
 					}
 				}
-				if (H_input.Gamepad_Down[(int)SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[7]])
+				if (H_input.Gamepad_Down[SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[7]])
 				{
 					if (GamepadAddon.CurrLinkList == 5 || GamepadAddon.CurrLinkList == 8)
 					{
@@ -543,7 +543,7 @@ public class H_input : MonoBehaviour
 						}
 					}
 				}
-				if (H_input.Gamepad_Down[(int)SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[8]])
+				if (H_input.Gamepad_Down[SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[8]])
 				{
 					if (GamepadAddon.CurrLinkList == 5 || GamepadAddon.CurrLinkList == 8)
 					{
@@ -579,7 +579,7 @@ public class H_input : MonoBehaviour
 						}
 					}
 				}
-				if (H_input.Gamepad_Down[(int)SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[9]])
+				if (H_input.Gamepad_Down[SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[9]])
 				{
 					if (GamepadAddon.CurrLinkList == 5 || GamepadAddon.CurrLinkList == 8)
 					{
@@ -715,7 +715,7 @@ public class H_input : MonoBehaviour
 						this.UnderCursorRect = null;
 					}
 				}
-				if (H_input.Gamepad_Up[(int)SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[3]])
+				if (H_input.Gamepad_Up[SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[3]])
 				{
 					if (this.UnderCursorBtn != null)
 					{
@@ -757,7 +757,7 @@ public class H_input : MonoBehaviour
 						}
 					}
 				}
-				if (H_input.Gamepad_Up[(int)SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[5]] && this.UnderCursorSli != null)
+				if (H_input.Gamepad_Up[SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[5]] && this.UnderCursorSli != null)
 				{
 					this.UnderCursorSli.value += (this.UnderCursorSli.maxValue - this.UnderCursorSli.minValue) * 0.14f;
 					if (this.UnderCursorSli.GetComponent<EventTrigger>() != null)
@@ -769,7 +769,7 @@ public class H_input : MonoBehaviour
 						this.UnderCursorSli.GetComponent<EventTrigger>().OnPointerUp(null);
 					}
 				}
-				if (H_input.Gamepad_Downed[(int)SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[3]] && this.UnderCursorRect != null)
+				if (H_input.Gamepad_Downed[SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[3]] && this.UnderCursorRect != null)
 				{
 					if (this.UnderCursorRect.transform.GetChild(0).childCount > 0)
 					{
@@ -780,7 +780,7 @@ public class H_input : MonoBehaviour
 						this.UnderCursorRect.transform.GetChild(0).localPosition += new Vector3(0f, 300f, 0f) * H_Core.TF;
 					}
 				}
-				if (H_input.Gamepad_Downed[(int)SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[5]] && this.UnderCursorRect != null)
+				if (H_input.Gamepad_Downed[SingletonMonoBehaviour<SavesManager>.Instance.Settings.gamepadMap[5]] && this.UnderCursorRect != null)
 				{
 					if (this.UnderCursorRect.transform.GetChild(0).childCount > 0)
 					{
