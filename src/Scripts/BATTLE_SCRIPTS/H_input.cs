@@ -283,10 +283,10 @@ public class H_input : MonoBehaviour
 						ray = H_camera.CurCamera.SecondEyeCamera.GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
 					}
 				}
-				float num2 = 0f;
-				if (H_input.intersPlane.Raycast(ray, out num2))
+				float hitDistance = 0f;
+				if (H_input.intersPlane.Raycast(ray, out hitDistance))
 				{
-					H_input.PlaneIntersect[i] = ray.GetPoint(num2);
+					H_input.PlaneIntersect[i] = ray.GetPoint(hitDistance);
 				}
 			}
 			else if (H_input.Downed[i])
@@ -306,10 +306,10 @@ public class H_input : MonoBehaviour
 						ray2 = H_camera.CurCamera.SecondEyeCamera.GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
 					}
 				}
-				float num3 = 0f;
-				if (H_input.intersPlane.Raycast(ray2, out num3))
+				float hitDistance = 0f;
+				if (H_input.intersPlane.Raycast(ray2, out hitDistance))
 				{
-					H_input.PlaneIntersect[i] = ray2.GetPoint(num3);
+					H_input.PlaneIntersect[i] = ray2.GetPoint(hitDistance);
 				}
 				if (!H_input.Moving[i] && (Mathf.Abs(H_input.delta[i].x) > 0.02f || Mathf.Abs(H_input.delta[i].y) > 0.02f))
 				{
@@ -426,18 +426,18 @@ public class H_input : MonoBehaviour
 		H_input.Gamepad_Up[18] = Input.GetKeyUp(KeyCode.JoystickButton18);
 		H_input.Gamepad_Up[19] = Input.GetKeyUp(KeyCode.JoystickButton19);
 		H_input.singletone.Gamepad_Cursor.SetActive(this.Link != null && this.UseGamepad.isOn);
-		int num4 = Input.GetJoystickNames().Length;
-		if (this.UseGamepad.isOn && num4 > 0 && Input.GetJoystickNames()[0].Length > 1)
+		int joystickCount = Input.GetJoystickNames().Length;
+		if (this.UseGamepad.isOn && joystickCount > 0 && Input.GetJoystickNames()[0].Length > 1)
 		{
 			H_input.singletone.Gamepad_Cursor.transform.GetChild(0).GetComponent<Image>().enabled = true;
 			H_input.singletone.Gamepad_Cursor.GetComponent<Image>().enabled = true;
 		}
-		else if (num4 > 1 && Input.GetJoystickNames()[1].Length > 1)
+		else if (joystickCount > 1 && Input.GetJoystickNames()[1].Length > 1)
 		{
 			H_input.singletone.Gamepad_Cursor.transform.GetChild(0).GetComponent<Image>().enabled = true;
 			H_input.singletone.Gamepad_Cursor.GetComponent<Image>().enabled = true;
 		}
-		else if (num4 > 2 && Input.GetJoystickNames()[2].Length > 1)
+		else if (joystickCount > 2 && Input.GetJoystickNames()[2].Length > 1)
 		{
 			H_input.singletone.Gamepad_Cursor.transform.GetChild(0).GetComponent<Image>().enabled = true;
 			H_input.singletone.Gamepad_Cursor.GetComponent<Image>().enabled = true;
@@ -452,17 +452,17 @@ public class H_input : MonoBehaviour
 			this.Gamepad_CheckConnect -= H_Core.TF;
 			if (this.Gamepad_CheckConnect < 0f)
 			{
-				if (num4 > 0 && Input.GetJoystickNames()[0].Length > 1)
+				if (joystickCount > 0 && Input.GetJoystickNames()[0].Length > 1)
 				{
 					this.Gamepad_Cursor.transform.GetChild(0).GetComponent<Image>().enabled = true;
 					this.Gamepad_Cursor.GetComponent<Image>().enabled = true;
 				}
-				else if (num4 > 1 && Input.GetJoystickNames()[1].Length > 1)
+				else if (joystickCount > 1 && Input.GetJoystickNames()[1].Length > 1)
 				{
 					this.Gamepad_Cursor.transform.GetChild(0).GetComponent<Image>().enabled = true;
 					this.Gamepad_Cursor.GetComponent<Image>().enabled = true;
 				}
-				else if (num4 > 2 && Input.GetJoystickNames()[2].Length > 1)
+				else if (joystickCount > 2 && Input.GetJoystickNames()[2].Length > 1)
 				{
 					this.Gamepad_Cursor.transform.GetChild(0).GetComponent<Image>().enabled = true;
 					this.Gamepad_Cursor.GetComponent<Image>().enabled = true;
