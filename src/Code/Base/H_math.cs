@@ -56,7 +56,7 @@ public class H_math : MonoBehaviour {
 
 
     public static float RADsin(float corner) {
-        int _corner = (int)((((float)corner) / (float)Mathf.PI) * 180);
+        int _corner = (int)((corner / Mathf.PI) * 180);
         _corner %= 360;
         if (_corner < 0)
             _corner += 360;
@@ -65,7 +65,7 @@ public class H_math : MonoBehaviour {
     }
 
     public static float RADcos(float corner) {
-        int _corner = (int)((((float)corner) / (float)Mathf.PI) * 180 + 90);
+        int _corner = (int)((corner / Mathf.PI) * 180 + 90);
         _corner %= 360;
         if (_corner < 0)
             _corner += 360;
