@@ -25,7 +25,7 @@ public class TownPanel : MonoBehaviour {
             if (Events.InTown_SAVEINDEX == -1)
                 gameObject.SetActive(false);
             else {
-                int _offer = Mathf.RoundToInt((float)Events.InTown_serv_OFFER * 100f);
+                int _offer = Mathf.RoundToInt(Events.InTown_serv_OFFER * 100f);
                 if (_offer != 100) {
                     OffersOutput.transform.parent.gameObject.SetActive(true);
                     if (_offer > 100) {
