@@ -84,7 +84,7 @@ public class MapShipGhost : MonoBehaviour
 
                         // Поворот
                         float curAngle = transform.localEulerAngles.z;
-                        float newAngle = -((float)H_math.GetAngle2D(0, 0, dir.x, dir.z) * Mathf.Rad2Deg) + 180.0f;
+                        float newAngle = -(H_math.GetAngle2D(0, 0, dir.x, dir.z) * Mathf.Rad2Deg) + 180.0f;
                         H_math.AngularFlow_GRAD(ref curAngle, newAngle, 2, 3, false);
                         transform.localRotation = Quaternion.Euler(0.0f, 0.0f, curAngle);
 
