@@ -552,7 +552,7 @@ public class TownDetector : MonoBehaviour
 		}
 		SingletonMonoBehaviour<WaterWeatherController>.Instance.SetScaleParam((T_Core.MyShip.transform.position - base.transform.position).sqrMagnitude);
 		timer += Time.fixedDeltaTime;
-		if (!((double)timer > 1.0))
+		if (!(timer > 1f))
 		{
 			return;
 		}
