@@ -578,8 +578,7 @@ public class WeatherController : MonoBehaviour
     {
         bool isWeatherChanceFromDayCoef = SingletonMonoBehaviour<SavesManager>.Instance != null && SavesManager.Profile != null && SavesManager.Profile.map.IsTimeInRange(9f, 18f);
         float rainChance = isWeatherChanceFromDayCoef ? weatherNormalChance * WeatherChancesDayCoef : weatherNormalChance;
-        bool flag = RandomExtra.Range1To100Float() <= rainChance;
-        return flag;
+        return RandomExtra.Range1To100Float() <= rainChance;
     }
     #region Cheats
 
