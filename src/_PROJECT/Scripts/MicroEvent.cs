@@ -38,14 +38,14 @@ public class MicroEvent : MonoBehaviour
         passedQwest = !(MyCMDindex == MyEvent.EXE.Get());
         wasPassedQwest = !passedQwest;
 
-        for (int math = 0; math < transform.childCount; math++)
+        for (int childIndex = 0; childIndex < transform.childCount; childIndex++)
         {
-            if (transform.GetChild(math).name == "StarsTarget(Clone)")
+            if (transform.GetChild(childIndex).name == "StarsTarget(Clone)")
             {
-                MyCircle = transform.GetChild(math).gameObject;
+                MyCircle = transform.GetChild(childIndex).gameObject;
                 if (passedQwest || !EnabledQuest)
                 {
-                    transform.GetChild(math).gameObject.SetActive(value: false);
+                    transform.GetChild(childIndex).gameObject.SetActive(value: false);
                 }
                 else
                 {
@@ -54,27 +54,27 @@ public class MicroEvent : MonoBehaviour
             }
             if (passedQwest && MyCMDindex < MyEvent.EXE.Get())
             {
-                if (transform.GetChild(math).GetComponent<Gates>() != null)
+                if (transform.GetChild(childIndex).GetComponent<Gates>() != null)
                 {
-                    transform.GetChild(math).GetComponent<Gates>().Opened = true;
+                    transform.GetChild(childIndex).GetComponent<Gates>().Opened = true;
                 }
-                ParticleSystem particleSystem = transform.GetChild(math).GetComponent<ParticleSystem>();
+                ParticleSystem particleSystem = transform.GetChild(childIndex).GetComponent<ParticleSystem>();
                 if (particleSystem != null)
                 {
                     ParticleSystem.EmissionModule emission = particleSystem.emission;
                     emission.enabled = true;
                 }
             }
-            if (transform.GetChild(math).GetComponent<Ship>() != null)
+            if (transform.GetChild(childIndex).GetComponent<Ship>() != null)
             {
                 int num = ReqToKill.Length;
                 Array.Resize(ref ReqToKill, num + 1);
-                ReqToKill[num] = transform.GetChild(math).GetComponent<Ship>();
+                ReqToKill[num] = transform.GetChild(childIndex).GetComponent<Ship>();
                 if (passedQwest || !EnabledQuest)
                 {
                     if (ReqToKill[num].MyShootPoints.childCount <= 1)
                     {
-                        transform.GetChild(math).gameObject.SetActive(false);
+                        transform.GetChild(childIndex).gameObject.SetActive(false);
                     }
                     if (ReqToKill[num].IsTower)
                     {
@@ -94,16 +94,16 @@ public class MicroEvent : MonoBehaviour
                     ReqToKill[num].SetFlag(MyEvent.SCR[MyEvent.EXE.Get()].param_int[1] + 100, frac: true);
                 }
             }
-            else if (transform.GetChild(math).name == "UNICORN(Clone)")
+            else if (transform.GetChild(childIndex).name == "UNICORN(Clone)")
             {
                 int num2 = ReqToKill.Length;
                 Array.Resize(ref ReqToKill, num2 + 1);
-                ReqToKill[num2] = transform.GetChild(math).GetChild(3).GetComponent<Ship>();
+                ReqToKill[num2] = transform.GetChild(childIndex).GetChild(3).GetComponent<Ship>();
                 if (passedQwest || !EnabledQuest)
                 {
                     if (ReqToKill[num2].MyShootPoints.childCount <= 1)
                     {
-                        transform.GetChild(math).gameObject.SetActive(value: false);
+                        transform.GetChild(childIndex).gameObject.SetActive(value: false);
                     }
                     if (ReqToKill[num2].IsTower)
                     {
@@ -145,7 +145,7 @@ public class MicroEvent : MonoBehaviour
             return;
         }
         UpdateStars += Time.deltaTime;
-        bool flag = false;
+        bool shipsSpawned = false;
         if (UpdateStars >= 1.1f)
         {
             if (MyEvent == null)
@@ -237,13 +237,13 @@ public class MicroEvent : MonoBehaviour
                                     Array.Resize(ref ReqToKill, num2 + 1);
                                     ReqToKill[num2] = T_Core.LastSpounedShip;
                                 }
-                                flag = true;
+                                shipsSpawned = true;
                                 component.AlreadySpouned = true;
                             }
                         }
                     }
                 }
-                if (flag)
+                if (shipsSpawned)
                 {
                     Ship.RecalcShipList();
                     if (T_Core.MyShip != null)
@@ -262,15 +262,15 @@ public class MicroEvent : MonoBehaviour
             if (CHECK_KILL)
             {
                 ANY_MICRO_EVENT = true;
-                bool flag4 = false;
+                bool anyTargetAlive = false;
                 for (int l = 0; l < ReqToKill.Length; l++)
                 {
                     if (ReqToKill[l] != null && !ReqToKill[l].DEFEATED)
                     {
-                        flag4 = true;
+                        anyTargetAlive = true;
                     }
                 }
-                if (!flag4)
+                if (!anyTargetAlive)
                 {
                     CHECK_KILL = false;
                 }
@@ -296,9 +296,9 @@ public class MicroEvent : MonoBehaviour
                     for (int j = 0; j < 16; j++)
                     {
                         StarsAlpha[j] = (StarsTargetAlpha[j] = 0f);
-                        GameObject gameObject = WeatherController.Singleton.starsTransform.GetChild(j + 1).gameObject;
-                        gameObject.SetActive(StarsAlpha[j] > 0f);
-                        Renderer component3 = gameObject.GetComponent<Renderer>();
+                        GameObject star = WeatherController.Singleton.starsTransform.GetChild(j + 1).gameObject;
+                        star.SetActive(StarsAlpha[j] > 0f);
+                        Renderer component3 = star.GetComponent<Renderer>();
                         if (component3 != null)
                         {
                             component3.material.SetColor("_Tint", new Color(0f, 0f, 0f, StarsAlpha[j]));
@@ -321,42 +321,42 @@ public class MicroEvent : MonoBehaviour
                     }
                 }
 
-                float num3 = H_math.GetAngle2D(T_Core.MyShip.transform.position.x, T_Core.MyShip.transform.position.z, transform.position.x, transform.position.z) + H_math.PI;
-                num3 /= H_math.PI2;
-                if (num3 < 0f)
+                float directionFraction = H_math.GetAngle2D(T_Core.MyShip.transform.position.x, T_Core.MyShip.transform.position.z, transform.position.x, transform.position.z) + H_math.PI;
+                directionFraction /= H_math.PI2;
+                if (directionFraction < 0f)
                 {
-                    num3 += 1f;
+                    directionFraction += 1f;
                 }
-                if (num3 < 0f)
+                if (directionFraction < 0f)
                 {
-                    num3 += 1f;
+                    directionFraction += 1f;
                 }
-                int num4 = Mathf.RoundToInt(num3 * 16f);
-                if (num4 >= 16)
+                int starIndex = Mathf.RoundToInt(directionFraction * 16f);
+                if (starIndex >= 16)
                 {
-                    num4 = 0;
+                    starIndex = 0;
                 }
 
-                StarsTargetAlpha[num4] = 1.4f;
-                if (num4 - 1 == -1 && StarsTargetAlpha[15] < 1f)
+                StarsTargetAlpha[starIndex] = 1.4f;
+                if (starIndex - 1 == -1 && StarsTargetAlpha[15] < 1f)
                 {
                     StarsTargetAlpha[15] = 0.22f;
                 }
-                else if (StarsTargetAlpha[num4 - 1] < 1f)
+                else if (StarsTargetAlpha[starIndex - 1] < 1f)
                 {
-                    StarsTargetAlpha[num4 - 1] = 0.22f;
+                    StarsTargetAlpha[starIndex - 1] = 0.22f;
                 }
-                if (num4 + 1 == 16 && StarsTargetAlpha[0] < 1f)
+                if (starIndex + 1 == 16 && StarsTargetAlpha[0] < 1f)
                 {
                     StarsTargetAlpha[0] = 0.22f;
                 }
-                else if (StarsTargetAlpha[num4 + 1] < 1f)
+                else if (StarsTargetAlpha[starIndex + 1] < 1f)
                 {
-                    StarsTargetAlpha[num4 + 1] = 0.22f;
+                    StarsTargetAlpha[starIndex + 1] = 0.22f;
                 }
             }
 
-            if (!flag3 && flag)
+            if (!flag3 && shipsSpawned)
             {
                 MyEvent.Answer_FORVARD = true;
             }
