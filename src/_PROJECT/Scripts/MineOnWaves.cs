@@ -36,14 +36,14 @@ public class MineOnWaves : MonoBehaviour
         {
             ExploionCheck = 1.2f;
             GameObject[] array = GameObject.FindGameObjectsWithTag("Ship");
-            foreach (GameObject gameObject in array)
+            foreach (GameObject shipObject in array)
             {
-                if (gameObject != MyMine && H_math.FindDistance3D_opt(gameObject.transform.position, base.transform.position) < 0.45f)
+                if (shipObject != MyMine && H_math.FindDistance3D_opt(shipObject.transform.position, base.transform.position) < 0.45f)
                 {
-                    Ship component = gameObject.GetComponent<Ship>();
+                    Ship ship = shipObject.GetComponent<Ship>();
                     T_Core.MySelf.PutEpicWaterSplash(base.transform.position);
-                    component.DamageShip(Mathf.RoundToInt(150f * ItPower), Mathf.RoundToInt(20f * ItPower), Mathf.RoundToInt(50f * ItPower));
-                    if (component.is_Me)
+                    ship.DamageShip(Mathf.RoundToInt(150f * ItPower), Mathf.RoundToInt(20f * ItPower), Mathf.RoundToInt(50f * ItPower));
+                    if (ship.is_Me)
                     {
                         H_camera.ShakeOnce(10f);
                     }
