@@ -194,14 +194,14 @@ public class EquipSlot_new : MonoBehaviour, IBeginDragHandler, IEventSystemHandl
 		}
 		else
 		{
-			Tovar tovar = null;
-			Tovar tovar2 = null;
-			Tovar tovar3 = null;
-			Tovar tovar4 = null;
-			int num = -1;
-			int num2 = -1;
-			int num3 = -1;
-			int num4 = -1;
+			Tovar mainTovar = null;
+			Tovar perk1Tovar = null;
+			Tovar perk2Tovar = null;
+			Tovar perk3Tovar = null;
+			int mainItemIndex = -1;
+			int perk1ItemIndex = -1;
+			int perk2ItemIndex = -1;
+			int perk3ItemIndex = -1;
 			int downgradeLinkNumber = -1;
 			if (EquipType == AWE_global.SlotType.SHIP)
 			{
@@ -210,60 +210,60 @@ public class EquipSlot_new : MonoBehaviour, IBeginDragHandler, IEventSystemHandl
 			}
 			if (MyMainLink >= 0 && profile.allSlotsEqIndx[MyMainLink].Get() >= 0 && profile.itemProduct[profile.allSlotsEqIndx[MyMainLink]] >= 0)
 			{
-				num = profile.allSlotsEqIndx[MyMainLink].Get();
-				tovar = ConfigPanel.Singleton.TowarListLoad.Tovars[profile.itemProduct[num]];
+				mainItemIndex = profile.allSlotsEqIndx[MyMainLink].Get();
+				mainTovar = ConfigPanel.Singleton.TowarListLoad.Tovars[profile.itemProduct[mainItemIndex]];
 			}
 			if (MyPerkLink_1 >= 0 && profile.allSlotsEqIndx[MyPerkLink_1].Get() >= 0 && profile.itemProduct[profile.allSlotsEqIndx[MyPerkLink_1]] >= 0)
 			{
-				num2 = profile.allSlotsEqIndx[MyPerkLink_1].Get();
-				tovar2 = ConfigPanel.Singleton.TowarListLoad.Tovars[profile.itemProduct[num2]];
+				perk1ItemIndex = profile.allSlotsEqIndx[MyPerkLink_1].Get();
+				perk1Tovar = ConfigPanel.Singleton.TowarListLoad.Tovars[profile.itemProduct[perk1ItemIndex]];
 			}
 			if (MyPerkLink_2 >= 0 && profile.allSlotsEqIndx[MyPerkLink_2].Get() >= 0 && profile.itemProduct[profile.allSlotsEqIndx[MyPerkLink_2]] >= 0)
 			{
-				num3 = profile.allSlotsEqIndx[MyPerkLink_2].Get();
-				tovar3 = ConfigPanel.Singleton.TowarListLoad.Tovars[profile.itemProduct[num3]];
+				perk2ItemIndex = profile.allSlotsEqIndx[MyPerkLink_2].Get();
+				perk2Tovar = ConfigPanel.Singleton.TowarListLoad.Tovars[profile.itemProduct[perk2ItemIndex]];
 			}
 			if (MyPerkLink_3 >= 0 && profile.allSlotsEqIndx[MyPerkLink_3].Get() >= 0 && profile.itemProduct[profile.allSlotsEqIndx[MyPerkLink_3]] >= 0)
 			{
-				num4 = profile.allSlotsEqIndx[MyPerkLink_3].Get();
-				tovar4 = ConfigPanel.Singleton.TowarListLoad.Tovars[profile.itemProduct[num4]];
+				perk3ItemIndex = profile.allSlotsEqIndx[MyPerkLink_3].Get();
+				perk3Tovar = ConfigPanel.Singleton.TowarListLoad.Tovars[profile.itemProduct[perk3ItemIndex]];
 			}
 			int itemMaxCount = 0;
 			Tovar downgradeTovar = null;
-			if (Auto_InedxNumber == MyMainLink && tovar != null)
+			if (Auto_InedxNumber == MyMainLink && mainTovar != null)
 			{
-				downgradeTovar = tovar;
-				downgradeLinkNumber = num;
+				downgradeTovar = mainTovar;
+				downgradeLinkNumber = mainItemIndex;
 			}
-			if (Auto_InedxNumber == MyPerkLink_1 && tovar2 != null)
+			if (Auto_InedxNumber == MyPerkLink_1 && perk1Tovar != null)
 			{
-				downgradeTovar = tovar2;
-				downgradeLinkNumber = num2;
+				downgradeTovar = perk1Tovar;
+				downgradeLinkNumber = perk1ItemIndex;
 			}
-			if (Auto_InedxNumber == MyPerkLink_2 && tovar3 != null)
+			if (Auto_InedxNumber == MyPerkLink_2 && perk2Tovar != null)
 			{
-				downgradeTovar = tovar3;
-				downgradeLinkNumber = num3;
+				downgradeTovar = perk2Tovar;
+				downgradeLinkNumber = perk2ItemIndex;
 			}
-			if (Auto_InedxNumber == MyPerkLink_3 && tovar4 != null)
+			if (Auto_InedxNumber == MyPerkLink_3 && perk3Tovar != null)
 			{
-				downgradeTovar = tovar4;
-				downgradeLinkNumber = num4;
+				downgradeTovar = perk3Tovar;
+				downgradeLinkNumber = perk3ItemIndex;
 			}
 			if (downgradeTovar != null)
 			{
 				itemMaxCount = profile.GetTowarCountUNIVERSAL(downgradeTovar._SysIndex);
 			}
-			bool flag = !ListOnly;
-			if (flag && downgradeTovar == null)
+			bool showDescribe = !ListOnly;
+			if (showDescribe && downgradeTovar == null)
 			{
-				flag = false;
+				showDescribe = false;
 			}
 			if (!NEW_UI_aditional.singletne.UI_slot_predlog.activeSelf)
 			{
 				ConfigPanel.Singleton.Selector.SetActive(value: false);
 			}
-			ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(Auto_InedxNumber, MyMainLink, MyPerkLink_1, MyPerkLink_2, MyPerkLink_3, downgradeTovar, tovar, tovar2, tovar3, tovar4, null, downgradeLinkNumber, num, num2, num3, num4, -1, ListClicked: false, MyMainLink >= 0 && ConfigPanel.Singleton.AllSlots_New[MyMainLink].Visible, MyPerkLink_1 >= 0 && ConfigPanel.Singleton.AllSlots_New[MyPerkLink_1].Visible, MyPerkLink_2 >= 0 && ConfigPanel.Singleton.AllSlots_New[MyPerkLink_2].Visible, MyPerkLink_3 >= 0 && ConfigPanel.Singleton.AllSlots_New[MyPerkLink_3].Visible, MyMainLink >= 0 && ConfigPanel.Singleton.AllSlots_New[MyMainLink].Enabled, MyPerkLink_1 >= 0 && ConfigPanel.Singleton.AllSlots_New[MyPerkLink_1].Enabled, MyPerkLink_2 >= 0 && ConfigPanel.Singleton.AllSlots_New[MyPerkLink_2].Enabled, MyPerkLink_3 >= 0 && ConfigPanel.Singleton.AllSlots_New[MyPerkLink_3].Enabled, flag, ShowList: true, RebuildList: true, EquipType, ListStore: false, ListTrum: true, ListStorage: false, itemMaxCount);
+			ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(Auto_InedxNumber, MyMainLink, MyPerkLink_1, MyPerkLink_2, MyPerkLink_3, downgradeTovar, mainTovar, perk1Tovar, perk2Tovar, perk3Tovar, null, downgradeLinkNumber, mainItemIndex, perk1ItemIndex, perk2ItemIndex, perk3ItemIndex, -1, ListClicked: false, MyMainLink >= 0 && ConfigPanel.Singleton.AllSlots_New[MyMainLink].Visible, MyPerkLink_1 >= 0 && ConfigPanel.Singleton.AllSlots_New[MyPerkLink_1].Visible, MyPerkLink_2 >= 0 && ConfigPanel.Singleton.AllSlots_New[MyPerkLink_2].Visible, MyPerkLink_3 >= 0 && ConfigPanel.Singleton.AllSlots_New[MyPerkLink_3].Visible, MyMainLink >= 0 && ConfigPanel.Singleton.AllSlots_New[MyMainLink].Enabled, MyPerkLink_1 >= 0 && ConfigPanel.Singleton.AllSlots_New[MyPerkLink_1].Enabled, MyPerkLink_2 >= 0 && ConfigPanel.Singleton.AllSlots_New[MyPerkLink_2].Enabled, MyPerkLink_3 >= 0 && ConfigPanel.Singleton.AllSlots_New[MyPerkLink_3].Enabled, showDescribe, ShowList: true, RebuildList: true, EquipType, ListStore: false, ListTrum: true, ListStorage: false, itemMaxCount);
 			if (!NewGlobalMap.MapShowed)
 			{
 				if (EquipType == AWE_global.SlotType.Flag || EquipType == AWE_global.SlotType.Fraction)
@@ -336,12 +336,12 @@ public class EquipSlot_new : MonoBehaviour, IBeginDragHandler, IEventSystemHandl
 				{
 					EquipSlot_new selectedSlot = equipSlot_newDrag.SelectedSlot;
 					SaveDataProfile profile = ConfigPanel.Singleton.Profile;
-					int num = profile.allSlotsEqIndx[Auto_InedxNumber].Get();
+					int itemIndex = profile.allSlotsEqIndx[Auto_InedxNumber].Get();
 					bool executeAction = false;
 					if (!base.gameObject.name.Contains("sub"))
 					{
 						profile.allSlotsEqIndx[Auto_InedxNumber].Set(-1);
-						profile.allSlotsEqIndx[selectedSlot.Auto_InedxNumber].Set(num);
+						profile.allSlotsEqIndx[selectedSlot.Auto_InedxNumber].Set(itemIndex);
 						executeAction = true;
 					}
 					else if (base.gameObject.name.Contains("sub"))
@@ -349,17 +349,17 @@ public class EquipSlot_new : MonoBehaviour, IBeginDragHandler, IEventSystemHandl
 						if (!selectedSlot.FirstUpgradeSubSlot.Equiped)
 						{
 							profile.allSlotsEqIndx[Auto_InedxNumber].Set(-1);
-							profile.allSlotsEqIndx[selectedSlot.FirstUpgradeSubSlot.Auto_InedxNumber].Set(num);
+							profile.allSlotsEqIndx[selectedSlot.FirstUpgradeSubSlot.Auto_InedxNumber].Set(itemIndex);
 							executeAction = true;
 						}
 						else if (!selectedSlot.SecondUpgradeSubSlot.equiped)
 						{
 							profile.allSlotsEqIndx[Auto_InedxNumber].Set(-1);
-							profile.allSlotsEqIndx[selectedSlot.SecondUpgradeSubSlot.Auto_InedxNumber].Set(num);
+							profile.allSlotsEqIndx[selectedSlot.SecondUpgradeSubSlot.Auto_InedxNumber].Set(itemIndex);
 							executeAction = true;
 						}else{
 							profile.allSlotsEqIndx[Auto_InedxNumber].Set(-1);
-							profile.allSlotsEqIndx[selectedSlot.FirstUpgradeSubSlot.Auto_InedxNumber].Set(num);
+							profile.allSlotsEqIndx[selectedSlot.FirstUpgradeSubSlot.Auto_InedxNumber].Set(itemIndex);
 							executeAction = true;
 						}
 					}
