@@ -95,33 +95,33 @@ public class Journal : MonoBehaviour
 
     public void Choose_Btn_Act(int loca)
     {
-        Tovar toto = null;
-        int i = -1;
-        int c = 0;
-        int l = 0;
-        for (int lol = Events.ShowText_EXE + 1; lol < Events.ShowText_Event.SCR.Count; lol++)
+        Tovar tovar = null;
+        int tovarIndex = -1;
+        int count = 0;
+        int rewardIndex = 0;
+        for (int cmdIndex = Events.ShowText_EXE + 1; cmdIndex < Events.ShowText_Event.SCR.Count; cmdIndex++)
         {
-            if (Events.ShowText_Event.SCR[lol].type == CommandTypes.ChangeItemAmount || Events.ShowText_Event.SCR[lol].type == CommandTypes.ChangeItemAmountForWarehouse)
+            if (Events.ShowText_Event.SCR[cmdIndex].type == CommandTypes.ChangeItemAmount || Events.ShowText_Event.SCR[cmdIndex].type == CommandTypes.ChangeItemAmountForWarehouse)
             {
-                if (l == loca)
+                if (rewardIndex == loca)
                 {
-                    if (Events.ShowText_Event.SCR[lol].param_int[0] < 0 && Events.ShowText_Event.SCR[lol].param_int[0] != -201 && Events.ShowText_Event.SCR[lol].param_int[0] != -202)
+                    if (Events.ShowText_Event.SCR[cmdIndex].param_int[0] < 0 && Events.ShowText_Event.SCR[cmdIndex].param_int[0] != -201 && Events.ShowText_Event.SCR[cmdIndex].param_int[0] != -202)
                     {
                         break;
                     }
                     if (NEW_UI_aditional.singletne.UI_evnt_revard.activeSelf)
                     {
-                        i = M_Event_ResultWin.ChooseTov[loca]._SysIndex;
-                        c = M_Event_ResultWin.ChooseCOUNT[loca];
+                        tovarIndex = M_Event_ResultWin.ChooseTov[loca]._SysIndex;
+                        count = M_Event_ResultWin.ChooseCOUNT[loca];
                         break;
                     }
-                    i = Events.ShowText_Event.SCR[lol].param_int[0];
-                    c = Events.ShowText_Event.SCR[lol].param_int[1];
+                    tovarIndex = Events.ShowText_Event.SCR[cmdIndex].param_int[0];
+                    count = Events.ShowText_Event.SCR[cmdIndex].param_int[1];
                     break;
                 }
                 else
                 {
-                    l++;
+                    rewardIndex++;
                 }
             }
             else
@@ -130,18 +130,18 @@ public class Journal : MonoBehaviour
             }
         }
 
-        if (i >= 0)
+        if (tovarIndex >= 0)
         {
-            toto = ConfigPanel.Singleton.TowarListLoad.Tovars[i];
+            tovar = ConfigPanel.Singleton.TowarListLoad.Tovars[tovarIndex];
         }
 
         if (M_Event_ResultWin.RequireChoose)
         {
             if (M_Event_ResultWin.singletone.SelectedTrophy == loca)
             {
-                if (toto != null)
+                if (tovar != null)
                 {
-                    ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, toto, null, null, null, null, null, -1, -1, -1, -1, -1, -1, false, false, false, false, false, true, false, false, false, true, false, false, AWE_global.SlotType.NONE, false, false, false, c);
+                    ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, tovar, null, null, null, null, null, -1, -1, -1, -1, -1, -1, false, false, false, false, false, true, false, false, false, true, false, false, AWE_global.SlotType.NONE, false, false, false, count);
                 }
             }
             else
@@ -151,9 +151,9 @@ public class Journal : MonoBehaviour
         }
         else
         {
-            if (toto != null)
+            if (tovar != null)
             {
-                ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, toto, null, null, null, null, null, -1, -1, -1, -1, -1, -1, false, false, false, false, false, true, false, false, false, true, false, false, AWE_global.SlotType.NONE, false, false, false, c);
+                ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, tovar, null, null, null, null, null, -1, -1, -1, -1, -1, -1, false, false, false, false, false, true, false, false, false, true, false, false, AWE_global.SlotType.NONE, false, false, false, count);
             }
         }
     }
