@@ -88,28 +88,28 @@ public class Location_Load : SingletonMonoBehaviour<Location_Load>
                 {
                     if (Index == 82)
                     {
-                        string[] sss = el[p].Replace('^', ' ').Split(new char[] { ' ', '\t' });
+                        string[] lootParams = el[p].Replace('^', ' ').Split(new char[] { ' ', '\t' });
                         p++;
                         if (NewGlobalMap.AllowSpounLoot)
                         {
-                            if (sss[0] == "Сундук_Пиастры")
+                            if (lootParams[0] == "Сундук_Пиастры")
                             {
-                                if (Random.Range(0, 100) < int.Parse(sss[3]))
-                                    T_Core.MySelf.Put_PickUp(pos, -1, Random.Range(int.Parse(sss[1].Replace(H_Core.rep_it, H_Core.rep_on)), int.Parse(sss[2].Replace(H_Core.rep_it, H_Core.rep_on))), false, go.transform);
+                                if (Random.Range(0, 100) < int.Parse(lootParams[3]))
+                                    T_Core.MySelf.Put_PickUp(pos, -1, Random.Range(int.Parse(lootParams[1].Replace(H_Core.rep_it, H_Core.rep_on)), int.Parse(lootParams[2].Replace(H_Core.rep_it, H_Core.rep_on))), false, go.transform);
                             }
-                            else if (sss[0] == "Сундук_Золото")
+                            else if (lootParams[0] == "Сундук_Золото")
                             {
-                                if (Random.Range(0, 100) < int.Parse(sss[3]))
-                                    T_Core.MySelf.Put_PickUp(pos, -2, Random.Range(int.Parse(sss[1].Replace(H_Core.rep_it, H_Core.rep_on)), int.Parse(sss[2].Replace(H_Core.rep_it, H_Core.rep_on))), false, go.transform);
+                                if (Random.Range(0, 100) < int.Parse(lootParams[3]))
+                                    T_Core.MySelf.Put_PickUp(pos, -2, Random.Range(int.Parse(lootParams[1].Replace(H_Core.rep_it, H_Core.rep_on)), int.Parse(lootParams[2].Replace(H_Core.rep_it, H_Core.rep_on))), false, go.transform);
                             }
-                            else if (sss[0] == "byID")
+                            else if (lootParams[0] == "byID")
                             {
                                 for (int k = 0; k < ConfigPanel.Singleton.TowarListLoad.Tovars.Count; k++)
                                 {
-                                    if (ConfigPanel.Singleton.TowarListLoad.Tovars[k]._ID == sss[1])
+                                    if (ConfigPanel.Singleton.TowarListLoad.Tovars[k]._ID == lootParams[1])
                                     {
-                                        if (Random.Range(0, 100) < int.Parse(sss[4]))
-                                            T_Core.MySelf.Put_PickUp(pos, k, Random.Range(int.Parse(sss[2]), int.Parse(sss[3])), false, go.transform);
+                                        if (Random.Range(0, 100) < int.Parse(lootParams[4]))
+                                            T_Core.MySelf.Put_PickUp(pos, k, Random.Range(int.Parse(lootParams[2]), int.Parse(lootParams[3])), false, go.transform);
                                         break;
                                     }
                                 }
@@ -123,39 +123,39 @@ public class Location_Load : SingletonMonoBehaviour<Location_Load>
                             ReconfigCreatures = el[p]; p++;//OPTION
                         }
 
-                        GameObject ss;
-                        float tm = SavesManager.Profile.map.time;
-                        if (Index == 53 && (tm <= 6 || tm > 20))
-                            ss = Instantiate(NPC_night, pos, Agl);
+                        GameObject spawned;
+                        float mapTime = SavesManager.Profile.map.time;
+                        if (Index == 53 && (mapTime <= 6 || mapTime > 20))
+                            spawned = Instantiate(NPC_night, pos, Agl);
                         else
-                            ss = Instantiate(LoadPrefab(Index), pos, Agl);
+                            spawned = Instantiate(LoadPrefab(Index), pos, Agl);
 
-                        ss.transform.localScale = Size;
+                        spawned.transform.localScale = Size;
                         if (INIT_AS_QUEST && (Index == 55 || Index == 88 || Index == 87 || (Index >= 58 && Index <= 65)))
                         {
                             if (Index == 87)
                             {
-                                ss.transform.GetChild(3).GetComponent<Ship>().IsQwest = true;
+                                spawned.transform.GetChild(3).GetComponent<Ship>().IsQwest = true;
                             }
                             else
                             {
-                                ss.GetComponent<Ship>().IsQwest = true;
+                                spawned.GetComponent<Ship>().IsQwest = true;
                             }
                         }
                         if (Index == 53)
                         {
-                            ss.transform.position += new Vector3(0, 0.007f, 0);
-                            ss.SetActive(false);
+                            spawned.transform.position += new Vector3(0, 0.007f, 0);
+                            spawned.SetActive(false);
                             HaveNightren = true;
                         }
-                        ss.transform.parent = go.transform;
+                        spawned.transform.parent = go.transform;
                         if (Index == 100)
                         {
-                            ss.GetComponent<ShipSpoun>().ShipID = el[p]; p++;
+                            spawned.GetComponent<ShipSpoun>().ShipID = el[p]; p++;
                         }
                         if (Index == 101)
                         {
-                            ss.GetComponent<ShipSpoun>().ShipID = el[p]; p++;
+                            spawned.GetComponent<ShipSpoun>().ShipID = el[p]; p++;
                         }
                     }
                 }
