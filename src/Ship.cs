@@ -337,15 +337,15 @@ public partial class Ship : MonoBehaviour {
         int _l = ShipsArray.Length;
 
         for (int i = 0; i < _l; i++) {
-            Ship go = ShipsArray[i];
-            if (go != null && go.gameObject != gameObject && go.gameObject.activeInHierarchy) {
-                if (SearchEscaped || !go.ESC_SURREND) {
-                    if (!go.DEFEATED && Mathf.Abs(FracIndex - go.FracIndex) > 50 && (!go.IsTower || AlsoSearchTowersAndForts)) {
-                        if (!IgnoreOctopused || (IgnoreOctopused && go.OctoOnMe == null)) {
-                            float lrange = H_math.FindDistance2D_opt(new Vector2(MyTransform.position.x, MyTransform.position.z), new Vector2(go.transform.position.x, go.transform.position.z));
+            Ship other = ShipsArray[i];
+            if (other != null && other.gameObject != gameObject && other.gameObject.activeInHierarchy) {
+                if (SearchEscaped || !other.ESC_SURREND) {
+                    if (!other.DEFEATED && Mathf.Abs(FracIndex - other.FracIndex) > 50 && (!other.IsTower || AlsoSearchTowersAndForts)) {
+                        if (!IgnoreOctopused || (IgnoreOctopused && other.OctoOnMe == null)) {
+                            float lrange = H_math.FindDistance2D_opt(new Vector2(MyTransform.position.x, MyTransform.position.z), new Vector2(other.transform.position.x, other.transform.position.z));
                             if (lrange < minDst) {
                                 minDst              = lrange;
-                                NearestEnemyShip    = go;
+                                NearestEnemyShip    = other;
                                 NearestEnemyShip_dst = minDst;
                             }
                         }
@@ -358,10 +358,10 @@ public partial class Ship : MonoBehaviour {
     public GameObject FindFarShip(float minDst = 110) {
         int _l = ShipsArray.Length;
         for (int i = 0; i < _l; i++) {
-            Ship go = ShipsArray[i];
-            if (go.gameObject != gameObject && go.gameObject.activeInHierarchy && !go.GetComponent<Ship>().IsTower) {
-                if (H_math.FindDistance2D_opt(new Vector2(MyTransform.position.x, MyTransform.position.z), new Vector2(go.transform.position.x, go.transform.position.z)) >= minDst) {
-                    return go.gameObject;
+            Ship other = ShipsArray[i];
+            if (other.gameObject != gameObject && other.gameObject.activeInHierarchy && !other.GetComponent<Ship>().IsTower) {
+                if (H_math.FindDistance2D_opt(new Vector2(MyTransform.position.x, MyTransform.position.z), new Vector2(other.transform.position.x, other.transform.position.z)) >= minDst) {
+                    return other.gameObject;
                 }
             }
         }
@@ -373,10 +373,10 @@ public partial class Ship : MonoBehaviour {
         int _l = ShipsArray.Length;
 
         for (int i = 0; i < _l; i++) {
-            Ship go = ShipsArray[i];
-            if (go.gameObject != gameObject && go.gameObject.activeSelf && Mathf.Abs(FracIndex - go.FracIndex) < 50 && !go.is_AI && !go.DEFEATED && !go.ESC_SURREND) {
-                if (H_math.FindDistance2D_opt(new Vector2(MyTransform.position.x, MyTransform.position.z), new Vector2(go.transform.position.x, go.transform.position.z)) < minDst) {
-                    return go;
+            Ship other = ShipsArray[i];
+            if (other.gameObject != gameObject && other.gameObject.activeSelf && Mathf.Abs(FracIndex - other.FracIndex) < 50 && !other.is_AI && !other.DEFEATED && !other.ESC_SURREND) {
+                if (H_math.FindDistance2D_opt(new Vector2(MyTransform.position.x, MyTransform.position.z), new Vector2(other.transform.position.x, other.transform.position.z)) < minDst) {
+                    return other;
                 }
             }
         }
