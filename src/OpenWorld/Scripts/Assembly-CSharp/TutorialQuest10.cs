@@ -7,8 +7,8 @@ public class TutorialQuest10 : AbstractQuest
 {
     private int curr_exe;
     private SaveDataProfile profile;
-    private float tTop;
-    private float tDown;
+    private float savedOffsetMinY;
+    private float savedOffsetMaxY;
     private TaskWindow task_wnd;
     private M_Event_ResultWin ev_result;
     private HighlightInterface highlight;
@@ -117,14 +117,14 @@ public class TutorialQuest10 : AbstractQuest
             case State.PrepareSkillsNote:
                 SetActiveAllButtons(false);
                 highlight.Set(false, null, false, 1);
-                tTop = config_panel.Info_ship_mobile.GetComponent<RectTransform>().offsetMin.y;
-                tDown = config_panel.Info_ship_mobile.GetComponent<RectTransform>().offsetMax.y;
+                savedOffsetMinY = config_panel.Info_ship_mobile.GetComponent<RectTransform>().offsetMin.y;
+                savedOffsetMaxY = config_panel.Info_ship_mobile.GetComponent<RectTransform>().offsetMax.y;
                 ev_result.ShowTutorialTextWindowMobile("t_quest_10_skill_note", null, null, "", currentEvent.NAME, NextState_WithoutListener);
                 state++;
                 break;
             case State.PrepareSelectSkill:
-                config_panel.Info_ship_mobile.GetComponent<RectTransform>().offsetMin = new Vector2(config_panel.Info_ship_mobile.GetComponent<RectTransform>().offsetMin.x, tTop);
-                config_panel.Info_ship_mobile.GetComponent<RectTransform>().offsetMax = new Vector2(config_panel.Info_ship_mobile.GetComponent<RectTransform>().offsetMax.x, tDown);
+                config_panel.Info_ship_mobile.GetComponent<RectTransform>().offsetMin = new Vector2(config_panel.Info_ship_mobile.GetComponent<RectTransform>().offsetMin.x, savedOffsetMinY);
+                config_panel.Info_ship_mobile.GetComponent<RectTransform>().offsetMax = new Vector2(config_panel.Info_ship_mobile.GetComponent<RectTransform>().offsetMax.x, savedOffsetMaxY);
                 SetActiveAllButtons(false);
                 highlight.Set(true, skills.ButtonsPos[5], true, 1);
                 task_wnd.SetCurrentTask("t_quest_10_skill_note");
