@@ -162,13 +162,13 @@ public partial class UnityRemoteSettings : MonoBehaviour
 	private static void ParseSaleParams()
 	{
 		string[] parameters = useSalesFullVersionParams.Split(';');
-		float minutes = 60f;
-		wait30 = CommonUtils.ParseFloat(parameters[0]) * minutes;
-		sale30 = CommonUtils.ParseFloat(parameters[1]) * minutes;
-		chance30 = CommonUtils.ParseFloat(parameters[2]) * minutes;
-		wait50 = CommonUtils.ParseFloat(parameters[3]) * minutes;
-		sale50 = CommonUtils.ParseFloat(parameters[4]) * minutes;
-		chance50 = CommonUtils.ParseFloat(parameters[5]) * minutes;
+		float secondsPerMinute = 60f;
+		wait30 = CommonUtils.ParseFloat(parameters[0]) * secondsPerMinute;
+		sale30 = CommonUtils.ParseFloat(parameters[1]) * secondsPerMinute;
+		chance30 = CommonUtils.ParseFloat(parameters[2]) * secondsPerMinute;
+		wait50 = CommonUtils.ParseFloat(parameters[3]) * secondsPerMinute;
+		sale50 = CommonUtils.ParseFloat(parameters[4]) * secondsPerMinute;
+		chance50 = CommonUtils.ParseFloat(parameters[5]) * secondsPerMinute;
 		string[] sales = useSalesInShop.Split(';');
 		foreach (string saleStr in sales)
 		{
