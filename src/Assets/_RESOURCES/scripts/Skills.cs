@@ -72,10 +72,10 @@ public class Skills : SingletonMonoBehaviour<Skills>
         ResetBtn.GetComponent<Button>().interactable = false;
         ResetBtn.transform.GetChild(0).GetComponent<Text>().color = new Color32(81, 86, 90, 159);
 
-        int val = profile.skills.Summ;
+        int spentSkillPoints = profile.skills.Summ;
         profile.skills.ResetValues();
 
-        int price = (val - 2) * SkillPrice;
+        int price = (spentSkillPoints - 2) * SkillPrice;
         profile.AddTovarUNIVERSAL(SkillCurrency._SysIndex, price);
 
         H_Notify.AddNotify(SkillCurrencyIcon, 3, false, "+" + price, false, false, true, -1, false);
@@ -189,30 +189,30 @@ public class Skills : SingletonMonoBehaviour<Skills>
 
         var allSkills = profile.skills;
 
-        int sha = (int)(allSkills.repairLimit + allSkills.repairValue);
-        stepVal += sha;
-        for (int c = 0; c < LearnedRepair.Length; c++) LearnedRepair[c].SetActive((3 - c < sha));
+        int branchLevel = (int)(allSkills.repairLimit + allSkills.repairValue);
+        stepVal += branchLevel;
+        for (int c = 0; c < LearnedRepair.Length; c++) LearnedRepair[c].SetActive((3 - c < branchLevel));
 
         // --heal
-        sha = (int)(allSkills.healAuto + allSkills.healChance);
-        stepVal += sha;
-        for (int c = 0; c < LearnedHeal.Length; c++) LearnedHeal[c].SetActive((3 - c < sha));
+        branchLevel = (int)(allSkills.healAuto + allSkills.healChance);
+        stepVal += branchLevel;
+        for (int c = 0; c < LearnedHeal.Length; c++) LearnedHeal[c].SetActive((3 - c < branchLevel));
         // --shoot
-        sha = (int)(allSkills.shootDistance + allSkills.shootPrecision);
-        stepVal += sha;
-        for (int c = 0; c < LearnedShoot.Length; c++) LearnedShoot[c].SetActive((3 - c < sha));
+        branchLevel = (int)(allSkills.shootDistance + allSkills.shootPrecision);
+        stepVal += branchLevel;
+        for (int c = 0; c < LearnedShoot.Length; c++) LearnedShoot[c].SetActive((3 - c < branchLevel));
         // --artef
-        sha = (int)(allSkills.artefactPower + allSkills.artefactEnergy);
-        stepVal += sha;
-        for (int c = 0; c < LearnedArtef.Length; c++) LearnedArtef[c].SetActive((3 - c < sha));
+        branchLevel = (int)(allSkills.artefactPower + allSkills.artefactEnergy);
+        stepVal += branchLevel;
+        for (int c = 0; c < LearnedArtef.Length; c++) LearnedArtef[c].SetActive((3 - c < branchLevel));
         // --sail
-        sha = (int)(allSkills.sailsManeurity + allSkills.sailsSpeed);
-        stepVal += sha;
-        for (int c = 0; c < LearnedSail.Length; c++) LearnedSail[c].SetActive((3 - c < sha));
+        branchLevel = (int)(allSkills.sailsManeurity + allSkills.sailsSpeed);
+        stepVal += branchLevel;
+        for (int c = 0; c < LearnedSail.Length; c++) LearnedSail[c].SetActive((3 - c < branchLevel));
         // --abord
-        sha = (int)(allSkills.abordageDefence + allSkills.abordageDamage);
-        stepVal += sha;
-        for (int c = 0; c < LearnedAbord.Length; c++) LearnedAbord[c].SetActive((3 - c < sha));
+        branchLevel = (int)(allSkills.abordageDefence + allSkills.abordageDamage);
+        stepVal += branchLevel;
+        for (int c = 0; c < LearnedAbord.Length; c++) LearnedAbord[c].SetActive((3 - c < branchLevel));
 
         ResetBtn.GetComponent<Button>().interactable = (stepVal >= 3);
         ResetBtn.gameObject.SetActive(ResetBtn.GetComponent<Button>().interactable);
