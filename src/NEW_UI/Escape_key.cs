@@ -22,19 +22,19 @@ public class Escape_key : MonoBehaviour
 				string name = H_camera.CurCamera.name;
 				if (name != "Right_1" && name != "Right_2" && name != "Right_3" && name != "Right_4" && name != "Left_1" && name != "Left_2" && name != "Left_3" && name != "Left_4" && name != "H_Camera_Chest")
 				{
-					bool flag = true;
+					bool noBlockerOpen = true;
 					if (CheckItOver.Length != 0)
 					{
 						for (int i = 0; i < CheckItOver.Length; i++)
 						{
 							if (CheckItOver[i].activeSelf)
 							{
-								flag = false;
+								noBlockerOpen = false;
 								break;
 							}
 						}
 					}
-					if (flag && it.interactable)
+					if (noBlockerOpen && it.interactable)
 					{
 						it.onClick.Invoke();
 					}
