@@ -684,7 +684,7 @@ public class QWEST_window : MonoBehaviour
                     FRAC_reputation_FLAG.SetActive(true);
                     FRAC_reputation_Shadow.SetActive(true);
 
-                    Color color1 = Color.white;
+                    Color reputationColor = Color.white;
                     if (fraction < 0 || fraction >= SavesManager.Fractions.fractionToPlayer.Length)
                     {
                         Debug.LogError("Faction is out of range: " +
@@ -692,7 +692,7 @@ public class QWEST_window : MonoBehaviour
                         return;
                     }
                     int rating = SavesManager.Fractions.fractionToPlayer[this.fraction].Get();
-                    color1 = ColorFromRating(rating);
+                    reputationColor = ColorFromRating(rating);
 
                     if (profile.map.currentMapNumber == 3)
                     {
@@ -750,7 +750,7 @@ public class QWEST_window : MonoBehaviour
                         this.ReputatoionPoints.text = rating.ToString();
                     }
                     this.ReputatoionBar.value = (float)rating;
-                    this.ReputatoionBar.transform.GetChild(3).GetChild(0).GetComponent<Image>().color = color1;
+                    this.ReputatoionBar.transform.GetChild(3).GetChild(0).GetComponent<Image>().color = reputationColor;
                     for (int i = 0; i < this.qwests_titles.Length; i++)
                     {
                         if (profile.map.currentMapNumber == 3)
