@@ -27,14 +27,14 @@ public class EventMonitor : MonoBehaviour
 
 	private void CreateChilds()
 	{
-		foreach (NewEvent newEvents in Events.Singletone.NewEventsList)
+		foreach (NewEvent newEvent in Events.Singletone.NewEventsList)
 		{
 			GameObject obj = UnityEngine.Object.Instantiate(itemPrefab);
 			obj.transform.SetParent(content, worldPositionStays: false);
-			obj.transform.GetChild(1).GetComponent<Text>().text = newEvents.ID;
-			obj.transform.GetChild(5).GetComponent<Text>().text = newEvents.EXE + "-" + newEvents.SCR[newEvents.EXE].type;
-			obj.transform.GetChild(6).GetComponent<Toggle>().isOn = newEvents.ENABLE == 1;
-			obj.GetComponent<EventMonitorItem>().eve = newEvents;
+			obj.transform.GetChild(1).GetComponent<Text>().text = newEvent.ID;
+			obj.transform.GetChild(5).GetComponent<Text>().text = newEvent.EXE + "-" + newEvent.SCR[newEvent.EXE].type;
+			obj.transform.GetChild(6).GetComponent<Toggle>().isOn = newEvent.ENABLE == 1;
+			obj.GetComponent<EventMonitorItem>().eve = newEvent;
 		}
 	}
 

@@ -10,17 +10,17 @@ public class EventMonitorItem : MonoBehaviour
 
 	public void OnToggleChange()
 	{
-		foreach (NewEvent newEvents in Events.Singletone.NewEventsList)
+		foreach (NewEvent newEvent in Events.Singletone.NewEventsList)
 		{
-			if (newEvents.ID == eve.ID)
+			if (newEvent.ID == eve.ID)
 			{
 				if (toggle.isOn)
 				{
-					newEvents.ENABLE = 1;
+					newEvent.ENABLE = 1;
 				}
 				else
 				{
-					newEvents.ENABLE = 0;
+					newEvent.ENABLE = 0;
 				}
 				break;
 			}
