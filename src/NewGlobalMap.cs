@@ -2110,7 +2110,7 @@ public class NewGlobalMap : MonoBehaviour
             vector2.y = 0f;
             vector2.Normalize();
             float fl_curr = this.ShipPoint.localRotation.eulerAngles.z;
-            float grad_targ = -(H_math.GetAngle2D(0f, 0f, vector2.x, vector2.z) * 57.29578f) + 90f;
+            float grad_targ = -(H_math.GetAngle2D(0f, 0f, vector2.x, vector2.z) * H_math.Rad2Dgr) + 90f;
             H_math.AngularFlow_GRAD(ref fl_curr, grad_targ, 2, 3, false);
             this.ShipPoint.localRotation = Quaternion.Euler(0f, 0f, fl_curr);
             if (Mathf.Abs(vector2.x) + Mathf.Abs(vector2.z) < 0.2f)
@@ -2154,7 +2154,7 @@ public class NewGlobalMap : MonoBehaviour
                 this.WayPoints[NewGlobalMap.SwimTo].sprite = this.PassedPointWay;
                 if (NewGlobalMap.SwimTo > 0 && NewGlobalMap.SwimTo < NewGlobalMap.lastPointWrite - 1)
                 {
-                    float num10 = H_math.GetAngle2D(NewGlobalMap.MyWay[NewGlobalMap.SwimTo - 1].x, NewGlobalMap.MyWay[NewGlobalMap.SwimTo - 1].z, NewGlobalMap.MyWay[NewGlobalMap.SwimTo + 1].x, NewGlobalMap.MyWay[NewGlobalMap.SwimTo + 1].z) * 57.29578f;
+                    float num10 = H_math.GetAngle2D(NewGlobalMap.MyWay[NewGlobalMap.SwimTo - 1].x, NewGlobalMap.MyWay[NewGlobalMap.SwimTo - 1].z, NewGlobalMap.MyWay[NewGlobalMap.SwimTo + 1].x, NewGlobalMap.MyWay[NewGlobalMap.SwimTo + 1].z) * H_math.Rad2Dgr;
                     this.WayPoints[NewGlobalMap.SwimTo].transform.localRotation = Quaternion.Euler(0f, 0f, -num10 + 90f);
                 }
                 SavesManager.Statictics.distancePassed += 1;
