@@ -73,17 +73,17 @@ public class NewGlobalMap : MonoBehaviour
 		{
 			return;
 		}
-		int num = NewGlobalMap.WrldToGridX(this.ShipPoint.position.x);
-		int num2 = NewGlobalMap.WrldToGridY(this.ShipPoint.position.z);
-		int num3 = 4;
-		int num4 = 4;
+		int shipGridX = NewGlobalMap.WrldToGridX(this.ShipPoint.position.x);
+		int shipGridY = NewGlobalMap.WrldToGridY(this.ShipPoint.position.z);
+		int eventRadius = 4;
+		int tileRadius = 4;
 		if (SingletonMonoBehaviour<SavesManager>.Instance.Settings.GraphicsQuality == 3)
 		{
-			num3 = 6;
-			num4 = 10;
+			eventRadius = 6;
+			tileRadius = 10;
 		}
-		bool flag = false;
-		bool flag2 = false;
+		bool nearTown = false;
+		bool townHighlighted = false;
 		foreach (NewEvent newEvent in Events.Singletone.NewEventsList)
 		{
 			if (newEvent.ENABLE.Get() == 1)
@@ -92,9 +92,9 @@ public class NewGlobalMap : MonoBehaviour
 				{
 					int num5 = NewGlobalMap.WrldToGridX(newEvent.SCR[0].visualComponent.transform.position.x);
 					int num6 = NewGlobalMap.WrldToGridY(newEvent.SCR[0].visualComponent.transform.position.z);
-					if (num5 >= num - num3 && num5 <= num + num3 && num6 >= num2 - num3 && num6 <= num2 + num3)
+					if (num5 >= shipGridX - eventRadius && num5 <= shipGridX + eventRadius && num6 >= shipGridY - eventRadius && num6 <= shipGridY + eventRadius)
 					{
-						if (Mathf.Abs(num6) != num3 || Mathf.Abs(num5) != num3)
+						if (Mathf.Abs(num6) != eventRadius || Mathf.Abs(num5) != eventRadius)
 						{
 							if (!string.IsNullOrEmpty(newEvent.SCR[0].param_strLOC))
 							{
@@ -102,9 +102,9 @@ public class NewGlobalMap : MonoBehaviour
 								if (newEvent.SCR[0].type == CommandTypes.Town)
 								{
 									activeSelf = newEvent.SCR[0].visualComponent.GetComponent<PointOnMap>().ClickHighlight.activeSelf;
-									if (!flag2)
+									if (!townHighlighted)
 									{
-										flag2 = activeSelf;
+										townHighlighted = activeSelf;
 									}
 								}
 								if (newEvent.loadedLocation == null)
@@ -116,7 +116,7 @@ public class NewGlobalMap : MonoBehaviour
 							}
 							if (newEvent.SCR[0].type == CommandTypes.Town)
 							{
-								flag = true;
+								nearTown = true;
 								if (newEvent.loadedLocation.GetComponent<TownDetector>() == null)
 								{
 									newEvent.loadedLocation.AddComponent<TownDetector>();
@@ -150,14 +150,14 @@ public class NewGlobalMap : MonoBehaviour
 				UnityEngine.Object.Destroy(newEvent.loadedLocation);
 			}
 		}
-		if (flag2 && NewGlobalMap.MapShowed && (allowSpoun || flag))
+		if (townHighlighted && NewGlobalMap.MapShowed && (allowSpoun || nearTown))
 		{
 			Debug.Log("SPAWN_WORK");
 			T_Core.MyShip.transform.position = Location_Load.Instance.PlayerSpawn.position;
 			T_Core.MyShip.transform.rotation = Quaternion.Euler(0f, Location_Load.Instance.PlayerSpawn.rotation.eulerAngles.y, 0f);
 			T_Core.MyShip.Ship_RotationCurr360 = Location_Load.Instance.PlayerSpawn.rotation.eulerAngles.y;
 			Auto_camera.TargRot = (Auto_camera.CurRot = (Auto_camera.singletone.Rot_wasZ = (H_camera.CurCamera.Rot_Z = (H_camera.CurCamera.Targ_Rot_Z = Location_Load.Instance.PlayerSpawn.rotation.eulerAngles.y - 120f))));
-			if (flag)
+			if (nearTown)
 			{
 				NewControlling.singletone.Set_spd_Icon(0);
 				T_Core.MyShip.Ship_CurrentSpeed = 0f;
@@ -172,13 +172,13 @@ public class NewGlobalMap : MonoBehaviour
 				T_Core.MyShip.Ship_TargetSpeed = 1f;
 			}
 		}
-		num = NewGlobalMap.WrldToGridX((T_Core.MyShip.transform.position.x + NewGlobalMap.OFFSET.x) / NewGlobalMap.SCALE_COORD);
-		num2 = NewGlobalMap.WrldToGridY((T_Core.MyShip.transform.position.z + NewGlobalMap.OFFSET.z) / NewGlobalMap.SCALE_COORD);
+		shipGridX = NewGlobalMap.WrldToGridX((T_Core.MyShip.transform.position.x + NewGlobalMap.OFFSET.x) / NewGlobalMap.SCALE_COORD);
+		shipGridY = NewGlobalMap.WrldToGridY((T_Core.MyShip.transform.position.z + NewGlobalMap.OFFSET.z) / NewGlobalMap.SCALE_COORD);
 		for (int i = 0; i < 140; i++)
 		{
 			for (int j = 0; j < 70; j++)
 			{
-				if (i < num - num4 || i > num + num4 || j < num2 - num4 || j > num2 + num4)
+				if (i < shipGridX - tileRadius || i > shipGridX + tileRadius || j < shipGridY - tileRadius || j > shipGridY + tileRadius)
 				{
 					if (NewGlobalMap.prefGO[i, j] != null)
 					{
@@ -187,15 +187,15 @@ public class NewGlobalMap : MonoBehaviour
 				}
 			}
 		}
-		for (int k = num - num4; k <= num + num4; k++)
+		for (int k = shipGridX - tileRadius; k <= shipGridX + tileRadius; k++)
 		{
 			if (k >= 0 && k < 140)
 			{
-				for (int l = num2 - num4; l <= num2 + num4; l++)
+				for (int l = shipGridY - tileRadius; l <= shipGridY + tileRadius; l++)
 				{
 					if (l >= 0 && l < 70)
 					{
-						if (Mathf.Abs(k) != num4 || Mathf.Abs(l) != num4)
+						if (Mathf.Abs(k) != tileRadius || Mathf.Abs(l) != tileRadius)
 						{
 							if (NewGlobalMap.prefIndex[k, l] > 0 && NewGlobalMap.prefGO[k, l] == null)
 							{
@@ -265,9 +265,9 @@ public class NewGlobalMap : MonoBehaviour
 					{
 						int num8 = NewGlobalMap.WrldToGridX(newEvent2.SCR[m].param_flo[0] / NewGlobalMap.SCALE_COORD);
 						int num9 = NewGlobalMap.WrldToGridY(newEvent2.SCR[m].param_flo[1] / NewGlobalMap.SCALE_COORD);
-						if (num8 >= num - num3 && num8 <= num + num3 && num9 >= num2 - num3 && num9 <= num2 + num3)
+						if (num8 >= shipGridX - eventRadius && num8 <= shipGridX + eventRadius && num9 >= shipGridY - eventRadius && num9 <= shipGridY + eventRadius)
 						{
-							if (Mathf.Abs(num9) != num3 || Mathf.Abs(num8) != num3)
+							if (Mathf.Abs(num9) != eventRadius || Mathf.Abs(num8) != eventRadius)
 							{
 								if (newEvent2.SCR[m].microLocation == null)
 								{
@@ -290,7 +290,7 @@ public class NewGlobalMap : MonoBehaviour
 				}
 			}
 		}
-		if (!flag2 || !NewGlobalMap.MapShowed)
+		if (!townHighlighted || !NewGlobalMap.MapShowed)
 		{
 			if (RepositionOfPlayer)
 			{
@@ -326,21 +326,21 @@ public class NewGlobalMap : MonoBehaviour
 
     public static void DayProcAdd(float time, bool CheckEvents)
     {
-        float num = SavesManager.Profile.map.time;
-        int num2 = (int)num;
-        num += time;
-        int num3 = (int)num;
-        if (num3 >= 24)
+        float newTime = SavesManager.Profile.map.time;
+        int oldHour = (int)newTime;
+        newTime += time;
+        int newHour = (int)newTime;
+        if (newHour >= 24)
         {
-            num3 = 0;
+            newHour = 0;
         }
         if (!NewGlobalMap.MapShowed)
         {
-            WeatherController.SetWeather(num2 != num3);
+            WeatherController.SetWeather(oldHour != newHour);
         }
-        if (num2 != num3)
+        if (oldHour != newHour)
         {
-            NewGlobalMap.OnNextHour(num3, CheckEvents);
+            NewGlobalMap.OnNextHour(newHour, CheckEvents);
             NewGlobalMap.daysLeftToSave -= 1f;
             if (NewGlobalMap.daysLeftToSave <= 0f)
             {
@@ -348,15 +348,15 @@ public class NewGlobalMap : MonoBehaviour
                 NewGlobalMap.daysLeftToSave = NewGlobalMap.saveFrequency;
             }
         }
-        while (num > 24f)
+        while (newTime > 24f)
         {
             if (!H_Network.TournamentMode)
             {
                 NewGlobalMap.singletone.NextDay();
             }
-            num -= 24f;
+            newTime -= 24f;
         }
-        SavesManager.Profile.map.time = num;
+        SavesManager.Profile.map.time = newTime;
     }
 
 	private static void OnNextHour(int Hours, bool CheckEvents)
@@ -504,71 +504,71 @@ public class NewGlobalMap : MonoBehaviour
         }
         for (int i = 1; i <= 5; i++)
         {
-            int num = 0;
-            int num2 = -1;
+            int woundedCount = 0;
+            int woundedSysIndex = -1;
             if (i == 1)
             {
-                num2 = TowarListLoad.TEAM_rank_Wund1._SysIndex;
+                woundedSysIndex = TowarListLoad.TEAM_rank_Wund1._SysIndex;
             }
             else if (i == 2)
             {
-                num2 = TowarListLoad.TEAM_rank_Wund2._SysIndex;
+                woundedSysIndex = TowarListLoad.TEAM_rank_Wund2._SysIndex;
             }
             else if (i == 3)
             {
-                num2 = TowarListLoad.TEAM_rank_Wund3._SysIndex;
+                woundedSysIndex = TowarListLoad.TEAM_rank_Wund3._SysIndex;
             }
             else if (i == 4)
             {
-                num2 = TowarListLoad.TEAM_rank_Wund4._SysIndex;
+                woundedSysIndex = TowarListLoad.TEAM_rank_Wund4._SysIndex;
             }
             else if (i == 5)
             {
-                num2 = TowarListLoad.TEAM_rank_Wund5._SysIndex;
+                woundedSysIndex = TowarListLoad.TEAM_rank_Wund5._SysIndex;
             }
-            if (num2 != -1)
+            if (woundedSysIndex != -1)
             {
-                num = SavesManager.Profile.GetTowarCountUNIVERSAL(num2, 0);
+                woundedCount = SavesManager.Profile.GetTowarCountUNIVERSAL(woundedSysIndex, 0);
             }
-            if (num != 0)
+            if (woundedCount != 0)
             {
                 Tovar tovar = null;
-                bool flag = false;
-                bool flag2 = true;
-                bool flag3 = false;
-                float num3 = 1000f;
+                bool healBoarding = false;
+                bool healCannon = true;
+                bool healSail = false;
+                float lowestEfficiency = 1000f;
                 int towarCountTypeUNIVERSAL = SavesManager.Profile.GetTowarCountTypeUNIVERSAL(AWE_global.SlotType.Team_Abordage, 0);
-                if (ConfigPanel.Efective_Parus < num3 && ConfigPanel.Efective_Parus >= 0.01f)
+                if (ConfigPanel.Efective_Parus < lowestEfficiency && ConfigPanel.Efective_Parus >= 0.01f)
                 {
-                    num3 = ConfigPanel.Efective_Parus;
+                    lowestEfficiency = ConfigPanel.Efective_Parus;
                 }
-                if (ConfigPanel.Efective_Case < num3 && ConfigPanel.Efective_Case >= 0.01f)
+                if (ConfigPanel.Efective_Case < lowestEfficiency && ConfigPanel.Efective_Case >= 0.01f)
                 {
-                    num3 = ConfigPanel.Efective_Case;
+                    lowestEfficiency = ConfigPanel.Efective_Case;
                 }
                 if (towarCountTypeUNIVERSAL < 5 && towarCountTypeUNIVERSAL >= 1)
                 {
-                    num3 = 70f;
+                    lowestEfficiency = 70f;
                 }
-                if (ConfigPanel.Efective_Parus == num3)
+                if (ConfigPanel.Efective_Parus == lowestEfficiency)
                 {
-                    flag3 = true;
-                    flag2 = false;
-                    flag = false;
+                    healSail = true;
+                    healCannon = false;
+                    healBoarding = false;
                 }
-                else if (ConfigPanel.Efective_Case == num3)
+                else if (ConfigPanel.Efective_Case == lowestEfficiency)
                 {
-                    flag3 = false;
-                    flag2 = true;
-                    flag = false;
+                    healSail = false;
+                    healCannon = true;
+                    healBoarding = false;
                 }
-                else if (70f == num3)
+                else if (70f == lowestEfficiency)
                 {
-                    flag3 = false;
-                    flag2 = false;
-                    flag = true;
+                    healSail = false;
+                    healCannon = false;
+                    healBoarding = true;
                 }
-                if (flag)
+                if (healBoarding)
                 {
                     if (i == 1)
                     {
@@ -591,7 +591,7 @@ public class NewGlobalMap : MonoBehaviour
                         tovar = TowarListLoad.TEAM_rank_A5;
                     }
                 }
-                else if (flag3)
+                else if (healSail)
                 {
                     if (i == 1)
                     {
@@ -614,7 +614,7 @@ public class NewGlobalMap : MonoBehaviour
                         tovar = TowarListLoad.TEAM_rank_P5;
                     }
                 }
-                else if (flag2)
+                else if (healCannon)
                 {
                     if (i == 1)
                     {
@@ -640,7 +640,7 @@ public class NewGlobalMap : MonoBehaviour
                 if (tovar != null)
                 {
                     SavesManager.Profile.AddTovarUNIVERSAL(tovar._SysIndex, 1, 0, false, false);
-                    SavesManager.Profile.DecTowarUNIVERSAL(num2, 1, 0);
+                    SavesManager.Profile.DecTowarUNIVERSAL(woundedSysIndex, 1, 0);
                     H_Notify.AddNotify(ConfigPanel.GetIconTovar(tovar), 3f, false, "+1", false, false, true, -1, false);
                     return;
                 }
@@ -1520,20 +1520,20 @@ public class NewGlobalMap : MonoBehaviour
 
     public List<Vector3> FindPath(float startX, float startY, int targetX, int targetY)
     {
-        Vector3 vector = new Vector3(0.5f, 0f, 0.5f);
-        Vector3 vector2 = new Vector3(startX, 0f, startY) + vector;
-        Vector3 vector3 = new Vector3((float)targetX, 0f, (float)targetY) + vector;
+        Vector3 cellCenter = new Vector3(0.5f, 0f, 0.5f);
+        Vector3 start = new Vector3(startX, 0f, startY) + cellCenter;
+        Vector3 target = new Vector3((float)targetX, 0f, (float)targetY) + cellCenter;
         float height = 90f;
-        LctPath path = NewGlobalMap.mesh.GetPath(0, vector2.x, vector2.z, vector3.x, vector3.z, 0.49f, height, false);
+        LctPath path = NewGlobalMap.mesh.GetPath(0, start.x, start.z, target.x, target.z, 0.49f, height, false);
         List<Vector3> list = new List<Vector3>();
         if (path.Length == 0)
         {
-            this.InterpolatePath(ref list, vector2, vector3);
+            this.InterpolatePath(ref list, start, target);
             return list;
         }
         if (path.Length == 2)
         {
-            this.InterpolatePath(ref list, vector2, path[1]);
+            this.InterpolatePath(ref list, start, path[1]);
             return list;
         }
         for (int i = 0; i < path.Length - 1; i++)
@@ -1545,20 +1545,20 @@ public class NewGlobalMap : MonoBehaviour
 
     private void InterpolatePath(ref List<Vector3> res, Vector3 start, Vector3 end)
     {
-        float num = 1f;
-        Vector3 vector = end - start;
-        float magnitude = vector.magnitude;
-        vector.Normalize();
-        int num2 = (int)(magnitude / num);
-        num = magnitude / (float)num2;
-        if (num2 == 0)
+        float step = 1f;
+        Vector3 direction = end - start;
+        float magnitude = direction.magnitude;
+        direction.Normalize();
+        int stepCount = (int)(magnitude / step);
+        step = magnitude / (float)stepCount;
+        if (stepCount == 0)
         {
             res.Add(this.GridToWorld(end));
             return;
         }
-        for (int i = 1; i < num2; i++)
+        for (int i = 1; i < stepCount; i++)
         {
-            res.Add(this.GridToWorld(start + vector * (num * (float)i)));
+            res.Add(this.GridToWorld(start + direction * (step * (float)i)));
         }
         res.Add(this.GridToWorld(end));
     }
