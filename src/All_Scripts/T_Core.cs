@@ -130,11 +130,11 @@ public class T_Core : MonoBehaviour
     {
         GameObject newPickObject;
         if (TowarIndex < 0)
-            newPickObject = Instantiate(Pref_PickUp[0], where, H_math.ZeroAngle) as GameObject;
+            newPickObject = Instantiate(Pref_PickUp[0], where, H_math.ZeroAngle);
         else if (UnityEngine.Random.Range(0, 100) > 50)
-            newPickObject = Instantiate(Pref_PickUp[1], where, H_math.ZeroAngle) as GameObject;
+            newPickObject = Instantiate(Pref_PickUp[1], where, H_math.ZeroAngle);
         else
-            newPickObject = Instantiate(Pref_PickUp[2], where, H_math.ZeroAngle) as GameObject;
+            newPickObject = Instantiate(Pref_PickUp[2], where, H_math.ZeroAngle);
 
         if (ItParent != null)
             newPickObject.transform.parent = ItParent;
@@ -217,7 +217,7 @@ public class T_Core : MonoBehaviour
         }
 
         //Создаем судно и ставим на позицию 
-        Ship RTS = Instantiate(LoadShip(ModifiedCaseIndex), new Vector3(SpounX, 0F, SpounY), Quaternion.Euler(0, Angle, 0)) as Ship;
+        Ship RTS = Instantiate(LoadShip(ModifiedCaseIndex), new Vector3(SpounX, 0F, SpounY), Quaternion.Euler(0, Angle, 0));
         RTS.ParamsLink = Config;
         RTS.InitialFracIndex = initialFracIndex;
 
@@ -256,9 +256,9 @@ public class T_Core : MonoBehaviour
                 DestroyImmediate(RTS.Telegraph_RIGHT.gameObject);
             }
 
-            GameObject newTgL = Instantiate(_Telegraph) as GameObject;
+            GameObject newTgL = Instantiate(_Telegraph);
             RTS.Telegraph_LEFT = newTgL.GetComponent<Telegraph>();
-            GameObject newTgP = Instantiate(_Telegraph) as GameObject;
+            GameObject newTgP = Instantiate(_Telegraph);
             RTS.Telegraph_RIGHT = newTgP.GetComponent<Telegraph>();
         }
         //Назначить корабль игроком или ИИ
@@ -337,7 +337,7 @@ public class T_Core : MonoBehaviour
         }
 
         //Создаем судно и ставим на позицию 
-        Ship RTS = Instantiate(LoadShip(CaseView), new Vector3(SpounX, 0F, SpounY), Quaternion.Euler(0, Angle, 0)) as Ship;
+        Ship RTS = Instantiate(LoadShip(CaseView), new Vector3(SpounX, 0F, SpounY), Quaternion.Euler(0, Angle, 0));
         RTS.IsQwest = isqwest;
         LastSpounedShip = RTS;
         if (!isMy)
@@ -383,9 +383,9 @@ public class T_Core : MonoBehaviour
                 DestroyImmediate(RTS.Telegraph_RIGHT.gameObject);
             }
 
-            GameObject newTgL = Instantiate(_Telegraph) as GameObject;
+            GameObject newTgL = Instantiate(_Telegraph);
             RTS.Telegraph_LEFT = newTgL.GetComponent<Telegraph>();
-            GameObject newTgP = Instantiate(_Telegraph) as GameObject;
+            GameObject newTgP = Instantiate(_Telegraph);
             RTS.Telegraph_RIGHT = newTgP.GetComponent<Telegraph>();
         }
         //Назначить корабль игроком или ИИ
@@ -453,7 +453,7 @@ public class T_Core : MonoBehaviour
     //----------------------ЗАГРУЗКА ПРЕВЬЮ КОРАБЛЯ---------------
     public Ship InitShipAsPreview(Tovar shipTovar,Vector3 position, Quaternion rotation)
     {
-        Ship newShip = Instantiate(LoadShip(shipTovar._UnvrsalSysIndex), position, rotation) as Ship;
+        Ship newShip = Instantiate(LoadShip(shipTovar._UnvrsalSysIndex), position, rotation);
 
         newShip.is_Preview = true;
         newShip.CaseIndex = shipTovar._UnvrsalSysIndex;
@@ -531,7 +531,7 @@ public class T_Core : MonoBehaviour
     public void PutMine(Vector3 whereSplash, GameObject owner, float power)
     {
         whereSplash.y = -0.01f;
-        GameObject THIS_FKIN_MINE = Instantiate(MinePrefab, whereSplash, H_math.ZeroAngle) as GameObject;
+        GameObject THIS_FKIN_MINE = Instantiate(MinePrefab, whereSplash, H_math.ZeroAngle);
         THIS_FKIN_MINE.GetComponent<MineOnWaves>().MyMine = owner;
         THIS_FKIN_MINE.GetComponent<MineOnWaves>().Immortal = false;
         THIS_FKIN_MINE.GetComponent<MineOnWaves>().ItPower = power;
@@ -688,7 +688,7 @@ public class T_Core : MonoBehaviour
 
         float AdvantageVal = UnityEngine.Random.Range(0f, 0.4f);
 
-        Ship RTS = Instantiate(LoadShip(shipConfig.shipTovarIndex), new Vector3(spawnX, 0F, spawnY), Quaternion.Euler(0, angle, 0)) as Ship;
+        Ship RTS = Instantiate(LoadShip(shipConfig.shipTovarIndex), new Vector3(spawnX, 0F, spawnY), Quaternion.Euler(0, angle, 0));
         RTS.is_AI = true;
         RTS.is_Me = false;
         RTS.is_PlayerAI = true;
@@ -747,9 +747,9 @@ public class T_Core : MonoBehaviour
             DestroyImmediate(RTS.Telegraph_RIGHT.gameObject);
         }
 
-        GameObject newTgL = Instantiate(_Telegraph) as GameObject;
+        GameObject newTgL = Instantiate(_Telegraph);
         RTS.Telegraph_LEFT = newTgL.GetComponent<Telegraph>();
-        GameObject newTgP = Instantiate(_Telegraph) as GameObject;
+        GameObject newTgP = Instantiate(_Telegraph);
         RTS.Telegraph_RIGHT = newTgP.GetComponent<Telegraph>();
 
         RTS.AI_surrender_value = 0f;
