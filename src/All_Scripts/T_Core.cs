@@ -531,10 +531,10 @@ public class T_Core : MonoBehaviour
     public void PutMine(Vector3 whereSplash, GameObject owner, float power)
     {
         whereSplash.y = -0.01f;
-        GameObject THIS_FKIN_MINE = Instantiate(MinePrefab, whereSplash, H_math.ZeroAngle);
-        THIS_FKIN_MINE.GetComponent<MineOnWaves>().MyMine = owner;
-        THIS_FKIN_MINE.GetComponent<MineOnWaves>().Immortal = false;
-        THIS_FKIN_MINE.GetComponent<MineOnWaves>().ItPower = power;
+        GameObject mine = Instantiate(MinePrefab, whereSplash, H_math.ZeroAngle);
+        mine.GetComponent<MineOnWaves>().MyMine = owner;
+        mine.GetComponent<MineOnWaves>().Immortal = false;
+        mine.GetComponent<MineOnWaves>().ItPower = power;
         PutSmallWaterSplash(whereSplash + new Vector3(UnityEngine.Random.Range(-0.05f, 0.05f), 0, UnityEngine.Random.Range(-0.05f, 0.05f)), true);
         PutSmallWaterSplash(whereSplash + new Vector3(UnityEngine.Random.Range(-0.05f, 0.05f), 0, UnityEngine.Random.Range(-0.05f, 0.05f)), false);
     }
