@@ -300,12 +300,12 @@ public class Events : MonoBehaviour
                 }
 
 
-                bool f1 = false;
+                bool fightInBar = false;
                 for (int y = 0; y < 3; y++)
                 {
                     if (FightBAR[y].activeSelf == true && FightBar_event[y] == eve)
                     {
-                        f1 = true;
+                        fightInBar = true;
 
                         if (eve.ShowOnMap == true)
                             break;
@@ -317,7 +317,7 @@ public class Events : MonoBehaviour
                     }
                 }
 
-                if (f1 == true || eve.ShowOnMap == false)
+                if (fightInBar == true || eve.ShowOnMap == false)
                     break;
 
                 DoneOneFightPerCheck = true;
@@ -335,16 +335,16 @@ public class Events : MonoBehaviour
                 if (NewGlobalMap.MapShowed)
                 {
                     int free_pl = (-1);
-                    int i = 0;
+                    int activeBarCount = 0;
 
                     if (FightBAR[0].activeSelf == true)
-                        i++;
+                        activeBarCount++;
                     if (FightBAR[1].activeSelf == true)
-                        i++;
+                        activeBarCount++;
                     if (FightBAR[2].activeSelf == true)
-                        i++;
+                        activeBarCount++;
 
-                    if (!(i == 0 || (i == 1 && UnityEngine.Random.Range(0, 100) > 90) || (i >= 2 && UnityEngine.Random.Range(0, 100) > 95)) || (FightBAR[0].activeSelf == true && FightBAR[1].activeSelf == true && FightBAR[2].activeSelf == true))
+                    if (!(activeBarCount == 0 || (activeBarCount == 1 && UnityEngine.Random.Range(0, 100) > 90) || (activeBarCount >= 2 && UnityEngine.Random.Range(0, 100) > 95)) || (FightBAR[0].activeSelf == true && FightBAR[1].activeSelf == true && FightBAR[2].activeSelf == true))
                         break;
 
                     for (int b = 0; b < 3; b++)
@@ -540,12 +540,12 @@ public class Events : MonoBehaviour
                         break;
                     }
 
-                    bool flag = false;
+                    bool ghostFightInBar = false;
                     for (int y = 0; y < 3; y++)
                     {
                         if (FightBAR[y].activeSelf == true && FightBar_event[y] == eve)
                         {
-                            flag = true;
+                            ghostFightInBar = true;
                             if (eve.ShowOnMap == true)
                             {
                                 break;
@@ -558,7 +558,7 @@ public class Events : MonoBehaviour
                         }
                     }
 
-                    if (flag == true || eve.ShowOnMap == false)
+                    if (ghostFightInBar == true || eve.ShowOnMap == false)
                         break;
 
                     DoneOneFightPerCheck = true;
@@ -659,12 +659,12 @@ public class Events : MonoBehaviour
                 }
 
 
-                bool f = false;
+                bool playerFightInBar = false;
                 for (int y = 0; y < 3; y++)
                 {
                     if (FightBAR[y].activeSelf == true && FightBar_event[y] == eve)
                     {
-                        f = true;
+                        playerFightInBar = true;
 
                         if (eve.ShowOnMap == true)
                             break;
@@ -676,7 +676,7 @@ public class Events : MonoBehaviour
                     }
                 }
 
-                if (f == true || eve.ShowOnMap == false)
+                if (playerFightInBar == true || eve.ShowOnMap == false)
                     break;
 
 
@@ -801,11 +801,11 @@ public class Events : MonoBehaviour
             case CommandTypes.ShowMultiOptionalWindow:
                 if (!M_Event_ResultWin.singletone.MySelf.activeSelf && ShowText_Event == null && isDisabledEvents == false && !H_Network.TournamentMode)
                 {
-                    var num = CheckMultChoice(eve, ex);
-                    if (num == -1)
+                    var choiceIndex = CheckMultChoice(eve, ex);
+                    if (choiceIndex == -1)
                         break;
                     
-                    if (eve.SCR[ex].param_str[num] == string.Empty)
+                    if (eve.SCR[ex].param_str[choiceIndex] == string.Empty)
                     {
                         eve.EXE++;
                         eve.debug_EXE++;
@@ -826,7 +826,7 @@ public class Events : MonoBehaviour
                         OverrideTextAccept += alternativeMessage + "\n";
                     }
 
-                    M_Event_ResultWin.singletone.SHOW_TEXT_WIN(anim, Allowdecline, eve.SCR[ex].param_str[num], OverrideTextTitle, eve.SCR[ex].param_bool[num]);
+                    M_Event_ResultWin.singletone.SHOW_TEXT_WIN(anim, Allowdecline, eve.SCR[ex].param_str[choiceIndex], OverrideTextTitle, eve.SCR[ex].param_bool[choiceIndex]);
 
                     if (!Explore.Singletone.FREE_EXPLORE)
                     {
@@ -1109,10 +1109,10 @@ public class Events : MonoBehaviour
             float yPosS = T_Core.MyShip.transform.position.y;
             float zPosS = zPos + H_math.GRADcos(angle + 0.0f) * (5f + extraDist);
 
-            GameObject ship_prefab = GameObject.Instantiate(SingletonMonoBehaviour<Location_Load>.Instance.LoadPrefab(localSlotIndex), new Vector3(xPosS, yPosS, zPosS), Quaternion.identity) as GameObject;
-            ship_prefab.GetComponent<Ship>().Sys_config = task.shipParams.ID;
-            ship_prefab.GetComponent<Ship>().InitedFromHere = initEventThis;
-            ship_prefab.transform.localScale = localScale;
+            GameObject shipObject = GameObject.Instantiate(SingletonMonoBehaviour<Location_Load>.Instance.LoadPrefab(localSlotIndex), new Vector3(xPosS, yPosS, zPosS), Quaternion.identity);
+            shipObject.GetComponent<Ship>().Sys_config = task.shipParams.ID;
+            shipObject.GetComponent<Ship>().InitedFromHere = initEventThis;
+            shipObject.transform.localScale = localScale;
         }
         else
         {
@@ -2238,19 +2238,19 @@ public class Events : MonoBehaviour
                 {
                     if (eve.SCR[ex].visualComponent != null)
                         eve.SCR[ex].visualComponent.SetActive(eve.ShowOnMap);
-                    bool OK = false;
+                    bool shipInArea = false;
                     for (int i = 0; i < eve.SCR[ex].param_vec3.Count; i++)
                     {
                         Vector2 map_pos = new Vector2(eve.SCR[ex].param_vec3[i].x, eve.SCR[ex].param_vec3[i].y);
 
                         if (H_math.FindDistance2D(new Vector2(NewGlobalMap.singletone.ShipPoint.position.x, NewGlobalMap.singletone.ShipPoint.position.z), map_pos) <= eve.SCR[ex].param_vec3[i].z)
                         {
-                            OK = true;
+                            shipInArea = true;
                             break;
                         }
                     }
 
-                    if (OK == true)
+                    if (shipInArea == true)
                         DoIT = false;
                 }
                 else
