@@ -48,20 +48,16 @@ public class HelpContentMobile : RectTransformMonoBehaviour
             if (helpContentDataRow.IsHorizontal)
             {
                 HorizontalLayoutGroup horizontalLayoutGroup = helpPanel.gameObject.AddComponent<HorizontalLayoutGroup>();
-                HorizontalLayoutGroup horizontalLayoutGroup2 = horizontalLayoutGroup;
-                bool childForceExpandHeight = (horizontalLayoutGroup.childForceExpandWidth = false);
-                horizontalLayoutGroup2.childForceExpandHeight = childForceExpandHeight;
-                horizontalLayoutGroup.spacing = 10f;
+                horizontalLayoutGroup.childForceExpandHeight = horizontalLayoutGroup.childForceExpandWidth = false;
+                horizontalLayoutGroup.spacing = HelpPanelSpacing;
                 helpPanel.Text.alignment = TextAnchor.MiddleLeft;
                 horizontalLayoutGroup.childAlignment = TextAnchor.MiddleLeft;
             }
             else
             {
                 VerticalLayoutGroup verticalLayoutGroup = helpPanel.gameObject.AddComponent<VerticalLayoutGroup>();
-                VerticalLayoutGroup verticalLayoutGroup2 = verticalLayoutGroup;
-                bool childForceExpandHeight2 = (verticalLayoutGroup.childForceExpandWidth = false);
-                verticalLayoutGroup2.childForceExpandHeight = childForceExpandHeight2;
-                verticalLayoutGroup.spacing = 10f;
+                verticalLayoutGroup.childForceExpandHeight = verticalLayoutGroup.childForceExpandWidth = false;
+                verticalLayoutGroup.spacing = HelpPanelSpacing;
                 helpPanel.Text.alignment = TextAnchor.MiddleCenter;
                 verticalLayoutGroup.childAlignment = TextAnchor.MiddleCenter;
             }
