@@ -173,7 +173,7 @@ public class Compass : SingletonMonoBehaviour<Compass>
                         float angle2d = -H_math.GetAngle2D(camPositionX, camPositionZ,
                                             currentShip.transform.position.x,
                                             currentShip.transform.position.z) *
-                                        57.29578f + H_camera.CurCamera.Targ_Rot_Z + 180.0f;
+                                        H_math.Rad2Dgr + H_camera.CurCamera.Targ_Rot_Z + 180.0f;
                         angle2d %= 360.0f;
 
                         if (angle2d < 0)
@@ -298,7 +298,7 @@ public class Compass : SingletonMonoBehaviour<Compass>
                     Vector3 mp = point.transform.position * NewGlobalMap.SCALE_COORD;
                     float angle2d = -H_math.GetAngle2D(camPositionX + NewGlobalMap.OFFSET.x,
                                         camPositionZ + NewGlobalMap.OFFSET.z, mp.x, mp.z) *
-                                    57.29578f + H_camera.CurCamera.Targ_Rot_Z + 180.0f;
+                                    H_math.Rad2Dgr + H_camera.CurCamera.Targ_Rot_Z + 180.0f;
 
                     angle2d %= 360.0f;
                     if (angle2d < 0)
