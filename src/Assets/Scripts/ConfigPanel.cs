@@ -2266,7 +2266,7 @@ public class ConfigPanel : MonoBehaviour
 
         Analytics.singletone.EventShipOverload(__TrumExtension, ((float)__Mass * 0.01f));
 
-		Singleton.___info_Tov_Gruzopod.text = ((float)__Mass * 0.01f).ToString() + " / " + ((int)__TrumExtension).ToString();
+		Singleton.___info_Tov_Gruzopod.text = ((float)__Mass * 0.01f).ToString() + " / " + __TrumExtension.ToString();
 		Singleton.___info_Tov_Gruzopod_percent.text = Mathf.RoundToInt(GruzNow * 100f).ToString() + "%";
 
 		string temp = Singleton.___info_Tov_Gruzopod.text;
@@ -2338,8 +2338,8 @@ public class ConfigPanel : MonoBehaviour
             __TeamMAX = 0;
 
             __PrecissionOnUs = 0;
-            __Speed = (int)SavesManager.Skills.sailsSpeed.Get();
-            __Maneur = (int)SavesManager.Skills.sailsManeurity.Get();
+            __Speed = SavesManager.Skills.sailsSpeed.Get();
+            __Maneur = SavesManager.Skills.sailsManeurity.Get();
             __ParusOpening = 0;
             __ArtefMagicMax = 0;
 
@@ -2352,7 +2352,7 @@ public class ConfigPanel : MonoBehaviour
             __ReqEffect_case = 0;
 
             __Def_pars = 0;
-            __Def_team = (int)SavesManager.Skills.abordageDefence.Get();
+            __Def_team = SavesManager.Skills.abordageDefence.Get();
             __Def_case = 0;
 
             __RepairCase = 0;
@@ -2371,9 +2371,9 @@ public class ConfigPanel : MonoBehaviour
 
             __AbordReload = 0;
             __AbordDamage_min = 0;
-            __AbordDamage_max = (int)SavesManager.Skills.abordageDamage.Get();
+            __AbordDamage_max = SavesManager.Skills.abordageDamage.Get();
 
-            __distance_addon = (int)SavesManager.Skills.shootDistance.Get();
+            __distance_addon = SavesManager.Skills.shootDistance.Get();
             __CanonsShootCount = 0;
 
             __ShootZone_Precis = SavesManager.Skills.shootPrecision.Get() * 4;
@@ -2630,7 +2630,7 @@ public class ConfigPanel : MonoBehaviour
                 }
             }
 
-            __ArtefMagicMax += ((int)profile.skills.artefactEnergy.Get()) * 7;
+            __ArtefMagicMax += profile.skills.artefactEnergy.Get() * 7;
 
             if (T_Core.MyShip != null)
             {
@@ -2943,7 +2943,7 @@ public class ConfigPanel : MonoBehaviour
                 Singleton.___info_SHIP_parusOpen.text = __ParusOpening.ToString();
                 Singleton.___info_SHIP_shootCount.text = __CanonsShootCount.ToString();
                 Singleton.___info_SHIP_reloSpeed.text = __ReloadSpeed.ToString() + H_Localization.GetTextLang("sec", "");
-                Singleton.___info_SHIP_distance.text = ((int)(10 + __distance_addon)).ToString();
+                Singleton.___info_SHIP_distance.text = (10 + __distance_addon).ToString();
                 Singleton.___info_SHIP_def_par.text = __Def_pars.ToString();
                 Singleton.___info_SHIP_def_abo.text = __Def_team.ToString();
                 Singleton.___info_SHIP_def_case.text = __Def_case.ToString();
