@@ -1690,12 +1690,12 @@ public class ConfigPanel : MonoBehaviour
                     break;
                 }
 
-            NewEvent EEE = Journal.singletone.FindNearestVisualEvent(event_list);
+            NewEvent nearestEvent = Journal.singletone.FindNearestVisualEvent(event_list);
 
             Log.OutDebug("Journal Find Item "
-            + EEE.ID);
+            + nearestEvent.ID);
 
-            visualEvent = EEE.SCR[EEE.EXE.Get()].visualComponent.transform.GetChild(8).gameObject;
+            visualEvent = nearestEvent.SCR[nearestEvent.EXE.Get()].visualComponent.transform.GetChild(8).gameObject;
         }
         else
         {
