@@ -3730,36 +3730,36 @@ public class ConfigPanel : MonoBehaviour
                                         LAST_ListFilter == AWE_global.SlotType.ALL || LAST_ListFilter == AWE_global.SlotType.ALL_decor ||
                                         (LAST_Con_MP123 != LAST_Con_M && td._PerkSlotCategory != 0 || LAST_ListFilter == AWE_global.SlotType.ALL || LAST_ListFilter == AWE_global.SlotType.ALL_decor))
                                     {
-                                        GameObject t = Instantiate(ItemPredlogPrefab, new Vector3(0, 5.9f, 0), H_math.ZeroAngle);
+                                        GameObject listItem = Instantiate(ItemPredlogPrefab, new Vector3(0, 5.9f, 0), H_math.ZeroAngle);
 
-                                        SetIconTovar(td, t.transform.GetChild(0).GetComponent<Image>());
+                                        SetIconTovar(td, listItem.transform.GetChild(0).GetComponent<Image>());
 
                                         if (td_count > 1)
                                         {
-                                            t.transform.GetChild(1).GetComponent<Text>().text = td_count.ToString();
+                                            listItem.transform.GetChild(1).GetComponent<Text>().text = td_count.ToString();
                                         }
                                         else
                                         {
-                                            t.transform.GetChild(1).GetComponent<Text>().text = " ";
+                                            listItem.transform.GetChild(1).GetComponent<Text>().text = " ";
                                         }
 
                                         if (reselect_tovar != null)
                                         {
                                             if (reselect_tovar == td)
                                             {
-                                                resettlect_to_go = t;
+                                                resettlect_to_go = listItem;
                                             }
                                         }
 
-                                        t.GetComponent<PredlogItem>().MyIndex_Item = iteration_counter;
-                                        t.GetComponent<PredlogItem>().MyIndex_Slot = i;
-                                        t.GetComponent<RectTransform>().SetParent(ItemsPredlog_LIST);
-                                        t.GetComponent<RectTransform>().localScale = new Vector3(0.9f, 0.9f, 1f);
+                                        listItem.GetComponent<PredlogItem>().MyIndex_Item = iteration_counter;
+                                        listItem.GetComponent<PredlogItem>().MyIndex_Slot = i;
+                                        listItem.GetComponent<RectTransform>().SetParent(ItemsPredlog_LIST);
+                                        listItem.GetComponent<RectTransform>().localScale = new Vector3(0.9f, 0.9f, 1f);
                                         if (td._Type == AWE_global.SlotType.Flag || td._Type == AWE_global.SlotType.Fraction)
                                         {
-                                            t.transform.GetChild(0).localScale = new Vector3(0.72f, 0.72f, 0.72f);
+                                            listItem.transform.GetChild(0).localScale = new Vector3(0.72f, 0.72f, 0.72f);
                                         }
-                                        t.GetComponent<RectTransform>().anchoredPosition = new Vector2(44 + iteration_counter * 70, 5.9f);
+                                        listItem.GetComponent<RectTransform>().anchoredPosition = new Vector2(44 + iteration_counter * 70, 5.9f);
 
                                         iteration_counter++;
 
@@ -3800,35 +3800,35 @@ public class ConfigPanel : MonoBehaviour
                                          (LAST_ListFilter == AWE_global.SlotType.ALL_decor && (td._Type == AWE_global.SlotType.Flag || td._Type == AWE_global.SlotType.Fraction || td._Type == AWE_global.SlotType.Herb || (td._Type >= AWE_global.SlotType.Case_color && td._Type <= AWE_global.SlotType.decor_nose)))
                                         )
                                     {
-                                        GameObject t = Instantiate(ItemPredlogPrefab, new Vector3(0, 5.9f, 0), H_math.ZeroAngle);
+                                        GameObject listItem = Instantiate(ItemPredlogPrefab, new Vector3(0, 5.9f, 0), H_math.ZeroAngle);
 
-                                        SetIconTovar(td, t.transform.GetChild(0).GetComponent<Image>());
+                                        SetIconTovar(td, listItem.transform.GetChild(0).GetComponent<Image>());
 
                                         if (td_count > 1)
                                         {
-                                            t.transform.GetChild(1).GetComponent<Text>().text = td_count.ToString();
+                                            listItem.transform.GetChild(1).GetComponent<Text>().text = td_count.ToString();
                                         }
                                         else
                                         {
-                                            t.transform.GetChild(1).GetComponent<Text>().text = " ";
+                                            listItem.transform.GetChild(1).GetComponent<Text>().text = " ";
                                         }
                                         if (reselect_tovar != null)
                                         {
                                             if (reselect_tovar == td)
                                             {
-                                                resettlect_to_go = t;
+                                                resettlect_to_go = listItem;
                                             }
                                         }
 
-                                        t.GetComponent<PredlogItem>().MyIndex_Item = iteration_counter;
-                                        t.GetComponent<PredlogItem>().MyIndex_Slot = i;
-                                        t.GetComponent<RectTransform>().SetParent(ItemsPredlog_LIST);
-                                        t.GetComponent<RectTransform>().localScale = new Vector3(0.9f, 0.9f, 1f);
+                                        listItem.GetComponent<PredlogItem>().MyIndex_Item = iteration_counter;
+                                        listItem.GetComponent<PredlogItem>().MyIndex_Slot = i;
+                                        listItem.GetComponent<RectTransform>().SetParent(ItemsPredlog_LIST);
+                                        listItem.GetComponent<RectTransform>().localScale = new Vector3(0.9f, 0.9f, 1f);
                                         if (td._Type == AWE_global.SlotType.Flag || td._Type == AWE_global.SlotType.Fraction)
                                         {
-                                            t.transform.GetChild(0).localScale = new Vector3(0.72f, 0.72f, 0.72f);
+                                            listItem.transform.GetChild(0).localScale = new Vector3(0.72f, 0.72f, 0.72f);
                                         }
-                                        t.GetComponent<RectTransform>().anchoredPosition = new Vector2(44 + iteration_counter * 70, 5.9f);
+                                        listItem.GetComponent<RectTransform>().anchoredPosition = new Vector2(44 + iteration_counter * 70, 5.9f);
 
                                         iteration_counter++;
 
@@ -3879,9 +3879,9 @@ public class ConfigPanel : MonoBehaviour
                          ((LAST_ListFilter == AWE_global.SlotType.ALL_decor || LAST_ListFilter == AWE_global.SlotType.ALL) && (td._Type == AWE_global.SlotType.Flag || td._Type == AWE_global.SlotType.Fraction || td._Type == AWE_global.SlotType.Herb || (td._Type >= AWE_global.SlotType.Case_color && td._Type <= AWE_global.SlotType.decor_nose)))
                             )
                         {
-                            GameObject t = Instantiate(ItemPredlogPrefab, new Vector3(0, 5.9f, 0), H_math.ZeroAngle);
+                            GameObject listItem = Instantiate(ItemPredlogPrefab, new Vector3(0, 5.9f, 0), H_math.ZeroAngle);
 
-                            SetIconTovar(td, t.transform.GetChild(0).GetComponent<Image>());
+                            SetIconTovar(td, listItem.transform.GetChild(0).GetComponent<Image>());
 
                             int td_count = 1;
 
@@ -3897,30 +3897,30 @@ public class ConfigPanel : MonoBehaviour
 
                             if (td_count > 1)
                             {
-                                t.transform.GetChild(1).GetComponent<Text>().text = td_count.ToString();
+                                listItem.transform.GetChild(1).GetComponent<Text>().text = td_count.ToString();
                             }
                             else
                             {
-                                t.transform.GetChild(1).GetComponent<Text>().text = " ";
+                                listItem.transform.GetChild(1).GetComponent<Text>().text = " ";
                             }
 
                             if (reselect_tovar != null)
                             {
                                 if (reselect_tovar == td)
                                 {
-                                    resettlect_to_go = t;
+                                    resettlect_to_go = listItem;
                                 }
                             }
 
-                            t.GetComponent<PredlogItem>().MyIndex_Item = iteration_counter;
-                            t.GetComponent<PredlogItem>().MyIndex_Slot = i;
-                            t.GetComponent<RectTransform>().SetParent(ItemsPredlog_LIST);
-                            t.GetComponent<RectTransform>().localScale = new Vector3(0.9f, 0.9f, 1f);
+                            listItem.GetComponent<PredlogItem>().MyIndex_Item = iteration_counter;
+                            listItem.GetComponent<PredlogItem>().MyIndex_Slot = i;
+                            listItem.GetComponent<RectTransform>().SetParent(ItemsPredlog_LIST);
+                            listItem.GetComponent<RectTransform>().localScale = new Vector3(0.9f, 0.9f, 1f);
                             if (td._Type == AWE_global.SlotType.Flag || td._Type == AWE_global.SlotType.Fraction)
                             {
-                                t.transform.GetChild(0).localScale = new Vector3(0.72f, 0.72f, 0.72f);
+                                listItem.transform.GetChild(0).localScale = new Vector3(0.72f, 0.72f, 0.72f);
                             }
-                            t.GetComponent<RectTransform>().anchoredPosition = new Vector2(44 + iteration_counter * 70, 5.9f);
+                            listItem.GetComponent<RectTransform>().anchoredPosition = new Vector2(44 + iteration_counter * 70, 5.9f);
 
                             iteration_counter++;
 
