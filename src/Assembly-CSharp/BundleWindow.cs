@@ -70,20 +70,20 @@ public class BundleWindow : MonoBehaviour
         }
         if (!string.IsNullOrEmpty(UnityRemoteSettings.UseSalesInShopForVersion))
         {
-            string[] array = Application.version.Split('.');
-            string[] array2 = UnityRemoteSettings.UseSalesInShopForVersion.Split('-');
-            string[] array3 = array2[0].Split('.');
-            string[] array4 = array2[1].Split('.');
-            int num = 0;
-            int num2 = 0;
-            int num3 = 0;
+            string[] appVersionParts = Application.version.Split('.');
+            string[] versionRange = UnityRemoteSettings.UseSalesInShopForVersion.Split('-');
+            string[] minParts = versionRange[0].Split('.');
+            string[] maxParts = versionRange[1].Split('.');
+            int appVersion = 0;
+            int minVersion = 0;
+            int maxVersion = 0;
             for (int i = 0; i < 3; i++)
             {
-                num = num * 100 + int.Parse(array[i]);
-                num2 = num2 * 100 + int.Parse(array3[i]);
-                num3 = num3 * 100 + int.Parse(array4[i]);
+                appVersion = appVersion * 100 + int.Parse(appVersionParts[i]);
+                minVersion = minVersion * 100 + int.Parse(minParts[i]);
+                maxVersion = maxVersion * 100 + int.Parse(maxParts[i]);
             }
-            if (num < num2 || num > num3)
+            if (appVersion < minVersion || appVersion > maxVersion)
             {
                 return false;
             }
@@ -96,33 +96,31 @@ public class BundleWindow : MonoBehaviour
         }
         if (UnityRemoteSettings.useSaleInShop_DaysAfterInstall_From != -1)
         {
-            DateTime dateTime = firstGameStartTime.AddDays(UnityRemoteSettings.useSaleInShop_DaysAfterInstall_From);
-            if (time < dateTime)
+            DateTime saleStart = firstGameStartTime.AddDays(UnityRemoteSettings.useSaleInShop_DaysAfterInstall_From);
+            if (time < saleStart)
             {
                 return false;
             }
         }
         if (UnityRemoteSettings.useSaleInShop_DaysAfterInstall_To != -1)
         {
-            DateTime dateTime2 = firstGameStartTime.AddDays(UnityRemoteSettings.useSaleInShop_DaysAfterInstall_To);
-            if (time > dateTime2)
+            DateTime saleEnd = firstGameStartTime.AddDays(UnityRemoteSettings.useSaleInShop_DaysAfterInstall_To);
+            if (time > saleEnd)
             {
                 return false;
             }
         }
-        string[] array5 = UnityRemoteSettings.useSalesInShop.Split(';');
-        string[] array6 = array5;
-        foreach (string text in array6)
+        foreach (string text in UnityRemoteSettings.useSalesInShop.Split(';'))
         {
             if (string.IsNullOrEmpty(text))
             {
                 continue;
             }
-            string[] array7 = text.Split(':');
-            if (array7.Length == 3 && array7[0] == bundleId)
+            string[] saleFields = text.Split(':');
+            if (saleFields.Length == 3 && saleFields[0] == bundleId)
             {
-                newBundleId = array7[1];
-                saleProcent = array7[2];
+                newBundleId = saleFields[1];
+                saleProcent = saleFields[2];
                 return true;
             }
         }
