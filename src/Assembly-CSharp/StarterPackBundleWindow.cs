@@ -20,39 +20,38 @@ public class StarterPackBundleWindow : BundleWindow
     private void UpdateIconsLayout(string items)
     {
         bool flag = true;
-        bool flag2 = false;
+        bool anyIconShown = false;
         SaveDataProfile profile = SavesManager.Profile;
         string[] array = items.Split(';');
         iconPrefab.SetActive(value: false);
-        string[] array2 = array;
-        foreach (string id in array2)
+        foreach (string id in array)
         {
             if (id.StartsWith("Gold"))
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate(iconPrefab, iconsLayout);
-                ItemButtonInBundle component = gameObject.GetComponent<ItemButtonInBundle>();
-                gameObject.SetActive(value: true);
-                component.itemButton.enabled = false;
-                component.itemAmountBG.SetActive(value: true);
-                component.itemAmountText.text = id.Substring(4);
-                component.itemAmountText.gameObject.SetActive(value: true);
-                flag2 |= flag;
+                GameObject goldIcon = UnityEngine.Object.Instantiate(iconPrefab, iconsLayout);
+                ItemButtonInBundle iconButton = goldIcon.GetComponent<ItemButtonInBundle>();
+                goldIcon.SetActive(value: true);
+                iconButton.itemButton.enabled = false;
+                iconButton.itemAmountBG.SetActive(value: true);
+                iconButton.itemAmountText.text = id.Substring(4);
+                iconButton.itemAmountText.gameObject.SetActive(value: true);
+                anyIconShown |= flag;
                 continue;
             }
             Tovar tovar = ConfigPanel.Singleton.TowarListLoad.Tovars.Find((Tovar t) => t._ID == id);
             if (tovar != null)
             {
                 Sprite iconTovar = ConfigPanel.GetIconTovar(tovar);
-                GameObject gameObject2 = UnityEngine.Object.Instantiate(iconPrefab, iconsLayout);
-                ItemButtonInBundle component2 = gameObject2.GetComponent<ItemButtonInBundle>();
-                gameObject2.SetActive(value: true);
-                component2.itemAmountBG.SetActive(value: false);
-                component2.itemIcon.sprite = iconTovar;
-                component2.id = id;
-                flag2 |= flag;
+                GameObject tovarIcon = UnityEngine.Object.Instantiate(iconPrefab, iconsLayout);
+                ItemButtonInBundle iconButton = tovarIcon.GetComponent<ItemButtonInBundle>();
+                tovarIcon.SetActive(value: true);
+                iconButton.itemAmountBG.SetActive(value: false);
+                iconButton.itemIcon.sprite = iconTovar;
+                iconButton.id = id;
+                anyIconShown |= flag;
             }
         }
-        if (flag2)
+        if (anyIconShown)
         {
             iconsLayout.gameObject.SetActive(value: true);
         }
