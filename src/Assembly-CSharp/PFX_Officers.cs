@@ -17,20 +17,20 @@ public class PFX_Officers : MonoBehaviour
   {
     if (this.p == null || this.p.Length != this.MyPFX.particleCount + 1)
       this.p = new ParticleSystem.Particle[this.MyPFX.particleCount + 1];
-    int num1 = (int) (36f - Auto_camera.singletone.MainCamera.transform.rotation.eulerAngles.y / 10f);
+    int cameraSector = (int) (36f - Auto_camera.singletone.MainCamera.transform.rotation.eulerAngles.y / 10f);
     for (int index = 0; index < 7; ++index)
     {
-      this.angleOut[index] = (num1 + this.Rotation + PFX_Officers.angle[index]) % 36;
+      this.angleOut[index] = (cameraSector + this.Rotation + PFX_Officers.angle[index]) % 36;
       if (this.angleOut[index] < 0)
         this.angleOut[index] += 36;
       this.angleOut[index] += 5;
     }
-    int num2 = 0;
+    int particleIndex = 0;
     int particles = this.MyPFX.GetParticles(this.p);
-    for (; (double) num2 < (double) particles * (double) this.PercentHP; ++num2)
-      this.p[num2].remainingLifetime = (float) this.angleOut[num2 % 7];
-    for (; (double) num2 >= (double) particles * (double) this.PercentHP && num2 < particles; ++num2)
-      this.p[num2].remainingLifetime = 2f;
+    for (; (double) particleIndex < (double) particles * (double) this.PercentHP; ++particleIndex)
+      this.p[particleIndex].remainingLifetime = (float) this.angleOut[particleIndex % 7];
+    for (; (double) particleIndex >= (double) particles * (double) this.PercentHP && particleIndex < particles; ++particleIndex)
+      this.p[particleIndex].remainingLifetime = 2f;
     this.MyPFX.SetParticles(this.p, particles);
   }
 }
