@@ -136,7 +136,7 @@ public class ComparePanel : MonoBehaviour
             string color 
                 = colorBase;
 
-            bool rev 
+            bool lowerIsBetter 
                 = tag == "_Mass" 
 
                 || tag == "_ParusOpening" 
@@ -160,7 +160,7 @@ public class ComparePanel : MonoBehaviour
                 || tag == "_PriceBuy"
                 ;
 
-            bool pr = tag.Contains("Price");
+            bool isPrice = tag.Contains("Price");
 
 			int basevalue = baseValue.Value;
 			int tovarvalue = compareValue.Value;
@@ -179,16 +179,16 @@ public class ComparePanel : MonoBehaviour
 				{
 					bool better = (basevalue > tovarvalue);
 
-					if (rev)
+					if (lowerIsBetter)
 						better = !better;
 
-					if (pr)
+					if (isPrice)
 						color = colorBase;
 					else
 						color = better ? colorGreen : colorBase;
                     item1Params.text += baseValue.GetResultString(color);
 
-					if (pr)
+					if (isPrice)
 						color = colorBase;
 					else
 						color = better ? colorBase : colorGreen;
@@ -198,13 +198,13 @@ public class ComparePanel : MonoBehaviour
 			else if (compareValue.Value == 0 && baseValue.Value != 0)
 			{
 				item2Params.text += " - \n";
-				color = (rev || baseValue.Value < 0) ? colorRed : colorGreen;
+				color = (lowerIsBetter || baseValue.Value < 0) ? colorRed : colorGreen;
 				item1Params.text += baseValue.GetResultString(color);
 			}
 			else if (baseValue.Value == 0 && compareValue.Value != 0)
 			{
 				item1Params.text += " - \n";
-				color = (rev || compareValue.Value < 0) ? colorRed : colorGreen;
+				color = (lowerIsBetter || compareValue.Value < 0) ? colorRed : colorGreen;
 				item2Params.text += compareValue.GetResultString(color);
 			}
         }
@@ -427,10 +427,10 @@ public class ComparePanel : MonoBehaviour
 				continue;
 			}
 
-			PredlogItem pii = item.GetComponent<PredlogItem>();
-            if (pii != null)
+			PredlogItem predlogItem = item.GetComponent<PredlogItem>();
+            if (predlogItem != null)
             {
-                int tovarPossition = pii.MyIndex_Slot;
+                int tovarPossition = predlogItem.MyIndex_Slot;
 
                 if (ConfigPanel.LAST_ListStore && Events.InTown)
                 {
@@ -488,11 +488,11 @@ public class ComparePanel : MonoBehaviour
                 {
                     ConfigPanel cp = ConfigPanel.Singleton;
                     SaveDataProfile sdp = cp.Profile;
-                    int nn = (int)sdp.itemProduct[tovarPossition];
+                    int tovarIndex = (int)sdp.itemProduct[tovarPossition];
 
-                    if (nn >= 0)
+                    if (tovarIndex >= 0)
                     {
-                        Tovar t1 = cp.TowarListLoad.Tovars[nn];
+                        Tovar t1 = cp.TowarListLoad.Tovars[tovarIndex];
 
                         AddCompareSign(item.transform, SignType.LeftSign);
 
@@ -727,12 +727,12 @@ public class ComparePanel : MonoBehaviour
 		for (int i = 0; i < sdp.allSlotsEqIndx.Length; i++)
 		{
 			Tovar t = null;
-            int x = sdp.allSlotsEqIndx[i].Get();
+            int equippedItemIndex = sdp.allSlotsEqIndx[i].Get();
 
 
-            if (x != -1 && (int)sdp.itemProduct[x] >= 0)
+            if (equippedItemIndex != -1 && (int)sdp.itemProduct[equippedItemIndex] >= 0)
 			{
-				t = ConfigPanel.Singleton.TowarListLoad.Tovars[(int)sdp.itemProduct[x]];
+				t = ConfigPanel.Singleton.TowarListLoad.Tovars[(int)sdp.itemProduct[equippedItemIndex]];
 
 				if (t != null)
 				{
@@ -766,16 +766,16 @@ public class ComparePanel : MonoBehaviour
                     {
                         bool isSmall = t.IsSmallSlotPerk;
 
-						int c = (int)sdp.itemCount[i];
+						int freeCount = (int)sdp.itemCount[i];
 
                         for (int j = 0; j < cp.AllSlots_New.Length; j++)
                         {
-                            int x = sdp.allSlotsEqIndx[j].Get();
-                            if (x != -1 && list[(int)sdp.itemProduct[(int)(sdp.allSlotsEqIndx[j])]] == t && x == i)
-                                c--;
+                            int equippedItemIndex = sdp.allSlotsEqIndx[j].Get();
+                            if (equippedItemIndex != -1 && list[(int)sdp.itemProduct[(int)(sdp.allSlotsEqIndx[j])]] == t && equippedItemIndex == i)
+                                freeCount--;
                         }
 
-                        if (c > 0)
+                        if (freeCount > 0)
                         {
                             if (tovar.IsSmallSlotPerk == isSmall)
                             {
