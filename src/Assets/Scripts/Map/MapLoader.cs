@@ -89,13 +89,13 @@ public class MapLoader : MonoBehaviour
         }
 
         string[] st = bindata.text.Replace(" \n", "\n").Split(new char[] { ' ', '\t', '\n' });
-        int num = 0;
+        int tokenIndex = 0;
 
 
         for (int _y = 0; _y < 70; _y++)
             for (int _x = 0; _x < 140; _x++)
             {
-                NewGlobalMap.grid[_x, _y] = int.Parse(st[num]);
+                NewGlobalMap.grid[_x, _y] = int.Parse(st[tokenIndex]);
                 NewGlobalMap.prefLocation[_x,_y] = "";
                 NewGlobalMap.prefGO[_x, _y] = null;
                 NewGlobalMap.prefIndex[_x, _y] = 0;
@@ -108,7 +108,7 @@ public class MapLoader : MonoBehaviour
                 NewGlobalMap.prefQ_UP[_x, _y] = false;
                 NewGlobalMap.prefQ_LEFT[_x, _y] = false;
                 NewGlobalMap.prefQ_RGHT[_x, _y] = false;
-                num++;
+                tokenIndex++;
             }
 
 		TextAsset bin = Resources.Load ("Map_" + MapNumber) as TextAsset;
@@ -118,17 +118,17 @@ public class MapLoader : MonoBehaviour
 
 		List<List<Vector3>> path = new List<List<Vector3>>();
 		for (int i = 0; i < count; ++i) {
-			int num2 = reader.ReadInt32 ();
-			List<Vector3> v3 = new List<Vector3> ();
-			for (int j = 0; j < num2; ++j)
+			int pointCount = reader.ReadInt32 ();
+			List<Vector3> polygon = new List<Vector3> ();
+			for (int j = 0; j < pointCount; ++j)
 			{
 				Vector3 v;
 				v.x = reader.ReadSingle();
 				v.y = reader.ReadSingle();
 				v.z = reader.ReadSingle();
-				v3.Add (v);
+				polygon.Add (v);
 			}
-			path.Add (v3);
+			path.Add (polygon);
 		}
 
 		Rect bounds = new Rect ();
@@ -478,28 +478,28 @@ public class MapLoader : MonoBehaviour
         for (int _y = 0; _y < 70; _y++)
             for (int _x = 0; _x < 140; _x++)
                 if (NewGlobalMap.waterIndex [_x, _y]) {
-                    bool or = true;
+                    bool isOpenWater = true;
                     for (int dtx = _x - 3; dtx <= _x + 3; dtx++) {
                         if(dtx >= 0 && dtx < 140)
                             for (int dty = _y - 2; dty <= _y + 2; dty++) {
                                 if (dty >= 0 && dty < 70) {
                                     if (NewGlobalMap.prefLocation[dtx,dty].Length > 1 || NewGlobalMap.grid [dtx, dty] == 1) {
-                                        or = false;
+                                        isOpenWater = false;
                                         break;
                                     }
                                 }
                             }
                     }
-                    if (!or) {
+                    if (!isOpenWater) {
                         NewGlobalMap.waterIndex [_x, _y] = false;
                     }
                 }
 
-        Ship_StartX = CommonUtils.ParseFloat (st [num]);
-        num++;
+        Ship_StartX = CommonUtils.ParseFloat (st [tokenIndex]);
+        tokenIndex++;
 
-        Ship_StartY = CommonUtils.ParseFloat (st [num]);
-        num++;
+        Ship_StartY = CommonUtils.ParseFloat (st [tokenIndex]);
+        tokenIndex++;
 
         NewGlobalMap.FallowShip = true;
         NewGlobalMap.AnyMapMovement = true;
