@@ -17,27 +17,27 @@ public class Octopus : MonoBehaviour
         {
             upDownSpeed[i] = Random.Range(0.08f, 0.31f);
 
-            var my = transform.GetChild(i).gameObject;
+            var tentacle = transform.GetChild(i).gameObject;
 
-            if (my.transform.localPosition.x > 0)
+            if (tentacle.transform.localPosition.x > 0)
             {
-                my.transform.rotation = Quaternion.Euler(0, Random.Range(80, 280), 0);
+                tentacle.transform.rotation = Quaternion.Euler(0, Random.Range(80, 280), 0);
             }
             else
             {
-                my.transform.rotation = Quaternion.Euler(0, Random.Range(-100, 100), 0);
+                tentacle.transform.rotation = Quaternion.Euler(0, Random.Range(-100, 100), 0);
             }
 
 
-            var tent_pos = my.transform.position;
+            var tent_pos = tentacle.transform.position;
             upLimit[i] = tent_pos.y;
             tent_pos.y -= 0.62f;
-            my.transform.position = tent_pos;
+            tentacle.transform.position = tent_pos;
 
-            my.GetComponent<Animation>().Play();
-            my.GetComponent<Animation>()["Take 001"].speed = Random.Range(0.11f, 0.18f);
-            my.GetComponent<Animation>()["Take 001"].time = Random.Range(0f, my.GetComponent<Animation>()["Take 001"].length);
-            my.GetComponent<Animation>()["Take 001"].wrapMode = WrapMode.Loop;
+            tentacle.GetComponent<Animation>().Play();
+            tentacle.GetComponent<Animation>()["Take 001"].speed = Random.Range(0.11f, 0.18f);
+            tentacle.GetComponent<Animation>()["Take 001"].time = Random.Range(0f, tentacle.GetComponent<Animation>()["Take 001"].length);
+            tentacle.GetComponent<Animation>()["Take 001"].wrapMode = WrapMode.Loop;
         }
     }
 
@@ -88,11 +88,11 @@ public class Octopus : MonoBehaviour
             bool okSink = true;
             for (int i = 0; i < 8; i++)
             {
-                var my = transform.GetChild(i).gameObject;
-                my.GetComponent<Animation>()["Take 001"].speed = Random.Range(0.2f, 0.25f);
-                var tent_pos = my.transform.position;
+                var tentacle = transform.GetChild(i).gameObject;
+                tentacle.GetComponent<Animation>()["Take 001"].speed = Random.Range(0.2f, 0.25f);
+                var tent_pos = tentacle.transform.position;
                 H_math.Fade(ref tent_pos.y, upLimit[i] - 0.62f, upDownSpeed[i] * 1.25f);
-                my.transform.position = tent_pos;
+                tentacle.transform.position = tent_pos;
                 if(upLimit[i] - 0.61f < tent_pos.y)
                 {
                     okSink = false;
@@ -113,15 +113,15 @@ public class Octopus : MonoBehaviour
 
             for (int i = 0; i < 8; i++)
             {
-                var my = transform.GetChild(i).gameObject;
+                var tentacle = transform.GetChild(i).gameObject;
 
 
 
-                var tent_pos = my.transform.position;
+                var tent_pos = tentacle.transform.position;
                 H_math.Fade(ref tent_pos.y, upLimit[i], upDownSpeed[i]);
 
 
-                my.transform.position = tent_pos;
+                tentacle.transform.position = tent_pos;
             }
         }
     }
