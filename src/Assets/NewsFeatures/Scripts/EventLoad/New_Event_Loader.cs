@@ -125,11 +125,11 @@ public class New_Event_Loader : MonoBehaviour
                         openWorldEventObject.GetComponent<SpriteRenderer>().sprite = GetEventIcon(type);
                         if (cmd.param_int[1] != -1)
                         {
-                            var ce = openWorldEventObject.transform.GetChild(0);
-                            ce.gameObject.SetActive(true);
-                            ce.GetComponent<SpriteRenderer>().sprite = NewGlobalMap.singletone.FractionFlags[cmd.param_int[1]];
-                            ce.transform.localScale *= 0.8f;
-                            ce.transform.localPosition -= new Vector3(0.15f, 0f);
+                            var flagInfo = openWorldEventObject.transform.GetChild(0);
+                            flagInfo.gameObject.SetActive(true);
+                            flagInfo.GetComponent<SpriteRenderer>().sprite = NewGlobalMap.singletone.FractionFlags[cmd.param_int[1]];
+                            flagInfo.transform.localScale *= 0.8f;
+                            flagInfo.transform.localPosition -= new Vector3(0.15f, 0f);
                         }
                         if (type == EventIcons.Map) openWorldEventObject.GetComponent<SpriteRenderer>().sortingOrder = 71;
                         break;
