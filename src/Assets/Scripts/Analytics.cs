@@ -209,7 +209,7 @@ public class Analytics : MonoBehaviour
 
     private int GetQuestStepNum(NewEvent ev, int curr_exe)
     {
-        int execC = 0;
+        int commandIndex = 0;
         int step = -1;
         foreach (var cmd in ev.SCR) {
             // Смена окна
@@ -218,7 +218,7 @@ public class Analytics : MonoBehaviour
             }
 
             // Дошли до команды, которая сейчас выполняется
-            if (execC++ == curr_exe) {
+            if (commandIndex++ == curr_exe) {
                 return step;
             }
         }
@@ -663,13 +663,13 @@ public class Analytics : MonoBehaviour
     {
         GoldTransaction found = null;
 
-        foreach (var g1 in transactions)
+        foreach (var existing in transactions)
         {
-            var keyParam = (g1.eventName == "Gold_Spend") ? "target" : "source";
+            var keyParam = (existing.eventName == "Gold_Spend") ? "target" : "source";
 
-            if (g1.eventName == eventName && (string)g1.parameters[keyParam] == (string)parameters[keyParam])
+            if (existing.eventName == eventName && (string)existing.parameters[keyParam] == (string)parameters[keyParam])
             {
-                found = g1;
+                found = existing;
                 break;
             }
         }
@@ -700,11 +700,11 @@ public class Analytics : MonoBehaviour
 
         int i = 0;
 
-        foreach (var g1 in transactions)
+        foreach (var transaction in transactions)
         {
-            var keyParam = (g1.eventName == "Gold_Spend") ? "target" : "source";
+            var keyParam = (transaction.eventName == "Gold_Spend") ? "target" : "source";
 
-            res += i + "  " + g1.eventName + "  " + g1.parameters[keyParam] + "  " + g1.parameters["sum"] + "\n";
+            res += i + "  " + transaction.eventName + "  " + transaction.parameters[keyParam] + "  " + transaction.parameters["sum"] + "\n";
 
             i++;
         }
