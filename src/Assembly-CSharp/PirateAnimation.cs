@@ -24,18 +24,18 @@ public class PirateAnimation : MonoBehaviour
 
   private void Start()
   {
-    bool enabled = false;
+    bool isHoliday = false;
     if ((int) SavesManager.Profile.map.day == 8 && (int) SavesManager.Profile.map.month == 8)
-      enabled = true;
+      isHoliday = true;
     if ((int) SavesManager.Profile.map.day == 22 && (int) SavesManager.Profile.map.month == 2)
-      enabled = true;
+      isHoliday = true;
     if ((int) SavesManager.Profile.map.day == 1 && (int) SavesManager.Profile.map.month == 3)
-      enabled = true;
+      isHoliday = true;
     if ((int) SavesManager.Profile.map.day == 29 && (int) SavesManager.Profile.map.month == 10)
-      enabled = true;
+      isHoliday = true;
     if (Events.Town_Event != null && Events.Town_Event.SaveIndex == 2105)
-      enabled = true;
-    this.transform.GetChild(0).GetChild(1).gameObject.SetActive(enabled);
+      isHoliday = true;
+    this.transform.GetChild(0).GetChild(1).gameObject.SetActive(isHoliday);
   }
 
   private void Update()
