@@ -451,10 +451,10 @@ public partial class Ship : MonoBehaviour
         ChargeDeathPenalty();
         NewGlobalMap.ClearMapTrack();
         H_Core.GLOBAL_SAVE(
-            /*saveBaseData*/true,
-            /*saveGameData*/ true,
-            /*saveLocalData*/true,
-            /*auto*/true
+            /*save_settings*/true,
+            /*save_base*/ true,
+            /*save_map*/true,
+            /*save_quests*/true
             );
 
     }
