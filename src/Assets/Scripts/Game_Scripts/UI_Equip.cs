@@ -247,31 +247,31 @@ public class UI_Equip : MonoBehaviour
 
     public void AddSelector(Transform parent)
     {
-        GameObject go = Instantiate(SelectorTemplate);
-        go.name = "EquipSlotSelector_" + parent.name;
+        GameObject selector = Instantiate(SelectorTemplate);
+        selector.name = "EquipSlotSelector_" + parent.name;
 
-        go.transform.SetParent(parent.transform, false);
-        go.transform.SetParent(parent.transform.parent, true);
-        go.transform.SetSiblingIndex(parent.transform.GetSiblingIndex());
+        selector.transform.SetParent(parent.transform, false);
+        selector.transform.SetParent(parent.transform.parent, true);
+        selector.transform.SetSiblingIndex(parent.transform.GetSiblingIndex());
 
-        go.GetComponent<RectTransform>().anchorMin = parent.GetComponent<RectTransform>().anchorMin;
-        go.GetComponent<RectTransform>().anchorMax = parent.GetComponent<RectTransform>().anchorMax;
-        go.GetComponent<RectTransform>().pivot = parent.GetComponent<RectTransform>().pivot;
+        selector.GetComponent<RectTransform>().anchorMin = parent.GetComponent<RectTransform>().anchorMin;
+        selector.GetComponent<RectTransform>().anchorMax = parent.GetComponent<RectTransform>().anchorMax;
+        selector.GetComponent<RectTransform>().pivot = parent.GetComponent<RectTransform>().pivot;
 
 
-        go.GetComponent<RectTransform>().anchoredPosition = parent.GetComponent<RectTransform>().anchoredPosition;
-        go.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+        selector.GetComponent<RectTransform>().anchoredPosition = parent.GetComponent<RectTransform>().anchoredPosition;
+        selector.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
 
-        go.SetActive(true);
+        selector.SetActive(true);
 
-        selectors_list.Add(go);
+        selectors_list.Add(selector);
     }
 
     public void DestroySelectors()
     {
-        foreach (var slot in selectors_list)
+        foreach (var selector in selectors_list)
         {
-            Destroy(slot);
+            Destroy(selector);
         }
     }
 
