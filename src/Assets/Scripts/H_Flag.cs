@@ -26,9 +26,9 @@ public class H_Flag : MonoBehaviour {
             myRenderer.material = T_Core.MySelf.Ship_Flags_Mtrl[1];
 
             var _index = index - 32;
-            Vector2 _div = new Vector2(((_index) % 4) * 0.25f + 0.002f, -4.003f - (_index / 4) * 0.5f);
+            Vector2 textureOffset = new Vector2(((_index) % 4) * 0.25f + 0.002f, -4.003f - (_index / 4) * 0.5f);
 
-            myRenderer.material.SetTextureOffset("_BaseMap", _div);
+            myRenderer.material.SetTextureOffset("_BaseMap", textureOffset);
         }
     }
     void Awake() {
