@@ -12,7 +12,7 @@ public class ParticleSystemLoop : MonoBehaviour
   private void Start()
   {
     this.ps = this.GetComponent<ParticleSystem>();
-    if ((Object) this.ps == (Object) null)
+    if (this.ps == null)
     {
       this.enabled = false;
     }
@@ -28,7 +28,7 @@ public class ParticleSystemLoop : MonoBehaviour
     if ((double) this.timer >= 0.0)
       return;
     this.timer += Random.Range(this.intervalMin, this.intervalMax);
-    if ((Object) this.ps == (Object) null)
+    if (this.ps == null)
       return;
     this.ps.Play(true);
   }

@@ -32,8 +32,8 @@ public class PickUp : MonoBehaviour
   {
     for (int index = 0; index < this.particleSystems.Length; ++index)
     {
-      Object.Destroy((Object) this.particleSystems[index].gameObject);
-      this.particleSystems[index] = (ParticleSystem) null;
+      Object.Destroy(this.particleSystems[index].gameObject);
+      this.particleSystems[index] = null;
     }
   }
 
@@ -41,8 +41,8 @@ public class PickUp : MonoBehaviour
   {
     if (i >= this.particleSystems.Length)
       return;
-    Object.Destroy((Object) this.particleSystems[i].gameObject);
-    this.particleSystems[i] = (ParticleSystem) null;
+    Object.Destroy(this.particleSystems[i].gameObject);
+    this.particleSystems[i] = null;
   }
 
   public void SetMeshesVisible(bool enabled)

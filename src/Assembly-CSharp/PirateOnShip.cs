@@ -43,9 +43,9 @@ public class PirateOnShip : MonoBehaviour
     H_math.Flow(ref this._headRotationX, this.headRotationX, 5f, 6);
     H_math.Flow(ref this._headRotationY, this.headRotationY, 5f, 6);
     H_math.Flow(ref this._headRotationZ, this.headRotationZ, 4f, 5);
-    if ((Object) this.Case != (Object) null)
+    if (this.Case != null)
       this.Case.localRotation = Quaternion.Euler(this._caseRotationX, this._caseRotationY, this._caseRotationZ);
-    if (!((Object) this.Head != (Object) null))
+    if (!(this.Head != null))
       return;
     this.Head.localRotation = Quaternion.Euler(this._headRotationX, this._headRotationY, this._headRotationZ);
   }

@@ -7,6 +7,6 @@ public class PlayFromDst : MonoBehaviour
     if ((this.transform.position - T_Core.MyShip.transform.position).sqrMagnitude >= 26.0)
       return;
     this.transform.GetChild(0).gameObject.SetActive(true);
-    Object.Destroy((Object) this);
+    Object.Destroy(this);
   }
 }

@@ -4,7 +4,7 @@ public class Playground : MonoBehaviour
 {
   private void Start()
   {
-    if (!((Object) Ocean.Singleton != (Object) null))
+    if (!(Ocean.Singleton != null))
       return;
     Ocean.Singleton.Initialize(false);
   }

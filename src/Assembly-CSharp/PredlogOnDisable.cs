@@ -8,7 +8,7 @@ public class PredlogOnDisable : MonoBehaviour
 
   private void OnDisable()
   {
-    if (!((Object) T_Core.MyShip != (Object) null) || !((Object) ConfigPanel.Singleton != (Object) null))
+    if (!(T_Core.MyShip != null) || !(ConfigPanel.Singleton != null))
       return;
     ConfigPanel.CalculateShipParametrs(false, true);
     ConfigPanel.Singleton.RefreshAvailableSkillPoint();
