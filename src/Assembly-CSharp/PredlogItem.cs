@@ -10,7 +10,7 @@ public class PredlogItem : MonoBehaviour
   {
     ConfigPanel singleton = ConfigPanel.Singleton;
     SaveDataProfile profile = singleton.Profile;
-    Tovar tovar = (Tovar) null;
+    Tovar tovar = null;
     int myIndexSlot = this.MyIndex_Slot;
     if (ConfigPanel.LAST_ListStore && Events.InTown)
     {
@@ -30,7 +30,7 @@ public class PredlogItem : MonoBehaviour
   {
     ConfigPanel singleton = ConfigPanel.Singleton;
     SaveDataProfile profile = singleton.Profile;
-    PredlogItem.CURRENT = (Tovar) null;
+    PredlogItem.CURRENT = null;
     bool LAST_ShowDescribe = ConfigPanel.LAST_ShowDescribe;
     if (Trum_managment_new.singletone.gameObject.activeSelf)
       LAST_ShowDescribe = true;
@@ -38,7 +38,7 @@ public class PredlogItem : MonoBehaviour
     singleton.Selector.SetActive(true);
     if (ConfigPanel.LAST_ListStore && Events.InTown)
     {
-      Tovar tovar = (Tovar) null;
+      Tovar tovar = null;
       if (this.MyIndex_Slot >= 0)
       {
         tovar = Events.InTown_sale_list[this.MyIndex_Slot];
@@ -50,12 +50,12 @@ public class PredlogItem : MonoBehaviour
       if (tovar._Type == AWE_global.SlotType.Ammo)
         LAST_Universal_Counter_max_A10 = 100;
       NEW_UI_aditional.singletne.FF_PANEL.SetActive(true);
-      singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, (Tovar) null, (Tovar) null, (Tovar) null, (Tovar) null, (Tovar) null, tovar, -1, -1, -1, -1, -1, this.MyIndex_Slot, true, false, false, false, false, true, false, false, false, LAST_ShowDescribe, true, false, ConfigPanel.LAST_ListFilter, true, false, false, LAST_Universal_Counter_max_A10, (Sprite) null, true, false);
+      singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, null, null, null, null, null, tovar, -1, -1, -1, -1, -1, this.MyIndex_Slot, true, false, false, false, false, true, false, false, false, LAST_ShowDescribe, true, false, ConfigPanel.LAST_ListFilter, true, false, false, LAST_Universal_Counter_max_A10, (Sprite) null, true, false);
       singleton.Call_Universal_Counter(LAST_Universal_Counter_max_A10);
     }
     else if (ConfigPanel.LAST_ListTrum || ConfigPanel.LAST_ListStorage)
     {
-      Tovar tovar = (Tovar) null;
+      Tovar tovar = null;
       int index = (int) profile.itemProduct[this.MyIndex_Slot];
       if (index >= 0)
       {
@@ -79,7 +79,7 @@ public class PredlogItem : MonoBehaviour
       }
       if (Trum_managment_new.singletone.gameObject.activeSelf)
       {
-        singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, (Tovar) null, (Tovar) null, (Tovar) null, (Tovar) null, (Tovar) null, tovar, -1, -1, -1, -1, -1, this.MyIndex_Slot, true, false, false, false, false, true, false, false, false, LAST_ShowDescribe, ConfigPanel.LAST_ShowList, false, ConfigPanel.LAST_ListFilter, ConfigPanel.LAST_ListStore, ConfigPanel.LAST_ListTrum, ConfigPanel.LAST_ListStorage, LAST_Universal_Counter_max_A10, (Sprite) null, true, false);
+        singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, null, null, null, null, null, tovar, -1, -1, -1, -1, -1, this.MyIndex_Slot, true, false, false, false, false, true, false, false, false, LAST_ShowDescribe, ConfigPanel.LAST_ShowList, false, ConfigPanel.LAST_ListFilter, ConfigPanel.LAST_ListStore, ConfigPanel.LAST_ListTrum, ConfigPanel.LAST_ListStorage, LAST_Universal_Counter_max_A10, (Sprite) null, true, false);
         singleton.Call_Universal_Counter(LAST_Universal_Counter_max_A10);
       }
       else
