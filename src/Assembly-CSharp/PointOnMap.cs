@@ -68,7 +68,7 @@ public class PointOnMap : MonoBehaviour
             PointOnMap.ClickedTown = true;
           }
         }
-        bool flag = false;
+        bool barActivated = false;
         switch (type)
         {
           case CommandTypes.Fight:
@@ -77,8 +77,7 @@ public class PointOnMap : MonoBehaviour
           case CommandTypes.MultiPhaseSeaBattle:
             if (Events.FightBAR_cnt != 0)
               Events.Singletone.DisableAllFightBars();
-            H_Core.H_delegate p = (H_Core.H_delegate) (() => Events.Singletone.NEW_DisablingEnablingEventsPoint(this.MyEvent, true, false));
-            NEW_UI_aditional.singletne.Ship_Map_TimeGoStop(p);
+            NEW_UI_aditional.singletne.Ship_Map_TimeGoStop(() => Events.Singletone.NEW_DisablingEnablingEventsPoint(this.MyEvent, true, false));
             break;
           default:
             if (type != CommandTypes.Town)
@@ -87,13 +86,13 @@ public class PointOnMap : MonoBehaviour
               {
                 if (Events.Singletone.FightBAR[index].activeSelf && Events.Singletone.FightBAR_skip1[index].color != Events.Singletone.skipAllay1)
                 {
-                  flag = true;
+                  barActivated = true;
                   Events.Singletone.FightBarAct(index);
                   break;
                 }
               }
             }
-            if (Events.FightBAR_cnt != 0 && flag)
+            if (Events.FightBAR_cnt != 0 && barActivated)
               break;
             Events.Singletone.DisableAllFightBars();
             NEW_UI_aditional.singletne.Ship_Map_TimeGoStop((H_Core.H_delegate) null);
@@ -111,9 +110,9 @@ public class PointOnMap : MonoBehaviour
 
   private void FixedUpdate()
   {
-    float a = H_math.FindDistance2D(new Vector2(NewGlobalMap.singletone.ShipPoint.position.x, NewGlobalMap.singletone.ShipPoint.position.z), this.mypos);
-    this.MyCollision.enabled = (double) a < 0.10000000149011612;
-    if ((double) a < 0.10000000149011612 && this.IsTown)
+    float distanceToShip = H_math.FindDistance2D(new Vector2(NewGlobalMap.singletone.ShipPoint.position.x, NewGlobalMap.singletone.ShipPoint.position.z), this.mypos);
+    this.MyCollision.enabled = (double) distanceToShip < 0.10000000149011612;
+    if ((double) distanceToShip < 0.10000000149011612 && this.IsTown)
     {
       this.collidedWithShip = true;
       T_Core.MyShip.InMapTown = true;
@@ -123,6 +122,6 @@ public class PointOnMap : MonoBehaviour
       this.collidedWithShip = false;
       T_Core.MyShip.InMapTown = false;
     }
-    this.ClickHighlight.SetActive((double) a < 0.10000000149011612);
+    this.ClickHighlight.SetActive((double) distanceToShip < 0.10000000149011612);
   }
 }
