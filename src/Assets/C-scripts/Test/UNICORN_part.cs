@@ -54,8 +54,7 @@ public class UNICORN_part : MonoBehaviour {
 
     void Update()
     {
-        float erm = 140f * Time.deltaTime;
-        Rot += erm;
+        Rot += 140f * Time.deltaTime;
 
         int ph = 0;
         if (Rot < 180f)
