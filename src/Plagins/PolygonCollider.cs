@@ -45,11 +45,10 @@ public class PolygonCollider : MonoBehaviour
 	public Vector3[] GetBoardingAreaAsPolygon()
 	{
 		Vector3[] corners = new Vector3[4];
-		Vector3 origin = Vector3.zero;
-		corners[0] = origin + new Vector3(boardingArea.xMin, 0f, boardingArea.yMin);
-		corners[1] = origin + new Vector3(boardingArea.xMin, 0f, boardingArea.yMax);
-		corners[2] = origin + new Vector3(boardingArea.xMax, 0f, boardingArea.yMax);
-		corners[3] = origin + new Vector3(boardingArea.xMax, 0f, boardingArea.yMin);
+		corners[0] = new Vector3(boardingArea.xMin, 0f, boardingArea.yMin);
+		corners[1] = new Vector3(boardingArea.xMin, 0f, boardingArea.yMax);
+		corners[2] = new Vector3(boardingArea.xMax, 0f, boardingArea.yMax);
+		corners[3] = new Vector3(boardingArea.xMax, 0f, boardingArea.yMin);
 		return corners;
 	}
 
