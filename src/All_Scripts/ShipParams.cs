@@ -43,4 +43,10 @@ public class ShipParams
     public Loot ShipLoot;
     [NonSerialized]
     public Tovar[] ArtefactOnBoard = new Tovar[ShipListLoader.ArtefactSlots];
+
+    // A ship of its own made from this template, whose stats can be written without changing the template.
+    public ShipParams Copy()
+    {
+        return (ShipParams)MemberwiseClone();
+    }
 }

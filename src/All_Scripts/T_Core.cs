@@ -711,7 +711,7 @@ public class T_Core : MonoBehaviour
         {
             if (ShipListLoader.SingletoneEnemy.ShipParams[ix].ID == "SYS_network")
             {
-                RTS.ParamsLink = ShipListLoader.SingletoneEnemy.ShipParams[ix];
+                RTS.ParamsLink = ShipListLoader.SingletoneEnemy.ShipParams[ix].Copy();
                 break;
             }
         }
